@@ -1,0 +1,28 @@
+namespace Pribedex.PrintableCal.Interfaces
+{
+    /// <summary>
+    /// Lists the type of schedule item.
+    /// </summary>
+    public enum ScheduleItemType
+    {
+        /// <summary>
+        /// An event
+        /// </summary>
+        Event,
+
+        /// <summary>
+        /// A task
+        /// </summary>
+        Task,
+
+        /// <summary>
+        /// A note
+        /// </summary>
+        Note,
+
+        /// <summary>
+        /// Other
+        /// </summary>
+        Other
+    };
+}
