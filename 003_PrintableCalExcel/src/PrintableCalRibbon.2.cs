@@ -237,7 +237,7 @@ namespace PrintableCalExcel
                         // The icon is the one belonging to the template add-in whose style matches
                         // the template file with this title. If no file or add-in matches, the
                         // button is shown without an image.
-                        List<TemplateFile> templates = DataUtils.GetTemplateFiles(false);
+                        List<TemplateFile> templates = DataUtils.GetTemplateFiles();
                         Image icon = null;
                         foreach (TemplateFile t in templates)
                         {
@@ -437,7 +437,7 @@ namespace PrintableCalExcel
 
                 // With this license type there is nothing left to upgrade or activate, so both
                 // buttons are hidden.
-                if (licenseType == LicenseType.Professsional)
+                if (licenseType == LicenseType.Ultimate)
                 {
                     this.buttonUpgrade.Visible = false;
                     this.buttonActivate.Visible = false;
@@ -669,10 +669,10 @@ namespace PrintableCalExcel
             try
             {
                 // Without the feature, the upgrade dialog is offered instead of the import.
-                if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.ImportTemplate))
+                if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.ImportTemplates))
                 {
                     string message = "The ability to import templates is not available in " + LicenseValidator.Instance + ". Would you like to upgrade?";
-                    using (FormUpgrade f = new FormUpgrade(message, FeatureType.ImportTemplate))
+                    using (FormUpgrade f = new FormUpgrade(message, FeatureType.ImportTemplates))
                     {
                         f.ShowDialog();
                     }

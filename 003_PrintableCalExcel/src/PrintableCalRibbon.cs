@@ -249,7 +249,7 @@ namespace PrintableCalExcel
                     // template file still gets a button, just without an image.
                     foreach (string title in m_mainControl.ProgramSettings.RecentTemplateTitles)
                     {
-                        List<TemplateFile> templFiles = DataUtils.GetTemplateFiles(false);
+                        List<TemplateFile> templFiles = DataUtils.GetTemplateFiles();
                         Image img = null;
                         // Finds the template file with this title, then uses the icon of the
                         // loaded template whose style equals that file's type. The search stops at

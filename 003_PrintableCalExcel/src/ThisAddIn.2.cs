@@ -78,9 +78,9 @@ namespace PrintableCalExcel
 			{
 				// The data folder is created on first save; any failure while writing settings is
 				// ignored.
-				if(!Directory.Exists(FileUtils.DataPath))
+				if(!Directory.Exists(FileUtils.RoamingDataPath))
 				{
-					Directory.CreateDirectory(FileUtils.DataPath);
+					Directory.CreateDirectory(FileUtils.RoamingDataPath);
 				}
 
 				using(StreamWriter streamWriter = new StreamWriter(FileUtils.SettingsDataFile, false))
@@ -99,9 +99,9 @@ namespace PrintableCalExcel
 		{
 			try
 			{
-				if(!Directory.Exists(FileUtils.DataPath))
+				if(!Directory.Exists(FileUtils.LocalDataPath))
 				{
-					Directory.CreateDirectory(FileUtils.DataPath);
+					Directory.CreateDirectory(FileUtils.LocalDataPath);
 				}
 
 				// save calendars
@@ -269,7 +269,7 @@ namespace PrintableCalExcel
 		public void GenerateCalendar()
 		{
 			TemplateFile windowTemplate = null;
-			List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles(false);
+			List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles();
 			foreach(TemplateFile fileItem in templateFiles)
 			{
 				if(fileItem.Title == m_programSettings.DefaultTemplateTitle)
@@ -437,7 +437,7 @@ namespace PrintableCalExcel
 					if (m_programSettings.LegendSettings.InsertLegendAsPicture)
 					{
 						using (Graphics graphics = controlMain.CreateGraphics())
-						using (CalendarLegend calendarLegend = new CalendarLegend(m_calendarCollection, graphics, m_programSettings.LegendSettings))
+						using (CalendarLegend calendarLegend = new CalendarLegend(m_calendarCollection, graphics, m_programSettings.LegendSettings.MaxColumns, Color.FromArgb(m_programSettings.LegendSettings.ForegroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BackgroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BorderColorARGB)))
 						{
 							Bitmap legendImage = calendarLegend.Image;
 							string tempFilePath = System.IO.Path.GetTempFileName();

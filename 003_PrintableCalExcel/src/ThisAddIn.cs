@@ -62,9 +62,9 @@ namespace PrintableCalExcel
             // swallowed silently.
             try
             {
-                if (!Directory.Exists(FileUtils.DataPath))
+                if (!Directory.Exists(FileUtils.RoamingDataPath))
                 {
-                    Directory.CreateDirectory(FileUtils.DataPath);
+                    Directory.CreateDirectory(FileUtils.RoamingDataPath);
                 }
 
                 using (StreamWriter writer = new StreamWriter(FileUtils.SettingsDataFile, false))
@@ -84,9 +84,9 @@ namespace PrintableCalExcel
         {
             try
             {
-                if (!Directory.Exists(FileUtils.DataPath))
+                if (!Directory.Exists(FileUtils.LocalDataPath))
                 {
-                    Directory.CreateDirectory(FileUtils.DataPath);
+                    Directory.CreateDirectory(FileUtils.LocalDataPath);
                 }
 
                 // With an empty collection the data file is left as it is, so the saved list of
@@ -282,7 +282,7 @@ namespace PrintableCalExcel
             TemplateFile defaultTemplate = null;
             // The default template is matched by title. When two files share a title, the first
             // one returned wins.
-            foreach (TemplateFile file in DataUtils.GetTemplateFiles(false))
+            foreach (TemplateFile file in DataUtils.GetTemplateFiles())
             {
                 if (file.Title == m_programSettings.DefaultTemplateTitle)
                 {
@@ -317,7 +317,7 @@ namespace PrintableCalExcel
                             ITemplateOption option = template.TemplateOptions.Find(delegate(ITemplateOption o) { return o.Label == savedOption.Label; });
                             if ((option != null) && (option.IsPersistent))
                             {
-                                option.Value = savedOption.Value.ByteArrayToObject();
+                                option.Value = DataUtils.ByteArrayToObject(savedOption.Value);
                             }
                         }
                         break;
@@ -804,7 +804,7 @@ namespace PrintableCalExcel
                     {
                         using (Graphics g = mainControl.CreateGraphics())
                         {
-                            using (CalendarLegend legend = new CalendarLegend(m_calendarCollection, g, m_programSettings.LegendSettings))
+                            using (CalendarLegend legend = new CalendarLegend(m_calendarCollection, g, m_programSettings.LegendSettings.MaxColumns, Color.FromArgb(m_programSettings.LegendSettings.ForegroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BackgroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BorderColorARGB)))
                             {
                                 Bitmap image = legend.Image;
                                 string fileName = System.IO.Path.GetTempFileName();

@@ -48,7 +48,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
             TemplateOptions.Add(new TemplateOptionMonthAndYear(OPTION_START_MONTH_AND_YEAR, new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1), true,
                 OPTION_START_OUTPUT_AT, OPTION_START_AT_SELECTED_MONTH));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_NUMBER_OF_MONTHS, 12, 1, 60, true));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.h_mm_AM, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_MAX_ITEMS_PER_DAY, 4, 2, 8, true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_ITEM_FONT_SIZE, OPTION_ITEM_FONT_SIZE_DEFAULT, new object[] { OPTION_ITEM_FONT_SIZE_DEFAULT, 5, 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30 }, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS, true, true));
@@ -65,10 +65,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
             for (int dayId = 1; dayId < 37; dayId++)
             {
-                ValidationRules.Add(new CellPositionValidation(("Date" + dayId), Direction.Down, new string[] { ("Date" + (dayId + 1)) }, "This template assumes each day of the month starts in the same column.", ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation(("Date" + dayId), Direction.Below, new string[] { ("Date" + (dayId + 1)) }, "This template assumes each day of the month starts in the same column.", ValidationResultType.Warning));
             }
 
-            ValidationRules.Add(new WorksheetCountValidation(1, "The entire template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Info));
+            ValidationRules.Add(new WorksheetCountValidation(1, "The entire template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Informational));
 
             WordOptions.IsOrientationPortrait = true;
             WordOptions.AutoFitToPageWidth = true;

@@ -18,6 +18,11 @@ namespace Pribedex.PrintableCal.Interfaces
         /// <summary>
         /// Thick (3 px)
         /// </summary>
-        Thick
+        Thick,
+
+        /// <summary>
+        /// No border
+        /// </summary>
+        None
     }
 }

@@ -23,6 +23,11 @@ namespace Pribedex.PrintableCal.Interfaces
         /// <summary>
         /// Other
         /// </summary>
-        Other
+        Other,
+
+        /// <summary>
+        /// An all-day item of a single day
+        /// </summary>
+        AllDaySingleDay
     };
 }

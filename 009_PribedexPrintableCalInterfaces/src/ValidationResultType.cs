@@ -19,6 +19,11 @@ namespace Pribedex.PrintableCal.Interfaces
         /// The result violates the rule and must be resolved in order to resolve
         /// the validation error.
         /// </summary>
-        Error
+        Error,
+
+        /// <summary>
+        /// The result is for information only: an optional part of the template is absent.
+        /// </summary>
+        Informational
     }
 }

@@ -84,34 +84,34 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
         ValidationRules.Add(new NamedCellValidation(
           $"DayName{dayNum}",
           "This name is used to determine where a day-of-week name should be placed.",
-          ValidationResultType.Required));
+          ValidationResultType.Error));
 
         ValidationRules.Add(new NamedCellValidation(
           $"DayNumber{dayNum}",
           "This name is used to determine where a day number should be placed.",
-          ValidationResultType.Required));
+          ValidationResultType.Error));
 
         ValidationRules.Add(new CellPositionValidation(
           $"DayName{dayNum}",
           Direction.Right,
           new[] {"DayNumber" + dayNum},
           "The day name and number cells must be on the same row for the template to properly generate.",
-          ValidationResultType.Required));
+          ValidationResultType.Error));
 
         ValidationRules.Add(new NamedCellValidation(
           $"StartEvents{dayNum}",
           "This name is used to determine where events should start in the date. This field is option. If it's not specified, events will start on the row below the day name.",
-          ValidationResultType.Optional));
+          ValidationResultType.Informational));
 
         ValidationRules.Add(new NamedCellValidation(
           $"EndEvents{dayNum}",
           "This name is used to determine where events should end in the date. This field is option. If it's not specified, events will end on the last row before a different day name, or the last row of the template.",
-          ValidationResultType.Optional));
+          ValidationResultType.Informational));
       }
 
       ValidationRules.Add(new WorksheetCountValidation(1,
         "The entire Week template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.",
-        ValidationResultType.Optional));
+        ValidationResultType.Informational));
 
       WordOptions.IsOrientationPortrait = true;
       WordOptions.AutoFitToPageWidth = true;

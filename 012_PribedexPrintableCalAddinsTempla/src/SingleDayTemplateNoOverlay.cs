@@ -90,7 +90,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         30
                     }
                 ));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.EnglishAMPM, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_TIME_ON_SEPARATE_LINE, true, true, OPTION_SHOW_START_TIME, true));
@@ -113,7 +113,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
             ValidationRules.Add(new NamedCellValidation("StartTime", "This name is used to determine where the time slots begin. The name should reference the cell where the first time slot label is to be placed, such as 7:00 AM.", ValidationResultType.Error));
             ValidationRules.Add(new NamedCellValidation("StartCalendar", "This name is used to determine where the calendar columns start.", ValidationResultType.Error));
             ValidationRules.Add(new CellPositionValidation("StartCalendar", Direction.Right, new string[] { "AllDayRow1" }, "The calendar name must be in the same column that associated items will appear.", ValidationResultType.Error));
-            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Down, "StartTime", "The all-day area must be above the time slot area, with at least 3 rows in the all-day area.", ValidationResultType.Error));
+            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Below, "StartTime", "The all-day area must be above the time slot area, with at least 3 rows in the all-day area.", ValidationResultType.Error));
             ValidationRules.Add(new WorksheetCountValidation(1, "The entire 1-day template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Warning));
         }
 
@@ -553,7 +553,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                             {
                                 timeslotCell.Borders[XlBordersIndex.xlEdgeBottom].LineStyle =
                                     XlLineStyle.xlDash;
-                                if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Normal)
+                                if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Medium)
                                 {
                                     timeslotCell.Borders[XlBordersIndex.xlEdgeBottom].Weight =
                                         XlBorderWeight.xlMedium;

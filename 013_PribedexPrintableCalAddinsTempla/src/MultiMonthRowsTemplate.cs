@@ -31,9 +31,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
             base.TemplateOptions.Add(new TemplateOptionMonthAndYear
                 (OPTION_START_MONTH_AND_YEAR,
                 new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1),
-                enabled: true,
-                reliesOn: OPTION_START_OUTPUT_AT,
-                triggeringValue: OPTION_START_AT_SELECTED_MONTH
+                isPersistent: true,
+                dependencyLabel: OPTION_START_OUTPUT_AT,
+                dependencyValue: OPTION_START_AT_SELECTED_MONTH
                     ));
             base.TemplateOptions.Add(new TemplateOptionComboBox
                 (OPTION_NUMBER_OF_MONTHS,
@@ -60,21 +60,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 );
             base.TemplateOptions.Add(new TemplateOptionCheckbox
                 (OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS,
-                initialValue: true, enabled: true
+                defaultValue: true, isPersistent: true
                 ));
             // Show start time
             base.TemplateOptions.Add(new TemplateOptionCheckbox
                 (OPTION_SHOW_START_TIME,
-                initialValue: true,
-                enabled: true
+                defaultValue: true,
+                isPersistent: true
                 ));
             // Bold times only apply when start times are shown.
             base.TemplateOptions.Add(new TemplateOptionCheckbox
                (OPTION_USE_BOLD_TIMES,
-               initialValue: true,
-               enabled: true,
-               reliesOn: OPTION_SHOW_START_TIME,
-               triggeringValue: true
+               defaultValue: true,
+               isPersistent: true,
+               dependencyLabel: OPTION_SHOW_START_TIME,
+               dependencyValue: true
                 ));
 
             base.ValidationRules.Add(new NamedCellValidation(

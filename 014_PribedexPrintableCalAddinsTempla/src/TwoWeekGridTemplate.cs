@@ -77,7 +77,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                     this.ValidationRules.Add(new NamedCellValidation(string.Format("DayName{0}_{1}", i, j), "This name is used to determine where a day-of-week name should be placed.", ValidationResultType.Error));
                     this.ValidationRules.Add(new NamedCellValidation(string.Format("DayNumber{0}_{1}", i, j), "This name is used to determine where a day number should be placed.", ValidationResultType.Error));
                     // Validates that each day's name and number cells sit on the same row.
-                    this.ValidationRules.Add(new CellPositionValidation(string.Format("DayName{0}_{1}", i, j), Direction.Up, new string[] { string.Format("DayNumber{0}_{1}", i, j) }, "The day name and number cells must be on the same row for the template to properly generate.", ValidationResultType.Error));
+                    this.ValidationRules.Add(new CellPositionValidation(string.Format("DayName{0}_{1}", i, j), Direction.Above, new string[] { string.Format("DayNumber{0}_{1}", i, j) }, "The day name and number cells must be on the same row for the template to properly generate.", ValidationResultType.Error));
                 }
             }
 

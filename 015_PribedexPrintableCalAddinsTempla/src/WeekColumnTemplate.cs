@@ -85,7 +85,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_MAX_ALL_DAY_ROWS, 6, 3, 60, true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_TEXT_BEHAVIOR, OPTION_TEXT_BEHAVIOR_WRAP_TEXT, new object[] { OPTION_TEXT_BEHAVIOR_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_DO_NOT_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_SHRINK_TEXT }, true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_ITEM_FONT_SIZE, OPTION_ITEM_FONT_SIZE_DEFAULT, new object[] { OPTION_ITEM_FONT_SIZE_DEFAULT, 5, 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30 }, true));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Time, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.LocalTime, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_TIMED_MULTIDAY_ITEMS_IN_ALL_DAY_AREA, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false, true, OPTION_SHOW_START_TIME, true));
@@ -110,19 +110,19 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
             ValidationRules.Add(new NamedCellValidation("DayName5", "This name is used to determine where the Friday label is to be placed."));
             ValidationRules.Add(new NamedCellValidation("StartTime", "This name is used to determine where the time slots begin. The name should reference the cell where the first time slot label is to be placed, such as 7:00 AM."));
             // AllDayRow1 must be at least 3 rows above StartTime.
-            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Down, "StartTime", "The all-day area must be above the time slot area, with at least 3 rows in the all-day area."));
+            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Below, "StartTime", "The all-day area must be above the time slot area, with at least 3 rows in the all-day area."));
             // Compares each Date cell with the next one, so five dates give four ordering rules.
             for (int colIndex = 1; colIndex < 5; colIndex++)
             {
                 ValidationRules.Add(new CellPositionValidation($"Date{colIndex}",
-                    Direction.Left,
+                    Direction.Right,
                     new string[] { $"Date{colIndex + 1}" },
                     "The week template is arranged with columns for each date, from left to right. The cell name for each date must be in the correct order relative to other dates."));
             }
             for (int colIndex = 1; colIndex <= 5; colIndex++)
             {
                 ValidationRules.Add(new CellPositionValidation($"Date{colIndex}",
-                    Direction.Left,
+                    Direction.Right,
                     new string[] { $"DayName{colIndex}" },
                     "Each date column includes a header where the date number and day of week are shown. This template requires the date number to be to the left of the day of week name."));
             }
@@ -566,11 +566,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             cell.Borders.Weight = ExcelUtils.ConvertToBorderWeight(calendarCell.Appearance.BorderThickness);
 
                             // The item runs past the end of the grid, so its bottom edge is drawn
-                            // dashed. Regular thickness is raised to medium there.
+                            // dashed. Medium thickness is drawn medium there.
                             if (tsItemInfo.Item.EndDateTime > endDateTime)
                             {
                                 cell.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlDash;
-                                if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Regular)
+                                if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Medium)
                                     cell.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
                                 else
                                     cell.Borders[XlBordersIndex.xlEdgeBottom].Weight = ExcelUtils.ConvertToBorderWeight(calendarCell.Appearance.BorderThickness);

@@ -169,7 +169,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
             var startTimeCellOffsetValidation = new CellOffsetValidation(
                 "AllDayRow1",
                 3,
-                Direction.Down,
+                Direction.Below,
                 "StartTime",
                 "The all-day area must be above the time slot area, with at least 3 rows in the all-day area.",
                 ValidationResultType.Error
@@ -240,7 +240,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
             var worksheetCountValidation = new WorksheetCountValidation(
                 1,
                 "The entire 4-day template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.",
-                ValidationResultType.Information
+                ValidationResultType.Informational
             );
 
             // Generate reads each required name with Names.Item, which throws when the name is

@@ -69,7 +69,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_MAX_ALL_DAY_ROWS, 6, 3, 60));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_TEXT_BEHAVIOR, OPTION_TEXT_BEHAVIOR_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_DO_NOT_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_SHRINK_TEXT));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_ITEM_FONT_SIZE, OPTION_ITEM_FONT_SIZE_DEFAULT, OPTION_ITEM_FONT_SIZE_DEFAULT, 5, 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.FormatAMPM, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_TIMED_MULTIDAY_ITEMS_IN_ALL_DAY_AREA, _showTimedMultidayItemsInAllDayArea));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, _showStartTime));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, _showEndTime, OPTION_SHOW_START_TIME, true));
@@ -104,7 +104,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
             ValidationRules.Add(new CellOffsetValidation(
                 "AllDayRow1",
                 3,
-                Direction.Down,
+                Direction.Below,
                 "StartTime",
                 "The all-day area must be above the time slot area, with at least 3 rows in the all-day area.",
                 ValidationResultType.Error));

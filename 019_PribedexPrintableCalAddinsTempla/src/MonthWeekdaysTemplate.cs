@@ -65,7 +65,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
         private bool _showTooltips = false;
         private bool _shrinkText = false;
         private bool _wrapText = true;
-        private TimeFormat _timeFormat = TimeFormat.StandardTwelveHour;
+        private TimeFormat _timeFormat = TimeFormat.Standard;
 
         public MonthWeekdaysTemplate() : base(STYLE)
         {
@@ -83,7 +83,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_OVERFLOW, OPTION_OVERFLOW_N_MORE,
                 new[] { OPTION_OVERFLOW_N_MORE, OPTION_OVERFLOW_ADD_PAGES }, true));
 
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.StandardTwelveHour, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false, true, OPTION_SHOW_START_TIME, true));
@@ -107,7 +107,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
             var cellNamesMessage = "The month template consists of 6 week rows. The cell names are used to determine which row and column should be used for each date, and must be defined in the correct order. Also, each date needs at least 3 placeholder rows.";
 
             for (int x = 1; x <= 21; x++)
-                ValidationRules.Add(new CellOffsetValidation("DayNumber" + x.ToString(), 3, Direction.Down, "DayNumber" + (x + 5).ToString(), cellNamesMessage));
+                ValidationRules.Add(new CellOffsetValidation("DayNumber" + x.ToString(), 3, Direction.Below, "DayNumber" + (x + 5).ToString(), cellNamesMessage));
 
             for (int x = 01; x < 05; x++)
                 ValidationRules.Add(new CellPositionValidation("DayNumber" + x.ToString(), Direction.Right, new [] { "DayNumber" + (x + 1).ToString() }, cellNamesMessage));

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource.Properties;
 using Pribedex.PrintableCal.Common;
+using Appearance = Pribedex.PrintableCal.Common.Appearance;
 using Pribedex.PrintableCal.Interfaces;
 using Microsoft.Exchange.WebServices.Data;
 using System.ComponentModel.Composition;

@@ -14,6 +14,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using System.ComponentModel.Composition;
 using Telerik.Windows.Controls;
 using Pribedex.PrintableCal.Common;
+using Appearance = Pribedex.PrintableCal.Common.Appearance;
 using Pribedex.PrintableCal.Interfaces;
 using ComboBoxItem = Telerik.Windows.Controls.ComboBoxItem;
 

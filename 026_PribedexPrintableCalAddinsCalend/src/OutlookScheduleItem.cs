@@ -65,7 +65,7 @@ public class OutlookScheduleItem : ScheduleItem
         }
 
         ID = outlookAppointment.EntryID;
-        ItemType = ScheduleItemType.Appointment;
+        ItemType = ScheduleItemType.Event;
         Location = outlookAppointment.Location ?? "";
 
 

@@ -75,7 +75,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                     var eData = eventData.Data;
 
                     IsCompleted = eData.Completed;
-                    ItemType = ScheduleItemType.Item;
+                    ItemType = ScheduleItemType.Event;
 
                     Categories = eData.Categories
                         .Where(x => !string.IsNullOrWhiteSpace(x))

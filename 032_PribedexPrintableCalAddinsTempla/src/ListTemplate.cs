@@ -35,44 +35,44 @@ namespace Pribedex.PrintableCal.Addins.Templates.ListTemplate
             TemplateOptions.Add(new TemplateOptionDate(OPTION_START_DATE, today));
             // Number of days defaults to 31 and is limited to the range 1 to 99999 in steps of 1.
             TemplateOptions.Add(new TemplateOptionNumericEditor(OPTION_NUMBER_OF_DAYS, 31, 1, 99999, 1));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.AmPm));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_INCLUDE_ITEMS_WITHOUT_DATES, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_INCLUDE_COMPLETED_ITEMS, false));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_INCLUDE_OVERDUE_TASKS, true));
 
             // Make sure this template has all the appropriate named ranges...
             ValidationRules.Add(
-                new NamedCellValidation("ColumnColor", "This name is used to determine which column should show the colors associated calendars. If this column isn't defined, items won't be color-coded.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnColor", "This name is used to determine which column should show the colors associated calendars. If this column isn't defined, items won't be color-coded.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnStartDate", "This name is used to determine which column should show the starting date of each item (if applicable).", ValidationResultType.Required));
+                new NamedCellValidation("ColumnStartDate", "This name is used to determine which column should show the starting date of each item (if applicable).", ValidationResultType.Error));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnStartTime", "This name is used to determine which column should show the starting time of each item (if applicable).", ValidationResultType.Required));
+                new NamedCellValidation("ColumnStartTime", "This name is used to determine which column should show the starting time of each item (if applicable).", ValidationResultType.Error));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnEndDate", "This name is used to determine which column should show the ending or due date of each item (if applicable).", ValidationResultType.Required));
+                new NamedCellValidation("ColumnEndDate", "This name is used to determine which column should show the ending or due date of each item (if applicable).", ValidationResultType.Error));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnEndTime", "This name is used to determine which column should show the ending or due time of each item (if applicable).", ValidationResultType.Required));
+                new NamedCellValidation("ColumnEndTime", "This name is used to determine which column should show the ending or due time of each item (if applicable).", ValidationResultType.Error));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnCalendar", "This name is used to determine which column should show the name of the calendar associated with each item. If this column isn't defined, calendar names will not be included in the output.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnCalendar", "This name is used to determine which column should show the name of the calendar associated with each item. If this column isn't defined, calendar names will not be included in the output.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnTitle", "This name is used to determine which column should show the title of each item.", ValidationResultType.Required));
+                new NamedCellValidation("ColumnTitle", "This name is used to determine which column should show the title of each item.", ValidationResultType.Error));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnLocation", "This name is used to determine which column should show the location of each item. If this column isn't defined, item locations will not be included in the output.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnLocation", "This name is used to determine which column should show the location of each item. If this column isn't defined, item locations will not be included in the output.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnCategory", "This name is used to determine which column should show the category of each item. If this column isn't defined, item categories will not be included in the output.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnCategory", "This name is used to determine which column should show the category of each item. If this column isn't defined, item categories will not be included in the output.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnDescription", "This name is used to determine which column should show the description of each item. If this column isn't defined, descriptions will not be included in the output.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnDescription", "This name is used to determine which column should show the description of each item. If this column isn't defined, descriptions will not be included in the output.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("ColumnMeetingAttendees", "This name is used to determine which column should show meeting attendees. If this column isn't defined, meeting attendees will not be included in the output.", ValidationResultType.Recommended));
+                new NamedCellValidation("ColumnMeetingAttendees", "This name is used to determine which column should show meeting attendees. If this column isn't defined, meeting attendees will not be included in the output.", ValidationResultType.Warning));
             ValidationRules.Add(
-                new NamedCellValidation("StartRow", "This name is used to determine the first row of the output data.", ValidationResultType.Required));
+                new NamedCellValidation("StartRow", "This name is used to determine the first row of the output data.", ValidationResultType.Error));
 
             // Make sure the title cells are above the data cells
             ValidationRules.Add(
-                new CellPositionValidation("StartRow", Direction.Below, new[] {"ColumnTitle"}, "The List template consists of a header row followed by data rows. The header row must come first. Otherwise it could be overwritten by the data rows when the calendar is generated.", ValidationResultType.Required));
+                new CellPositionValidation("StartRow", Direction.Above, new[] {"ColumnTitle"}, "The List template consists of a header row followed by data rows. The header row must come first. Otherwise it could be overwritten by the data rows when the calendar is generated.", ValidationResultType.Error));
 
             // Templates are defined on a single worksheet. Additional sheets may only clutter the template
             ValidationRules.Add(
-                new WorksheetCountValidation(1, "The entire List template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Recommended));
+                new WorksheetCountValidation(1, "The entire List template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Warning));
 
             // Options specific to Word output
             WordOptions.IsOrientationPortrait = false;

@@ -92,7 +92,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         OPTION_SORT_BY_STARTING_TIME, OPTION_SORT_BY_CALENDAR_DATA_SOURCE
                     }));
             TemplateOptions.Add(
-                new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.TwelveHour, true,
+                new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true,
                 OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(
                         new TemplateOptionCheckbox(OPTION_SHOW_TIMED_MULTIDAY_ITEMS_IN_ALL_DAY_AREA, true));
@@ -135,10 +135,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
             ValidationRules.Add(new NamedCellValidation("TaskListTitleRow1",
                 "This name is used to determine the row where the task list should begin and the column where the task titles are to be shown. The name should reference the cell where the first task should be shown. Additional tasks will be shown in the following rows.",
                 ValidationResultType.Error));
-            ValidationRules.Add(new CellPositionValidation("TaskListTitleRow1", Direction.Left, new string[] { "TaskListDueRow1" },
+            ValidationRules.Add(new CellPositionValidation("TaskListTitleRow1", Direction.Right, new string[] { "TaskListDueRow1" },
                 "Each task will be listed on a single row. The cell names referencing where the task list begins should all be on the same row but in different columns.",
                 ValidationResultType.Error));
-            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Down, "StartTime",
+            ValidationRules.Add(new CellOffsetValidation("AllDayRow1", 3, Direction.Below, "StartTime",
                 "The all-day area must be above the time slot area, with at least 3 rows in the all-day area.",
                 ValidationResultType.Error));
             ValidationRules.Add(new WorksheetCountValidation(1,
@@ -581,12 +581,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         cell.Borders.Weight = ExcelUtils.ConvertToBorderWeight(calendarCell.Appearance.BorderThickness);
 
                         // A dashed bottom edge marks an item that runs past the last visible
-                        // timeslot. A double border would otherwise be drawn in the thicker style,
-                        // so it is set to medium here.
+                        // timeslot. A Medium border would otherwise be drawn thin, so it is set to
+                        // medium here.
                         if (item.Item.EndDateTime > lastDate)
                         {
                             cell.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlDash;
-                            if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Double)
+                            if (calendarCell.Appearance.BorderThickness == BorderThicknessType.Medium)
                             {
                                 cell.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
                             }

@@ -86,7 +86,7 @@ namespace TwoMonthTemplate
       TemplateOptions.Add(new TemplateOptionComboBox(OPTION_TEXT_BEHAVIOR, OPTION_TEXT_BEHAVIOR_WRAP_TEXT, new[] { OPTION_TEXT_BEHAVIOR_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_DO_NOT_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_SHRINK_TEXT }, true, ""));
       TemplateOptions.Add(new TemplateOptionComboBox(OPTION_ITEM_FONT_SIZE, OPTION_ITEM_FONT_SIZE_DEFAULT, new object[] { OPTION_ITEM_FONT_SIZE_DEFAULT, 5, 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30 }, true, ""));
       TemplateOptions.Add(new TemplateOptionComboBox(OPTION_SORT_ORDER, OPTION_SORT_BY_STARTING_TIME, new[] { OPTION_SORT_BY_STARTING_TIME, OPTION_SORT_BY_CALENDAR_DATA_SOURCE }, true, ""));
-      TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.HHMM, true, OPTION_SHOW_START_TIME, true));
+      TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.MilitaryTime, true, OPTION_SHOW_START_TIME, true));
       TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS, true, true, ""));
       TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, true, true, ""));
       TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false, true, OPTION_SHOW_START_TIME, true));
@@ -117,7 +117,7 @@ namespace TwoMonthTemplate
 
         for (var j = 1; j <= 29; j++)
         {
-          ValidationRules.Add(new CellOffsetValidation("DayNumber" + i + "_" + j, 3, Direction.Down, "DayNumber" + i + "_" + (j + 7), txt, ValidationResultType.Error));
+          ValidationRules.Add(new CellOffsetValidation("DayNumber" + i + "_" + j, 3, Direction.Below, "DayNumber" + i + "_" + (j + 7), txt, ValidationResultType.Error));
         }
 
         for (var j = 1; j < 7; j++)
@@ -673,7 +673,7 @@ namespace TwoMonthTemplate
 
       switch (calendarCell.Appearance.HorizontalAlignment)
       {
-        case SMI.HorizontalAlignment.Centered:
+        case SMI.HorizontalAlignment.Center:
           cell.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
           break;
         case SMI.HorizontalAlignment.Left:

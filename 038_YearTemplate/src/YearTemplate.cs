@@ -33,7 +33,7 @@ namespace YearTemplate
             TemplateOptions.Add(new TemplateOptionYear(OPTION_YEAR, DateTime.Today.Year, true));
             var format = System.Globalization.DateTimeFormatInfo.CurrentInfo;
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_FIRST_DAY_OF_WEEK, format.GetDayName(format.FirstDayOfWeek), new object[] { format.GetDayName(DayOfWeek.Sunday), format.GetDayName(DayOfWeek.Monday), format.GetDayName(DayOfWeek.Tuesday), format.GetDayName(DayOfWeek.Wednesday), format.GetDayName(DayOfWeek.Thursday), format.GetDayName(DayOfWeek.Friday), format.GetDayName(DayOfWeek.Saturday) }, true));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Hour_Minute, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_COLOR_DATES, true, true));
 
             // Add validation rules.

@@ -1,4 +1,5 @@
 using System;
+using Pribedex.PrintableCal.Interfaces;
 
 namespace Pribedex.PrintableCal.Common {
     public class TimeSlotItemWithSidebar {

@@ -200,7 +200,7 @@ namespace PrintableCalWord
                         // The template list is reloaded for every title. The icon comes from the
                         // first template file with that title whose type matches a loaded
                         // template's Style metadata.
-                        List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles(false);
+                        List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles();
                         Image icon = null;
                         foreach (TemplateFile templateFile in templateFiles)
                         {
@@ -386,9 +386,9 @@ namespace PrintableCalWord
                 // countdown text.
                 this.groupAbout.Label = EnumUtils.GetDescription(licenseType);
 
-                // Subscription licenses hide Upgrade and Activate. Other licenses reset the label
+                // Ultimate licenses hide Upgrade and Activate. Other licenses reset the label
                 // and tips that may still carry trial text from an earlier call.
-                if (licenseType == LicenseType.Subscription)
+                if (licenseType == LicenseType.Ultimate)
                 {
                     this.buttonUpgrade.Visible = false;
                     this.buttonActivate.Visible = false;

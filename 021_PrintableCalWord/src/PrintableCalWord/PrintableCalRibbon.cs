@@ -155,9 +155,9 @@ namespace PrintableCalWord
                 // The group label becomes the description of the licence type.
                 groupAbout.Label = EnumUtils.GetDescription(licenseType);
 
-                // A Pro licence hides both Upgrade and Activate. Other licence types keep them and
+                // An Ultimate licence hides both Upgrade and Activate. Other licence types keep them and
                 // reset the text that the trial branch may have changed to "Purchase".
-                if (licenseType == LicenseType.Pro)
+                if (licenseType == LicenseType.Ultimate)
                 {
                     buttonUpgrade.Visible = false;
                     buttonActivate.Visible = false;
@@ -613,7 +613,7 @@ namespace PrintableCalWord
                         // The button icon comes from the template add-in whose style matches the
                         // file's type. If no file or add-in matches, icon stays null and the
                         // button shows no image.
-                        List<TemplateFile> templates = DataUtils.GetTemplateFiles(false);
+                        List<TemplateFile> templates = DataUtils.GetTemplateFiles();
                         Image icon = null;
                         foreach (var template in templates)
                         {

@@ -147,9 +147,9 @@ namespace PrintableCalWord
         {
             try
             {
-                if (!Directory.Exists(FileUtils.DataPath))
+                if (!Directory.Exists(FileUtils.RoamingDataPath))
                 {
-                    Directory.CreateDirectory(FileUtils.DataPath);
+                    Directory.CreateDirectory(FileUtils.RoamingDataPath);
                 }
                 // The file is overwritten, not appended. protobuf-net writes binary data straight
                 // to BaseStream, and the writer is only the owner of that stream.
@@ -168,9 +168,9 @@ namespace PrintableCalWord
         {
             try
             {
-                if (!Directory.Exists(FileUtils.DataPath))
+                if (!Directory.Exists(FileUtils.LocalDataPath))
                 {
-                    Directory.CreateDirectory(FileUtils.DataPath);
+                    Directory.CreateDirectory(FileUtils.LocalDataPath);
                 }
 
                 // When the collection is empty, nothing is written, so the file on disk keeps its
@@ -322,7 +322,7 @@ namespace PrintableCalWord
         public void GenerateCalendar()
         {
             TemplateFile template = null;
-            List<TemplateFile> templates = DataUtils.GetTemplateFiles(false);
+            List<TemplateFile> templates = DataUtils.GetTemplateFiles();
 
             foreach (var templateFile in templates)
             {
@@ -564,7 +564,7 @@ namespace PrintableCalWord
                         // The sender's Graphics supplies the screen context the legend is drawn
                         // and measured with.
                         using (var gfx = ((System.Windows.Forms.Control)sender).CreateGraphics())
-                        using (CalendarLegend legend = new CalendarLegend(m_calendarCollection, gfx, m_programSettings.LegendSettings))
+                        using (CalendarLegend legend = new CalendarLegend(m_calendarCollection, gfx, m_programSettings.LegendSettings.MaxColumns, Color.FromArgb(m_programSettings.LegendSettings.ForegroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BackgroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BorderColorARGB)))
                         {
                             Bitmap bmp = legend.Image;
                             // AddPicture takes a file path, so the bitmap goes through a temp

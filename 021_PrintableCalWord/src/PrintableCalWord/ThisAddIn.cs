@@ -136,8 +136,8 @@ namespace PrintableCalWord
 
 		private void SaveSettings() {
 			try {
-				if (!Directory.Exists(FileUtils.DataPath)) {
-					Directory.CreateDirectory(FileUtils.DataPath);
+				if (!Directory.Exists(FileUtils.RoamingDataPath)) {
+					Directory.CreateDirectory(FileUtils.RoamingDataPath);
 				}
 
 				using (var writer = new StreamWriter(FileUtils.SettingsDataFile, false)) {
@@ -154,9 +154,9 @@ namespace PrintableCalWord
 		{
 			try
 			{
-				if (!Directory.Exists(FileUtils.DataPath))
+				if (!Directory.Exists(FileUtils.LocalDataPath))
 				{
-					Directory.CreateDirectory(FileUtils.DataPath);
+					Directory.CreateDirectory(FileUtils.LocalDataPath);
 				}
 
 				if (m_calendarCollection.Count > 0)
@@ -290,7 +290,7 @@ namespace PrintableCalWord
 		{
 			TemplateFile selectedTemplate = null;
 
-			foreach (TemplateFile currentTemplate in DataUtils.GetTemplateFiles(false))
+			foreach (TemplateFile currentTemplate in DataUtils.GetTemplateFiles())
 			{
 				if (currentTemplate.Title == m_programSettings.DefaultTemplateTitle)
 				{
@@ -468,7 +468,7 @@ namespace PrintableCalWord
 					Workbooks workbooks = excelInstance.Workbooks;
 					excelWorkbook = workbooks.Open(filePath, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing);
 
-					if (m_programSettings.PaperSize != PaperSize.Auto) {
+					if (m_programSettings.PaperSize != PaperSize.Default) {
 						PaperInfo paperInfo = PaperSizes.Get(m_programSettings.PaperSize);
 
 						var worksheets = excelWorkbook.Worksheets;
@@ -560,7 +560,7 @@ namespace PrintableCalWord
 						pageSetup.LeftMargin = modifiableTemplateSettings.OutputOptions.PageMarginLeftPts;
 						pageSetup.RightMargin = modifiableTemplateSettings.OutputOptions.PageMarginRightPts;
 
-						if (m_programSettings.PaperSize != PaperSize.Auto) {
+						if (m_programSettings.PaperSize != PaperSize.Default) {
 							PaperInfo paperInfo = PaperSizes.Get(m_programSettings.PaperSize);
 
 							var docPageSetup = document.PageSetup;
@@ -827,7 +827,7 @@ namespace PrintableCalWord
 							Microsoft.Office.Interop.Word.Range range = selection.Range;
 
 							using (var graphics = ((System.Windows.Forms.Control)sender).CreateGraphics()) {
-								using (var calendarLegend = new CalendarLegend(m_calendarCollection, graphics, m_programSettings.LegendSettings)) {
+								using (var calendarLegend = new CalendarLegend(m_calendarCollection, graphics, m_programSettings.LegendSettings.MaxColumns, Color.FromArgb(m_programSettings.LegendSettings.ForegroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BackgroundColorARGB), Color.FromArgb(m_programSettings.LegendSettings.BorderColorARGB))) {
 									Bitmap legendBitmap = calendarLegend.Image;
 									string imagePath = Path.GetTempFileName();
 

@@ -85,7 +85,7 @@ namespace MonthTemplate
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_TEXT_BEHAVIOR, OPTION_TEXT_BEHAVIOR_WRAP_TEXT, new object[] { OPTION_TEXT_BEHAVIOR_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_DO_NOT_WRAP_TEXT, OPTION_TEXT_BEHAVIOR_SHRINK_TEXT }, true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_OVERFLOW, OPTION_OVERFLOW_N_MORE, new object[] { OPTION_OVERFLOW_N_MORE, OPTION_OVERFLOW_ADD_PAGES }, true));
 
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.HoursAndMinutes, true, OPTION_SHOW_START_TIME, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true, OPTION_SHOW_START_TIME, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME, true, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false, true, OPTION_SHOW_START_TIME, true));
@@ -111,31 +111,31 @@ namespace MonthTemplate
             string offsetVerificationRuleDescription = "The month template consists of 6 week rows containing 7 days each. The cell names are used to determine which row and column should be used for each date, and must be defined in the correct order. Also, each date needs at least 3 placeholder rows.";
             for (int i = 1; i <= 29; i++)
             {
-                ValidationRules.Add(new CellOffsetValidation("DayNumber" + i.ToString(), 3, Pribedex.PrintableCal.Common.Validation.Direction.Right, "DayNumber" + (i + 7).ToString(), offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellOffsetValidation("DayNumber" + i.ToString(), 3, Pribedex.PrintableCal.Common.Validation.Direction.Below, "DayNumber" + (i + 7).ToString(), offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
             for (int i = 1; i < 7; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
             for (int i = 8; i < 14; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
             for (int i = 15; i < 21; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
             for (int i = 22; i < 28; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
             for (int i = 29; i < 34; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i.ToString(), Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber" + (i + 1).ToString() }, offsetVerificationRuleDescription, ValidationResultType.Warning));
             }
-            ValidationRules.Add(new CellPositionValidation("DayNumber36", Pribedex.PrintableCal.Common.Validation.Direction.Down, new string[] { "DayNumber37" }, offsetVerificationRuleDescription, ValidationResultType.Warning));
+            ValidationRules.Add(new CellPositionValidation("DayNumber36", Pribedex.PrintableCal.Common.Validation.Direction.Below, new string[] { "DayNumber37" }, offsetVerificationRuleDescription, ValidationResultType.Warning));
 
-            ValidationRules.Add(new WorksheetCountValidation(1, "The entire Month template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Info));
+            ValidationRules.Add(new WorksheetCountValidation(1, "The entire Month template is defined on a single worksheet. Additional worksheets are unnecessary and may clutter the generated output.", ValidationResultType.Informational));
 
             WordOptions.IsOrientationPortrait = false;
             WordOptions.AutoFitToPageWidth = true;

@@ -38,7 +38,7 @@ namespace SixMonthTemplate
                                                                    formatInfo.GetDayName(DayOfWeek.Saturday)
                                                                },
                                                            true));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Hour12, true));
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard, true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_COLOR_DATES, true, true));
 
             // Rules that should pass before the calendar can be generated

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace Pribedex.PrintableCal.Common.Licensing
 {
+    public delegate bool ActivationRequest(string activationKey, string computerId, out string result);
+
     public class LicenseValidator
     {
         #region Fields
@@ -46,7 +48,9 @@ namespace Pribedex.PrintableCal.Common.Licensing
                 FeatureType.DataSource6,
                 FeatureType.DataSourceUnlimited,
                 FeatureType.ExportTemplates,
-                FeatureType.ImportTemplates
+                FeatureType.ImportTemplates,
+                FeatureType.CalendarExchangeSource,
+                FeatureType.CalendarOutlookSource
             });
         }
 
@@ -57,6 +61,16 @@ namespace Pribedex.PrintableCal.Common.Licensing
         public event EventHandler IsTrialChanged;
 
         public event EventHandler LicenseTypeChanged;
+
+        /// <summary>
+        /// Raised by Initialize when the evaluation period has ended.
+        /// </summary>
+        public event EventHandler TrialExpired;
+
+        /// <summary>
+        /// Raised when the license server has accepted an activation key.
+        /// </summary>
+        public event EventHandler LicenseActivated;
 
         #endregion
 
@@ -131,9 +145,126 @@ namespace Pribedex.PrintableCal.Common.Licensing
 
         public DateTime TrialExpirationDate { get; set; }
 
+        public bool IsEvaluation { get { return IsTrial; } }
+
+        public bool EvaluationExpired { get { return DateTime.Now >= TrialExpirationDate; } }
+
+        /// <summary>
+        /// Whole days left until the evaluation ends: 0 on its last day, below 0 once it has ended.
+        /// </summary>
+        public int EvaluationRemainingDays { get { return (TrialExpirationDate.Date - DateTime.Today).Days; } }
+
+        /// <summary>
+        /// An evaluation still running, or a key the license server accepted for this version.
+        /// </summary>
+        public bool IsValid { get { return IsEvaluation ? !EvaluationExpired : ActivationKey.Length > 0 && IsVersionValid; } }
+
+        /// <summary>
+        /// The major version the activated license is for, 0 when none is activated.
+        /// </summary>
+        public int LicensedVersion { get; private set; }
+
+        public bool IsVersionValid { get { return VersionInfo.CurrentVersion != null && LicensedVersion >= VersionInfo.CurrentVersion.Major; } }
+
+        /// <summary>
+        /// The license type of the activated key; Lite when none is activated.
+        /// </summary>
+        public LicenseType InstalledLicenseType { get; private set; }
+
+        public bool LicenseIsGOTD { get; set; }
+
+        public string ActivationKey { get; private set; } = "";
+
+        /// <summary>
+        /// Identifies this computer to the license server (the name it checks activations against).
+        /// </summary>
+        public string ComputerId { get { return Environment.MachineName; } }
+
+        /// <summary>
+        /// Sends an activation key with a computer id to the license server: true when the server
+        /// grants the license (the sender sets IsTrial, LicenseType and TrialExpirationDate from
+        /// its answer), otherwise false with the reason. Set by the part that holds the server's
+        /// client; while unset, every activation is refused.
+        /// </summary>
+        public ActivationRequest LicenseServer { get; set; }
+
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// At the end of an evaluation the license type falls back to the activated one (Lite when
+        /// none) and TrialExpired is raised.
+        /// </summary>
+        public void Initialize()
+        {
+            if (IsEvaluation && EvaluationExpired)
+            {
+                LicenseType = InstalledLicenseType;
+                TrialExpired?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public bool Activate(string activationKey, out string result)
+        {
+            return RequestActivation(activationKey, ComputerId, out result);
+        }
+
+        /// <summary>
+        /// Activates with the key and computer id read from a license file; the file must be for
+        /// this computer, and the key is still checked by the license server.
+        /// </summary>
+        public bool ActiveOffline(string activationKey, string computerId, out string result)
+        {
+            if (!string.Equals(computerId, ComputerId, StringComparison.OrdinalIgnoreCase))
+            {
+                result = "The license file is not intended for use on this computer.";
+                return false;
+            }
+            return RequestActivation(activationKey, computerId, out result);
+        }
+
+        /// <summary>
+        /// The first license type that has the feature; Ultimate when none lists it.
+        /// </summary>
+        public static LicenseType GetMinLicenseType(FeatureType feature)
+        {
+            foreach (LicenseType type in Enum.GetValues(typeof(LicenseType)))
+            {
+                if (Instance._licenseFeatures[type].Contains(feature))
+                {
+                    return type;
+                }
+            }
+            return LicenseType.Ultimate;
+        }
+
+        /// <summary>
+        /// The license type's name, e.g. "PrintableCal Lite", as messages show it.
+        /// </summary>
+        public override string ToString()
+        {
+            return LicenseType.GetDescription();
+        }
+
+        private bool RequestActivation(string activationKey, string computerId, out string result)
+        {
+            if (LicenseServer == null)
+            {
+                result = "The license server can't be reached.";
+                return false;
+            }
+            if (!LicenseServer(activationKey, computerId, out result))
+            {
+                return false;
+            }
+
+            ActivationKey = activationKey;
+            InstalledLicenseType = LicenseType;
+            LicensedVersion = VersionInfo.CurrentVersion?.Major ?? 0;
+            LicenseActivated?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
 
         public bool IsFeatureAvailable(FeatureType type)
         {

@@ -1,7 +1,10 @@
 namespace Pribedex.PrintableCal.Common.Validation
 {
     /// <summary>
-    /// Relative positions for checking how layout items sit beside each other.
+    /// Relative positions for checking how layout items sit beside each other. A rule names a
+    /// cell and a direction: the other cells must lie in that direction as seen from the named
+    /// cell (Below: on a lower row). A cell level with it on that axis also passes, so cells
+    /// laid out on one row pass Below and Above alike.
     /// </summary>
     public enum Direction
     {
@@ -10,6 +13,7 @@ namespace Pribedex.PrintableCal.Common.Validation
         Left,
         Right,
         SameRow,
-        SameColumn
+        SameColumn,
+        DownAndToTheRight
     }
 }

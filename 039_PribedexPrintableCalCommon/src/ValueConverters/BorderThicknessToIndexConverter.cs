@@ -14,29 +14,29 @@ namespace Pribedex.PrintableCal.Common.ValueConverters {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             if (value != null) {
                 switch ((BorderThicknessType)value) {
-                    case BorderThicknessType.SEMITHIN:
+                    case BorderThicknessType.Thin:
                         return 0;
-                    case BorderThicknessType.NORMAL:
+                    case BorderThicknessType.Medium:
                         return 1;
-                    case BorderThicknessType.THICK:
+                    case BorderThicknessType.Thick:
                         return 2;
                 }
             }
-            // Null and unknown values map to index 0, the same as SEMITHIN.
+            // Null and unknown values map to index 0, the same as Thin.
             return 0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
-            // Any index other than 0 to 2 converts back to SEMITHIN.
+            // Any index other than 0 to 2 converts back to Thin.
             switch (System.Convert.ToInt32(value)) {
                 case 0:
-                    return BorderThicknessType.SEMITHIN;
+                    return BorderThicknessType.Thin;
                 case 1:
-                    return BorderThicknessType.NORMAL;
+                    return BorderThicknessType.Medium;
                 case 2:
-                    return BorderThicknessType.THICK;
+                    return BorderThicknessType.Thick;
                 default:
-                    return BorderThicknessType.SEMITHIN;
+                    return BorderThicknessType.Thin;
             }
         }
     }

@@ -353,7 +353,7 @@ namespace Pribedex.PrintableCal.Data.Licensing
                 else
                 {
                     LicenseValidator.Instance.IsTrial = false;
-                    LicenseValidator.Instance.LicenseType = LicenseType.Free;
+                    LicenseValidator.Instance.LicenseType = LicenseType.Lite;
                 }
             }
             else if (output.Activations.Any(x => x.ComputerName.Equals(Environment.MachineName)))
@@ -459,8 +459,8 @@ namespace Pribedex.PrintableCal.Data.Licensing
                 if (subscription.Status == cancelled || subscription.Status == account_on_hold)
                 {
                     // If the subscription has been cancelled, set their license 
-                    // type to Free
-                    LicenseValidator.Instance.LicenseType = LicenseType.Free;
+                    // type to Lite
+                    LicenseValidator.Instance.LicenseType = LicenseType.Lite;
                 }
                 else if (subscription.Status == trialing)
                 {
@@ -470,13 +470,13 @@ namespace Pribedex.PrintableCal.Data.Licensing
                         {
                             LicenseValidator.Instance.TrialExpirationDate =
                                 subscription.Cancellation_Effectivity.Value.ToLocalTime();
-                            LicenseValidator.Instance.LicenseType = LicenseType.Trial;
+                            LicenseValidator.Instance.LicenseType = LicenseType.Ultimate;
                             LicenseValidator.Instance.IsTrial = true;
 
                         }
                         else
                         {
-                            LicenseValidator.Instance.LicenseType = LicenseType.Free;
+                            LicenseValidator.Instance.LicenseType = LicenseType.Lite;
                         }
                     }
                 }
@@ -488,7 +488,7 @@ namespace Pribedex.PrintableCal.Data.Licensing
                     {
                         if (subscription.Cancellation_Effectivity.Value.ToLocalTime() <= DateTime.Now)
                         {
-                            LicenseValidator.Instance.LicenseType = LicenseType.Free;
+                            LicenseValidator.Instance.LicenseType = LicenseType.Lite;
                             effectivityReached = true;
                         }
                     }
@@ -499,26 +499,26 @@ namespace Pribedex.PrintableCal.Data.Licensing
                         {
                             case 594768:
                             case 594769:
-                                LicenseValidator.Instance.LicenseType = LicenseType.Lifetime;
+                                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
                                 regToValue = registeredTo;
                                 break;
                             case 544087:
                             case 548817:
-                                LicenseValidator.Instance.LicenseType = LicenseType.Monthly;
+                                LicenseValidator.Instance.LicenseType = LicenseType.Standard;
                                 regToValue = registeredTo;
                                 break;
                             case 544088:
                             case 548818:
-                                LicenseValidator.Instance.LicenseType = LicenseType.Yearly;
+                                LicenseValidator.Instance.LicenseType = LicenseType.Premium;
                                 regToValue = registeredTo;
                                 break;
                             case 544090:
                             case 548819:
-                                LicenseValidator.Instance.LicenseType = LicenseType.Trial;
+                                LicenseValidator.Instance.LicenseType = LicenseType.Ultimate;
                                 regToValue = registeredTo;
                                 break;
                             default:
-                                LicenseValidator.Instance.LicenseType = LicenseType.Free;
+                                LicenseValidator.Instance.LicenseType = LicenseType.Lite;
                                 regToValue = registeredTo;
                                 break;
                         }

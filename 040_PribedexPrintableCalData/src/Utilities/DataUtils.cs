@@ -10,6 +10,7 @@ using Microsoft.Win32;
 using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Interfaces;
+using Appearance = Pribedex.PrintableCal.Common.Appearance;
 
 namespace Pribedex.PrintableCal.Data.Utilities
 {
@@ -92,13 +93,13 @@ namespace Pribedex.PrintableCal.Data.Utilities
             };
             switch (appearanceData.TextAlign)
             {
-                case Applications.Vueminder.Data.TextAlignment.Center:
+                case Applications.Vueminder.Data.TextAlignment.CENTER:
                     a.HorizontalAlignment = Interfaces.HorizontalAlignment.Center;
                     break;
-                case Applications.Vueminder.Data.TextAlignment.Left:
+                case Applications.Vueminder.Data.TextAlignment.LEFT:
                     a.HorizontalAlignment = Interfaces.HorizontalAlignment.Left;
                     break;
-                case Applications.Vueminder.Data.TextAlignment.Right:
+                case Applications.Vueminder.Data.TextAlignment.RIGHT:
                     a.HorizontalAlignment = Interfaces.HorizontalAlignment.Right;
                     break;
             }
@@ -340,7 +341,7 @@ namespace Pribedex.PrintableCal.Data.Utilities
 
             if (Directory.Exists(userFolder))
             {
-                if (LicenseValidator.Instance.LicenseType == LicenseType.Trial || LicenseValidator.Instance.LicenseType == LicenseType.Community)
+                if (LicenseValidator.Instance.IsTrial || LicenseValidator.Instance.LicenseType == LicenseType.Lite)
                 {
                 }
                 else

@@ -958,14 +958,14 @@ namespace Pribedex.PrintableCal.UI.Controls
                 // The message about the data source limit is the default. Only the Outlook case
                 // replaces it. The feature checks follow the same priority as UpdateStatusBar.
                 string message = (@"The maximum number of calendar data sources in " + EnumUtils.GetDescription(LicenseValidator.Instance.LicenseType) + " is limited to " + LicenseValidator.Instance.MaxDataSources.ToString() + @". Would you like to upgrade so you can include data from more calendar sources in the output?");
-                FeatureType requiredFeature = FeatureType.CalendarLimit6;
+                FeatureType requiredFeature = FeatureType.DataSource6;
                 if (m_exchangeCalendarSelected)
                 {
                     requiredFeature = FeatureType.CalendarExchangeSource;
                 }
                 else if (m_numberCalendarsSelected > 6)
                 {
-                    requiredFeature = FeatureType.CalendarUnlimited;
+                    requiredFeature = FeatureType.DataSourceUnlimited;
                 }
                 else if (m_outlookCalendarSelected)
                 {
@@ -974,11 +974,11 @@ namespace Pribedex.PrintableCal.UI.Controls
                 }
                 else if (m_numberCalendarsSelected > 3)
                 {
-                    requiredFeature = FeatureType.CalendarLimit3;
+                    requiredFeature = FeatureType.DataSource3;
                 }
                 else if (m_numberCalendarsSelected > 1)
                 {
-                    requiredFeature = FeatureType.CalendarLimit1;
+                    requiredFeature = FeatureType.DataSource1;
                 }
                 using (FormUpgrade upgrade = new FormUpgrade(message, requiredFeature))
                 {

@@ -125,7 +125,7 @@ namespace Pribedex.PrintableCal.UI.Controls
                 if (ultraOptionSetMarginUnits.CheckedIndex == 0)
                     m_options.MarginUnits = MarginUnits.Inches;
                 else
-                    m_options.MarginUnits = MarginUnits.Centimenters;
+                    m_options.MarginUnits = MarginUnits.Centimeters;
                 
                 // Points are recomputed with the unit just saved, so the stored margins and
                 // MarginUnits agree.

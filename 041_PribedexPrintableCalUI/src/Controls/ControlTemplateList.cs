@@ -179,7 +179,7 @@ namespace Pribedex.PrintableCal.UI.Controls
       }
 
 
-      List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles(false);
+      List<TemplateFile> templateFiles = DataUtils.GetTemplateFiles();
       Dictionary<string, TemplateFile> pcTemplates = new Dictionary<string, TemplateFile>();
 
       foreach (TemplateFile template in templateFiles)
@@ -457,10 +457,10 @@ namespace Pribedex.PrintableCal.UI.Controls
 
     private void ExportTemplate()
     {
-      // Export needs the customization feature. Import below needs only the templates feature.
-      if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.Templates_Customization))
+      // Export needs the export feature. Import below needs the import feature.
+      if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.ExportTemplates))
       {
-        using (FormUpgrade form = new FormUpgrade("The ability to export customized templates is not available in " + LicenseValidator.Instance + ". Would you like to upgrade?", FeatureType.Templates_Customization))
+        using (FormUpgrade form = new FormUpgrade("The ability to export customized templates is not available in " + LicenseValidator.Instance + ". Would you like to upgrade?", FeatureType.ExportTemplates))
         {
           form.ShowDialog(this);
         }
@@ -477,9 +477,9 @@ namespace Pribedex.PrintableCal.UI.Controls
 
     private void ImportTemplate()
     {
-      if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.Templates))
+      if (!LicenseValidator.Instance.IsFeatureAvailable(FeatureType.ImportTemplates))
       {
-        using (FormUpgrade form = new FormUpgrade("The ability to import templates is not available in " + LicenseValidator.Instance + ". Would you like to upgrade?", FeatureType.Templates))
+        using (FormUpgrade form = new FormUpgrade("The ability to import templates is not available in " + LicenseValidator.Instance + ". Would you like to upgrade?", FeatureType.ImportTemplates))
         {
           form.ShowDialog();
         }

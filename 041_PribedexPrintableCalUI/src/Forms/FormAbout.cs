@@ -202,9 +202,9 @@ namespace Pribedex.PrintableCal.UI.Forms
                 ultraLabelRegistered.Text = "This product is free for business and personal use. Enjoy!";
             }
 
-            // During an evaluation the button stays visible, labelled Purchase, even for a Deluxe
-            // license type.
-            if (LicenseValidator.Instance.LicenseType == LicenseType.Deluxe && !LicenseValidator.Instance.IsEvaluation)
+            // During an evaluation the button stays visible, labelled Purchase, even for an
+            // Ultimate license type.
+            if (LicenseValidator.Instance.LicenseType == LicenseType.Ultimate && !LicenseValidator.Instance.IsEvaluation)
             {
                 ultraButtonUpgrade.Visible = false;
             }

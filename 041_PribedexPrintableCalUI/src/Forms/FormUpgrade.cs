@@ -359,7 +359,7 @@ namespace Pribedex.PrintableCal.UI.Forms
 
                             switch (currentLicenseType)
                             {
-                                case LicenseType.None:
+                                case LicenseType.Lite:
 
                                     m_processEvents = false;
 
@@ -400,7 +400,7 @@ namespace Pribedex.PrintableCal.UI.Forms
 
                             switch (currentLicenseType)
                             {
-                                case LicenseType.None:
+                                case LicenseType.Lite:
 
                                     m_processEvents = false;
 
@@ -523,7 +523,7 @@ namespace Pribedex.PrintableCal.UI.Forms
                         // Determine the upgrade
                         switch (currentLicenseType)
                         {
-                            case LicenseType.None:
+                            case LicenseType.Lite:
                                 m_processEvents = false;
 
                                 webBrowserSelect.Url =
@@ -597,7 +597,7 @@ namespace Pribedex.PrintableCal.UI.Forms
             }
 
             // Is this an upgrade
-            if ((LicenseValidator.Instance.LicenseType != LicenseType.None) &&
+            if ((LicenseValidator.Instance.LicenseType != LicenseType.Lite) &&
                 !(LicenseValidator.Instance.LicenseIsGOTD))
             {
                 // The activation key is sent only for a licensed, non-GOTD copy. Trials and GOTD

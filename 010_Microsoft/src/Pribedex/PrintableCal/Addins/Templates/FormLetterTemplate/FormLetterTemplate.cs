@@ -177,8 +177,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     spr.Replace("<<End Date Long>>", item.EndDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
                     // The 12-hour format is always used, whatever the current culture.
-                    spr.Replace("<<Start Time>>", CalendarUtils.GetTimeString(TimeFormat.Format12, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<End Time>>", CalendarUtils.GetTimeString(TimeFormat.Format12, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    spr.Replace("<<Start Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    spr.Replace("<<End Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                     TimeSpan ts;
                     // All-day items fill the combined date/time placeholders with dates only.
                     if (item.IsAllDay)
@@ -196,12 +196,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     }
                     else
                     {
-                        spr.Replace("<<Start Date/Time>>", item.StartDateTime.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Format12, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<Start Date/Time>>", item.StartDateTime.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        spr.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
                         // Timed duration is the exact difference: 9:00 to 10:30 gives 1:30.
                         ts = item.EndDateTime - item.StartDateTime;

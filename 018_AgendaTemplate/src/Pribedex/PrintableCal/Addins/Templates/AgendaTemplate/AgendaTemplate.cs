@@ -105,7 +105,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.AgendaTemplate
             // per-day header that starts with the date.
             ValidationRules.Add(new CellPositionValidation(
                 "Date",
-                Direction.Above,
+                Direction.Below,
                 new string[] { "CalendarColor", "Time", "Title", "TimeAndTitle", "Description" },
                 "Items are listed under a header for each day. The day name is part of the header and must be above cells used for each item in the day.",
                 ValidationResultType.Error));

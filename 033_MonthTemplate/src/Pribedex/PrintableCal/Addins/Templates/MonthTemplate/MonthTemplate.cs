@@ -101,8 +101,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
 
             TemplateOptions.Add(new TemplateOptionMonthAndYear(OPTION_START_MONTH_AND_YEAR,
                                             new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1),
-                                            dependentOption: OPTION_START_OUTPUT_AT,
-                                            dependentOptionValue: OPTION_START_AT_SELECTED_MONTH));
+                                            dependencyLabel: OPTION_START_OUTPUT_AT,
+                                            dependencyValue: OPTION_START_AT_SELECTED_MONTH));
 
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_NUMBER_OF_MONTHS, 1, 1, 60));
 
@@ -117,7 +117,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                             dfi.GetDayName(DayOfWeek.Friday),
                             dfi.GetDayName(DayOfWeek.Saturday)}));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_MIN_ROWS_PER_DAY, 4, 1, 60,
-                                dependentOption: OPTION_CONDENSE_UNUSED_ROWS, dependentOptionValue: true));
+                                dependencyLabel: OPTION_CONDENSE_UNUSED_ROWS, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_MAX_ROWS_PER_DAY, 8, 1, 60));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_TEXT_BEHAVIOR, OPTION_TEXT_BEHAVIOR_WRAP_TEXT,
                                                 new object[] { OPTION_TEXT_BEHAVIOR_WRAP_TEXT,
@@ -132,20 +132,20 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_OVERFLOW, OPTION_OVERFLOW_N_MORE,
                                             new object[] { OPTION_OVERFLOW_N_MORE, OPTION_OVERFLOW_ADD_PAGES }));
             TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT,
-                                            dependentOption: OPTION_SHOW_START_TIME, dependentOptionValue: true));
+                                            dependencyLabel: OPTION_SHOW_START_TIME, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_END_TIME, false,
-                                dependentOption: OPTION_SHOW_START_TIME, dependentOptionValue: true));
+                                dependencyLabel: OPTION_SHOW_START_TIME, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_USE_BOLD_TIMES,
-                                dependentOption: OPTION_SHOW_START_TIME, dependentOptionValue: true));
+                                dependencyLabel: OPTION_SHOW_START_TIME, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_LOCATION));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_DESCRIPTION, false,
-                                dependentOption: OPTION_SHOW_TOOLTIPS, dependentOptionValue: false));
+                                dependencyLabel: OPTION_SHOW_TOOLTIPS, dependencyValue: false));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_TOOLTIPS, false,
-                                dependentOption: OPTION_SHOW_DESCRIPTION, dependentOptionValue: false));
+                                dependencyLabel: OPTION_SHOW_DESCRIPTION, dependencyValue: false));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_USE_BOLD_TITLES, false,
-                                dependentOption: OPTION_SHOW_DESCRIPTION, dependentOptionValue: true));
+                                dependencyLabel: OPTION_SHOW_DESCRIPTION, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_CONDENSE_UNUSED_ROWS, false));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_CLIP_ITEMS));
 
@@ -162,7 +162,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                                 + "for each date, and must be defined in the correct order. "
                                                 + "Also, each date needs at least 3 placeholder rows.";
             for (int iDayNumber = 1; iDayNumber <= 29; iDayNumber++) {
-                ValidationRules.Add(new CellOffsetValidation("DayNumber" + iDayNumber, 3, Direction.Right,
+                ValidationRules.Add(new CellOffsetValidation("DayNumber" + iDayNumber, 3, Direction.Below,
                                                              "DayNumber" + (iDayNumber + 7),
                                                              msgMonthTemplateNeeds3EmptyRows, ValidationResultType.Error));
             }
