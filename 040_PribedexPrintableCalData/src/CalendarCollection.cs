@@ -615,10 +615,10 @@ namespace Pribedex.PrintableCal.Data
             // notification is marshalled, synchronously, through FormError's dispatcher.
             if (calendar.UpdateCredentials(this))
             {
-                FormError.Dispatcher.Invoke(() =>
+                FormError.Dispatcher.Invoke((Action)(() =>
                 {
                     CalendarUpdated?.Invoke(this, new CalendarEventArgs(calendar));
-                });
+                }));
             }
         }
 

@@ -1,0 +1,64 @@
+namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookWebSource.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources() {
+        }
+
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Pribedex.PrintableCal.Addins.CalendarSources.OutlookWebSource.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        internal static System.Drawing.Bitmap instructions_open_calendar_1 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("instructions_open_calendar_1", resourceCulture)));
+            }
+        }
+
+        internal static System.Drawing.Bitmap instructions_share_calendar_1 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("instructions_share_calendar_1", resourceCulture)));
+            }
+        }
+
+        internal static System.Drawing.Bitmap instructions_share_calendar_2 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("instructions_share_calendar_2", resourceCulture)));
+            }
+        }
+
+        internal static System.Drawing.Bitmap instructions_share_calendar_3 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("instructions_share_calendar_3", resourceCulture)));
+            }
+        }
+
+        internal static System.Drawing.Bitmap outlook_web {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("outlook_web", resourceCulture)));
+            }
+        }
+    }
+}
