@@ -161,6 +161,8 @@ namespace Microsoft.Office.Interop.Excel
         // The area with whole rows or columns cut to the part in use.
         private Area Clamp(Area a)
         {
+            if (!a.FullRows && !a.FullCols)
+                return a;
             var lastRow = Math.Max(1, X.LastRowUsed(XLCellsUsedOptions.All)?.RowNumber() ?? 1);
             var lastCol = Math.Max(1, X.LastColumnUsed(XLCellsUsedOptions.All)?.ColumnNumber() ?? 1);
             return new Area(a.R1, a.C1, a.FullCols ? Math.Max(a.R1, Math.Min(a.R2, lastRow)) : a.R2,
@@ -341,9 +343,17 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic get_Value(object RangeValueDataType = null) => Read(true);
         public void set_Value(object RangeValueDataType = null, object value = null) => Write(value);
 
-        // A date in a built-in date format shows as the culture's short date.
-        public dynamic Text => First.DataType == XLDataType.DateTime && string.IsNullOrEmpty(First.Style.NumberFormat.Format)
-            ? First.GetDateTime().ToString("d") : First.GetFormattedString();
+        // The first cell's value as its number format shows it.
+        public dynamic Text => CellText(First);
+
+        private static string CellText(IXLCell cell)
+        {
+            var value = ReadCell(cell, true);
+            var format = FormatOf(cell.Style);
+            if ((value is double || value is DateTime) && format != "General" && format != "@")
+                return new ExcelNumberFormat.NumberFormat(format).Format(value, System.Globalization.CultureInfo.CurrentCulture, false);
+            return value is DateTime date ? date.ToString("d") : Convert.ToString(value) ?? "";
+        }
 
         public dynamic Formula
         {
@@ -351,14 +361,12 @@ namespace Microsoft.Office.Interop.Excel
             set => Write(value);
         }
 
+        private static string FormatOf(IXLStyle style) => !string.IsNullOrEmpty(style.NumberFormat.Format) ? style.NumberFormat.Format
+            : style.NumberFormat.NumberFormatId == 49 ? "@" : style.NumberFormat.NumberFormatId == 14 ? "m/d/yyyy" : "General";
+
         public dynamic NumberFormat
         {
-            get
-            {
-                var format = FirstStyle.NumberFormat;
-                return !string.IsNullOrEmpty(format.Format) ? format.Format
-                    : format.NumberFormatId == 49 ? "@" : format.NumberFormatId == 14 ? "m/d/yyyy" : "General";
-            }
+            get => FormatOf(FirstStyle);
             set
             {
                 foreach (var style in Styles())
@@ -370,7 +378,7 @@ namespace Microsoft.Office.Interop.Excel
         public Interior Interior => new InteriorClass(this);
         public Borders Borders => new BordersClass(this);
         public FormatConditions FormatConditions => new FormatConditionsClass(this);
-        public Comment Comment => First.HasComment ? new CommentClass(this, First) : null;
+        public Comment Comment => First.HasComment ? new CommentClass(First) : null;
 
         private static readonly int[] HAligns = { 1, -4131, -4108, -4152, 5, -4130, 7, -4117 };
         private static readonly XLAlignmentHorizontalValues[] XHAligns =
@@ -586,7 +594,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 var area = Clamp(a);
                 var text = string.Join("\r\n", Enumerable.Range(area.R1, area.Rows).Select(r =>
-                    string.Join("\t", Enumerable.Range(area.C1, area.Cols).Select(c => X.Cell(r, c).GetFormattedString()))));
+                    string.Join("\t", Enumerable.Range(area.C1, area.Cols).Select(c => CellText(X.Cell(r, c))))));
                 try
                 {
                     System.Windows.Forms.Clipboard.SetText(text.Length > 0 ? text : " ");
@@ -604,14 +612,25 @@ namespace Microsoft.Office.Interop.Excel
                 for (var j = 0; j < colsAcross; j++)
                 {
                     int r = d.R1 + i * a.Rows, c = d.C1 + j * a.Cols;
-                    if (a.FullRows)
-                        for (var k = 0; k < a.Rows; k++)
-                            X.Row(a.R1 + k).CopyTo(target.X.Row(r + k));
-                    else if (a.FullCols)
-                        for (var k = 0; k < a.Cols; k++)
-                            X.Column(a.C1 + k).CopyTo(target.X.Column(c + k));
-                    else
+                    if (!a.FullRows && !a.FullCols)
+                    {
                         X.Range(a.R1, a.C1, a.R2, a.C2).CopyTo(target.X.Cell(r, c));
+                        continue;
+                    }
+                    for (var k = 0; k < (a.FullRows ? a.Rows : a.Cols); k++)
+                    {
+                        if (a.FullRows)
+                            X.Row(a.R1 + k).CopyTo(target.X.Row(r + k));
+                        else
+                            X.Column(a.C1 + k).CopyTo(target.X.Column(c + k));
+                    }
+                    // Merged cells that span several of the copied rows (or columns).
+                    foreach (var merged in X.MergedRanges.Select(m => new Area(m)).Where(m =>
+                        a.FullRows ? m.R1 >= a.R1 && m.R2 <= a.R2 : m.C1 >= a.C1 && m.C2 <= a.C2).ToList())
+                    {
+                        var to = a.FullRows ? merged.Move(r - a.R1, 0) : merged.Move(0, c - a.C1);
+                        target.X.Range(to.R1, to.C1, to.R2, to.C2).Merge();
+                    }
                 }
             return true;
         }
@@ -665,7 +684,7 @@ namespace Microsoft.Office.Interop.Excel
             if (First.HasComment)
                 throw new COMException("Application-defined or object-defined error", unchecked((int)0x800A03EC));
             First.Comment.AddText(WorkbookClass.Given(Text) ? Convert.ToString(Text) : "");
-            return new CommentClass(this, First);
+            return new CommentClass(First);
         }
 
         // In every constant cell: the whole text (LookAt xlWhole, 1) or any part of it, ignoring

@@ -75,14 +75,14 @@ namespace Microsoft.Office.Interop.Excel
             IXLPicture picture;
             using (var stream = new MemoryStream(File.ReadAllBytes(Filename)))
                 picture = m_sheet.X.AddPicture(stream);
-            var shape = new ShapeClass(m_sheet, picture) { Left = Left, Top = Top, Width = Width, Height = Height };
+            var shape = new ShapeClass(picture) { Left = Left, Top = Top, Width = Width, Height = Height };
             m_sheet.ShapeList.Add(shape);
             return shape;
         }
 
         public Shape AddShape(MsoAutoShapeType Type, float Left, float Top, float Width, float Height)
         {
-            var shape = new ShapeClass(m_sheet, null) { Type = Type, Left = Left, Top = Top, Width = Width, Height = Height };
+            var shape = new ShapeClass(null) { Type = Type, Left = Left, Top = Top, Width = Width, Height = Height };
             m_sheet.ShapeList.Add(shape);
             return shape;
         }
@@ -92,15 +92,13 @@ namespace Microsoft.Office.Interop.Excel
 
     public class ShapeClass : Shape
     {
-        private readonly WorksheetClass m_sheet;
         internal readonly IXLPicture Picture;
         private readonly IXLComment m_comment;
         internal MsoAutoShapeType Type;
         private float m_left, m_top, m_width, m_height;
 
-        internal ShapeClass(WorksheetClass sheet, IXLPicture picture, IXLComment comment = null)
+        internal ShapeClass(IXLPicture picture, IXLComment comment = null)
         {
-            m_sheet = sheet;
             Picture = picture;
             m_comment = comment;
             if (picture != null)
@@ -140,18 +138,24 @@ namespace Microsoft.Office.Interop.Excel
         public float Height { get => m_height; set { m_height = value; Place(); } }
         public LineFormat Line { get; private set; }
         public FillFormat Fill { get; private set; }
-        public TextFrame TextFrame { get; }
+        public TextFrame TextFrame { get; private set; }
 
-        internal ShapeClass CopyTo(WorksheetClass sheet) => new ShapeClass(sheet, null)
+        // A drawn shape's copy for a copied sheet.
+        internal ShapeClass Copy()
         {
-            Type = Type, m_left = m_left, m_top = m_top, m_width = m_width, m_height = m_height,
-            Line = Line, Fill = Fill
-        };
+            var copy = (ShapeClass)MemberwiseClone();
+            copy.Line = ((LineFormatClass)Line).Copy();
+            copy.Fill = ((FillFormatClass)Fill).Copy();
+            copy.TextFrame = new TextFrameClass(copy);
+            return copy;
+        }
 
         // A comment box sized to its text: about 5.25 points a character in 9 point type, 12
         // points a line, with a margin.
         internal void FitText()
         {
+            if (m_comment == null)
+                return;
             var lines = m_comment.Text.Split('\n');
             m_width = (float)Math.Min(lines.Max(l => l.Length) * 5.25 + 12, 1600);
             m_height = lines.Length * 12 + 8;
@@ -170,6 +174,8 @@ namespace Microsoft.Office.Interop.Excel
         public float Weight { get; set; } = 0.75f;
         public ColorFormat ForeColor { get; } = new ColorFormatClass();
         public MsoTriState Visible { get; set; } = MsoTriState.msoTrue;
+
+        internal LineFormatClass Copy() => new LineFormatClass { Weight = Weight, Visible = Visible, ForeColor = { RGB = ForeColor.RGB } };
     }
 
     public class FillFormatClass : FillFormat
@@ -177,6 +183,11 @@ namespace Microsoft.Office.Interop.Excel
         public ColorFormat ForeColor { get; } = new ColorFormatClass { RGB = 0xFFFFFF };
         public ColorFormat BackColor { get; } = new ColorFormatClass { RGB = 0xFFFFFF };
         public MsoTriState Visible { get; set; } = MsoTriState.msoTrue;
+
+        internal FillFormatClass Copy() => new FillFormatClass
+        {
+            Visible = Visible, ForeColor = { RGB = ForeColor.RGB }, BackColor = { RGB = BackColor.RGB }
+        };
     }
 
     public class TextFrameClass : TextFrame
@@ -204,9 +215,9 @@ namespace Microsoft.Office.Interop.Excel
     // A cell's note: ClosedXML's comment; its box is the comment's shape.
     public class CommentClass : Comment
     {
-        internal CommentClass(RangeClass range, IXLCell cell)
+        internal CommentClass(IXLCell cell)
         {
-            Shape = new ShapeClass(range.Sheet, null, cell.Comment);
+            Shape = new ShapeClass(null, cell.Comment);
         }
 
         public Shape Shape { get; }

@@ -65,13 +65,11 @@ namespace Microsoft.Office.Interop.Excel
                 SheetList.Add(new WorksheetClass(this, ws));
             ActiveWorksheet = SheetList.FirstOrDefault(s => s.X.TabActive) ?? SheetList[0];
             Window = new WindowClass(this);
-            Saved = loadPath != null && fullName != null;
         }
 
         public Application Application => App;
         public string Name { get; private set; }
         public string FullName { get; private set; }
-        internal bool Saved;
         public Sheets Sheets => new SheetsClass(this);
         public Sheets Worksheets => new SheetsClass(this);
         public dynamic ActiveSheet => ActiveWorksheet;
@@ -107,13 +105,12 @@ namespace Microsoft.Office.Interop.Excel
         private void Write(string path)
         {
             foreach (var sheet in SheetList)
-                sheet.X.TabActive = sheet == ActiveWorksheet;
+                sheet.X.TabActive = sheet.X.TabSelected = sheet == ActiveWorksheet;
             using (var stream = new MemoryStream())
             {
                 X.SaveAs(stream);
                 File.WriteAllBytes(path, stream.ToArray());
             }
-            Saved = true;
         }
 
         public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)

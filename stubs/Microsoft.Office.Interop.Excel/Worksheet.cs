@@ -37,7 +37,7 @@ namespace Microsoft.Office.Interop.Excel
     public class WorksheetClass : Worksheet
     {
         internal readonly WorkbookClass Book;
-        internal IXLWorksheet X;
+        internal readonly IXLWorksheet X;
         internal readonly List<ShapeClass> ShapeList = new List<ShapeClass>();
         internal Area SelectionArea = new Area(1, 1, 1, 1);
         internal Area ActiveCellArea = new Area(1, 1, 1, 1);
@@ -47,7 +47,7 @@ namespace Microsoft.Office.Interop.Excel
             Book = book;
             X = ws;
             foreach (var picture in ws.Pictures)
-                ShapeList.Add(new ShapeClass(this, picture));
+                ShapeList.Add(new ShapeClass(picture));
         }
 
         public Application Application => Book.App;
@@ -82,9 +82,16 @@ namespace Microsoft.Office.Interop.Excel
             get => X.Visibility == XLWorksheetVisibility.Visible ? XlSheetVisibility.xlSheetVisible
                 : X.Visibility == XLWorksheetVisibility.Hidden ? XlSheetVisibility.xlSheetHidden
                 : XlSheetVisibility.xlSheetVeryHidden;
-            set => X.Visibility = value == XlSheetVisibility.xlSheetVisible ? XLWorksheetVisibility.Visible
-                : value == XlSheetVisibility.xlSheetHidden ? XLWorksheetVisibility.Hidden
-                : XLWorksheetVisibility.VeryHidden;
+            set
+            {
+                X.Visibility = value == XlSheetVisibility.xlSheetVisible ? XLWorksheetVisibility.Visible
+                    : value == XlSheetVisibility.xlSheetHidden ? XLWorksheetVisibility.Hidden
+                    : XLWorksheetVisibility.VeryHidden;
+                // A hidden sheet can't stay active: the next visible one is.
+                if (Book.ActiveWorksheet == this && value != XlSheetVisibility.xlSheetVisible)
+                    Book.ActiveWorksheet = Book.SheetList.Skip(Index).Concat(Book.SheetList)
+                        .FirstOrDefault(s => s.X.Visibility == XLWorksheetVisibility.Visible) ?? this;
+            }
         }
 
         public Range Cells => new RangeClass(this, Area.Sheet);
@@ -165,24 +172,22 @@ namespace Microsoft.Office.Interop.Excel
         {
             var target = WorkbookClass.Given(After) ? (WorksheetClass)After
                 : WorkbookClass.Given(Before) ? (WorksheetClass)Before : null;
-            WorkbookClass book;
-            if (target == null)
+            var book = target?.Book ?? (WorkbookClass)Book.App.Workbooks.Add();
+            var blank = target == null ? book.SheetList[0] : null;
+            if (blank != null)
             {
-                book = (WorkbookClass)Book.App.Workbooks.Add();
+                blank.X.Name = "~";
                 book.SheetList.Clear();
             }
-            else
-                book = target.Book;
             var position = target == null ? 1 : WorkbookClass.Given(After) ? target.Index + 1 : target.Index;
             var copy = new WorksheetClass(book, X.CopyTo(book.X, book.UniqueSheetName(X.Name), position));
             foreach (var shape in ShapeList.Where(s => s.Picture == null))
-                copy.ShapeList.Add(shape.CopyTo(copy));
+                copy.ShapeList.Add(shape.Copy());
             copy.SelectionArea = SelectionArea;
             copy.ActiveCellArea = ActiveCellArea;
             book.SheetList.Add(copy);
             book.Reorder();
-            if (target == null)
-                book.X.Worksheet("Sheet1").Delete();
+            blank?.X.Delete();
             book.ActiveWorksheet = copy;
         }
 
