@@ -1,4 +1,4 @@
-using System.Windows.Media.Imaging;
+using System.Drawing;
 
 namespace Pribedex.PrintableCal.Interfaces
 {
@@ -14,7 +14,7 @@ namespace Pribedex.PrintableCal.Interfaces
         /// Initializes a new instance of the <see cref="SaveTemplateCommandedEventArgs"/> class.
         /// </summary>
         // ------------------------------------------------------------------
-        public SaveTemplateCommandedEventArgs(string style, string title, string description, BitmapImage thumbnail)
+        public SaveTemplateCommandedEventArgs(string style, string title, string description, Image thumbnail)
         {
             // The constructor stores each argument as given, with no null or empty checks, so
             // handlers must allow a null thumbnail or blank text.
@@ -54,6 +54,6 @@ namespace Pribedex.PrintableCal.Interfaces
         /// Gets the thumbnail image of the template to be saved.
         /// </summary>
         // ------------------------------------------------------------------
-        public BitmapImage Thumbnail { get; }
+        public Image Thumbnail { get; }
     }
 }

@@ -210,7 +210,7 @@ namespace Pribedex.PrintableCal.UI.Controls
                 // Uses the cursor position when the event is handled. GetDayFromPoint returns null
                 // over captions or empty space.
                 Point point = ultraMonthViewMulti.PointToClient(Control.MousePosition);
-                Day day = ultraMonthViewMulti.GetDayFromPoint(point);
+                Infragistics.Win.UltraWinSchedule.Day day = ultraMonthViewMulti.GetDayFromPoint(point);
 
                 if (day != null)
                 {

@@ -50,6 +50,18 @@ namespace Pribedex.PrintableCal.UI.Forms {
             ultraButtonRenew.Visible = (m_settings != null && m_sourceTypes != null);
         }
 
+        /// <summary>
+        /// After an update was bought in the store: the order's key is filled in, ready to
+        /// activate.
+        /// </summary>
+        public FormActivate(ProgramSettings settings, Pribedex.PrintableCal.FsprgEmbeddedStore.Model.Order order, IEnumerable<Lazy<ICalendarSource, ICalendarSourceType>> sourceTypes)
+            : this(settings, sourceTypes) {
+            m_isUpdate = true;
+            if (order != null) {
+                ultraTextEditorActivationKey.Text = order.LicenseKey;
+            }
+        }
+
         #endregion Public Constructors
 
         #region Private Methods

@@ -11,7 +11,6 @@ using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
 using Pribedex.PrintableCal.Data.Utilities;
-using Pribedex.PrintableCal.Data.MEF;
 using Pribedex.PrintableCal.Interfaces;
 using Pribedex.PrintableCal.UI.Utilities;
 using Pribedex.PrintableCal.UI.Properties;

@@ -139,7 +139,7 @@ namespace Pribedex.PrintableCal.UI.Steps
                 // yet expired.
                 if (!m_nagShown && LicenseValidator.Instance.IsEvaluation && !LicenseValidator.Instance.EvaluationExpired)
                 {
-                    using (FormTrial form = new FormTrial(m_programSettings, m_calendarSourceTypes))
+                    using (FormNag form = new FormNag(m_programSettings, m_calendarSourceTypes))
                     {
                         // Set before ShowDialog, so setting VisibleControl again while the dialog
                         // is open does not open a second one.

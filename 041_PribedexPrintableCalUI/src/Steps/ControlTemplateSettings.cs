@@ -7,7 +7,6 @@ using Infragistics.Win.UltraWinEditors;
 
 using Pribedex.PrintableCal.Interfaces;
 using Pribedex.PrintableCal.Data;
-using Pribedex.PrintableCal.Data.Environment;
 using Pribedex.PrintableCal.Data.Utilities;
 using Pribedex.PrintableCal.Common;
 
@@ -42,6 +41,157 @@ namespace Pribedex.PrintableCal.UI.Steps
         public ControlTemplateSettings()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Builds one labelled editor per option of the template, in a table in the options group,
+        /// each showing the option's current value.
+        /// </summary>
+        public void Initialize(ITemplate template, ProgramSettings settings)
+        {
+            m_template = template;
+            m_settings = settings;
+            controlBanner.Text = template.Style;
+
+            m_optionToControlMap.Clear();
+            m_optionToLabelMap.Clear();
+            var oldControls = new Control[ultraGroupBoxSettings.Controls.Count];
+            ultraGroupBoxSettings.Controls.CopyTo(oldControls, 0);
+            ultraGroupBoxSettings.Controls.Clear();
+            foreach (Control oldControl in oldControls)
+            {
+                oldControl.Dispose();
+            }
+
+            var table = new TableLayoutPanel();
+            table.Name = "panelTable";
+            table.ColumnCount = 2;
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            table.AutoSize = true;
+            table.Location = new System.Drawing.Point(6, 20);
+            table.Width = ultraGroupBoxSettings.Width - 12;
+            table.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
+            foreach (ITemplateOption option in template.TemplateOptions)
+            {
+                Control editor = CreateEditor(option);
+                if (editor == null)
+                {
+                    continue;
+                }
+                Infragistics.Win.Misc.UltraLabel label = null;
+                editor.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+                if (editor is UltraCheckEditor)
+                {
+                    // A check box carries its label as its own text.
+                    table.Controls.Add(editor);
+                    table.SetColumnSpan(editor, 2);
+                }
+                else
+                {
+                    label = new Infragistics.Win.Misc.UltraLabel();
+                    label.Text = option.Label + ":";
+                    label.AutoSize = true;
+                    label.Anchor = AnchorStyles.Left;
+                    table.Controls.Add(label);
+                    table.Controls.Add(editor);
+                }
+                m_optionToControlMap.Add(option, editor);
+                m_optionToLabelMap.Add(option, label);
+            }
+            ultraGroupBoxSettings.Controls.Add(table);
+            ultraGroupBoxSettings.Height = table.Bottom + 8;
+            table.Resize += new EventHandler(panelTable_Resize);
+            m_initialized = true;
+        }
+
+        /// <summary>
+        /// The editor for an option's kind, showing its value; null for a kind with no editor,
+        /// whose value is then kept as it is.
+        /// </summary>
+        private Control CreateEditor(ITemplateOption option)
+        {
+            Control editor = null;
+            if (option is TemplateOptionCheckbox)
+            {
+                var check = new UltraCheckEditor();
+                check.Text = option.Label;
+                check.AutoSize = true;
+                check.Checked = Convert.ToBoolean(option.Value);
+                check.CheckedChanged += new EventHandler(control_ValueChanged);
+                editor = check;
+            }
+            else if (option is TemplateOptionComboBox)
+            {
+                var combo = new Pribedex.PrintableCal.UI.Controls.ControlComboEditor();
+                combo.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
+                foreach (object value in ((TemplateOptionComboBox)option).AllowedValues)
+                {
+                    combo.Items.Add(value, Convert.ToString(value));
+                }
+                combo.Text = Convert.ToString(option.Value);
+                combo.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = combo;
+            }
+            else if (option is TemplateOptionMonthAndYear)
+            {
+                var monthYear = new ControlMonthYearEditor();
+                monthYear.Value = (DateTime)option.Value;
+                monthYear.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = monthYear;
+            }
+            else if (option is TemplateOptionDateRange)
+            {
+                var range = (DateRangeOptionData)option.Value;
+                var dateRange = new ControlDateRangeEditor();
+                dateRange.StartDate = range.StartDate;
+                dateRange.EndDate = range.EndDate;
+                dateRange.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = dateRange;
+            }
+            else if (option is TemplateOptionTimeslots)
+            {
+                var slots = (TimeslotOptionData)option.Value;
+                var timeslots = new ControlTimeslotEditor();
+                timeslots.Start = slots.FirstTimeslot;
+                timeslots.End = slots.LastTimeslot;
+                timeslots.Increment = slots.TimeslotLength;
+                timeslots.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = timeslots;
+            }
+            else if (option is TemplateOptionTimeFormat)
+            {
+                var timeFormat = new ControlTimeFormatEditor();
+                timeFormat.TimeFormat = (TimeFormat)option.Value;
+                timeFormat.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = timeFormat;
+            }
+            else if (option is TemplateOptionDate)
+            {
+                var date = new ControlDateEditor();
+                date.Value = (DateTime)option.Value;
+                date.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = date;
+            }
+            else if (option is TemplateOptionNumericEditor)
+            {
+                var numericOption = (TemplateOptionNumericEditor)option;
+                var numeric = new UltraNumericEditor();
+                numeric.MinValue = numericOption.MinValue;
+                numeric.MaxValue = numericOption.MaxValue;
+                numeric.SpinIncrement = numericOption.SpinIncrement;
+                numeric.Value = option.Value;
+                numeric.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = numeric;
+            }
+            else if (option is TemplateOptionTextEditor || option is TemplateOptionImageSelector)
+            {
+                var text = new UltraTextEditor();
+                text.Text = Convert.ToString(option.Value);
+                text.ValueChanged += new EventHandler(control_ValueChanged);
+                editor = text;
+            }
+            return editor;
         }
 
         private void panelTable_Resize(object sender, EventArgs e)

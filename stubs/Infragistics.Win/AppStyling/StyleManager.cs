@@ -9,7 +9,7 @@ namespace Infragistics.Win.AppStyling
     public static class StyleManager
     {
         /// <summary>The text of the last style library loaded.</summary>
-        public static string StyleLibraryText { get; private set; }
+        internal static string StyleLibraryText { get; private set; }
 
         public static void Load(Stream stream)
         {
@@ -17,7 +17,5 @@ namespace Infragistics.Win.AppStyling
             using (var reader = new StreamReader(stream)) StyleLibraryText = reader.ReadToEnd();
         }
 
-        public static void Load(string fileName) { using (var stream = File.OpenRead(fileName)) Load(stream); }
-        public static void Reset() { StyleLibraryText = null; }
     }
 }

@@ -19,9 +19,8 @@ namespace Infragistics.Win.FormattedLinkLabel
 
     public class LinkClickedEventArgs : EventArgs
     {
-        public LinkClickedEventArgs(string linkRef, string linkText) { LinkRef = linkRef; LinkText = linkText; }
+        public LinkClickedEventArgs(string linkRef) { LinkRef = linkRef; }
         public string LinkRef { get; }
-        public string LinkText { get; }
         public bool OpenLink { get; set; } = true;
     }
 
@@ -38,7 +37,7 @@ namespace Infragistics.Win.FormattedLinkLabel
         {
             appearance = new AppearanceSlot(this);
             LinkBehavior = LinkBehavior.HoverUnderline;
-            base.LinkClicked += (s, e) => OnLinkClicked((string)e.Link.LinkData, Text.Substring(e.Link.Start, e.Link.Length));
+            base.LinkClicked += (s, e) => OnLinkClicked((string)e.Link.LinkData);
         }
 
         public new event LinkClickedEventHandler LinkClicked;
@@ -84,12 +83,12 @@ namespace Infragistics.Win.FormattedLinkLabel
             text.Append(WebUtility.HtmlDecode(formatted.Substring(pos)));
             Text = text.ToString();
             Links.Clear();
-            for (int i = 0; i < links.Count; i++) Links.Add(links[i].Start, links[i].Length, refs[i] ?? Text.Substring(links[i].Start, links[i].Length));
+            for (int i = 0; i < links.Count; i++) Links.Add(links[i].Start, links[i].Length, refs[i] ?? "");
         }
 
-        void OnLinkClicked(string linkRef, string linkText)
+        void OnLinkClicked(string linkRef)
         {
-            var e = new LinkClickedEventArgs(linkRef, linkText);
+            var e = new LinkClickedEventArgs(linkRef);
             LinkClicked?.Invoke(this, e);
             if (!e.OpenLink || string.IsNullOrEmpty(linkRef)) return;
             try { Process.Start(new ProcessStartInfo(linkRef) { UseShellExecute = true }); }

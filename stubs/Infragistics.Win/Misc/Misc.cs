@@ -31,12 +31,8 @@ namespace Infragistics.Win.Misc
         public UltraLabel() { appearance = new AppearanceSlot(this); }
 
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase HotTrackAppearance { get; set; }
         public bool UseAppStyling { get; set; } = true;
-        public TextRenderingMode TextRenderingMode { get; set; }
         public new Size Padding { get { return SizePadding.Get(this); } set { base.Padding = SizePadding.Of(value); } }
-        public bool WrapText { get; set; } = true;
-        public UIElementBorderStyle BorderStyleInner { get; set; }
 
         /// <summary>Solid draws a single line around the label.</summary>
         public UIElementBorderStyle BorderStyleOuter
@@ -52,16 +48,7 @@ namespace Infragistics.Win.Misc
         public UltraButton() { appearance = new AppearanceSlot(this); }
 
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase HotTrackAppearance { get; set; }
-        public AppearanceBase PressedAppearance { get; set; }
-        public bool UseAppStyling { get; set; } = true;
-        public TextRenderingMode TextRenderingMode { get; set; }
-        public UIElementButtonStyle ButtonStyle { get; set; }
-        public DefaultableBoolean UseOsThemes { get; set; }
-        public bool ShowFocusRect { get; set; } = true;
-        public bool ShowOutline { get; set; } = true;
         public new Size Padding { get { return SizePadding.Get(this); } set { base.Padding = SizePadding.Of(value); } }
-        public bool WrapText { get; set; }
     }
 
     /// <summary>
@@ -78,9 +65,13 @@ namespace Infragistics.Win.Misc
         public object PopupItemProvider { get; set; }
         public SplitButtonDisplayStyle Style { get; set; }
         public IUIElementDrawFilter DrawFilter { get; set; }
-        public bool IsDroppedDown { get { return dropDown != null && dropDown.Visible; } }
-        public event EventHandler DroppedDown;
-        public event EventHandler ClosedUp;
+        public AppearanceBase HotTrackAppearance { get; set; }
+        public UIElementButtonStyle ButtonStyle { get; set; }
+        public DefaultableBoolean UseOsThemes { get; set; }
+        public bool ShowFocusRect { get; set; } = true;
+        public bool ShowOutline { get; set; } = true;
+        public bool UseAppStyling { get; set; } = true;
+        bool IsDroppedDown { get { return dropDown != null && dropDown.Visible; } }
 
         protected override void OnClick(EventArgs e)
         {
@@ -88,7 +79,7 @@ namespace Infragistics.Win.Misc
             if (IsDroppedDown) CloseUp(); else DropDown();
         }
 
-        public void DropDown()
+        void DropDown()
         {
             Point below = PointToScreen(new Point(0, Height));
             if (PopupItem is UltraPopupControlContainer container && container.PopupControl != null)
@@ -98,12 +89,10 @@ namespace Infragistics.Win.Misc
                 popup.Visible = true;
                 dropDown = new ToolStripDropDown { Padding = System.Windows.Forms.Padding.Empty };
                 dropDown.Items.Add(new ToolStripControlHost(popup) { Margin = System.Windows.Forms.Padding.Empty, Padding = System.Windows.Forms.Padding.Empty, AutoSize = false, Size = popup.Size });
-                dropDown.Closed += (s, e) => ClosedUp?.Invoke(this, EventArgs.Empty);
                 dropDown.Show(below);
             }
             else if (PopupItemProvider is UltraWinToolbars.UltraToolbarsManager manager && PopupItemKey != null)
                 manager.ShowPopup(PopupItemKey, below);
-            DroppedDown?.Invoke(this, EventArgs.Empty);
         }
 
         public void CloseUp() { if (dropDown != null && dropDown.Visible) dropDown.Close(); }
@@ -133,18 +122,8 @@ namespace Infragistics.Win.Misc
 
     public class UltraGroupBox : GroupBox, ISupportInitialize
     {
-        readonly AppearanceSlot appearance;
-        public UltraGroupBox() { appearance = new AppearanceSlot(this); }
-
-        public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase HeaderAppearance { get; set; }
-        public AppearanceBase ContentAreaAppearance { get; set; }
-        public bool UseAppStyling { get; set; } = true;
         public GroupBoxBorderStyle BorderStyle { get; set; }
-        public GroupBoxHeaderPosition HeaderPosition { get; set; }
-        public GroupBoxViewStyle ViewStyle { get; set; }
         public bool WrapText { get; set; }
-        public TextRenderingMode TextRenderingMode { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
 
@@ -171,7 +150,6 @@ namespace Infragistics.Win.Misc
         }
 
         public event EventHandler ExpandedStateChanged;
-        public event CancelEventHandler ExpandedStateChanging;
         public event UIElementEventHandler MouseEnterElement;
         public event UIElementEventHandler MouseLeaveElement;
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
@@ -187,7 +165,6 @@ namespace Infragistics.Win.Misc
         public bool UseAppStyling { get; set; } = true;
         public DefaultableBoolean UseHotTracking { get; set; }
         public Size ExpandedSize { get { return expandedSize; } set { expandedSize = value; if (expanded && Dock == DockStyle.None) Size = value; } }
-        public UIElement UIElement { get { return BuildElements(); } }
 
         /// <summary>Collapsed keeps only the header: the panel is hidden and the height shrinks to it.</summary>
         public bool Expanded
@@ -196,9 +173,6 @@ namespace Infragistics.Win.Misc
             set
             {
                 if (value == expanded) return;
-                var cancel = new CancelEventArgs();
-                ExpandedStateChanging?.Invoke(this, cancel);
-                if (cancel.Cancel) return;
                 if (!value) expandedSize = Size;
                 expanded = value;
                 foreach (Control c in Controls) if (c is UltraExpandableGroupBoxPanel) c.Visible = value;
@@ -261,7 +235,6 @@ namespace Infragistics.Win.Misc
         public new UIElementBorderStyle BorderStyle { get; set; }
         public int ButtonExtent { get; set; }
         public int RestoreExtent { get; set; }
-        public bool CollapseUIType { get; set; }
 
         public bool Collapsed
         {

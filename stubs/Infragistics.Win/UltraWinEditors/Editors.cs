@@ -16,61 +16,42 @@ namespace Infragistics.Win.UltraWinEditors
     public abstract class EditorButtonBase
     {
         public object Tag { get; set; }
-        public string Key { get; set; }
         public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
         public int Width { get; set; } = 18;
         public AppearanceBase Appearance { get; set; }
     }
 
     public class EditorButton : EditorButtonBase
     {
-        public EditorButton() { }
-        public EditorButton(string key) { Key = key; }
         public UIElementButtonStyle ButtonStyle { get; set; }
         public AppearanceBase PressedAppearance { get; set; }
-        public AppearanceBase HotTrackAppearance { get; set; }
         public string Text { get; set; }
     }
 
     public class EditorButtonsCollection : System.Collections.ObjectModel.Collection<EditorButtonBase>
     {
-        public EditorButtonBase this[string key] { get { foreach (var b in this) if (b.Key == key) return b; return null; } }
-        public void AddRange(EditorButtonBase[] buttons) { foreach (var b in buttons) Add(b); }
     }
 
-    /// <summary>The members the editors share with the library's editor base.</summary>
-    public interface IUltraEditor
+    public class UltraTextEditor : TextBox, ISupportInitialize
     {
-        bool UseAppStyling { get; set; }
-        TextRenderingMode TextRenderingMode { get; set; }
-    }
-
-    public class UltraTextEditor : TextBox, ISupportInitialize, IUltraEditor
-    {
-        readonly AppearanceSlot appearance;
         string nullText = "";
         bool showingNull;
+        Color foreColor = SystemColors.WindowText;
 
         public UltraTextEditor()
         {
-            appearance = new AppearanceSlot(this);
             TextChanged += (s, e) => { if (!showingNull) ValueChanged?.Invoke(this, EventArgs.Empty); };
             GotFocus += (s, e) => ShowNullText(false);
             LostFocus += (s, e) => ShowNullText(true);
         }
 
         public event EventHandler ValueChanged;
-        public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public AppearanceBase NullTextAppearance { get; set; }
         public EditorButtonsCollection ButtonsRight { get; } = new EditorButtonsCollection();
-        public EditorButtonsCollection ButtonsLeft { get; } = new EditorButtonsCollection();
         public EmbeddableElementDisplayStyle DisplayStyle { get; set; }
         public bool UseAppStyling { get; set; } = true;
         public TextRenderingMode TextRenderingMode { get; set; }
         public bool Nullable { get; set; } = true;
-        public bool AlwaysInEditMode { get; set; }
-        public object Value { get { return Text; } set { Text = value?.ToString() ?? ""; } }
 
         /// <summary>Text shown greyed while the editor is empty and unfocused.</summary>
         public string NullText { get { return nullText; } set { nullText = value ?? ""; ShowNullText(!Focused); } }
@@ -86,6 +67,7 @@ namespace Infragistics.Win.UltraWinEditors
             if (show && !showingNull && nullText.Length > 0 && base.Text.Length == 0 && PasswordChar == '\0')
             {
                 showingNull = true;
+                foreColor = base.ForeColor;
                 base.Text = nullText;
                 base.ForeColor = NullTextAppearance != null && !NullTextAppearance.ForeColor.IsEmpty ? NullTextAppearance.ForeColor : SystemColors.GrayText;
             }
@@ -93,7 +75,7 @@ namespace Infragistics.Win.UltraWinEditors
             {
                 base.Text = "";
                 showingNull = false;
-                base.ForeColor = !Appearance.ForeColor.IsEmpty ? Appearance.ForeColor : SystemColors.WindowText;
+                base.ForeColor = foreColor;
             }
         }
 
@@ -102,15 +84,13 @@ namespace Infragistics.Win.UltraWinEditors
         public void EndInit() { }
     }
 
-    public class UltraComboEditor : ComboBox, ISupportInitialize, IUltraEditor
+    public class UltraComboEditor : ComboBox, ISupportInitialize
     {
-        readonly AppearanceSlot appearance;
         bool syncing;
         object lastValue;
 
         public UltraComboEditor()
         {
-            appearance = new AppearanceSlot(this);
             Items.Changed += (s, e) => SyncItems();
             base.DropDownStyle = ComboBoxStyle.DropDown;
             SelectedIndexChanged += (s, e) => RaiseValueChanged();
@@ -118,12 +98,8 @@ namespace Infragistics.Win.UltraWinEditors
         }
 
         public event EventHandler ValueChanged;
-        public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public new ValueListItemsCollection Items { get; } = new ValueListItemsCollection();
-        public bool UseAppStyling { get; set; } = true;
         public TextRenderingMode TextRenderingMode { get; set; }
-        public EmbeddableElementDisplayStyle DisplayStyle { get; set; }
-        public bool AutoCompleteModeIsSuggest { get; set; }
 
         public new DropDownStyle DropDownStyle
         {
@@ -211,7 +187,7 @@ namespace Infragistics.Win.UltraWinEditors
         }
     }
 
-    public class UltraCheckEditor : CheckBox, ISupportInitialize, IUltraEditor
+    public class UltraCheckEditor : CheckBox, ISupportInitialize
     {
         readonly AppearanceSlot appearance;
 
@@ -223,13 +199,7 @@ namespace Infragistics.Win.UltraWinEditors
 
         public event EventHandler CheckedValueChanged;
         public new AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase CheckedAppearance { get; set; }
-        public AppearanceBase HotTrackAppearance { get; set; }
-        public bool UseAppStyling { get; set; } = true;
-        public TextRenderingMode TextRenderingMode { get; set; }
         public Color BackColorInternal { get { return BackColor; } set { BackColor = value; } }
-        public UIElementButtonStyle ButtonStyle { get; set; }
-        public EmbeddableElementDisplayStyle GlyphInfo { get; set; }
 
         /// <summary>Check shows a check box; Button shows the state as a toggle button.</summary>
         public EditCheckStyle Style
@@ -243,7 +213,7 @@ namespace Infragistics.Win.UltraWinEditors
     }
 
     /// <summary>A set of radio buttons, one per item; CheckedIndex and Value follow the checked one.</summary>
-    public class UltraOptionSet : Panel, ISupportInitialize, IUltraEditor
+    public class UltraOptionSet : Panel, ISupportInitialize
     {
         readonly AppearanceSlot appearance;
         int checkedIndex = -1;
@@ -258,13 +228,10 @@ namespace Infragistics.Win.UltraWinEditors
         public event EventHandler ValueChanged;
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public ValueListItemsCollection Items { get; } = new ValueListItemsCollection();
-        public bool UseAppStyling { get; set; } = true;
-        public TextRenderingMode TextRenderingMode { get; set; }
         public new UIElementBorderStyle BorderStyle { get; set; }
         public Color BackColorInternal { get { return BackColor; } set { BackColor = value; } }
         public int ItemSpacingHorizontal { get; set; }
         public int ItemSpacingVertical { get; set; }
-        public EmbeddableElementDisplayStyle GlyphInfo { get; set; }
 
         public int CheckedIndex
         {
@@ -278,7 +245,7 @@ namespace Infragistics.Win.UltraWinEditors
             }
         }
 
-        public ValueListItem CheckedItem
+        ValueListItem CheckedItem
         {
             get { return checkedIndex >= 0 && checkedIndex < Items.Count ? Items[checkedIndex] : null; }
             set { CheckedIndex = value == null ? -1 : Items.IndexOf(value); }
@@ -313,17 +280,14 @@ namespace Infragistics.Win.UltraWinEditors
         public void EndInit() { }
     }
 
-    public class UltraNumericEditor : NumericUpDown, IUltraEditor
+    public class UltraNumericEditor : NumericUpDown
     {
         NumericType numericType;
 
         public UltraNumericEditor() { Minimum = int.MinValue; Maximum = int.MaxValue; }
 
-        public AppearanceBase Appearance { get; set; }
-        public bool UseAppStyling { get; set; } = true;
         public TextRenderingMode TextRenderingMode { get; set; }
         public string FormatString { get; set; }
-        public string MaskInput { get; set; }
         public string NullText { get; set; }
         public char PromptChar { get; set; }
         public ButtonDisplayStyle SpinButtonDisplayStyle { get; set; }
@@ -354,14 +318,13 @@ namespace Infragistics.Win.UltraWinEditors
         }
     }
 
-    public class UltraPictureBox : PictureBox, IUltraEditor
+    public class UltraPictureBox : PictureBox
     {
         readonly AppearanceSlot appearance;
         public UltraPictureBox() { appearance = new AppearanceSlot(this); SizeMode = PictureBoxSizeMode.CenterImage; }
 
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public bool UseAppStyling { get; set; } = true;
-        public TextRenderingMode TextRenderingMode { get; set; }
         public Color BorderShadowColor { get; set; }
         public Color ImageTransparentColor { get; set; }
         public new UIElementBorderStyle BorderStyle { get; set; }

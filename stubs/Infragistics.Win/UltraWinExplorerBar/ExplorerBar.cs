@@ -18,7 +18,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
     {
         public AppearanceBase Appearance { get; set; } = new Appearance();
         public AppearanceBase HeaderAppearance { get; set; } = new Appearance();
-        public AppearanceBase ActiveAppearance { get; set; }
         public AppearanceBase HotTrackAppearance { get; set; }
     }
 
@@ -26,7 +25,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
     {
         public GroupStyle Style { get; set; }
         public ExplorerBarAppearances AppearancesSmall { get; } = new ExplorerBarAppearances();
-        public ExplorerBarAppearances AppearancesLarge { get; } = new ExplorerBarAppearances();
     }
 
     public class ItemSettings
@@ -66,7 +64,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public bool Visible { get; set; } = true;
         public ItemsCollection Items { get; }
         public GroupSettings Settings { get; } = new GroupSettings();
-        public UltraExplorerBar Bar { get; internal set; }
+        internal UltraExplorerBar Bar { get; set; }
 
         /// <summary>Changing it raises GroupExpanded or GroupCollapsed.</summary>
         public bool Expanded
@@ -170,7 +168,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
     public delegate void ActiveItemChangedEventHandler(object sender, ItemEventArgs e);
     public delegate void ItemDoubleClickEventHandler(object sender, ItemEventArgs e);
-    public delegate void ItemClickEventHandler(object sender, ItemEventArgs e);
     public delegate void GroupExpandedEventHandler(object sender, GroupEventArgs e);
     public delegate void GroupCollapsedEventHandler(object sender, GroupEventArgs e);
 
@@ -212,7 +209,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
         public event ActiveItemChangedEventHandler ActiveItemChanged;
         public event ItemDoubleClickEventHandler ItemDoubleClick;
-        public event ItemClickEventHandler ItemClick;
         public event GroupExpandedEventHandler GroupExpanded;
         public event GroupCollapsedEventHandler GroupCollapsed;
         public event UIElementEventHandler MouseEnterElement;
@@ -337,12 +333,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
             if (el is ItemUIElement) ActiveItem = (UltraExplorerBarItem)el.GetContext();
             else if (el is GroupHeaderUIElement && e.Button == MouseButtons.Left) { var g = (UltraExplorerBarGroup)el.GetContext(); g.Expanded = !g.Expanded; }
             base.OnMouseDown(e);
-        }
-
-        protected override void OnMouseClick(MouseEventArgs e)
-        {
-            if (UIElement.ElementFromPoint(e.Location) is ItemUIElement el) ItemClick?.Invoke(this, new ItemEventArgs((UltraExplorerBarItem)el.GetContext()));
-            base.OnMouseClick(e);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)

@@ -16,7 +16,6 @@ namespace Infragistics.Win.UltraWinDataSource
     {
         public UltraDataColumn(string key) { Key = key; }
         public string Key { get; }
-        public Type DataType { get; set; } = typeof(string);
     }
 
     public class UltraDataColumnsCollection : System.Collections.ObjectModel.Collection<UltraDataColumn>
@@ -29,7 +28,7 @@ namespace Infragistics.Win.UltraWinDataSource
         protected override void InsertItem(int index, UltraDataColumn item)
         {
             base.InsertItem(index, item);
-            source.Table.Columns.Add(item.Key, item.DataType);
+            source.Table.Columns.Add(item.Key, typeof(string));
             source.OnSchemaChanged();
         }
     }
@@ -46,8 +45,6 @@ namespace Infragistics.Win.UltraWinDataSource
         internal UltraDataRow(DataRow row) { Row = row; }
         internal DataRow Row { get; }
         public void SetCellValue(string columnKey, object value) { Row[columnKey] = value ?? DBNull.Value; }
-        public object GetCellValue(string columnKey) { object v = Row[columnKey]; return v == DBNull.Value ? null : v; }
-        public object this[string columnKey] { get { return GetCellValue(columnKey); } set { SetCellValue(columnKey, value); } }
     }
 
     public class UltraDataRowsCollection : IEnumerable<UltraDataRow>

@@ -64,7 +64,6 @@ namespace Infragistics.Win.UltraWinListView
         readonly UltraListView view;
         internal ViewSettingsList(UltraListView view) { this.view = view; }
         public CheckBoxStyle CheckBoxStyle { get { return view.CheckBoxes ? CheckBoxStyle.CheckBox : CheckBoxStyle.None; } set { view.CheckBoxes = value != CheckBoxStyle.None; } }
-        public bool MultiColumn { get; set; } = true;
     }
 
     public class UltraListView : ListView, ISupportInitialize

@@ -27,10 +27,8 @@ namespace Infragistics.Win.UltraWinSchedule
         public object Tag { get; set; }
         public bool Visible { get; set; } = true;
         public AppearanceBase HeaderAppearance { get; set; } = new Appearance();
-        public AppearanceBase DayAppearance { get; set; } = new Appearance();
         [NonSerialized] UltraCalendarInfo calendarInfo;
         public UltraCalendarInfo CalendarInfo { get { return calendarInfo; } internal set { calendarInfo = value; } }
-        public bool IsUnassigned { get { return CalendarInfo != null && CalendarInfo.Owners.UnassignedOwner == this; } }
 
         IEnumerable<Appointment> Owned { get { return CalendarInfo == null ? Enumerable.Empty<Appointment>() : CalendarInfo.Appointments.Where(a => a.Owner == this); } }
 
@@ -79,7 +77,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public DateTime OriginalStartDateTime { get; internal set; }
         public bool IsVariance { get; internal set; }
         public bool IsRecurringAppointmentRoot { get { return Recurrence != null && RecurringAppointmentRoot == null; } }
-        public bool IsOccurrence { get { return RecurringAppointmentRoot != null; } }
         public TimeSpan Duration { get { return EndDateTime - StartDateTime; } }
 
         internal bool Intersects(DateTime start, DateTime end) { return StartDateTime < end && EndDateTime > start || StartDateTime == start; }
@@ -105,7 +102,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public RecurrencePatternFrequency PatternFrequency { get; set; }
         public int PatternInterval { get; set; } = 1;
         public DateTime RangeEndDate { get; set; } = DateTime.MaxValue;
-        public int RangeMaxOccurrences { get; set; }
         public VariancesCollection Variances { get; }
         internal Appointment Root { get; set; }
 
@@ -116,7 +112,7 @@ namespace Infragistics.Win.UltraWinSchedule
             if (Root != null)
             {
                 int interval = Math.Max(1, PatternInterval);
-                for (int n = 0; RangeMaxOccurrences <= 0 || n < RangeMaxOccurrences; n++)
+                for (int n = 0; ; n++)
                 {
                     DateTime s = Next(Root.StartDateTime, n * interval);
                     if (s > RangeEndDate || s >= end) break;
@@ -229,13 +225,10 @@ namespace Infragistics.Win.UltraWinSchedule
         public Appointment Appointment { get; }
     }
 
-    public delegate void CancelableAppointmentEventHandler(object sender, CancelableAppointmentEventArgs e);
 
     public class DataBindings
     {
         public Control BindingContextControl { get; set; }
-        public object DataSource { get; set; }
-        public string DataMember { get; set; }
     }
 
     public class Day
@@ -245,7 +238,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public UltraCalendarInfo CalendarInfo { get; }
         public DayOfWeek DayOfWeek { get { return Date.DayOfWeek; } }
         public Month Month { get { return CalendarInfo.GetMonth(Date); } }
-        public bool Activated { get { return CalendarInfo.ActiveDay?.Date == Date; } set { if (value) CalendarInfo.ActivateDay(Date); } }
         public bool Selected { get { return CalendarInfo.SelectedDateRanges.Contains(Date); } }
         public override bool Equals(object obj) { return obj is Day d && d.Date == Date && d.CalendarInfo == CalendarInfo; }
         public override int GetHashCode() { return Date.GetHashCode(); }
@@ -256,20 +248,19 @@ namespace Infragistics.Win.UltraWinSchedule
         internal Month(UltraCalendarInfo info, int year, int month) { CalendarInfo = info; Year = year; MonthNumber = month; }
         public UltraCalendarInfo CalendarInfo { get; }
         public int Year { get; }
-        public int MonthNumber { get; }
-        public DateTime FirstDate { get { return new DateTime(Year, MonthNumber, 1); } }
+        internal int MonthNumber { get; }
+        internal DateTime FirstDate { get { return new DateTime(Year, MonthNumber, 1); } }
         public int DaysInMonth { get { return DateTime.DaysInMonth(Year, MonthNumber); } }
         public Day[] Days { get { return Enumerable.Range(1, DaysInMonth).Select(d => CalendarInfo.GetDay(new DateTime(Year, MonthNumber, d))).ToArray(); } }
-        public string LongDescription { get { return FirstDate.ToString("MMMM yyyy"); } }
+        internal string LongDescription { get { return FirstDate.ToString("MMMM yyyy"); } }
         public override bool Equals(object obj) { return obj is Month m && m.Year == Year && m.MonthNumber == MonthNumber; }
         public override int GetHashCode() { return Year * 12 + MonthNumber; }
     }
 
     /// <summary>The selected days (one contiguous range when a day is activated).</summary>
-    public class SelectedDateRanges
+    internal class SelectedDateRanges
     {
         internal DateTime? Start, End;
-        public int SelectedDaysCount { get { return Start == null ? 0 : (int)(End.Value - Start.Value).TotalDays + 1; } }
         public bool Contains(DateTime date) { return Start != null && date.Date >= Start && date.Date <= End; }
         public void Clear() { Start = End = null; }
     }
@@ -291,20 +282,16 @@ namespace Infragistics.Win.UltraWinSchedule
 
         public OwnersCollection Owners { get; }
         public AppointmentsCollection Appointments { get; }
-        public SelectedDateRanges SelectedDateRanges { get; } = new SelectedDateRanges();
+        internal SelectedDateRanges SelectedDateRanges { get; } = new SelectedDateRanges();
         public DataBindings DataBindingsForAppointments { get; } = new DataBindings();
         public DataBindings DataBindingsForOwners { get; } = new DataBindings();
         public DayOfWeek FirstDayOfWeek { get; set; } = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
-        public DateTime MinDate { get; set; } = new DateTime(1900, 1, 1);
-        public DateTime MaxDate { get; set; } = new DateTime(2100, 12, 31);
 
         public event EventHandler AfterSelectedDateRangeChange;
-        public event EventHandler AfterActiveDayChange;
-        public event CancelableAppointmentEventHandler BeforeDisplayReminderDialog;
         internal event EventHandler DisplayChanged;
 
         public Day ActiveDay { get { return activeDay; } }
-        public Day GetDay(DateTime date) { return new Day(this, date); }
+        internal Day GetDay(DateTime date) { return new Day(this, date); }
         public Month GetMonth(DateTime date) { return new Month(this, date.Year, date.Month); }
 
         /// <summary>Makes the date the active day and the single selected day.</summary>
@@ -312,7 +299,6 @@ namespace Infragistics.Win.UltraWinSchedule
         {
             activeDay = GetDay(date);
             SelectedDateRanges.Start = SelectedDateRanges.End = date.Date;
-            AfterActiveDayChange?.Invoke(this, EventArgs.Empty);
             AfterSelectedDateRangeChange?.Invoke(this, EventArgs.Empty);
             DisplayChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -58,8 +58,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public event UIElementEventHandler MouseEnterElement;
         public event UIElementEventHandler MouseLeaveElement;
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase DayAppearance { get; set; }
-        public AppearanceBase MonthHeaderAppearance { get; set; }
         public IUIElementDrawFilter DrawFilter { get; set; }
         public IUIElementCreationFilter CreationFilter { get; set; }
         public bool AllowWeekSelection { get; set; } = true;
@@ -214,7 +212,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public void EndInit() { Invalidate(); }
     }
 
-    /// <summary>A date button of a calendar combo's drop-down (e.g. Today).</summary>
     public class DateButtonsCollection : System.Collections.ObjectModel.Collection<CalendarCombo.DateButton>
     {
     }
@@ -270,13 +267,8 @@ namespace Infragistics.Win.UltraWinSchedule
 
 namespace Infragistics.Win.UltraWinSchedule.CalendarCombo
 {
-    public enum DateButtonType { Today, None, Custom }
-
+    /// <summary>A button of the drop-down (the designer's default: Today).</summary>
     public class DateButton
     {
-        public DateButtonType Type { get; set; }
-        public string Caption { get; set; }
-        public DateTime Date { get; set; }
-        public string Key { get; set; }
     }
 }

@@ -40,10 +40,8 @@ namespace Infragistics.Win.UltraWinTabControl
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;
         public AppearanceBase Appearance { get; set; } = new Appearance();
-        public AppearanceBase ActiveAppearance { get; set; }
-        public AppearanceBase SelectedAppearance { get; set; }
         public string ToolTipText { get; set; }
-        public UltraTabControl TabControl { get; internal set; }
+        internal UltraTabControl TabControl { get; set; }
         public int Index { get { return TabControl == null ? -1 : TabControl.Tabs.IndexOf(this); } }
 
         UltraTabPageControl page;
@@ -89,19 +87,11 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public class SelectedTabChangedEventArgs : EventArgs
     {
-        public SelectedTabChangedEventArgs(UltraTab previous, UltraTab tab) { PreviousSelectedTab = previous; Tab = tab; }
-        public UltraTab PreviousSelectedTab { get; }
-        public UltraTab Tab { get; }
-    }
-
-    public class SelectedTabChangingEventArgs : CancelEventArgs
-    {
-        public SelectedTabChangingEventArgs(UltraTab tab) { Tab = tab; }
+        public SelectedTabChangedEventArgs(UltraTab tab) { Tab = tab; }
         public UltraTab Tab { get; }
     }
 
     public delegate void SelectedTabChangedEventHandler(object sender, SelectedTabChangedEventArgs e);
-    public delegate void SelectedTabChangingEventHandler(object sender, SelectedTabChangingEventArgs e);
 
     public class UltraTabControl : Control, ISupportInitialize
     {
@@ -120,17 +110,12 @@ namespace Infragistics.Win.UltraWinTabControl
         public List<Control> SharedControls { get; } = new List<Control>();
         public UltraTabSharedControlsPage SharedControlsPage { get; set; }
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public AppearanceBase ClientAreaAppearance { get; set; }
-        public AppearanceBase ActiveTabAppearance { get; set; }
-        public AppearanceBase SelectedTabAppearance { get; set; }
         public bool UseAppStyling { get; set; } = true;
         public TabOrientation TabOrientation { get; set; }
         public TextOrientation TextOrientation { get; set; }
         public Size TabPadding { get; set; }
         public UltraTabControlStyle Style { get; set; }
         public event SelectedTabChangedEventHandler SelectedTabChanged;
-        public event SelectedTabChangedEventHandler ActiveTabChanged;
-        public event SelectedTabChangingEventHandler SelectedTabChanging;
 
         bool ShowsHeaders { get { return Style != UltraTabControlStyle.Wizard; } }
         bool Vertical { get { return TabOrientation >= TabOrientation.LeftTop; } }
@@ -145,24 +130,17 @@ namespace Infragistics.Win.UltraWinTabControl
             }
         }
 
-        /// <summary>The tab whose page is shown; changing it raises SelectedTabChanging/Changed.</summary>
+        /// <summary>The tab whose page is shown; changing it raises SelectedTabChanged.</summary>
         public UltraTab SelectedTab
         {
             get { return selected; }
             set
             {
                 if (value == selected) return;
-                if (value != null)
-                {
-                    var changing = new SelectedTabChangingEventArgs(value);
-                    SelectedTabChanging?.Invoke(this, changing);
-                    if (changing.Cancel) return;
-                }
-                UltraTab previous = selected;
                 selected = value;
                 active = value;
                 ShowSelected();
-                SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(previous, value));
+                SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(value));
             }
         }
 
@@ -172,10 +150,8 @@ namespace Infragistics.Win.UltraWinTabControl
             set
             {
                 if (value == active) return;
-                UltraTab previous = active;
                 active = value;
                 if (Style == UltraTabControlStyle.Wizard || selected == null) SelectedTab = value;
-                ActiveTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(previous, value));
             }
         }
 

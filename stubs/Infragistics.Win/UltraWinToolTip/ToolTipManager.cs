@@ -35,11 +35,10 @@ namespace Infragistics.Win.UltraWinToolTip
 
         public Control ContainingControl { get; set; }
         public int AutoPopDelay { get { return toolTip.AutoPopDelay; } set { toolTip.AutoPopDelay = value; } }
-        public int InitialDelay { get { return toolTip.InitialDelay; } set { toolTip.InitialDelay = value; } }
         public ToolTipDisplayStyle DisplayStyle { get; set; }
         public bool Enabled { get { return toolTip.Active; } set { toolTip.Active = value; } }
 
-        public UltraToolTipInfo GetUltraToolTip(Control control) { UltraToolTipInfo info; return infos.TryGetValue(control, out info) ? info : null; }
+        UltraToolTipInfo GetUltraToolTip(Control control) { UltraToolTipInfo info; return infos.TryGetValue(control, out info) ? info : null; }
 
         /// <summary>Sets (or with null clears) the tooltip the control shows on hover.</summary>
         public void SetUltraToolTip(Control control, UltraToolTipInfo info)

@@ -17,7 +17,7 @@ namespace Infragistics.Win.UltraWinToolbars
     public enum ToolDisplayStyle { Default, ImageOnlyOnToolbars, ImageAndText, TextOnlyAlways, TextOnlyInMenus, DefaultForToolType, ImageOnlyOnLeft }
     public enum RuntimeCustomizationOptions { None = 0, All = -1 }
 
-    public class AppearancesSmall { public AppearanceBase Appearance { get; set; } public AppearanceBase HotTrackAppearance { get; set; } }
+    public class AppearancesSmall { public AppearanceBase Appearance { get; set; } = new Appearance(); public AppearanceBase HotTrackAppearance { get; set; } }
 
     public class SharedProps
     {
@@ -29,7 +29,6 @@ namespace Infragistics.Win.UltraWinToolbars
         public string Category { get; set; }
         public ToolDisplayStyle DisplayStyle { get; set; }
         public AppearancesSmall AppearancesSmall { get; } = new AppearancesSmall();
-        public AppearancesSmall AppearancesLarge { get; } = new AppearancesSmall();
     }
 
     public class InstanceProps
@@ -156,7 +155,6 @@ namespace Infragistics.Win.UltraWinToolbars
     {
         public DefaultableBoolean AllowCustomize { get; set; }
         public DefaultableBoolean AllowFloating { get; set; }
-        public DefaultableBoolean AllowHiding { get; set; }
         public DefaultableBoolean FillEntireRow { get; set; }
         public AppearanceBase Appearance { get; set; }
     }
@@ -247,7 +245,6 @@ namespace Infragistics.Win.UltraWinToolbars
         public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
         public int ShowFullMenusDelay { get; set; }
         public bool UseAppStyling { get; set; } = true;
-        public bool ShowQuickCustomizeButton { get; set; }
 
         public event ToolClickEventHandler ToolClick;
         public event BeforeToolDropdownEventHandler BeforeToolDropdown;

@@ -39,10 +39,6 @@ namespace Infragistics.Win.UltraWinTree
         public TipStyleNode TipStyleNode { get; set; }
         public Size ImageSize { get; set; }
         public object EditorComponent { get; set; }
-        public AppearanceBase NodeAppearance { get; set; }
-        public AppearanceBase SelectedNodeAppearance { get; set; }
-        public AppearanceBase HotTrackingNodeAppearance { get; set; }
-        public int ItemHeight { get; set; }
     }
 
     public class ColumnSettings
@@ -51,7 +47,6 @@ namespace Infragistics.Win.UltraWinTree
         public TabNavigation TabNavigation { get; set; }
         public AutoFitColumns AutoFitColumns { get; set; }
         public AppearanceBase CellAppearance { get; set; }
-        public AppearanceBase ColumnHeaderAppearance { get; set; }
     }
 
     public class EventManager
@@ -136,6 +131,16 @@ namespace Infragistics.Win.UltraWinTree
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
+    /// <summary>A node's images; a change repaints the tree.</summary>
+    public class NodeImages : System.Collections.ObjectModel.Collection<object>
+    {
+        readonly UltraTreeNode node;
+        internal NodeImages(UltraTreeNode node) { this.node = node; }
+        protected override void InsertItem(int index, object item) { base.InsertItem(index, item); node.Control?.Invalidate(); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); node.Control?.Invalidate(); }
+        protected override void ClearItems() { base.ClearItems(); node.Control?.Invalidate(); }
+    }
+
     public class UltraTreeNode
     {
         internal readonly TreeNode Inner;
@@ -148,6 +153,7 @@ namespace Infragistics.Win.UltraWinTree
             Key = key;
             Inner = new TreeNode(text ?? "") { Tag = this };
             Nodes = new TreeNodesCollection(Inner.Nodes, this);
+            LeftImages = new NodeImages(this);
         }
 
         public string Key { get; set; }
@@ -155,15 +161,14 @@ namespace Infragistics.Win.UltraWinTree
         public object Tag { get; set; }
         public TreeNodesCollection Nodes { get; }
         public Override Override { get; } = new Override();
-        public List<object> LeftImages { get; } = new List<object>();
-        public List<object> RightImages { get; } = new List<object>();
+        public NodeImages LeftImages { get; }
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;
         public bool HasNodes { get { return Nodes.Count > 0; } }
         internal TreeNodesCollection ParentCollection { get; set; }
         public UltraTreeNode Parent { get { return ParentCollection?.ParentNode; } }
         public UltraTree Control { get { return Inner.TreeView as UltraTree; } }
-        public int Level { get { return Parent == null ? 0 : Parent.Level + 1; } }
+        internal int Level { get { return Parent == null ? 0 : Parent.Level + 1; } }
         public int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
 
         public bool Expanded
@@ -231,7 +236,6 @@ namespace Infragistics.Win.UltraWinTree
         public void ExpandAll() { Inner.ExpandAll(); }
         public void CollapseAll() { Inner.Collapse(false); }
         public void Remove() { ParentCollection?.Remove(this); }
-        public void BringIntoView() { Inner.EnsureVisible(); }
         public override string ToString() { return Text; }
     }
 
@@ -266,6 +270,7 @@ namespace Infragistics.Win.UltraWinTree
             DrawMode = TreeViewDrawMode.OwnerDrawAll;
             ShowLines = ShowPlusMinus = ShowRootLines = false;
             HideSelection = false;
+            FullRowSelect = true;
             ItemHeight = 20;
             Nodes = new TreeNodesCollection(base.Nodes, null);
             new ElementTracker(this, () => UIElement, el => Raise(MouseEnterElement, el), el => Raise(MouseLeaveElement, el));
@@ -288,7 +293,6 @@ namespace Infragistics.Win.UltraWinTree
 
         public new event AfterNodeChangedEventHandler AfterCheck;
         public new event AfterNodeChangedEventHandler AfterExpand;
-        public new event AfterNodeChangedEventHandler AfterCollapse;
         public new event BeforeNodeChangedEventHandler BeforeExpand;
         public new event BeforeNodeChangedEventHandler BeforeCollapse;
         public new event AfterNodeSelectEventHandler AfterSelect;
@@ -490,12 +494,6 @@ namespace Infragistics.Win.UltraWinTree
         {
             base.OnAfterExpand(e);
             if (EventManager.IsEnabled(EventGroups.AfterEvents)) AfterExpand?.Invoke(this, new NodeEventArgs(Of(e.Node)));
-        }
-
-        protected override void OnAfterCollapse(TreeViewEventArgs e)
-        {
-            base.OnAfterCollapse(e);
-            if (EventManager.IsEnabled(EventGroups.AfterEvents)) AfterCollapse?.Invoke(this, new NodeEventArgs(Of(e.Node)));
         }
 
         bool RaiseCancelable(BeforeNodeChangedEventHandler handler, UltraTreeNode node)

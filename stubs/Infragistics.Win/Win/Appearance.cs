@@ -25,16 +25,10 @@ namespace Infragistics.Win
         public Color BackColor2 { get { return backColor2; } set { Set(ref backColor2, value); } }
         public Color ForeColor { get { return foreColor; } set { Set(ref foreColor, value); } }
         public Color BorderColor { get { return borderColor; } set { Set(ref borderColor, value); } }
-        public Color BorderColor3DBase { get; set; }
-        public Color ForeColorDisabled { get; set; }
         public Color BackColorDisabled { get; set; }
         public GradientStyle BackGradientStyle { get; set; }
         public Alpha BorderAlpha { get; set; }
-        public Alpha BackColorAlpha { get; set; }
-        public Alpha ImageAlpha { get; set; }
         public object Image { get { return image; } set { Set(ref image, value); } }
-        public object ImageBackground { get; set; }
-        public ImageBackgroundStyle ImageBackgroundStyle { get; set; }
         public HAlign TextHAlign { get { return textHAlign; } set { Set(ref textHAlign, value); } }
         public VAlign TextVAlign { get { return textVAlign; } set { Set(ref textVAlign, value); } }
         public HAlign ImageHAlign { get { return imageHAlign; } set { Set(ref imageHAlign, value); } }
@@ -46,7 +40,7 @@ namespace Infragistics.Win
         public FontData FontData { get { return fontData ?? (fontData = new FontData(this)); } }
 
         /// <summary>The image as a picture: an Image, or null (an image-list index shows nothing here).</summary>
-        public Image GetImage() { return image as Image; }
+        internal Image GetImage() { return image as Image; }
     }
 
     [Serializable]
@@ -80,7 +74,7 @@ namespace Infragistics.Win
         public string UnderlineAsString { get { return Underline.ToString(); } set { Underline = (DefaultableBoolean)Enum.Parse(typeof(DefaultableBoolean), value); } }
 
         /// <summary>The font these settings make from a base font, or the base font when nothing is set.</summary>
-        public Font ToFont(Font baseFont)
+        internal Font ToFont(Font baseFont)
         {
             if (name == null && sizeInPoints <= 0 && bold == DefaultableBoolean.Default && italic == DefaultableBoolean.Default
                 && underline == DefaultableBoolean.Default && strikeout == DefaultableBoolean.Default)

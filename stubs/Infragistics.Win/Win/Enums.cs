@@ -17,6 +17,4 @@ namespace Infragistics.Win
     public enum ButtonDisplayStyle { Always, Never, OnMouseEnter, OnMouseEnterOrFocus, OnMouseEnterOrFocusOrActive }
     public enum EditCheckStyle { Default, Check, Button, Custom }
     public enum DropDownStyle { Default, DropDown, DropDownList }
-    public enum ImageBackgroundStyle { Default, Centered, Stretched, Tiled }
-    public enum DropDownButtonDisplayStyle { Default, Always, Never, OnMouseEnter }
 }

@@ -21,9 +21,7 @@ namespace Infragistics.Win
 
         public UIElement Parent { get; }
         public Rectangle Rect { get; set; }
-        public Rectangle RectInsideBorders { get { return Rect; } }
         public List<UIElement> ChildElements { get { return children; } }
-        public bool Enabled { get; set; } = true;
         public Control Control { get { return control ?? Parent?.Control; } }
         internal object Context { get; set; }
 
@@ -46,17 +44,6 @@ namespace Infragistics.Win
             return null;
         }
 
-        public UIElement GetDescendant(Type type)
-        {
-            foreach (UIElement child in children)
-            {
-                if (type.IsInstanceOfType(child)) return child;
-                UIElement found = child.GetDescendant(type);
-                if (found != null) return found;
-            }
-            return null;
-        }
-
         /// <summary>The deepest element under the point, or null outside this element.</summary>
         public UIElement ElementFromPoint(Point point)
         {
@@ -68,9 +55,6 @@ namespace Infragistics.Win
             }
             return this;
         }
-
-        public void Invalidate() { Control?.Invalidate(Rect); }
-        public void DirtyChildElements() { Invalidate(); }
     }
 
     public class UIElementEventArgs : EventArgs
@@ -138,22 +122,14 @@ namespace Infragistics.Win
 
     public struct UIElementDrawParams
     {
-        public UIElementDrawParams(UIElement element, Graphics graphics, AppearanceBase appearance)
+        internal UIElementDrawParams(UIElement element, Graphics graphics, AppearanceBase appearance)
         {
             Element = element; Graphics = graphics; AppearanceData = appearance ?? new Appearance();
         }
         public UIElement Element { get; }
         public Graphics Graphics { get; }
         public AppearanceBase AppearanceData { get; }
-        public Rectangle ElementDrawingRect { get { return Element.Rect; } }
-        public Rectangle InvalidRect { get { return Element.Rect; } }
         public Font Font { get { Font f = AppearanceData.FontData.ToFont(Control.DefaultFont); return f == Control.DefaultFont ? (Font)f.Clone() : f; } }
-        public void DrawBackColor(Rectangle rect) { using (var b = new SolidBrush(AppearanceData.BackColor)) Graphics.FillRectangle(b, rect); }
-        public void DrawString(Rectangle rect, string text, bool vertical, bool wrap)
-        {
-            using (var b = new SolidBrush(AppearanceData.ForeColor.IsEmpty ? Color.Black : AppearanceData.ForeColor))
-                Graphics.DrawString(text, Font, b, rect);
-        }
     }
 
     public interface IUIElementDrawFilter

@@ -33,7 +33,7 @@ namespace Infragistics.Win
         public ValueListItem Add(object dataValue, string displayText) { var item = new ValueListItem(dataValue, displayText); base.Add(item); return item; }
         public ValueListItem Add(object dataValue) { var item = dataValue as ValueListItem ?? new ValueListItem(dataValue); base.Add(item); return item; }
         public void AddRange(ValueListItem[] items) { foreach (var item in items) base.Add(item); }
-        public ValueListItem ValueListItemFromValue(object value)
+        internal ValueListItem ValueListItemFromValue(object value)
         {
             foreach (var item in this) if (Equals(item.DataValue, value)) return item;
             return null;

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinStatusBar;
+using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Common.Licensing;
+using Pribedex.PrintableCal.Data;
+using Pribedex.PrintableCal.Interfaces;
+using Pribedex.PrintableCal.UI.Controls;
+using Pribedex.PrintableCal.UI.Forms;
+using Pribedex.PrintableCal.UI.Steps;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace PrintableCal.Tests
+{
+    /// <summary>
+    /// Part 041 (UI), under xvfb: the task pane's wizard as the add-ins make it, the calendar
+    /// list's licence message and the validation window's choices. Data goes under a temporary home.
+    /// </summary>
+    [Collection("LicenseValidator")]
+    public class UiTests
+    {
+        static UiTests()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+        }
+
+        private class Meta : ITemplateType, ICalendarSourceType
+        {
+            public string Style { get; set; }
+            public string SourceName { get; set; }
+        }
+
+        private class TestTemplate : TemplateBase
+        {
+            public TestTemplate() : base("UI Test Style")
+            {
+                TemplateOptions.Add(new TemplateOptionCheckbox("Show week numbers", true));
+                TemplateOptions.Add(new TemplateOptionComboBox("Months", 1, 1, 12));
+                TemplateOptions.Add(new TemplateOptionTimeFormat("Time format", TimeFormat.Standard));
+            }
+
+            public override Image Icon => new Bitmap(16, 16);
+
+            public override void Generate(Excel.Workbook workbook, ICalendarCollection calendars, IStatus status)
+            {
+            }
+        }
+
+        private class TestSource : CalendarSourceICS
+        {
+            public override string SourceName => "Test Source";
+            public override Image CalendarIcon => new Bitmap(16, 16);
+            public override ICalendarSource Create() => new TestSource();
+            public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).First();
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+
+        private static void Pump()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>
+        /// The pane the way the add-ins make it (ThisAddIn.CreateTaskPane), shown in a window.
+        /// </summary>
+        private static ControlMain CreatePane(ProgramSettings settings, ITemplate template, params string[] calendarIds)
+        {
+            var templates = new List<Lazy<ITemplate, ITemplateType>> { new Lazy<ITemplate, ITemplateType>(() => template, new Meta { Style = template.Style }) };
+            var sourceTypes = new List<Lazy<ICalendarSource, ICalendarSourceType>> { new Lazy<ICalendarSource, ICalendarSourceType>(() => new TestSource(), new Meta { SourceName = "Test Source" }) };
+            var calendars = new CalendarCollection(settings);
+            foreach (string id in calendarIds)
+            {
+                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true });
+            }
+            var pane = new ControlMain(new Calendars(), settings, calendars, templates, sourceTypes, AddInType.Excel) { Dock = DockStyle.Fill };
+            var window = new Form { ClientSize = new Size(350, 580) };
+            window.Controls.Add(pane);
+            pane.Initialize();
+            window.Show();
+            return pane;
+        }
+
+        [Fact]
+        public void WizardGoesFromTemplateThroughOptionsAndCalendarsToGenerate()
+        {
+            string title = "UI Test " + Guid.NewGuid().ToString("N");
+            string file = Path.Combine(FileUtils.TemplatePathDefault, title + ".xltp");
+            Excel.Workbook book = new Excel.ApplicationClass().Workbooks.Add();
+            new TemplateFile { Type = "UI Test Style", Title = title, Description = "A test layout", IsValid = true }.Save(file, book);
+            var template = new TestTemplate();
+            var settings = new ProgramSettings { DefaultTemplateTitle = title };
+            ControlMain pane = CreatePane(settings, template, "Work");
+            try
+            {
+                TemplateFile generated = null;
+                pane.GenerateCalendarCommanded += (s, e) => generated = ((ControlMain)s).SelectedTemplate;
+
+                pane.VisibleControl = ControlMain.CONTROL_CREATE_CALENDAR;
+                Pump();
+                Assert.Equal(title, pane.SelectedTemplate.Title);
+                Find<Button>(Find<Control>(pane, "controlCreateCalendar"), "ultraButtonNext").PerformClick();
+                Assert.Equal(ControlMain.CONTROL_TEMPLATE_SETTINGS, pane.VisibleControl);
+
+                Control options = Find<Control>(pane, "controlTemplateSettings");
+                All(options).OfType<CheckBox>().Single(c => c.Text == "Show week numbers").Checked = false;
+                Find<Button>(options, "ultraButtonNext").PerformClick();
+                Assert.Equal(ControlMain.CONTROL_SELECT_CALENDARS, pane.VisibleControl);
+                Assert.Equal(false, template.GetTemplateOption("Show week numbers"));
+                Assert.Contains(settings.TemplateSettings, s => s.Style == "UI Test Style" && s.ExtendedOptions.Count == 3);
+
+                Find<Button>(Find<Control>(pane, "controlSelectCalendars"), "ultraButtonNext").PerformClick();
+                Assert.NotNull(generated);
+                Assert.Equal(title, generated.Title);
+            }
+            finally
+            {
+                pane.FindForm().Close();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CalendarListAsksForAnUpgradeWhenMoreSourcesAreSelectedThanTheLicenceAllows()
+        {
+            LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+            ControlMain pane = CreatePane(new ProgramSettings(), new TestTemplate(), "Work", "Home");
+            try
+            {
+                pane.VisibleControl = ControlMain.CONTROL_SELECT_CALENDARS;
+                Pump();
+                var list = Find<ControlCalendarList>(pane, "controlCalendarList");
+                Assert.True(list.MaxCalendarSourcesExceeded);
+                Assert.Equal("Please upgrade to include more than 1 calendar data source in the output.",
+                    Find<UltraStatusBar>(list, "ultraStatusBar").Panels["Text"].Text);
+            }
+            finally
+            {
+                pane.FindForm().Close();
+                LicenseValidator.Instance.LicenseType = LicenseType.Lite;
+            }
+        }
+
+        [Fact]
+        public void ValidationWindowSavesAnywayOnlyWhenNothingIsAnError()
+        {
+            // The arguments are passed back as given; null here, since the interface's arguments
+            // name a WPF image type that can't be loaded under Mono.
+            using (var form = new FormValidation())
+            {
+                var chosen = new List<string>();
+                form.SaveTemplateCommanded += (s, e) => chosen.Add("validate");
+                form.SaveTemplateWithWarningsCommanded += (s, e) => chosen.Add("save anyway");
+                form.Show();
+
+                form.Initialize(new List<ValidationResult> { new ValidationResult(ValidationResultType.Warning, "No legend", "Why", "How") }, null);
+                Find<Button>(form, "ultraButtonSaveAnyway").PerformClick();
+                Assert.Equal(new[] { "save anyway" }, chosen);
+
+                form.Initialize(new List<ValidationResult> { new ValidationResult(ValidationResultType.Error, "No Date1 cell", "Why", "How") }, null);
+                Assert.False(Find<Button>(form, "ultraButtonSaveAnyway").Enabled);
+                Find<Button>(form, "ultraButtonRetry").PerformClick();
+                Assert.Equal(new[] { "save anyway", "validate" }, chosen);
+            }
+        }
+    }
+}
