@@ -91,7 +91,7 @@ public class AddOutlookSourceViewModel : ViewModelBase
                             if (calendarRootFolder is null)
                             {
                                 AppendLog("There isn't a default calendar folder for " + store.DisplayName + ".");
-                                Marshal.ReleaseComObject(store);
+                                if (Marshal.IsComObject(store)) Marshal.ReleaseComObject(store);
                                 continue;
                             }
 
@@ -112,10 +112,10 @@ public class AddOutlookSourceViewModel : ViewModelBase
                             }
 
 
-                            Marshal.ReleaseComObject(calendarRootFolder);
+                            if (Marshal.IsComObject(calendarRootFolder)) Marshal.ReleaseComObject(calendarRootFolder);
                         }
 
-                        Marshal.ReleaseComObject(store);
+                        if (Marshal.IsComObject(store)) Marshal.ReleaseComObject(store);
                     }
                     catch (Exception ex)
                     {
@@ -126,8 +126,8 @@ public class AddOutlookSourceViewModel : ViewModelBase
                     }
                 }
 
-                Marshal.ReleaseComObject(stores);
-                Marshal.ReleaseComObject(session);
+                if (Marshal.IsComObject(stores)) Marshal.ReleaseComObject(stores);
+                if (Marshal.IsComObject(session)) Marshal.ReleaseComObject(session);
 
 
                 // When reconnecting, every box is cleared first and then only the first node whose
@@ -267,7 +267,7 @@ public class AddOutlookSourceViewModel : ViewModelBase
 
                 // Released after its subtree is built, because the recursion still reads the
                 // folder until then.
-                Marshal.ReleaseComObject(folder);
+                if (Marshal.IsComObject(folder)) Marshal.ReleaseComObject(folder);
             }
         }
 

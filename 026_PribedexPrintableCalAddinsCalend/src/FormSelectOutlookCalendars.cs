@@ -93,11 +93,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						}
 					}
 
-					Marshal.ReleaseComObject(outlookStore);						
+					if (Marshal.IsComObject(outlookStore)) Marshal.ReleaseComObject(outlookStore);						
 				}
 
-				Marshal.ReleaseComObject(outlookStores);
-				Marshal.ReleaseComObject(session);
+				if (Marshal.IsComObject(outlookStores)) Marshal.ReleaseComObject(outlookStores);
+				if (Marshal.IsComObject(session)) Marshal.ReleaseComObject(session);
 
 				// Expansion indicators are hidden on this tree, so every node is expanded here or
 				// nested calendars could not be reached.
@@ -137,7 +137,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 					{
 						MAPIFolder subFolder = rootCalendar.Folders[i];
 						GetOutlookCalendars(calendarNode, subFolder);
-						Marshal.ReleaseComObject(subFolder);
+						if (Marshal.IsComObject(subFolder)) Marshal.ReleaseComObject(subFolder);
 					}
 				}
 			}

@@ -81,10 +81,10 @@ public class OutlookScheduleItem : ScheduleItem
                     var attendee = new MeetingAttendee(recipient.Name, recipient.Address);
                     MeetingAttendees.Add(attendee);
 
-                    Marshal.ReleaseComObject(recipient);
+                    if (Marshal.IsComObject(recipient)) Marshal.ReleaseComObject(recipient);
                 }
 
-                Marshal.ReleaseComObject(recipients);
+                if (Marshal.IsComObject(recipients)) Marshal.ReleaseComObject(recipients);
             }
 
 

@@ -33,7 +33,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 
 		private readonly List<IScheduleItem> _items = new List<IScheduleItem>();
 		private readonly List<ICalendarSourceOption> _options;
-		private readonly CalendarSourceOptionCheckbox _optionImportCategoryColors = new CalendarSourceOptionCheckbox(text: "Automatically update category colors", value: true, comments: "");
+		private readonly CalendarSourceOptionCheckbox _optionImportCategoryColors = new CalendarSourceOptionCheckbox(label: "Automatically update category colors", defaultValue: true, dependencyLabel: "");
 
 		public event EventHandler OnInvalidCredentials;
 
@@ -74,15 +74,13 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 		}
 
 		/// <summary>
-		/// Creates the mail client through its CLSID, reads its categories, and releases it.
+		/// Creates the mail client, reads its categories, and releases it.
 		/// Returns an empty list when no instance is obtained.
 		/// </summary>
 		public List<ICategory> ImportCategories(ICalendarCollection calendars)
 		{
 			// Get Outlook object
-			Type type = Type.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046"));
-
-			Outlook.Application outlookApplication = (Outlook.Application)Activator.CreateInstance(type);
+			Outlook.Application outlookApplication = new Outlook.Application();
 
 			List<ICategory> result = new List<ICategory>();
 
@@ -90,7 +88,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 			{
 				result = ImportCategoriesInternal(outlookApplication);
 
-				Marshal.ReleaseComObject(outlookApplication);
+				if (Marshal.IsComObject(outlookApplication)) Marshal.ReleaseComObject(outlookApplication);
 
 				outlookApplication = null;
 			}
@@ -121,9 +119,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 			{
 				AppendLog("Accessing Outlook...");
 
-				Type type = Type.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046"));
-
-				Outlook.Application outlookApplication = (Outlook.Application)Activator.CreateInstance(type);
+				Outlook.Application outlookApplication = new Outlook.Application();
 
 				// The option value is stored untyped, so it is converted to a bool before use.
 				bool importCategoryColors = Convert.ToBoolean(_optionImportCategoryColors.Value);
@@ -257,22 +253,22 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						// exception escaped the export or import step above.
 						File.Delete(temporaryIcsPath);
 
-						Marshal.ReleaseComObject(importCalendar);
+						if (Marshal.IsComObject(importCalendar)) Marshal.ReleaseComObject(importCalendar);
 
 						// The fallback folder is kept unreleased by FindCalendar. It is released
 						// here only when it is a different object from importCalendar, so the same
 						// reference is never released twice.
 						if ((unused != null) && (unused != importCalendar))
 						{
-							Marshal.ReleaseComObject(unused);
+							if (Marshal.IsComObject(unused)) Marshal.ReleaseComObject(unused);
 						}
 
 						if (exporter != null)
 						{							
-							Marshal.ReleaseComObject(exporter);
+							if (Marshal.IsComObject(exporter)) Marshal.ReleaseComObject(exporter);
 						}
 
-						Marshal.ReleaseComObject(outlookApplication);
+						if (Marshal.IsComObject(outlookApplication)) Marshal.ReleaseComObject(outlookApplication);
 
 						importCalendar = null;
 						unused = null;
@@ -529,7 +525,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 					{
 						importCalendar = FindCalendar(calendarFolder, ref fallbackCalendar);
 
-						Marshal.ReleaseComObject(calendarFolder);
+						if (Marshal.IsComObject(calendarFolder)) Marshal.ReleaseComObject(calendarFolder);
 
 						calendarFolder = null;
 					}
@@ -542,13 +538,13 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 					break;
 				}
 
-				Marshal.ReleaseComObject(store);
+				if (Marshal.IsComObject(store)) Marshal.ReleaseComObject(store);
 
 				store = null;
 			}
 
-			Marshal.ReleaseComObject(stores);
-			Marshal.ReleaseComObject(nameSpace);
+			if (Marshal.IsComObject(stores)) Marshal.ReleaseComObject(stores);
+			if (Marshal.IsComObject(nameSpace)) Marshal.ReleaseComObject(nameSpace);
 
 			stores = null;
 			nameSpace = null;
@@ -583,7 +579,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 				{
 					importCalendar = FindCalendar(calendarSubFolder, ref fallbackCalendar);
 
-					Marshal.ReleaseComObject(calendarSubFolder);
+					if (Marshal.IsComObject(calendarSubFolder)) Marshal.ReleaseComObject(calendarSubFolder);
 
 					calendarSubFolder = null;
 				}
@@ -763,21 +759,21 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 
 									result.Add(importedCategory);
 
-									Marshal.ReleaseComObject(outlookCategory);
+									if (Marshal.IsComObject(outlookCategory)) Marshal.ReleaseComObject(outlookCategory);
 
 									outlookCategory = null;
 								}
 								catch { }
 							}
 
-							Marshal.ReleaseComObject(outlookCategories);
+							if (Marshal.IsComObject(outlookCategories)) Marshal.ReleaseComObject(outlookCategories);
 
 							outlookCategories = null;
 						}
 
 						if (calendarFolder != null)
 						{
-							Marshal.ReleaseComObject(calendarFolder);
+							if (Marshal.IsComObject(calendarFolder)) Marshal.ReleaseComObject(calendarFolder);
 
 							calendarFolder = null;
 						}
@@ -787,15 +783,15 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						continue;
 					}
 
-					Marshal.ReleaseComObject(store);
+					if (Marshal.IsComObject(store)) Marshal.ReleaseComObject(store);
 
 					store = null;
 				}
 				catch { }
 			}
 
-			Marshal.ReleaseComObject(stores);
-			Marshal.ReleaseComObject(nameSpace);
+			if (Marshal.IsComObject(stores)) Marshal.ReleaseComObject(stores);
+			if (Marshal.IsComObject(nameSpace)) Marshal.ReleaseComObject(nameSpace);
 
 			stores = null;
 			nameSpace = null;
@@ -854,7 +850,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 
 							DateTime currentStart = importStart;
 
-							Marshal.ReleaseComObject(recurrencePattern);
+							if (Marshal.IsComObject(recurrencePattern)) Marshal.ReleaseComObject(recurrencePattern);
 
 							recurrencePattern = null;
 
@@ -880,14 +876,14 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 
 									_items.Add(item);
 
-									Marshal.ReleaseComObject(currentItem);
+									if (Marshal.IsComObject(currentItem)) Marshal.ReleaseComObject(currentItem);
 
 									currentItem = null;
 								}
 
 								currentStart = currentStart.AddDays(1);
 
-								Marshal.ReleaseComObject(recurrencePattern);
+								if (Marshal.IsComObject(recurrencePattern)) Marshal.ReleaseComObject(recurrencePattern);
 
 								recurrencePattern = null;
 							}
@@ -901,7 +897,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 							_items.Add(item);
 						}
 
-						Marshal.ReleaseComObject(appointmentItem);
+						if (Marshal.IsComObject(appointmentItem)) Marshal.ReleaseComObject(appointmentItem);
 
 						appointmentItem = null;
 					}
@@ -909,7 +905,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 				catch { }
 			}
 
-			Marshal.ReleaseComObject(items);
+			if (Marshal.IsComObject(items)) Marshal.ReleaseComObject(items);
 
 			items = null;
 		}

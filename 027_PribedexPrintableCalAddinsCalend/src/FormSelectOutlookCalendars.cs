@@ -75,11 +75,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                     if (rootFolder != null)
                     {
                         // Release the COM references after the traversal has finished using them.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(rootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(rootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(rootFolder);
                     }
                     if (mapiNamespace != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(mapiNamespace);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(mapiNamespace)) System.Runtime.InteropServices.Marshal.ReleaseComObject(mapiNamespace);
                     }
                 }
 
