@@ -131,7 +131,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                             new object[] { OPTION_SORT_BY_STARTING_TIME, OPTION_SORT_BY_CALENDAR_DATA_SOURCE }));
             TemplateOptions.Add(new TemplateOptionComboBox(OPTION_OVERFLOW, OPTION_OVERFLOW_N_MORE,
                                             new object[] { OPTION_OVERFLOW_N_MORE, OPTION_OVERFLOW_ADD_PAGES }));
-            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT,
+            TemplateOptions.Add(new TemplateOptionTimeFormat(OPTION_TIME_FORMAT, TimeFormat.Standard,
                                             dependencyLabel: OPTION_SHOW_START_TIME, dependencyValue: true));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS));
             TemplateOptions.Add(new TemplateOptionCheckbox(OPTION_SHOW_START_TIME));
@@ -352,15 +352,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                     if (this._clipItemsInAlternateMonths) {
                         // Adding 1439 minutes moves the end to 23:59 of the last day so items on
                         // that day are included.
-                        var monthApptList = calendars.GetItemsInRange(firstDayOfSameSpecificMonth, lastDayOfSameSpecificMonth.AddMinutes(1439.0), 
-                                                                      sort: true, combineOverlaps: true, limit: true, sortByStart: false);
+                        var monthApptList = calendars.GetItemsInRange(firstDayOfSameSpecificMonth, lastDayOfSameSpecificMonth.AddMinutes(1439.0), true, true, true, false);
                         totalApptsInAllMonths += monthApptList.Count;
                         monthIndexToApptsMap.Add(iSpecificMonthCount, monthApptList);
                     } else {
                         // The end is pushed two more days and to 23:59 of that day, so items
                         // ending just after the visible grid are still returned.
-                        var monthApptList = calendars.GetItemsInRange(start, end.AddDays(2).AddMinutes(1439.0), 
-                                                                      sort: true, combineOverlaps: true, limit: true, sortByStart: false);
+                        var monthApptList = calendars.GetItemsInRange(start, end.AddDays(2).AddMinutes(1439.0), true, true, true, false);
                         totalApptsInAllMonths += monthApptList.Count;
                         monthIndexToApptsMap.Add(iSpecificMonthCount, monthApptList);
                     }

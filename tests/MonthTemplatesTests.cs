@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ClosedXML.Excel;
+using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Common.Licensing;
+using Pribedex.PrintableCal.Data;
+using Pribedex.PrintableCal.Interfaces;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace PrintableCal.Tests
+{
+    /// <summary>
+    /// The month, year and multi-month templates (007, 013, 019, 020, 033, 035-038): each as MEF
+    /// exports it, filling a workbook made from its default template file with the items of an
+    /// iCalendar file for March 2024. The result is read back from the saved workbook.
+    /// </summary>
+    [Collection("LicenseValidator")]
+    public class MonthTemplatesTests
+    {
+        static MonthTemplatesTests()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "month-templates-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+        }
+
+        private const string Prefix = "Pribedex.PrintableCal.Addins.Templates.";
+        private static readonly DateTime March = new DateTime(2024, 3, 1);
+        private static readonly string Sunday = System.Globalization.DateTimeFormatInfo.CurrentInfo.GetDayName(DayOfWeek.Sunday);
+
+        // A timed item on the 5th, an all-day item on the 12th and one spanning the 19th to 21st.
+        private const string Events =
+            "BEGIN:VEVENT\r\nUID:1\r\nSUMMARY:Dentist\r\nDTSTART:20240305T090000\r\nDTEND:20240305T100000\r\nEND:VEVENT\r\n" +
+            "BEGIN:VEVENT\r\nUID:2\r\nSUMMARY:Holiday\r\nDTSTART;VALUE=DATE:20240312\r\nDTEND;VALUE=DATE:20240313\r\nEND:VEVENT\r\n" +
+            "BEGIN:VEVENT\r\nUID:3\r\nSUMMARY:Conference\r\nDTSTART;VALUE=DATE:20240319\r\nDTEND;VALUE=DATE:20240322\r\nEND:VEVENT\r\n";
+
+        /// <summary>
+        /// An iCalendar file source, as the ICS file plug-in reads one.
+        /// </summary>
+        private class IcsSource : CalendarSourceICS
+        {
+            public override string SourceName => "iCalendar File";
+            public override Image CalendarIcon => null;
+            public override ICalendarSource Create() => new IcsSource();
+            public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
+        }
+
+        /// <summary>
+        /// Finds the template by its Style among the exports of its assembly, sets its options,
+        /// opens its default template file through the Excel stand-in, validates and generates
+        /// with the given events, and returns the first sheet of the saved result.
+        /// </summary>
+        private static IXLWorksheet Generate(string assembly, string style, string file, string events, params object[] options)
+        {
+            var catalog = new AssemblyCatalog(Assembly.Load(Prefix + assembly));
+            var template = new CompositionContainer(catalog).GetExports<ITemplate, ITemplateType>()
+                .Single(e => e.Metadata.Style == style).Value;
+            for (int i = 0; i < options.Length; i += 2)
+            {
+                template.TemplateOptions.Single(o => o.Label == (string)options[i]).Value = options[i + 1];
+            }
+
+            string dir = Path.Combine(Path.GetTempPath(), "month-templates-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var templateFile = new TemplateFile(Path.Combine(Path.GetDirectoryName(new Uri(typeof(MonthTemplatesTests).Assembly.CodeBase).LocalPath), file));
+            Assert.True(templateFile.IsValid);
+            Assert.Equal(style, templateFile.Type);
+            templateFile.CreateWorkbook(Path.Combine(dir, "in.xlsx"));
+            Excel.Workbook workbook = new Excel.Application().Workbooks.Open(Path.Combine(dir, "in.xlsx"));
+
+            bool valid = template.Validate(workbook, out List<ValidationResult> results);
+            Assert.Empty(results.Where(r => r.Type != ValidationResultType.Passed).Select(r => r.Summary));
+            Assert.True(valid);
+
+            File.WriteAllText(Path.Combine(dir, "events.ics"), "BEGIN:VCALENDAR\r\nVERSION:2.0\r\n" + events + "END:VCALENDAR\r\n");
+            var calendars = new CalendarCollection(new ProgramSettings());
+            calendars.Add(new IcsSource
+            {
+                CalendarName = "Events", CalendarId = "events", DataLocation = Path.Combine(dir, "events.ics"),
+                ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.LightBlue, BorderColor = Color.Blue }
+            });
+
+            LicenseType licence = LicenseValidator.Instance.LicenseType;
+            LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+            try
+            {
+                template.Generate(workbook, calendars, new Status());
+            }
+            finally
+            {
+                LicenseValidator.Instance.LicenseType = licence;
+            }
+
+            workbook.SaveAs(Path.Combine(dir, "out.xlsx"));
+            var saved = new MemoryStream(File.ReadAllBytes(Path.Combine(dir, "out.xlsx")));
+            Directory.Delete(dir, true);
+            return new XLWorkbook(saved).Worksheet(1);
+        }
+
+        /// <summary>
+        /// The cell holding the date within the given rows and columns (the whole sheet by default).
+        /// </summary>
+        private static IXLCell Find(IXLWorksheet ws, DateTime date, int top = 1, int left = 1, int bottom = 500, int right = 200)
+        {
+            return ws.Range(top, left, bottom, right).CellsUsed()
+                .FirstOrDefault(c => c.DataType == XLDataType.DateTime && c.GetDateTime() == date);
+        }
+
+        private static string Text(IXLCell cell) => cell.HasRichText ? cell.RichText.Text : cell.GetFormattedString();
+
+        /// <summary>
+        /// The texts of the cells of the given rows and columns.
+        /// </summary>
+        private static List<string> Texts(IXLWorksheet ws, int top, int left, int bottom, int right)
+        {
+            return ws.Range(top, left, bottom, right).CellsUsed().Select(Text).ToList();
+        }
+
+        /// <summary>
+        /// Month grids: each March date in the column of its weekday (Sunday first unless the grid
+        /// has weekdays only), a week a block further down; each item under its date, the spanning
+        /// one merged across its days.
+        /// </summary>
+        private static void AssertMonthGrid(IXLWorksheet ws, int left, bool weekdaysOnly)
+        {
+            IXLCell previous = null;
+            for (var day = March; day.Month == 3; day = day.AddDays(1))
+            {
+                if (weekdaysOnly && (day.DayOfWeek == DayOfWeek.Saturday || day.DayOfWeek == DayOfWeek.Sunday))
+                {
+                    Assert.Null(Find(ws, day, 1, left, 500, left + 6));
+                    continue;
+                }
+                IXLCell cell = Find(ws, day, 1, left, 500, left + 6);
+                Assert.NotNull(cell);
+                Assert.Equal(left + (int)day.DayOfWeek - (weekdaysOnly ? 1 : 0), cell.Address.ColumnNumber);
+                if (previous != null)
+                {
+                    Assert.True(cell.Address.ColumnNumber > previous.Address.ColumnNumber
+                        ? cell.Address.RowNumber == previous.Address.RowNumber : cell.Address.RowNumber > previous.Address.RowNumber);
+                }
+                previous = cell;
+            }
+            AssertItemsUnderTheirDays(ws, left, left + 6);
+        }
+
+        /// <summary>
+        /// Each item in the rows under its date (within the given columns), the spanning one
+        /// merged across to the column of its last day.
+        /// </summary>
+        private static void AssertItemsUnderTheirDays(IXLWorksheet ws, int left, int right)
+        {
+            foreach (var item in new[] { ("Dentist", 5), ("Holiday", 12), ("Conference", 19) })
+            {
+                IXLCell date = Find(ws, March.AddDays(item.Item2 - 1), 1, left, 500, right);
+                Assert.Contains(Texts(ws, date.Address.RowNumber + 1, date.Address.ColumnNumber, date.Address.RowNumber + 8, date.Address.ColumnNumber),
+                    t => t.Contains(item.Item1));
+            }
+            IXLCell start = Find(ws, new DateTime(2024, 3, 19), 1, left, 500, right);
+            IXLCell conference = ws.Range(start.Address.RowNumber + 1, start.Address.ColumnNumber, start.Address.RowNumber + 8, start.Address.ColumnNumber)
+                .CellsUsed().First(c => Text(c).Contains("Conference"));
+            Assert.Equal(Find(ws, new DateTime(2024, 3, 21), 1, left, 500, right).Address.ColumnNumber, conference.MergedRange().LastColumn().ColumnNumber());
+        }
+
+        /// <summary>
+        /// Small-month blocks (a name row, a letter row, 6 weeks of 7 days from `top`, `left`):
+        /// March's dates in place, and the days with items coloured with a note naming them.
+        /// </summary>
+        private static void AssertSmallMonth(IXLWorksheet ws, int top, int left)
+        {
+            for (var day = March; day.Month == 3; day = day.AddDays(1))
+            {
+                int index = (int)new DateTime(2024, 3, 1).DayOfWeek + day.Day - 1;
+                IXLCell cell = ws.Cell(top + 2 + index / 7, left + index % 7);
+                Assert.Equal(day, cell.GetDateTime());
+                var items = new Dictionary<int, string> { { 5, "Dentist" }, { 12, "Holiday" }, { 19, "Conference" }, { 20, "Conference" }, { 21, "Conference" } };
+                if (items.ContainsKey(day.Day))
+                {
+                    Assert.Contains(items[day.Day], cell.Comment.Text);
+                    Assert.Equal(XLColor.FromColor(Color.LightBlue), cell.Style.Fill.BackgroundColor);
+                }
+                else
+                {
+                    Assert.False(cell.HasComment);
+                }
+            }
+        }
+
+        [Fact]
+        public void MonthShowsTheMonthWithItsItems()
+        {
+            IXLWorksheet ws = Generate("MonthTemplate", "Month", "Month.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "First day of week:", Sunday);
+            Assert.Equal("Mar", ws.Name);
+            Assert.Equal("March", Text(ws.Cell(1, 1)));
+            Assert.Equal("2024", Text(ws.Cell(1, 7)));
+            Assert.Equal(new DateTime(2024, 2, 25), ws.Cell(3, 1).GetDateTime());
+            AssertMonthGrid(ws, 1, false);
+        }
+
+        [Fact]
+        public void MonthShowsMoreIndicatorForItemsThatDoNotFit()
+        {
+            string events = string.Concat(Enumerable.Range(1, 10).Select(i =>
+                $"BEGIN:VEVENT\r\nUID:m{i}\r\nSUMMARY:Item {i:00}\r\nDTSTART:20240314T{7 + i:00}0000\r\nDTEND:20240314T{7 + i:00}3000\r\nEND:VEVENT\r\n"));
+            IXLWorksheet ws = Generate("MonthTemplate", "Month", "Month.xltp", events,
+                "Start output at:", "Selected month", "Start month:", March, "First day of week:", Sunday, "Max rows per day:", 8);
+            IXLCell date = Find(ws, new DateTime(2024, 3, 14));
+            int row = date.Address.RowNumber, column = date.Address.ColumnNumber;
+            // 7 item rows under the date, then the note row for the 3 items left over.
+            Assert.Equal(Enumerable.Range(1, 7).Select(i => $"Item {i:00}"),
+                Enumerable.Range(1, 7).Select(i => Text(ws.Cell(row + i, column))).Select(t => t.Substring(t.IndexOf("Item"))));
+            IXLCell more = ws.Cell(row + 8, column);
+            Assert.Equal("+3 more", Text(more));
+            Assert.Contains("Item 08", more.Comment.Text);
+            Assert.Contains("Item 10", more.Comment.Text);
+        }
+
+        [Fact]
+        public void MonthWeekdaysOnlyLeavesOutWeekends()
+        {
+            IXLWorksheet ws = Generate("MonthWeekdaysTemplate", "Month - Weekdays Only", "MonthWeekdays.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March);
+            Assert.Equal("March", Text(ws.Cell(1, 1)));
+            Assert.Equal(new DateTime(2024, 2, 26), ws.Cell(3, 1).GetDateTime());
+            AssertMonthGrid(ws, 1, true);
+        }
+
+        [Fact]
+        public void TwoMonthsShowsMarchBesideApril()
+        {
+            IXLWorksheet ws = Generate("TwoMonthTemplate", "Month - 2 Months/Page", "TwoMonth.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "First day of week:", Sunday);
+            Assert.Equal("March", Text(ws.Cell(1, 1)));
+            Assert.Equal("April", Text(ws.Cell(1, 9)));
+            AssertMonthGrid(ws, 1, false);
+            Assert.Equal(ws.Cell(3, 10).GetDateTime(), new DateTime(2024, 4, 1));
+        }
+
+        [Theory]
+        [InlineData("SixMonthTemplate", "Month - 6 Months/Page", "SixMonth.xltp", "Start month:", 3, 1)]
+        [InlineData("TwelveMonthTemplate", "Month - 12 Months/Page", "TwelveMonth.xltp", "Start month:", 3, 1)]
+        [InlineData("YearTemplate", "Year", "Year.xltp", "Year:", 3, 17)]
+        public void SmallMonthsColourTheDaysWithItems(string assembly, string style, string file, string startOption, int top, int left)
+        {
+            object start = startOption == "Year:" ? (object)2024 : March;
+            IXLWorksheet ws = Generate(assembly, style, file, Events, startOption, start, "First day of week:", Sunday);
+            AssertSmallMonth(ws, top, left);
+        }
+
+        [Fact]
+        public void MultipleMonthsAsRowsPutsEachDayInItsColumns()
+        {
+            IXLWorksheet ws = Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
+            // Weeks start on Monday; each day takes 4 columns (the items per day) from column B.
+            Assert.Equal("Mar - Mar 2024", ws.Name);
+            for (var day = March; day.Month == 3; day = day.AddDays(1))
+            {
+                Assert.Equal(day, ws.Cell(3, 2 + 4 * (day.Day + 3)).GetDateTime());
+            }
+            foreach (var item in new[] { ("Dentist", 5), ("Holiday", 12), ("Conference", 19) })
+            {
+                int column = 2 + 4 * (item.Item2 + 3);
+                Assert.Contains(Texts(ws, 4, column, 7, column + 3), t => t.Contains(item.Item1));
+            }
+            Assert.Equal(2 + 4 * 24 + 3, ws.Range(4, 2 + 4 * 22, 7, 2 + 4 * 22 + 3).CellsUsed().Single().MergedRange().LastColumn().ColumnNumber());
+        }
+
+        [Fact]
+        public void MultipleMonthsAsColumnsPutsEachDayInItsRows()
+        {
+            IXLWorksheet ws = Generate("MultiMonthColumnsTemplate", "Month - Multiple Months as Columns", "MultiMonthColumns.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
+            // Weeks start on Monday; each day takes 4 rows (the items per day) from row 4.
+            Assert.Equal("Mar - Mar 2024", ws.Name);
+            for (var day = March; day.Month == 3; day = day.AddDays(1))
+            {
+                Assert.Equal(day, ws.Cell(4 + 4 * (day.Day + 3), 1).GetDateTime());
+            }
+            foreach (var item in new[] { ("Dentist", 5), ("Holiday", 12), ("Conference", 19) })
+            {
+                int row = 4 + 4 * (item.Item2 + 3);
+                Assert.Contains(Texts(ws, row, 2, row + 3, 4), t => t.Contains(item.Item1));
+            }
+            Assert.Equal(4 + 4 * 24 + 3, ws.Range(4 + 4 * 22, 2, 4 + 4 * 22 + 3, 4).CellsUsed().Single().MergedRange().LastRow().RowNumber());
+        }
+
+        [Fact]
+        public void MultiweekShowsEachWeekWithItsItems()
+        {
+            IXLWorksheet ws = Generate("MultiweekTemplate", "Week - Multiweek", "Multiweek.xltp", Events,
+                "Start date:", new DateTime(2024, 3, 3), "Number of weeks:", 3, "First day of week:", Sunday);
+            Assert.Equal("Mar 3 - Mar 9", Text(ws.Cell(3, 1)));
+            var previous = Find(ws, new DateTime(2024, 3, 3));
+            Assert.Equal(2, previous.Address.ColumnNumber);
+            for (var day = new DateTime(2024, 3, 4); day.Day <= 23; day = day.AddDays(1))
+            {
+                IXLCell cell = Find(ws, day);
+                Assert.Equal(2 + (int)day.DayOfWeek, cell.Address.ColumnNumber);
+                Assert.True(day.DayOfWeek == DayOfWeek.Sunday ? cell.Address.RowNumber > previous.Address.RowNumber : cell.Address.RowNumber == previous.Address.RowNumber);
+                previous = cell;
+            }
+            AssertItemsUnderTheirDays(ws, 1, 8);
+        }
+    }
+}
