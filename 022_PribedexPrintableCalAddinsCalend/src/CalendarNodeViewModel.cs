@@ -8,6 +8,7 @@ using GalaSoft.MvvmLight;
 using Microsoft.Exchange.WebServices.Data;
 using Pribedex.PrintableCal.Common;
 using TasksFolder = Microsoft.Exchange.WebServices.Data.TasksFolder;
+using Task = System.Threading.Tasks.Task;
 
 namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
 {

@@ -115,7 +115,6 @@ namespace Infragistics.Win.Misc
     /// <summary>Holds the control an UltraDropDownButton drops down.</summary>
     public class UltraPopupControlContainer : Component
     {
-        public UltraPopupControlContainer() { }
         public UltraPopupControlContainer(IContainer container) { container?.Add(this); }
         public Control PopupControl { get; set; }
     }

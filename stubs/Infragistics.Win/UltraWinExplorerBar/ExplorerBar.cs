@@ -18,7 +18,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
     {
         public AppearanceBase Appearance { get; set; } = new Appearance();
         public AppearanceBase HeaderAppearance { get; set; } = new Appearance();
-        public AppearanceBase HotTrackAppearance { get; set; }
     }
 
     public class GroupSettings
@@ -42,10 +41,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public string Key { get; }
         public string Text { get; set; }
         public object Tag { get; set; }
-        public string ToolTipText { get; set; }
-        public bool Visible { get; set; } = true;
         public ItemSettings Settings { get; } = new ItemSettings();
-        public UltraExplorerBarGroup Group { get; internal set; }
+        internal UltraExplorerBarGroup Group { get; set; }
         UltraExplorerBar Bar { get { return Group?.Bar; } }
         public bool Active { get { return Bar != null && Bar.ActiveItem == this; } set { if (Bar != null) Bar.ActiveItem = value ? this : Bar.ActiveItem == this ? null : Bar.ActiveItem; } }
         /// <summary>This item's element while its group is expanded, else null.</summary>
@@ -59,9 +56,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         internal UltraExplorerBarGroup(string key, string text) { Key = key; Text = text; Items = new ItemsCollection(this); }
         public string Key { get; }
         public string Text { get; set; }
-        public object Tag { get; set; }
         public string ToolTipText { get; set; }
-        public bool Visible { get; set; } = true;
         public ItemsCollection Items { get; }
         public GroupSettings Settings { get; } = new GroupSettings();
         internal UltraExplorerBar Bar { get; set; }
@@ -73,8 +68,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
             set { if (value == expanded) return; expanded = value; Bar?.OnGroupToggled(this); }
         }
 
-        public UIElement UIElement { get { return Bar?.ElementOf(this); } }
-        public void EnsureGroupHeaderInView() { Bar?.ScrollIntoView(UIElement); }
+        public void EnsureGroupHeaderInView() { Bar?.ScrollIntoView(Bar.ElementOf(this)); }
     }
 
     public class ItemsCollection : IEnumerable<UltraExplorerBarItem>
@@ -205,7 +199,6 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public Size ImageSizeLarge { get; set; } = new Size(32, 32);
         public Size ImageSizeSmall { get; set; } = new Size(16, 16);
         public bool ShowDefaultContextMenu { get; set; } = true;
-        public bool UseAppStyling { get; set; } = true;
 
         public event ActiveItemChangedEventHandler ActiveItemChanged;
         public event ItemDoubleClickEventHandler ItemDoubleClick;
@@ -239,13 +232,11 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 int y = AutoScrollPosition.Y, width = ClientSize.Width;
                 foreach (UltraExplorerBarGroup group in Groups)
                 {
-                    if (!group.Visible) continue;
                     new GroupHeaderUIElement(root, new Rectangle(0, y, width, HeaderHeight), group);
                     y += HeaderHeight;
                     if (group.Expanded)
                         foreach (UltraExplorerBarItem item in group.Items)
                         {
-                            if (!item.Visible) continue;
                             new ItemUIElement(root, new Rectangle(0, y, width, ItemHeight), item);
                             y += ItemHeight;
                         }
@@ -266,9 +257,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
             int h = 0;
             foreach (UltraExplorerBarGroup g in Groups)
             {
-                if (!g.Visible) continue;
                 h += HeaderHeight + GroupSpacing;
-                if (g.Expanded) foreach (var i in g.Items) if (i.Visible) h += ItemHeight;
+                if (g.Expanded) h += g.Items.Count * ItemHeight;
             }
             return h;
         }

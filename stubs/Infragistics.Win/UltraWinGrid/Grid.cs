@@ -22,8 +22,6 @@ namespace Infragistics.Win.UltraWinDataSource
     {
         readonly UltraDataSource source;
         internal UltraDataColumnsCollection(UltraDataSource source) { this.source = source; }
-        public UltraDataColumn this[string key] { get { return this.FirstOrDefault(c => c.Key == key); } }
-        public UltraDataColumn Add(string key) { var c = new UltraDataColumn(key); Add(c); return c; }
         public void AddRange(object[] columns) { foreach (UltraDataColumn c in columns) Add(c); }
         protected override void InsertItem(int index, UltraDataColumn item)
         {
@@ -36,7 +34,6 @@ namespace Infragistics.Win.UltraWinDataSource
     public class UltraDataBand
     {
         internal UltraDataBand(UltraDataSource source) { Columns = new UltraDataColumnsCollection(source); }
-        public string Key { get; set; } = "Band 0";
         public UltraDataColumnsCollection Columns { get; }
     }
 
@@ -47,33 +44,22 @@ namespace Infragistics.Win.UltraWinDataSource
         public void SetCellValue(string columnKey, object value) { Row[columnKey] = value ?? DBNull.Value; }
     }
 
-    public class UltraDataRowsCollection : IEnumerable<UltraDataRow>
+    public class UltraDataRowsCollection
     {
-        readonly List<UltraDataRow> rows = new List<UltraDataRow>();
         readonly UltraDataSource source;
         internal UltraDataRowsCollection(UltraDataSource source) { this.source = source; }
-
-        public int Count { get { return rows.Count; } }
-        public UltraDataRow this[int index] { get { return rows[index]; } }
 
         public UltraDataRow Add()
         {
             DataRow row = source.Table.NewRow();
             source.Table.Rows.Add(row);
-            var r = new UltraDataRow(row);
-            rows.Add(r);
-            return r;
+            return new UltraDataRow(row);
         }
-
-        public void Clear() { rows.Clear(); source.Table.Rows.Clear(); }
-        public IEnumerator<UltraDataRow> GetEnumerator() { return rows.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class UltraDataSource : Component, ISupportInitialize
     {
-        public UltraDataSource() { Band = new UltraDataBand(this); Rows = new UltraDataRowsCollection(this); }
-        public UltraDataSource(IContainer container) : this() { container?.Add(this); }
+        public UltraDataSource(IContainer container) { Band = new UltraDataBand(this); Rows = new UltraDataRowsCollection(this); container?.Add(this); }
 
         internal DataTable Table { get; } = new DataTable("Band 0");
         internal event EventHandler SchemaChanged;
@@ -102,7 +88,7 @@ namespace Infragistics.Win.UltraWinGrid
     public enum ViewStyleBand { Vertical, Horizontal, OutlookGroupBy }
     public enum PerformAutoSizeType { None, VisibleRows, AllRowsInBand }
 
-    public class ColumnHeader { public int VisiblePosition { get; set; } public string Caption { get; set; } }
+    public class ColumnHeader { public int VisiblePosition { get; set; } }
 
     public class UltraGridColumn
     {
@@ -115,19 +101,16 @@ namespace Infragistics.Win.UltraWinGrid
         public SortIndicator SortIndicator { get; set; }
         public bool Hidden { get; set; }
         public ColumnHeader Header { get; } = new ColumnHeader();
-        public int Width { get; set; }
     }
 
     public class ColumnsCollection : System.Collections.ObjectModel.Collection<UltraGridColumn>
     {
-        public UltraGridColumn this[string key] { get { return this.FirstOrDefault(c => c.Key == key); } }
         public void AddRange(object[] columns) { foreach (UltraGridColumn c in columns) Add(c); }
     }
 
     public class UltraGridBand
     {
-        public UltraGridBand(string key, int parentIndex) { Key = key; }
-        public string Key { get; }
+        public UltraGridBand(string key, int parentIndex) { }
         public bool ColHeadersVisible { get; set; } = true;
         public ColumnsCollection Columns { get; } = new ColumnsCollection();
         internal UltraGrid Grid { get; set; }
@@ -188,7 +171,6 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public UltraGridLayout DisplayLayout { get; }
-        public bool UseAppStyling { get; set; } = true;
 
         /// <summary>An UltraDataSource (shown through its table) or any other bindable source.</summary>
         public new object DataSource

@@ -21,8 +21,7 @@ namespace Infragistics.Win.UltraWinListView
             Appearance.PropertyChanged += (s, e) => view.ShowImage(this);
         }
         public string Key { get; }
-        public object Value { get; }
-        public object Tag { get; set; }
+        internal object Value { get; }
         public string Text { get { return Inner.Text; } }
         public AppearanceBase Appearance { get; } = new Appearance();
         public CheckState CheckState { get { return Inner.Checked ? CheckState.Checked : CheckState.Unchecked; } set { Inner.Checked = value == CheckState.Checked; } }
@@ -36,11 +35,7 @@ namespace Infragistics.Win.UltraWinListView
         internal UltraListViewItemsCollection(UltraListView view) { this.view = view; }
 
         public int Count { get { return items.Count; } }
-        public UltraListViewItem this[int index] { get { return items[index]; } }
-        public UltraListViewItem this[string key] { get { return items.Find(i => i.Key == key); } }
-        public bool Exists(string key) { return this[key] != null; }
         public UltraListViewItem Add(string key, object value) { var item = new UltraListViewItem(view, key, value); items.Add(item); view.ShowItems(items); return item; }
-        public void Remove(UltraListViewItem item) { items.Remove(item); view.ShowItems(items); }
         public void Clear() { items.Clear(); view.ShowItems(items); }
 
         /// <summary>Sorts the items by text as the main column's Sorting says.</summary>
@@ -57,7 +52,7 @@ namespace Infragistics.Win.UltraWinListView
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
-    public class UltraListViewMainColumn { public Sorting Sorting { get; set; } public string Text { get; set; } }
+    public class UltraListViewMainColumn { public Sorting Sorting { get; set; } }
 
     public class ViewSettingsList
     {
@@ -79,8 +74,6 @@ namespace Infragistics.Win.UltraWinListView
         public UltraListViewMainColumn MainColumn { get; } = new UltraListViewMainColumn();
         public ViewSettingsList ViewSettingsList { get; }
         public new UIElementBorderStyle BorderStyle { get; set; }
-        public AppearanceBase Appearance { get; set; }
-        public bool UseAppStyling { get; set; } = true;
 
         public new UltraListViewStyle View
         {

@@ -14,21 +14,20 @@ using Infragistics.Win;
 namespace Infragistics.Win.UltraWinSchedule
 {
     [Flags]
-    public enum CalendarInfoCategories { None = 0, Appointments = 1, Owners = 2, Holidays = 4, Notes = 8, Tasks = 16, All = 31 }
+    public enum CalendarInfoCategories { Appointments = 1, Owners = 2, All = 3 }
     public enum RecurrencePatternFrequency { Daily, Weekly, Monthly, Yearly }
 
     [Serializable]
     public class Owner
     {
-        public Owner(string key, string name) { Key = key; Name = name; }
+        internal Owner(string key, string name) { Key = key; Name = name; }
 
         public string Key { get; set; }
         public string Name { get; set; }
         public object Tag { get; set; }
-        public bool Visible { get; set; } = true;
         public AppearanceBase HeaderAppearance { get; set; } = new Appearance();
         [NonSerialized] UltraCalendarInfo calendarInfo;
-        public UltraCalendarInfo CalendarInfo { get { return calendarInfo; } internal set { calendarInfo = value; } }
+        internal UltraCalendarInfo CalendarInfo { get { return calendarInfo; } set { calendarInfo = value; } }
 
         IEnumerable<Appointment> Owned { get { return CalendarInfo == null ? Enumerable.Empty<Appointment>() : CalendarInfo.Appointments.Where(a => a.Owner == this); } }
 
@@ -50,14 +49,12 @@ namespace Infragistics.Win.UltraWinSchedule
             return new AppointmentsSubsetCollection(Owned.Where(a => !a.IsRecurringAppointmentRoot && !a.IsVariance).ToList());
         }
 
-        public override string ToString() { return Name; }
     }
 
     [Serializable]
     public class Appointment
     {
-        public Appointment() { }
-        public Appointment(DateTime start, DateTime end) { StartDateTime = start; EndDateTime = end; }
+        internal Appointment(DateTime start, DateTime end) { StartDateTime = start; EndDateTime = end; }
 
         public string Subject { get; set; }
         public string Description { get; set; }
@@ -72,7 +69,10 @@ namespace Infragistics.Win.UltraWinSchedule
         AppearanceBase appearance;
         public AppearanceBase Appearance { get { return appearance ?? (appearance = new Infragistics.Win.Appearance()); } set { appearance = value; } }
         public bool HasAppearance { get { return appearance != null; } }
-        public AppointmentRecurrence Recurrence { get; set; }
+        AppointmentRecurrence recurrence;
+
+        /// <summary>The rule that repeats this appointment; it becomes the recurrence's root.</summary>
+        public AppointmentRecurrence Recurrence { get { return recurrence; } set { recurrence = value; if (value != null && RecurringAppointmentRoot == null) value.Root = this; } }
         public Appointment RecurringAppointmentRoot { get; internal set; }
         public DateTime OriginalStartDateTime { get; internal set; }
         public bool IsVariance { get; internal set; }
@@ -84,7 +84,7 @@ namespace Infragistics.Win.UltraWinSchedule
         internal Appointment CreateOccurrence(DateTime start)
         {
             var copy = (Appointment)MemberwiseClone();
-            copy.Recurrence = null;
+            copy.recurrence = null;
             copy.RecurringAppointmentRoot = this;
             copy.OriginalStartDateTime = start;
             copy.StartDateTime = start;
@@ -163,8 +163,6 @@ namespace Infragistics.Win.UltraWinSchedule
     {
         readonly List<Appointment> items;
         internal AppointmentsSubsetCollection(List<Appointment> items) { this.items = items; }
-        public int Count { get { return items.Count; } }
-        public Appointment this[int index] { get { return items[index]; } }
         public IEnumerator<Appointment> GetEnumerator() { return items.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
         public void Dispose() { }
@@ -177,13 +175,7 @@ namespace Infragistics.Win.UltraWinSchedule
         internal OwnersCollection(UltraCalendarInfo info) { this.info = info; UnassignedOwner = Attach(new Owner("(Unassigned)", "Unassigned")); }
 
         public Owner UnassignedOwner { get; internal set; }
-        public int Count { get { return Items.Count; } }
-        public Owner this[int index] { get { return Items[index]; } }
-        public Owner this[string key] { get { return Items.Find(o => o.Key == key); } }
-        public bool Exists(string key) { return this[key] != null; }
         public Owner Add(string key, string name) { var owner = Attach(new Owner(key, name)); Items.Add(owner); return owner; }
-        public void Remove(Owner owner) { Items.Remove(owner); }
-        public void Clear() { Items.Clear(); }
         internal Owner Attach(Owner owner) { owner.CalendarInfo = info; return owner; }
         public IEnumerator<Owner> GetEnumerator() { yield return UnassignedOwner; foreach (var o in Items) yield return o; }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -195,26 +187,12 @@ namespace Infragistics.Win.UltraWinSchedule
         internal List<Appointment> Items = new List<Appointment>();
         internal AppointmentsCollection(UltraCalendarInfo info) { this.info = info; }
 
-        public int Count { get { return Items.Count; } }
-        public Appointment this[int index] { get { return Items[index]; } }
-
         public Appointment Add(DateTime start, DateTime end, string subject)
         {
             var a = new Appointment(start, end) { Subject = subject, Owner = info.Owners.UnassignedOwner };
-            Add(a);
+            Items.Add(a);
             return a;
         }
-
-        /// <summary>Adds an appointment; a recurrence it carries becomes rooted at it.</summary>
-        public void Add(Appointment appointment)
-        {
-            if (appointment.Owner == null) appointment.Owner = info.Owners.UnassignedOwner;
-            if (appointment.Recurrence != null) appointment.Recurrence.Root = appointment;
-            Items.Add(appointment);
-        }
-
-        public void Remove(Appointment appointment) { Items.Remove(appointment); }
-        public void Clear() { Items.Clear(); }
         public IEnumerator<Appointment> GetEnumerator() { return Items.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -235,9 +213,7 @@ namespace Infragistics.Win.UltraWinSchedule
     {
         internal Day(UltraCalendarInfo info, DateTime date) { CalendarInfo = info; Date = date.Date; }
         public DateTime Date { get; }
-        public UltraCalendarInfo CalendarInfo { get; }
-        public DayOfWeek DayOfWeek { get { return Date.DayOfWeek; } }
-        public Month Month { get { return CalendarInfo.GetMonth(Date); } }
+        internal UltraCalendarInfo CalendarInfo { get; }
         public bool Selected { get { return CalendarInfo.SelectedDateRanges.Contains(Date); } }
         public override bool Equals(object obj) { return obj is Day d && d.Date == Date && d.CalendarInfo == CalendarInfo; }
         public override int GetHashCode() { return Date.GetHashCode(); }
@@ -246,12 +222,10 @@ namespace Infragistics.Win.UltraWinSchedule
     public class Month
     {
         internal Month(UltraCalendarInfo info, int year, int month) { CalendarInfo = info; Year = year; MonthNumber = month; }
-        public UltraCalendarInfo CalendarInfo { get; }
-        public int Year { get; }
+        internal UltraCalendarInfo CalendarInfo { get; }
+        internal int Year { get; }
         internal int MonthNumber { get; }
         internal DateTime FirstDate { get { return new DateTime(Year, MonthNumber, 1); } }
-        public int DaysInMonth { get { return DateTime.DaysInMonth(Year, MonthNumber); } }
-        public Day[] Days { get { return Enumerable.Range(1, DaysInMonth).Select(d => CalendarInfo.GetDay(new DateTime(Year, MonthNumber, d))).ToArray(); } }
         internal string LongDescription { get { return FirstDate.ToString("MMMM yyyy"); } }
         public override bool Equals(object obj) { return obj is Month m && m.Year == Year && m.MonthNumber == MonthNumber; }
         public override int GetHashCode() { return Year * 12 + MonthNumber; }
@@ -312,7 +286,6 @@ namespace Infragistics.Win.UltraWinSchedule
             using (var stream = File.Create(fileName)) new BinaryFormatter().Serialize(stream, data);
         }
 
-        public void Save(string fileName) { Save(fileName, CalendarInfoCategories.All); }
 
         /// <summary>Reads what Save wrote, replacing the categories asked for that the file holds.</summary>
         public void Load(string fileName, CalendarInfoCategories categories)
@@ -336,7 +309,6 @@ namespace Infragistics.Win.UltraWinSchedule
             }
         }
 
-        public void Load(string fileName) { Load(fileName, CalendarInfoCategories.All); }
 
     }
 }

@@ -70,7 +70,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public DefaultableBoolean MonthScrollButtonsVisible { get; set; }
         public bool TrailingDaysVisible { get; set; } = true;
         public bool OverrideFontSettings { get; set; }
-        public bool UseAppStyling { get; set; } = true;
         Size dimensions = new Size(1, 1);
         public Size MonthDimensions { get { return dimensions; } set { dimensions = new Size(Math.Max(1, value.Width), Math.Max(1, value.Height)); Invalidate(); } }
 
@@ -115,7 +114,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public Size GetControlSize(int cols, int rows) { Size m = MonthSize; return new Size(m.Width * cols, m.Height * rows); }
 
         public Day GetDayFromPoint(Point point) { return (UIElement.ElementFromPoint(point) as DayUIElement)?.Day; }
-        public Day GetDayFromPoint(int x, int y) { return GetDayFromPoint(new Point(x, y)); }
 
         /// <summary>The months on show with their captions, day names and day cells.</summary>
         public UIElement UIElement
@@ -230,9 +228,6 @@ namespace Infragistics.Win.UltraWinSchedule
         public DateButtonsCollection DateButtons { get; } = new DateButtonsCollection();
         public int NonAutoSizeHeight { get; set; }
         public string NullDateLabel { get; set; }
-        public AppearanceBase Appearance { get; set; }
-        public UltraCalendarInfo CalendarInfo { get; set; }
-        public bool UseAppStyling { get; set; } = true;
 
         public bool AllowNull { get { return allowNull; } set { allowNull = value; ShowCheckBox = value; } }
 

@@ -22,7 +22,6 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public class UltraTabPageControl : Panel
     {
-        public UltraTab Tab { get; internal set; }
     }
 
     public class UltraTabSharedControlsPage : UltraTabPageControl
@@ -32,28 +31,16 @@ namespace Infragistics.Win.UltraWinTabControl
     public class UltraTab
     {
         public UltraTab() { }
-        public UltraTab(string key) { Key = key; }
 
         public string Key { get; set; }
         public string Text { get; set; }
         public object Tag { get; set; }
-        public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
         public AppearanceBase Appearance { get; set; } = new Appearance();
-        public string ToolTipText { get; set; }
+        public UltraTabPageControl TabPage { get; set; }
         internal UltraTabControl TabControl { get; set; }
-        public int Index { get { return TabControl == null ? -1 : TabControl.Tabs.IndexOf(this); } }
-
-        UltraTabPageControl page;
-        public UltraTabPageControl TabPage
-        {
-            get { return page; }
-            set { page = value; if (value != null) value.Tab = this; }
-        }
 
         public bool Active { get { return TabControl?.ActiveTab == this; } set { if (value && TabControl != null) TabControl.ActiveTab = this; } }
         public bool Selected { get { return TabControl?.SelectedTab == this; } set { if (value && TabControl != null) TabControl.SelectedTab = this; } }
-        public override string ToString() { return Text ?? Key; }
     }
 
     public class UltraTabsCollection : System.Collections.ObjectModel.Collection<UltraTab>
@@ -62,7 +49,6 @@ namespace Infragistics.Win.UltraWinTabControl
         internal UltraTabsCollection(UltraTabControl owner) { this.owner = owner; }
 
         public UltraTab this[string key] { get { foreach (var t in this) if (t.Key == key) return t; return null; } }
-        public bool Exists(string key) { return this[key] != null; }
         public void AddRange(UltraTab[] tabs) { foreach (var t in tabs) Add(t); }
 
         /// <summary>Adds a tab with a new page of its own.</summary>
@@ -70,7 +56,7 @@ namespace Infragistics.Win.UltraWinTabControl
         {
             var page = new UltraTabPageControl { Size = owner.PageBounds.Size };
             owner.Controls.Add(page);
-            var tab = new UltraTab(key) { Text = text, TabPage = page };
+            var tab = new UltraTab { Key = key, Text = text, TabPage = page };
             Add(tab);
             return tab;
         }
@@ -110,7 +96,6 @@ namespace Infragistics.Win.UltraWinTabControl
         public List<Control> SharedControls { get; } = new List<Control>();
         public UltraTabSharedControlsPage SharedControlsPage { get; set; }
         public AppearanceBase Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
-        public bool UseAppStyling { get; set; } = true;
         public TabOrientation TabOrientation { get; set; }
         public TextOrientation TextOrientation { get; set; }
         public Size TabPadding { get; set; }
@@ -195,7 +180,6 @@ namespace Infragistics.Win.UltraWinTabControl
             int offset = 0;
             foreach (UltraTab tab in Tabs)
             {
-                if (!tab.Visible) continue;
                 if (Vertical)
                 {
                     yield return new KeyValuePair<UltraTab, Rectangle>(tab, new Rectangle(0, offset, HeaderWidth, HeaderHeight + TabPadding.Height));
@@ -230,7 +214,7 @@ namespace Infragistics.Win.UltraWinTabControl
         {
             if (ShowsHeaders)
                 foreach (var pair in HeaderRects())
-                    if (pair.Value.Contains(e.Location) && pair.Key.Enabled) { SelectedTab = pair.Key; break; }
+                    if (pair.Value.Contains(e.Location)) { SelectedTab = pair.Key; break; }
             base.OnMouseDown(e);
         }
 

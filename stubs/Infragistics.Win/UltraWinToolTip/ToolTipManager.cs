@@ -12,16 +12,14 @@ namespace Infragistics.Win.UltraWinToolTip
 {
     public class UltraToolTipInfo
     {
-        public UltraToolTipInfo() { }
         public UltraToolTipInfo(string toolTipText, ToolTipImage toolTipImage, string toolTipTitle, DefaultableBoolean enabled)
         {
             ToolTipText = toolTipText; ToolTipImage = toolTipImage; ToolTipTitle = toolTipTitle; Enabled = enabled;
         }
         public string ToolTipText { get; set; }
-        public string ToolTipTitle { get; set; }
-        public ToolTipImage ToolTipImage { get; set; }
-        public DefaultableBoolean Enabled { get; set; }
-        public AppearanceBase Appearance { get; set; }
+        internal string ToolTipTitle { get; }
+        internal ToolTipImage ToolTipImage { get; }
+        internal DefaultableBoolean Enabled { get; }
     }
 
     public class UltraToolTipManager : Component
@@ -30,13 +28,11 @@ namespace Infragistics.Win.UltraWinToolTip
         readonly Dictionary<Control, UltraToolTipInfo> infos = new Dictionary<Control, UltraToolTipInfo>();
         Control shownOn;
 
-        public UltraToolTipManager() { }
-        public UltraToolTipManager(IContainer container) : this() { container?.Add(this); }
+        public UltraToolTipManager(IContainer container) { container?.Add(this); }
 
         public Control ContainingControl { get; set; }
         public int AutoPopDelay { get { return toolTip.AutoPopDelay; } set { toolTip.AutoPopDelay = value; } }
         public ToolTipDisplayStyle DisplayStyle { get; set; }
-        public bool Enabled { get { return toolTip.Active; } set { toolTip.Active = value; } }
 
         UltraToolTipInfo GetUltraToolTip(Control control) { UltraToolTipInfo info; return infos.TryGetValue(control, out info) ? info : null; }
 

@@ -17,16 +17,13 @@ namespace Infragistics.Win.UltraWinToolbars
     public enum ToolDisplayStyle { Default, ImageOnlyOnToolbars, ImageAndText, TextOnlyAlways, TextOnlyInMenus, DefaultForToolType, ImageOnlyOnLeft }
     public enum RuntimeCustomizationOptions { None = 0, All = -1 }
 
-    public class AppearancesSmall { public AppearanceBase Appearance { get; set; } = new Appearance(); public AppearanceBase HotTrackAppearance { get; set; } }
+    public class AppearancesSmall { public AppearanceBase Appearance { get; set; } = new Appearance(); }
 
     public class SharedProps
     {
         public string Caption { get; set; }
         public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
         public bool Spring { get; set; }
-        public string ToolTipText { get; set; }
-        public string Category { get; set; }
         public ToolDisplayStyle DisplayStyle { get; set; }
         public AppearancesSmall AppearancesSmall { get; } = new AppearancesSmall();
     }
@@ -35,7 +32,6 @@ namespace Infragistics.Win.UltraWinToolbars
     {
         public bool IsFirstInGroup { get; set; }
         public int Width { get; set; }
-        public string Caption { get; set; }
     }
 
     public abstract class ToolBase
@@ -45,12 +41,11 @@ namespace Infragistics.Win.UltraWinToolbars
         protected ToolBase(string key) { Key = key; }
 
         public string Key { get; }
-        public object Tag { get; set; }
         public InstanceProps InstanceProps { get; } = new InstanceProps();
         /// <summary>The properties every instance of this key shares (the root tool's).</summary>
         public SharedProps SharedProps { get { var r = Root; return r == this ? sharedProps : r.SharedProps; } }
         public SharedProps SharedPropsInternal { get { return SharedProps; } }
-        public UltraToolbarsManager ToolbarsManager { get { return Collection?.Manager; } }
+        internal UltraToolbarsManager ToolbarsManager { get { return Collection?.Manager; } }
         internal ToolsCollection Collection { get; set; }
         internal ToolBase Root { get { var m = ToolbarsManager; var r = m?.Tools[Key]; return r ?? this; } }
         internal string DisplayCaption { get { return SharedProps.Caption ?? Key; } }
@@ -75,7 +70,7 @@ namespace Infragistics.Win.UltraWinToolbars
         bool isChecked;
         string optionSetKey;
 
-        public StateButtonTool(string key) : base(key) { }
+        internal StateButtonTool(string key) : base(key) { }
         public StateButtonTool(string key, string optionSetKey) : base(key) { this.optionSetKey = string.IsNullOrEmpty(optionSetKey) ? null : optionSetKey; }
 
         public string OptionSetKey { get { var r = (StateButtonTool)Root; return r.optionSetKey; } set { ((StateButtonTool)Root).optionSetKey = value; } }
@@ -105,7 +100,6 @@ namespace Infragistics.Win.UltraWinToolbars
         /// <summary>The menu's items (on the root tool; an instance shows its root's).</summary>
         public ToolsCollection Tools { get; }
         public bool IsOpen { get { return ToolbarsManager != null && ToolbarsManager.IsOpen(Key); } }
-        public void ShowPopup() { ShowPopup(Cursor.Position); }
         public void ShowPopup(Point location) { ToolbarsManager?.ShowPopup(Key, location); }
         public void ClosePopup() { ToolbarsManager?.ClosePopup(Key); }
         internal override ToolBase CreateInstance() { return new PopupMenuTool(Key); }
@@ -128,14 +122,9 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
-        public int Count { get { return tools.Count; } }
-        public ToolBase this[int index] { get { return tools[index]; } }
         public ToolBase this[string key] { get { return tools.Find(t => t.Key == key); } }
-        public bool Exists(string key) { return this[key] != null; }
         public void Add(ToolBase tool) { tool.Collection = this; tools.Add(tool); Manager?.Changed(); }
         public void AddRange(ToolBase[] items) { foreach (var t in items) Add(t); }
-        public void Remove(ToolBase tool) { tools.Remove(tool); Manager?.Changed(); }
-        public void Clear() { tools.Clear(); Manager?.Changed(); }
 
         /// <summary>Adds an instance of the manager's root tool with this key.</summary>
         public ToolBase AddTool(string key)
@@ -156,21 +145,17 @@ namespace Infragistics.Win.UltraWinToolbars
         public DefaultableBoolean AllowCustomize { get; set; }
         public DefaultableBoolean AllowFloating { get; set; }
         public DefaultableBoolean FillEntireRow { get; set; }
-        public AppearanceBase Appearance { get; set; }
     }
 
     public class UltraToolbar
     {
-        public UltraToolbar(string key) { Key = key; NonInheritedTools = new ToolsCollection(this); }
-        public string Key { get; }
+        public UltraToolbar(string key) { NonInheritedTools = new ToolsCollection(this); }
         public string Text { get; set; }
         public int DockedColumn { get; set; }
         public int DockedRow { get; set; }
-        public DockedPosition DockedPosition { get; set; }
+        internal DockedPosition DockedPosition { get; set; }
         public bool IsMainMenuBar { get; set; }
-        public bool Visible { get; set; } = true;
         public ToolsCollection NonInheritedTools { get; }
-        public ToolsCollection Tools { get { return NonInheritedTools; } }
         public ToolbarSettings Settings { get; } = new ToolbarSettings();
         internal UltraToolbarsManager Manager { get; set; }
     }
@@ -179,7 +164,6 @@ namespace Infragistics.Win.UltraWinToolbars
     {
         readonly UltraToolbarsManager manager;
         internal ToolbarsCollection(UltraToolbarsManager manager) { this.manager = manager; }
-        public UltraToolbar this[string key] { get { foreach (var t in this) if (t.Key == key) return t; return null; } }
         public void AddRange(UltraToolbar[] toolbars) { foreach (var t in toolbars) Add(t); }
         protected override void InsertItem(int index, UltraToolbar item) { item.Manager = manager; base.InsertItem(index, item); manager.Changed(); }
     }
@@ -187,7 +171,7 @@ namespace Infragistics.Win.UltraWinToolbars
     public class OptionSet
     {
         public OptionSet(string key) { Key = key; }
-        public string Key { get; }
+        internal string Key { get; }
         public bool AllowAllUp { get; set; } = true;
         internal UltraToolbarsManager Manager { get; set; }
 
@@ -230,21 +214,22 @@ namespace Infragistics.Win.UltraWinToolbars
         readonly List<UltraToolbarsDockArea> dockAreas = new List<UltraToolbarsDockArea>();
         readonly Dictionary<string, ToolStripDropDown> open = new Dictionary<string, ToolStripDropDown>();
 
-        public UltraToolbarsManager() { Tools = new ToolsCollection(this); Toolbars = new ToolbarsCollection(this); OptionSets = new OptionSetsCollection(this); }
-        public UltraToolbarsManager(IContainer container) : this() { container?.Add(this); }
+        public UltraToolbarsManager(IContainer container)
+        {
+            Tools = new ToolsCollection(this); Toolbars = new ToolbarsCollection(this); OptionSets = new OptionSetsCollection(this);
+            container?.Add(this);
+        }
 
         public ToolsCollection Tools { get; }
         public ToolbarsCollection Toolbars { get; }
         public OptionSetsCollection OptionSets { get; }
         public ContainerControl DockWithinContainer { get; set; }
         public IUIElementDrawFilter DrawFilter { get; set; }
-        public IUIElementCreationFilter CreationFilter { get; set; }
         public DefaultableBoolean AlwaysShowMenusExpanded { get; set; }
         public int DesignerFlags { get; set; }
         public bool LockToolbars { get; set; }
         public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
         public int ShowFullMenusDelay { get; set; }
-        public bool UseAppStyling { get; set; } = true;
 
         public event ToolClickEventHandler ToolClick;
         public event BeforeToolDropdownEventHandler BeforeToolDropdown;
@@ -252,11 +237,13 @@ namespace Infragistics.Win.UltraWinToolbars
         public void ShowPopup(string key) { ShowPopup(key, Cursor.Position); }
 
         /// <summary>Shows the popup menu tool with this key as a context menu at a screen point.</summary>
-        public void ShowPopup(string key, Point screenLocation)
+        internal void ShowPopup(string key, Point screenLocation)
         {
             var tool = Tools[key] as PopupMenuTool;
             if (tool == null || OnBeforeDropdown(tool)) return;
             ClosePopup(key);
+            ToolStripDropDown old;
+            if (open.TryGetValue(key, out old) && old is ContextMenuStrip) old.Dispose();
             var menu = new ContextMenuStrip();
             FillMenu(menu.Items, tool);
             open[key] = menu;
@@ -324,11 +311,9 @@ namespace Infragistics.Win.UltraWinToolbars
             {
                 var button = new ToolStripButton(tool.DisplayCaption, tool.Image);
                 if (tool is StateButtonTool state) button.Checked = state.Checked;
-                button.Click += (s, e) => { OnToolClick(tool); Changed(); };
+                button.Click += (s, e) => { OnToolClick(tool); if (tool.Root is StateButtonTool state) button.Checked = state.Checked; };
                 item = button;
             }
-            item.Enabled = props.Enabled;
-            item.ToolTipText = props.ToolTipText;
             if (!inMenu)
             {
                 if (props.DisplayStyle == ToolDisplayStyle.ImageOnlyOnToolbars && tool.Image != null) item.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -369,12 +354,14 @@ namespace Infragistics.Win.UltraWinToolbars
         internal void Rebuild()
         {
             SuspendLayout();
-            foreach (Control c in Controls) c.Dispose();
+            var old = new Control[Controls.Count];
+            Controls.CopyTo(old, 0);
             Controls.Clear();
+            foreach (Control c in old) c.Dispose();
             bool any = false;
             foreach (UltraToolbar toolbar in manager.Toolbars)
             {
-                if (!toolbar.Visible || toolbar.DockedPosition != position) continue;
+                if (toolbar.DockedPosition != position) continue;
                 any = true;
                 ToolStrip strip = toolbar.IsMainMenuBar ? new MenuStrip() : new ToolStrip();
                 strip.GripStyle = ToolStripGripStyle.Hidden;

@@ -53,7 +53,7 @@ namespace Infragistics.Win.UltraWinTree
     {
         readonly HashSet<EventGroups> disabled = new HashSet<EventGroups>();
         public void SetEnabled(EventGroups group, bool enabled) { if (enabled) disabled.Remove(group); else disabled.Add(group); }
-        public bool IsEnabled(EventGroups group) { return !disabled.Contains(group) && !disabled.Contains(EventGroups.AllEvents); }
+        internal bool IsEnabled(EventGroups group) { return !disabled.Contains(group) && !disabled.Contains(EventGroups.AllEvents); }
     }
 
     public class NodeEventArgs : EventArgs
@@ -94,19 +94,19 @@ namespace Infragistics.Win.UltraWinTree
         public UltraTreeNode this[int index] { get { return nodes[index]; } }
         public UltraTreeNode this[string key] { get { return nodes.Find(n => n.Key == key); } }
         public bool Exists(string key) { return this[key] != null; }
-        public int IndexOf(UltraTreeNode node) { return nodes.IndexOf(node); }
+        internal int IndexOf(UltraTreeNode node) { return nodes.IndexOf(node); }
         public UltraTreeNode Add() { return Add(null, ""); }
         public UltraTreeNode Add(string key) { return Add(key, key); }
         public UltraTreeNode Add(string key, string text) { var node = new UltraTreeNode(key, text); Add(node); return node; }
 
-        public void Add(UltraTreeNode node)
+        void Add(UltraTreeNode node)
         {
             node.ParentCollection = this;
             nodes.Add(node);
             inner.Add(node.Inner);
         }
 
-        public void Remove(UltraTreeNode node)
+        internal void Remove(UltraTreeNode node)
         {
             if (!nodes.Remove(node)) return;
             node.ParentCollection = null;
@@ -127,7 +127,8 @@ namespace Infragistics.Win.UltraWinTree
             foreach (var n in nodes) { inner.Add(n.Inner); n.Nodes.Sort(comparison); }
         }
 
-        public IEnumerator<UltraTreeNode> GetEnumerator() { return nodes.GetEnumerator(); }
+        /// <summary>Enumerates a snapshot, so nodes can be removed while enumerating.</summary>
+        public IEnumerator<UltraTreeNode> GetEnumerator() { return ((IEnumerable<UltraTreeNode>)nodes.ToArray()).GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
@@ -146,9 +147,7 @@ namespace Infragistics.Win.UltraWinTree
         internal readonly TreeNode Inner;
         CheckState checkedState;
 
-        public UltraTreeNode() : this(null, "") { }
-        public UltraTreeNode(string key) : this(key, key) { }
-        public UltraTreeNode(string key, string text)
+        internal UltraTreeNode(string key, string text)
         {
             Key = key;
             Inner = new TreeNode(text ?? "") { Tag = this };
@@ -162,14 +161,12 @@ namespace Infragistics.Win.UltraWinTree
         public TreeNodesCollection Nodes { get; }
         public Override Override { get; } = new Override();
         public NodeImages LeftImages { get; }
-        public bool Visible { get; set; } = true;
-        public bool Enabled { get; set; } = true;
         public bool HasNodes { get { return Nodes.Count > 0; } }
         internal TreeNodesCollection ParentCollection { get; set; }
         public UltraTreeNode Parent { get { return ParentCollection?.ParentNode; } }
-        public UltraTree Control { get { return Inner.TreeView as UltraTree; } }
+        internal UltraTree Control { get { return Inner.TreeView as UltraTree; } }
         internal int Level { get { return Parent == null ? 0 : Parent.Level + 1; } }
-        public int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
+        internal int Index { get { return ParentCollection == null ? -1 : ParentCollection.IndexOf(this); } }
 
         public bool Expanded
         {
@@ -236,7 +233,6 @@ namespace Infragistics.Win.UltraWinTree
         public void ExpandAll() { Inner.ExpandAll(); }
         public void CollapseAll() { Inner.Collapse(false); }
         public void Remove() { ParentCollection?.Remove(this); }
-        public override string ToString() { return Text; }
     }
 
     /// <summary>A node's row and the parts drawn in it.</summary>
@@ -273,23 +269,19 @@ namespace Infragistics.Win.UltraWinTree
             FullRowSelect = true;
             ItemHeight = 20;
             Nodes = new TreeNodesCollection(base.Nodes, null);
-            new ElementTracker(this, () => UIElement, el => Raise(MouseEnterElement, el), el => Raise(MouseLeaveElement, el));
+            new ElementTracker(this, () => UIElement, el => Raise(MouseEnterElement, el), el => { });
         }
 
         public new TreeNodesCollection Nodes { get; }
         public Override Override { get; set; } = new Override();
         public ColumnSettings ColumnSettings { get; } = new ColumnSettings();
         public EventManager EventManager { get; } = new EventManager();
-        public AppearanceBase Appearance { get; set; }
         public new UIElementBorderStyle BorderStyle { get; set; }
         public UltraTreeDisplayStyle DisplayStyle { get; set; }
         public HideExpansionIndicators HideExpansionIndicators { get; set; }
         public NodeConnectorStyle NodeConnectorStyle { get; set; }
         public Color NodeConnectorColor { get; set; }
         public Color ImageTransparentColor { get; set; }
-        public bool UseAppStyling { get; set; } = true;
-        public IUIElementDrawFilter DrawFilter { get; set; }
-        public IUIElementCreationFilter CreationFilter { get; set; }
 
         public new event AfterNodeChangedEventHandler AfterCheck;
         public new event AfterNodeChangedEventHandler AfterExpand;
@@ -297,7 +289,6 @@ namespace Infragistics.Win.UltraWinTree
         public new event BeforeNodeChangedEventHandler BeforeCollapse;
         public new event AfterNodeSelectEventHandler AfterSelect;
         public event UIElementEventHandler MouseEnterElement;
-        public event UIElementEventHandler MouseLeaveElement;
 
         static UltraTreeNode Of(TreeNode node) { return node?.Tag as UltraTreeNode; }
 
@@ -322,10 +313,9 @@ namespace Infragistics.Win.UltraWinTree
             EndUpdate();
         }
 
-        public UltraTreeNode GetNodeFromPoint(Point point) { return GetNodeFromPoint(point.X, point.Y); }
-        public UltraTreeNode GetNodeFromPoint(int x, int y)
+        public UltraTreeNode GetNodeFromPoint(Point point)
         {
-            foreach (TreeNode node in VisibleNodes()) if (y >= node.Bounds.Top && y < node.Bounds.Bottom) return Of(node);
+            foreach (TreeNode node in VisibleNodes()) if (point.Y >= node.Bounds.Top && point.Y < node.Bounds.Bottom) return Of(node);
             return null;
         }
 

@@ -46,9 +46,6 @@ namespace Infragistics.Win
     [Serializable]
     public class Appearance : AppearanceBase
     {
-        public Appearance() { }
-        public Appearance(string key) { Key = key; }
-        public string Key { get; set; }
     }
 
     [Serializable]

@@ -13,15 +13,11 @@ namespace Infragistics.Win
         string displayText;
 
         public ValueListItem() { }
-        public ValueListItem(object dataValue) { DataValue = dataValue; }
         public ValueListItem(object dataValue, string displayText) { DataValue = dataValue; DisplayText = displayText; }
 
         public object DataValue { get { return dataValue; } set { dataValue = value; Owner?.OnItemChanged(this); } }
         public string DisplayText { get { return string.IsNullOrEmpty(displayText) ? dataValue?.ToString() ?? "" : displayText; } set { displayText = value; Owner?.OnItemChanged(this); } }
         public CheckState CheckState { get; set; }
-        public object Tag { get; set; }
-        public AppearanceBase Appearance { get; set; }
-        public int Index { get { return Owner == null ? -1 : Owner.IndexOf(this); } }
         internal ValueListItemsCollection Owner { get; set; }
         public override string ToString() { return DisplayText; }
     }
@@ -31,7 +27,6 @@ namespace Infragistics.Win
         internal event EventHandler Changed;
 
         public ValueListItem Add(object dataValue, string displayText) { var item = new ValueListItem(dataValue, displayText); base.Add(item); return item; }
-        public ValueListItem Add(object dataValue) { var item = dataValue as ValueListItem ?? new ValueListItem(dataValue); base.Add(item); return item; }
         public void AddRange(ValueListItem[] items) { foreach (var item in items) base.Add(item); }
         internal ValueListItem ValueListItemFromValue(object value)
         {
