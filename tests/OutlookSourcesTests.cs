@@ -154,7 +154,7 @@ namespace PrintableCal.Tests
             {
                 var listed = Field<UltraListView>(form, "ultraListView").Items;
                 Assert.Equal(new[] { ("Errands", errands.EntryID), ("Tasks", tasks.EntryID) }, listed.Select(i => (i.Text, i.Key)).OrderBy(i => i.Text));
-                listed[tasks.EntryID].CheckState = CheckState.Checked;
+                listed.Single(i => i.Key == tasks.EntryID).CheckState = CheckState.Checked;
             }).Single();
             Assert.Equal((typeof(OutlookTasksParts.OutlookTasksSource), tasks.EntryID, "Tasks"), (source.GetType(), source.CalendarId, source.CalendarName));
 

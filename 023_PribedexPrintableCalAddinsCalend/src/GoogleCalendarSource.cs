@@ -300,6 +300,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
             return result;
         }
 
+        public bool UpdateCredentials(ICalendarCollection calendars)
+        {
+            return false;
+        }
+
         #endregion
 
         #region non-interface methods

@@ -30,7 +30,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 
 				//fix due date
 				// first - get offset
-				TimeSpan offSet = TimeZone.CurrentTimeZone.GetUtcOffset((DateTime)googleTask.Due);
+				TimeSpan offSet = System.TimeZone.CurrentTimeZone.GetUtcOffset((DateTime)googleTask.Due);
 				// second - remove offset from due date
 				DateTime dueDateCorrected = (DateTime)googleTask.Due - offSet;
 				//third - get the date from corrected due date

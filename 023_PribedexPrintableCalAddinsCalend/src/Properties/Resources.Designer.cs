@@ -1,0 +1,58 @@
+namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources() {
+        }
+
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        internal static System.Drawing.Bitmap calendar_google_16x16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("calendar_google_16x16", resourceCulture)));
+            }
+        }
+
+        internal static string GoogleCalendarIcon {
+            get {
+                return ResourceManager.GetString("GoogleCalendarIcon", resourceCulture);
+            }
+        }
+
+        internal static System.Drawing.Bitmap google_tasks_16 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("google_tasks_16", resourceCulture)));
+            }
+        }
+
+        internal static string GoogleTasksIcon {
+            get {
+                return ResourceManager.GetString("GoogleTasksIcon", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ClosedXML.Excel;
+using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Common.Licensing;
+using Pribedex.PrintableCal.Data;
+using Pribedex.PrintableCal.Interfaces;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace PrintableCal.Tests
+{
+    /// <summary>
+    /// The week and day templates (011, 012, 014-017, 030, 034): each as MEF exports it, filling a
+    /// workbook made from its default template file with the items of iCalendar files in the week
+    /// of Monday 4 March 2024. Timeslots are the default 7:00 to 19:00 in quarter hours, so an
+    /// item at 9:00 starts 8 rows below StartTime. The result is read back from the saved workbook.
+    /// </summary>
+    [Collection("LicenseValidator")]
+    public class WeekDayTemplatesTests
+    {
+        static WeekDayTemplatesTests()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "week-day-templates-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+        }
+
+        private const string Prefix = "Pribedex.PrintableCal.Addins.Templates.";
+        private static readonly DateTime Monday = new DateTime(2024, 3, 4);
+
+        private static string Event(string title, string start, string end) =>
+            $"BEGIN:VEVENT\r\nUID:{title}\r\nSUMMARY:{title}\r\nDTSTART{start}\r\nDTEND{end}\r\nEND:VEVENT\r\n";
+
+        // Tuesday: Dentist 9:00-10:00 and Call 9:30-10:30 overlap; Wednesday: Holiday all day;
+        // Thursday: Lunch 12:00-13:00; Saturday: Party 20:00-22:00.
+        private static readonly string Week =
+            Event("Dentist", ":20240305T090000", ":20240305T100000") + Event("Call", ":20240305T093000", ":20240305T103000") +
+            Event("Holiday", ";VALUE=DATE:20240306", ";VALUE=DATE:20240307") + Event("Lunch", ":20240307T120000", ":20240307T130000") +
+            Event("Party", ":20240309T200000", ":20240309T220000");
+
+        private class IcsSource : CalendarSourceICS
+        {
+            public override string SourceName => "iCalendar File";
+            public override Image CalendarIcon => null;
+            public override ICalendarSource Create() => new IcsSource();
+            public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
+        }
+
+        /// <summary>
+        /// Finds the template by its Style among the exports of its assembly, sets its options,
+        /// opens its default template file through the Excel stand-in, validates, and generates
+        /// with one iCalendar source per entry of `sources` (name, events).
+        /// </summary>
+        private static XLWorkbook Generate(string assembly, string style, string file, (string Name, string Events)[] sources, params object[] options)
+        {
+            var catalog = new AssemblyCatalog(Assembly.Load(Prefix + assembly));
+            var template = new CompositionContainer(catalog).GetExports<ITemplate, ITemplateType>()
+                .Single(e => e.Metadata.Style == style).Value;
+            for (int i = 0; i < options.Length; i += 2)
+            {
+                template.TemplateOptions.Single(o => o.Label == (string)options[i]).Value = options[i + 1];
+            }
+
+            string dir = Path.Combine(Path.GetTempPath(), "week-day-templates-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var templateFile = new TemplateFile(Path.Combine(Path.GetDirectoryName(new Uri(typeof(WeekDayTemplatesTests).Assembly.CodeBase).LocalPath), file));
+            Assert.True(templateFile.IsValid);
+            Assert.Equal(style, templateFile.Type);
+            templateFile.CreateWorkbook(Path.Combine(dir, "in.xlsx"));
+            Excel.Workbook workbook = new Excel.Application().Workbooks.Open(Path.Combine(dir, "in.xlsx"));
+
+            bool valid = template.Validate(workbook, out List<ValidationResult> results);
+            Assert.All(results, r => Assert.True(r.Type == ValidationResultType.Passed, r.Summary));
+            Assert.True(valid);
+
+            var calendars = new CalendarCollection(new ProgramSettings());
+            foreach (var source in sources)
+            {
+                string ics = Path.Combine(dir, source.Name + ".ics");
+                File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\n" + source.Events + "END:VCALENDAR\r\n");
+                calendars.Add(new IcsSource
+                {
+                    CalendarName = source.Name, CalendarId = source.Name, DataLocation = ics,
+                    ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.LightBlue, BorderColor = Color.Blue }
+                });
+            }
+
+            LicenseType licence = LicenseValidator.Instance.LicenseType;
+            LicenseValidator.Instance.LicenseType = LicenseType.Standard;
+            try
+            {
+                template.Generate(workbook, calendars, new Status());
+            }
+            finally
+            {
+                LicenseValidator.Instance.LicenseType = licence;
+            }
+
+            workbook.SaveAs(Path.Combine(dir, "out.xlsx"));
+            return new XLWorkbook(Path.Combine(dir, "out.xlsx"));
+        }
+
+        private static XLWorkbook Generate(string assembly, string style, string file, string events, params object[] options) =>
+            Generate(assembly, style, file, new[] { ("Work", events) }, options);
+
+        // Items with bold times are rich text.
+        private static string Text(IXLCell cell) => cell.HasRichText ? cell.RichText.Text : cell.GetFormattedString();
+
+        /// <summary>
+        /// The cells the item whose text holds `title` covers (its merged block), or null.
+        /// </summary>
+        private static IXLRange Item(IXLWorksheet ws, string title)
+        {
+            IXLCell cell = ws.CellsUsed().SingleOrDefault(c => Text(c).Contains(title));
+            return cell == null ? null : cell.IsMerged() ? cell.MergedRange() : cell.AsRange();
+        }
+
+        /// <summary>
+        /// Asserts the item's block as first row, last row, first column, last column.
+        /// </summary>
+        private static void AssertAt(IXLWorksheet ws, string title, int firstRow, int lastRow, int firstColumn, int lastColumn)
+        {
+            IXLRange block = Item(ws, title);
+            Assert.NotNull(block);
+            Assert.Equal(new[] { firstRow, lastRow, firstColumn, lastColumn },
+                new[] { block.FirstRow().RowNumber(), block.LastRow().RowNumber(), block.FirstColumn().ColumnNumber(), block.LastColumn().ColumnNumber() });
+        }
+
+        /// <summary>
+        /// Items listed one a row under their day's name cell, in time order.
+        /// </summary>
+        private static void AssertListedUnder(IXLWorksheet ws, int row, int column, params string[] titles)
+        {
+            for (int i = 0; i < titles.Length; i++)
+            {
+                Assert.Contains(titles[i], Text(ws.Cell(row + 1 + i, column)));
+            }
+            Assert.Equal("", Text(ws.Cell(row + 1 + titles.Length, column)));
+        }
+
+        [Fact]
+        public void WeekGridListsEachDaysItemsUnderIt()
+        {
+            IXLWorksheet ws = Generate("WeekGridTemplate", "Week - Grid", "WeekGrid.xltp", Week, "Start date:", Monday).Worksheet(1);
+            Assert.Equal("Mar 4 - Mar 10", ws.Name);
+            for (int day = 0; day < 7; day++)
+            {
+                Assert.Equal(Monday.AddDays(day), ws.Cell(2, 1 + 2 * day).GetDateTime());
+            }
+            AssertListedUnder(ws, 2, 3, "Dentist", "Call");
+            AssertListedUnder(ws, 2, 5, "Holiday");
+            AssertListedUnder(ws, 2, 7, "Lunch");
+            AssertListedUnder(ws, 2, 11, "Party");
+        }
+
+        [Fact]
+        public void TwoWeeksPutsTheSecondWeekBelowTheFirst()
+        {
+            string events = Week + Event("Review", ":20240312T140000", ":20240312T150000");
+            IXLWorksheet ws = Generate("TwoWeekGridTemplate", "Week - 2 Weeks/Page", "TwoWeekGrid.xltp", events, "Start date:", Monday).Worksheet(1);
+            Assert.Equal(Monday, ws.Cell(1, 1).GetDateTime());
+            Assert.Equal(Monday.AddDays(7), ws.Cell(10, 1).GetDateTime());
+            AssertListedUnder(ws, 1, 3, "Dentist", "Call");
+            AssertListedUnder(ws, 1, 5, "Holiday");
+            AssertListedUnder(ws, 10, 3, "Review");
+        }
+
+        [Fact]
+        public void WeekdaysOnlyLaysTimedItemsIntoTimeslotsOfTheirDay()
+        {
+            // Days are blocks of 6 columns from B; StartTime is A9 and the all-day rows 3 to 8.
+            IXLWorksheet ws = Generate("WeekdayColumnTemplate", "Week - Weekdays Only", "WeekdayColumn.xltp", Week, "Start date:", Monday).Worksheet(1);
+            for (int day = 0; day < 5; day++)
+            {
+                Assert.Equal(Monday.AddDays(day), ws.Cell(2, 2 + 6 * day).GetDateTime());
+            }
+            AssertAt(ws, "Dentist", 17, 20, 8, 10);
+            AssertAt(ws, "Call", 19, 22, 11, 13);
+            AssertAt(ws, "Holiday", 3, 3, 14, 19);
+            AssertAt(ws, "Lunch", 29, 32, 20, 25);
+            Assert.Null(Item(ws, "Party"));
+        }
+
+        [Fact]
+        public void FourDaysStartOnTheStartDate()
+        {
+            IXLWorksheet ws = Generate("FourDayTemplate", "Day - 4 Days/Page", "FourDay.xltp", Week, "Start date:", Monday.AddDays(1)).Worksheet(1);
+            Assert.Equal("Mar 5 - Mar 8", ws.Name);
+            AssertAt(ws, "Dentist", 17, 20, 2, 4);
+            AssertAt(ws, "Call", 19, 22, 5, 7);
+            AssertAt(ws, "Holiday", 3, 3, 8, 13);
+            AssertAt(ws, "Lunch", 29, 32, 14, 19);
+        }
+
+        [Fact]
+        public void OneDayPutsOverlappingItemsSideBySideUpToTheColumnLimit()
+        {
+            // With 2 columns a third item at the same time finds no column and is left out. The
+            // all-day row spans the time column and the item columns.
+            string events = Week + Event("Standup", ":20240305T094500", ":20240305T100000") +
+                Event("Birthday", ";VALUE=DATE:20240305", ";VALUE=DATE:20240306");
+            IXLWorksheet ws = Generate("SingleDayTemplate", "Day - 1 Day/Page", "SingleDay.xltp", events,
+                "Start date:", Monday.AddDays(1), "Max. columns:", 2).Worksheet(1);
+            Assert.Equal(Monday.AddDays(1), ws.Cell(1, 1).GetDateTime());
+            Assert.Equal(DateTime.Today.AddHours(9).ToString("t"), Text(ws.Cell(16, 1)));
+            AssertAt(ws, "Dentist", 16, 19, 2, 2);
+            AssertAt(ws, "Call", 18, 21, 3, 3);
+            Assert.Null(Item(ws, "Standup"));
+            AssertAt(ws, "Birthday", 2, 2, 1, 3);
+            Assert.Null(Item(ws, "Holiday"));
+        }
+
+        private const string Tasks =
+            "BEGIN:VTODO\r\nUID:t1\r\nSUMMARY:File taxes\r\nDUE;VALUE=DATE:20240304\r\nEND:VTODO\r\n" +
+            "BEGIN:VTODO\r\nUID:t2\r\nSUMMARY:Pay rent\r\nDUE;VALUE=DATE:20240305\r\nEND:VTODO\r\n" +
+            "BEGIN:VTODO\r\nUID:t3\r\nSUMMARY:Buy milk\r\nDUE;VALUE=DATE:20240305\r\nSTATUS:COMPLETED\r\nEND:VTODO\r\n";
+
+        [Fact]
+        public void TaskListShowsTheTasksItsOptionsAskFor()
+        {
+            // Two days from Monday; Tuesday's sheet. By default overdue tasks show, completed don't.
+            IXLWorksheet ws = Generate("SingleDayWithTaskListTemplate", "Day - 1 Day/Page with Task List", "SingleDayWithTaskList.xltp",
+                Week + Tasks, "Start date:", Monday, "Number of days:", 2).Worksheet(2);
+            Assert.Equal(Monday.AddDays(1), ws.Cell(1, 2).GetDateTime());
+            AssertAt(ws, "Dentist", 16, 19, 2, 4);
+            var tasks = new[] { 2, 3, 4 }.Select(r => Text(ws.Cell(r, 10))).ToList();
+            Assert.Equal(new[] { "File taxes", "Pay rent", "" }, tasks.Take(2).OrderBy(t => t).Concat(tasks.Skip(2)));
+            Assert.Equal(Monday.AddDays(1), ws.Cell(tasks.IndexOf("Pay rent") + 2, 11).GetDateTime().Date);
+
+            ws = Generate("SingleDayWithTaskListTemplate", "Day - 1 Day/Page with Task List", "SingleDayWithTaskList.xltp",
+                Week + Tasks, "Start date:", Monday, "Number of days:", 2, "Show completed tasks", true, "Show overdue tasks", false).Worksheet(2);
+            tasks = new[] { 2, 3, 4 }.Select(r => Text(ws.Cell(r, 10))).ToList();
+            Assert.Equal(new[] { "Buy milk", "Pay rent", "" }, tasks.Take(2).OrderBy(t => t).Concat(tasks.Skip(2)));
+            Assert.Equal("Completed", Text(ws.Cell(tasks.IndexOf("Buy milk") + 2, 11)));
+        }
+
+        private static readonly (string, string)[] TwoCalendars =
+        {
+            ("Work", Week),
+            ("Home", Event("Gym", ":20240305T090000", ":20240305T100000") + Event("Birthday", ";VALUE=DATE:20240305", ";VALUE=DATE:20240306")),
+        };
+
+        [Fact]
+        public void WithoutOverlayGivesEachCalendarItsOwnColumns()
+        {
+            // Each calendar has 4 columns from B: Work B to E, Home F to I.
+            IXLWorksheet ws = Generate("SingleDayTemplateNoOverlay", "Day - 1 Day/Page Without Overlay", "SingleDayNoOverlay.xltp", TwoCalendars,
+                "Start date:", Monday.AddDays(1)).Worksheet(1);
+            Assert.Equal("Work", Text(ws.Cell(2, 2)));
+            Assert.Equal("Home", Text(ws.Cell(2, 6)));
+            AssertAt(ws, "Dentist", 17, 20, 2, 3);
+            AssertAt(ws, "Call", 19, 22, 4, 5);
+            AssertAt(ws, "Gym", 17, 20, 6, 9);
+            AssertAt(ws, "Birthday", 3, 3, 6, 9);
+        }
+
+        [Fact]
+        public void CalendarColumnsGivesEachCalendarAColumnAndEachDayTenRows()
+        {
+            IXLWorksheet ws = Generate("CalendarColumnsTemplate", "Day - Calendar Columns", "CalendarColumns.xltp", TwoCalendars,
+                "Start date:", Monday, "Number of days:", 3).Worksheet(1);
+            Assert.Equal(new[] { "Work", "Home" }, new[] { Text(ws.Cell(2, 2)), Text(ws.Cell(2, 3)) });
+            Assert.StartsWith(Monday.AddDays(1).ToString("ddd"), Text(ws.Cell(13, 1)));
+            AssertListedUnder(ws, 12, 2, "Dentist", "Call");
+            AssertListedUnder(ws, 12, 3, "Birthday", "Gym");
+            AssertListedUnder(ws, 22, 2, "Holiday");
+        }
+    }
+}
