@@ -69,7 +69,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             m_calendarInfo = new UltraCalendarInfo();
             // Only owners are loaded; if loading fails, the dialog closes without showing
             // anything.
-            if (VueMinderUtils.LoadCalendarInfo(m_calendarInfo, CalendarInfoCategories.Owners))
+            if (VueMinderUtils.LoadCalendarInfo(m_calendarInfo, CalendarInfoCategories.Owners, VueMinderUtils.DefaultVueMinderDataFolder))
             {
                 foreach (Owner owner in m_calendarInfo.Owners)
                 {
@@ -290,7 +290,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                             newSource.ItemAppearance = VueMinderUtils.AppearanceSettingsFromAppearance(o.HeaderAppearance);
                             newSource.CalendarId = calendarNode.Key;
                             newSource.CalendarName = o.Name;
-                            newSource.DataLocation = VueMinderUtils.DefaultVueMinderDataFile;
+                            newSource.DataLocation = VueMinderUtils.DefaultVueMinderDataFolder;
                             m_calendars.Add(newSource);
                         }
                     }

@@ -118,6 +118,15 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             get { return SOURCE_NAME; }
         }
 
+        public VueMinderSource()
+        {
+            _items = new List<IScheduleItem>();
+            _optionColorItemsUsing = new CalendarSourceOptionComboBox("Color items using", "Calendar data source colors",
+                new object[] { "Calendar data source colors", "Category colors", "Same colors shown in VueMinder" });
+            _optionExcludeFilteredItems = new CalendarSourceOptionCheckbox("Exclude items hidden by filters", false);
+            _options = new List<ICalendarSourceOption> { _optionColorItemsUsing, _optionExcludeFilteredItems };
+        }
+
         public ICalendarSource Create()
         {
             return new VueMinderSource();
@@ -215,6 +224,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
 
         public void SaveSettings(Dictionary<string, object> settings)
         {
+        }
+
+        public bool UpdateCredentials(ICalendarCollection calendars)
+        {
+            return false;
         }
 
         public DialogResult ShowAddCalendarForm(ICalendarCollection calendars)

@@ -143,20 +143,20 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
         }
 
         /// <summary>
-        /// Values not listed, such as Left, keep the Left default.
+        /// Values not listed keep the Left default.
         /// </summary>
         public static HorizontalAlignment ConvertToHorizontalAlignment(TextAlignment hAlign)
         {
             HorizontalAlignment textAlign = HorizontalAlignment.Left;
             switch (hAlign)
             {
-                case TextAlignment.Default:
+                case TextAlignment.LEFT:
                     textAlign = HorizontalAlignment.Left;
                     break;
-                case TextAlignment.Center:
+                case TextAlignment.CENTER:
                     textAlign = HorizontalAlignment.Center;
                     break;
-                case TextAlignment.Right:
+                case TextAlignment.RIGHT:
                     textAlign = HorizontalAlignment.Right;
                     break;
             }
