@@ -309,7 +309,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
                         {
                             // Diamond icon at start column for milestone cell
                             Excel.Range iconCell = worksheet.Cells[taskNum, startCol];
-                            Microsoft.Office.Interop.Excel.Shape s = worksheet.Shapes.AddShape(MsoAutoShapeType.msoShapeDiamond, iconCell.Left, iconCell.Top, iconCell.Width, iconCell.Height);
+                            Microsoft.Office.Interop.Excel.Shape s = worksheet.Shapes.AddShape(MsoAutoShapeType.msoShapeDiamond, (float)iconCell.Left, (float)iconCell.Top, (float)iconCell.Width, (float)iconCell.Height);
                             s.Line.Visible = Microsoft.Office.Core.MsoTriState.msoTrue;
                             s.Line.Weight = 1f;
                             s.Line.ForeColor.RGB = inkRgb;

@@ -26,6 +26,7 @@ namespace Microsoft.Office.Interop.Excel
         float Top { get; set; }
         float Width { get; set; }
         float Height { get; set; }
+        MsoAutoShapeType AutoShapeType { get; }
         LineFormat Line { get; }
         FillFormat Fill { get; }
         TextFrame TextFrame { get; }
@@ -136,6 +137,7 @@ namespace Microsoft.Office.Interop.Excel
         public float Top { get => m_top; set { m_top = value; Place(); } }
         public float Width { get => m_width; set { m_width = value; Place(); } }
         public float Height { get => m_height; set { m_height = value; Place(); } }
+        public MsoAutoShapeType AutoShapeType => Type;
         public LineFormat Line { get; private set; }
         public FillFormat Fill { get; private set; }
         public TextFrame TextFrame { get; private set; }

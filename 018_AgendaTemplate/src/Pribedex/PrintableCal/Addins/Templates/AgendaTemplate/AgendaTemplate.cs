@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Drawing;
 using Excel = Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Interop.Excel;
@@ -121,6 +123,177 @@ namespace Pribedex.PrintableCal.Addins.Templates.AgendaTemplate
         }
 
         public override Image Icon { get { return Properties.Resources.agenda; } }
+
+        // Generate the agenda: for each day in range a header (day name and date) copied from the
+        // template's header rows, then one copy of the template's item rows per item of the day.
+        public override void Generate(Workbook workbook, ICalendarCollection calendars, IStatus status)
+        {
+            try
+            {
+                // Get template options. All were declared in the constructor.
+                DateTime startDate = ((DateTime)GetTemplateOption(OPTION_START_DATE)).Date;
+                int numDays = Convert.ToInt32(GetTemplateOption(OPTION_NUMBER_OF_DAYS));
+                DateTime endDate = startDate.AddDays(numDays).AddSeconds(-1);
+                string includeItemsOn = Convert.ToString(GetTemplateOption(OPTION_INCLUDE_ITEMS_ON));
+                TimeFormat timeFormat = (TimeFormat)GetTemplateOption(OPTION_TIME_FORMAT);
+                bool showEndTime = Convert.ToBoolean(GetTemplateOption(OPTION_SHOW_END_TIME));
+                bool colorTitles = Convert.ToBoolean(GetTemplateOption(OPTION_COLOR_TITLES));
+                bool showCalendarName = Convert.ToBoolean(GetTemplateOption(OPTION_SHOW_CALENDAR_NAME));
+                bool showLocation = Convert.ToBoolean(GetTemplateOption(OPTION_SHOW_LOCATION));
+                bool showDescriptions = Convert.ToBoolean(GetTemplateOption(OPTION_SHOW_DESCRIPTIONS));
+                bool showBlankLine = Convert.ToBoolean(GetTemplateOption(OPTION_SHOW_BLANK_LINE));
+                // "Use default" does not parse, which keeps the template's own font size.
+                int fontSize;
+                int? overrideFontSize = int.TryParse(Convert.ToString(GetTemplateOption(OPTION_ITEM_FONT_SIZE)), out fontSize) ? fontSize : (int?)null;
+
+                status.StartOperation("Retrieving data from calendar sources...", 50);
+                calendars.Initialize(startDate, endDate, status);
+                status.EndOperation();
+
+                status.StartOperation("Preparing output...", 60);
+                Worksheet sheet = workbook.Sheets[1];
+                ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, sheet);
+                Names names = sheet.Names;
+                Excel.Range dateCell = names.Item("Date").RefersToRange;
+                Excel.Range dayNameCell = ExcelUtils.GetNamedRange(names, "DayName");
+                Excel.Range colorCell = ExcelUtils.GetNamedRange(names, "CalendarColor");
+                Excel.Range timeCell = ExcelUtils.GetNamedRange(names, "Time");
+                Excel.Range timeAndTitleCell = ExcelUtils.GetNamedRange(names, "TimeAndTitle");
+                Excel.Range titleCell = ExcelUtils.GetNamedRange(names, "Title");
+                Excel.Range descriptionCell = ExcelUtils.GetNamedRange(names, "Description");
+
+                // The template block: header rows from the top of DayName/Date down to the first
+                // item row, then the item rows. Positions are kept as numbers because the block
+                // moves down as output rows are inserted above it.
+                int blockTop = dayNameCell != null ? Math.Min(dayNameCell.Row, dateCell.Row) : dateCell.Row;
+                int templateTop = blockTop;
+                int[] itemRows = new[] { colorCell, timeCell, timeAndTitleCell, titleCell, descriptionCell }
+                    .Where(c => c != null).Select(c => (int)c.Row).ToArray();
+                int itemTop = itemRows.Length > 0 ? itemRows.Min() : dateCell.Row + 1;
+                int headerRowCount = itemTop - blockTop;
+                int itemRowCount = itemRows.Length > 0 ? itemRows.Max() - itemTop + 1 : 0;
+                status.EndOperation();
+
+                status.StartOperation(
+                    string.Format("Processing items occurring between {0} and {1}...", startDate.ToShortDateString(), endDate.ToShortDateString()),
+                    status.PercentComplete + 40);
+                var allItems = new List<IScheduleItem>();
+                int row = blockTop;
+                for (DateTime day = startDate; day <= endDate; day = day.AddDays(1))
+                {
+                    bool weekend = day.DayOfWeek == DayOfWeek.Saturday || day.DayOfWeek == DayOfWeek.Sunday;
+                    if ((includeItemsOn == WEEKDAYS_ONLY && weekend) || (includeItemsOn == WEEKENDS_ONLY && !weekend))
+                        continue;
+
+                    // A blank line separates each day from the one before it.
+                    if (showBlankLine && row > blockTop)
+                    {
+                        sheet.Range[sheet.Cells[row, 1].EntireRow, sheet.Cells[row, 1].EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
+                        templateTop++;
+                        row++;
+                    }
+
+                    // Day header
+                    InsertTemplateRows(sheet, row, templateTop, headerRowCount);
+                    templateTop += headerRowCount;
+                    if (dayNameCell != null)
+                        sheet.Cells[row + dayNameCell.Row - blockTop, dayNameCell.Column].Value = day.ToString("dddd");
+                    sheet.Cells[row + dateCell.Row - blockTop, dateCell.Column].Value = day;
+                    row += headerRowCount;
+
+                    // Items of the day, in time order
+                    if (itemRowCount == 0)
+                        continue;
+                    foreach (IScheduleItem item in calendars.GetItemsInRange(day, day.AddDays(1).AddSeconds(-1)))
+                    {
+                        allItems.Add(item);
+                        InsertTemplateRows(sheet, row, templateTop + headerRowCount, itemRowCount);
+                        templateTop += itemRowCount;
+
+                        var cell = new ScheduleItemCell();
+                        cell.Initialize(item, timeFormat, false, false, showLocation, showDescriptions && descriptionCell == null, false, false, false);
+                        string title = cell.Text;
+                        if (showCalendarName && item.Owner != null)
+                            title += " [" + item.Owner.CalendarName + "]";
+                        string time = item.IsAllDay ? null : CalendarUtils.GetTimeString(timeFormat, item.StartDateTime) +
+                            (showEndTime ? " - " + CalendarUtils.GetTimeString(timeFormat, item.EndDateTime) : "");
+
+                        if (colorCell != null)
+                        {
+                            Excel.Range c = sheet.Cells[row + colorCell.Row - itemTop, colorCell.Column];
+                            c.Interior.Color = ColorTranslator.ToOle(cell.Appearance.BackgroundColor);
+                        }
+                        if (timeCell != null)
+                            SetItemText(sheet.Cells[row + timeCell.Row - itemTop, timeCell.Column], time, overrideFontSize);
+                        if (timeAndTitleCell != null)
+                            SetItemText(sheet.Cells[row + timeAndTitleCell.Row - itemTop, timeAndTitleCell.Column],
+                                (time != null && timeCell == null ? time + " " : "") + title, overrideFontSize);
+                        Excel.Range titleOutput = null;
+                        if (titleCell != null)
+                        {
+                            titleOutput = sheet.Cells[row + titleCell.Row - itemTop, titleCell.Column];
+                            SetItemText(titleOutput, title, overrideFontSize);
+                        }
+                        else if (timeAndTitleCell != null)
+                        {
+                            titleOutput = sheet.Cells[row + timeAndTitleCell.Row - itemTop, timeAndTitleCell.Column];
+                        }
+                        if (descriptionCell != null)
+                            SetItemText(sheet.Cells[row + descriptionCell.Row - itemTop, descriptionCell.Column],
+                                showDescriptions ? item.Description : null, overrideFontSize);
+
+                        // Titles take the calendar's colour: its border colour when set and not
+                        // white, else its background colour, else its fore colour.
+                        if (colorTitles && titleOutput != null)
+                        {
+                            IAppearance appearance = cell.Appearance;
+                            Color color = appearance.BorderColor.A != 0 && appearance.BorderColor.ToArgb() != Color.White.ToArgb() ? appearance.BorderColor
+                                : appearance.BackgroundColor.A != 0 && appearance.BackgroundColor.ToArgb() != Color.White.ToArgb() ? appearance.BackgroundColor
+                                : appearance.ForeColor;
+                            titleOutput.Font.Color = ColorTranslator.ToOle(color);
+                        }
+
+                        row += itemRowCount;
+                    }
+                }
+
+                // Remove the template block, now below the output.
+                sheet.Range[sheet.Cells[templateTop, 1].EntireRow, sheet.Cells[templateTop + headerRowCount + itemRowCount - 1, 1].EntireRow].Delete();
+
+                ExcelUtils.InsertLegend(sheet.Names, workbook, allItems);
+                ExcelUtils.InsertMiniMonthCalendar(sheet.Names, workbook, startDate);
+                status.EndOperation();
+            }
+            catch (Exception ex)
+            {
+                FormError.ShowError(ex);
+            }
+        }
+
+        /// <summary>
+        /// Inserts count rows at row and copies the template's rows (starting at templateRow before
+        /// the insert) into them, with their heights.
+        /// </summary>
+        private void InsertTemplateRows(Worksheet sheet, int row, int templateRow, int count)
+        {
+            if (count == 0)
+                return;
+            sheet.Range[sheet.Cells[row, 1].EntireRow, sheet.Cells[row + count - 1, 1].EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
+            Excel.Range source = sheet.Range[sheet.Cells[templateRow + count, 1].EntireRow, sheet.Cells[templateRow + 2 * count - 1, 1].EntireRow];
+            source.Copy(sheet.Cells[row, 1].EntireRow);
+            for (int i = 0; i < count; i++)
+            {
+                Excel.Range templateCell = sheet.Cells[templateRow + count + i, 1];
+                SetRowHeight(sheet.Cells[row + i, 1], Convert.ToDouble(templateCell.EntireRow.RowHeight));
+            }
+        }
+
+        private static void SetItemText(Excel.Range cell, string text, int? fontSize)
+        {
+            cell.Value = text;
+            if (fontSize.HasValue)
+                cell.Font.Size = fontSize.Value;
+        }
 
         private void SetRowHeight(Excel.Range row, double value)
         {
