@@ -4,6 +4,8 @@ namespace PrintableCalExcel {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
     internal sealed partial class Globals {
         private static Microsoft.Office.Tools.Excel.ApplicationFactory _factory;
+        private static ThisAddIn _ThisAddIn;
+        private static ThisRibbonCollection _ThisRibbonCollection;
 
         // Private to prevent instantiation.
         private Globals() { }
@@ -42,6 +44,14 @@ namespace PrintableCalExcel {
 
                 return _ThisRibbonCollection;
             }
+        }
+    }
+
+    internal sealed partial class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase {
+        internal ThisRibbonCollection(Microsoft.Office.Tools.Ribbon.RibbonFactory factory) : base(factory) { }
+
+        internal PrintableCalRibbon Ribbon1 {
+            get { return this.GetRibbon<PrintableCalRibbon>(); }
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Pribedex.PrintableCal.UI;
 using Pribedex.PrintableCal.UI.Forms;
 using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Data;
 using Pribedex.PrintableCal.Data.Utilities;
 using Pribedex.PrintableCal.Interfaces;
 using System.Drawing;
@@ -724,7 +725,7 @@ namespace PrintableCalExcel
             try
             {
                 using (FormAbout f = new FormAbout(m_mainControl.TemplateAddins, m_mainControl.CalendarSourceAddins,
-                    m_mainControl.ProgramSettings, AddInType.PrintableCalExcelLite))
+                    m_mainControl.ProgramSettings, AddInType.Excel))
                 {
                     f.ShowDialog();
                 }

@@ -19,6 +19,10 @@ using Pribedex.PrintableCal.UI.Controls;
 using Pribedex.PrintableCal.UI.Steps;
 using Pribedex.PrintableCal.UI.Utilities;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using System.Reflection;
 
 namespace PrintableCalExcel
 {
@@ -146,7 +150,7 @@ namespace PrintableCalExcel
             {
                 // CreateInstance may hand back a form that is already open. In that case it is
                 // only brought forward, because calling ShowDialog on a visible form throws.
-                m_updateForm = FormUpdate.CreateInstance(m_programSettings, m_calendarSourceTypes, AddInType.Word, updateInfo);
+                m_updateForm = FormUpdate.CreateInstance(m_programSettings, m_calendarSourceTypes, AddInType.Excel, updateInfo);
                 if (!m_updateForm.Visible)
                 {
                     m_updateForm.ShowDialog();
@@ -491,10 +495,8 @@ namespace PrintableCalExcel
                 // away from the user's instance during the long generation step.
                 if (targetCurrent)
                 {
-                    // This CLSID creates a new Excel.Application COM object. It is always a new
-                    // process, never the running host.
-                    Type excelType = Type.GetTypeFromCLSID(new Guid("{00024500-0000-0000-C000-000000000046}"));
-                    back = (Excel.Application)Activator.CreateInstance(excelType);
+                    // A new Excel.Application. It is always a new instance, never the running host.
+                    back = new Excel.Application();
                     back.DisplayAlerts = false;
                     back.Visible = false;
                 }
@@ -535,10 +537,10 @@ namespace PrintableCalExcel
                                 catch
                                 {
                                 }
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(pgSetup);
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(pgSetup)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pgSetup);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(ws)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(wsSheets);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(wsSheets)) System.Runtime.InteropServices.Marshal.ReleaseComObject(wsSheets);
                         }
                         catch { }
                     }
@@ -577,8 +579,8 @@ namespace PrintableCalExcel
                         Office.OfficeTheme theme = workbook.Theme;
                         Office.ThemeColorScheme themeColors = theme.ThemeColorScheme;
                         themeColors.Save(themeFile);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(themeColors);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(theme);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(themeColors)) System.Runtime.InteropServices.Marshal.ReleaseComObject(themeColors);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(theme)) System.Runtime.InteropServices.Marshal.ReleaseComObject(theme);
                     }
                     catch { }
                     // The hidden instance is closed and quit before the host opens the file, so
@@ -602,7 +604,7 @@ namespace PrintableCalExcel
                         }
                         else
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(w);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(w)) System.Runtime.InteropServices.Marshal.ReleaseComObject(w);
                         }
                     }
                     if (newWorkbook == null)
@@ -616,8 +618,8 @@ namespace PrintableCalExcel
                         Office.OfficeTheme theme = newWorkbook.Theme;
                         Office.ThemeColorScheme themeColors = theme.ThemeColorScheme;
                         themeColors.Load(themeFile);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(themeColors);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(theme);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(themeColors)) System.Runtime.InteropServices.Marshal.ReleaseComObject(themeColors);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(theme)) System.Runtime.InteropServices.Marshal.ReleaseComObject(theme);
                     }
                     catch { }
 
@@ -628,7 +630,7 @@ namespace PrintableCalExcel
                         // Each sheet is copied after the current last sheet, so the generated
                         // sheets are appended in their original order.
                         ws.Copy(missing, frontWs[frontWs.Count]);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(ws)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
                     }
                     // The generated file is closed without saving. Its sheets now live in the
                     // target workbook.
@@ -655,20 +657,20 @@ namespace PrintableCalExcel
                     // Every COM object obtained from the interop layer is released explicitly.
                     // Otherwise, outstanding references can keep the hidden Excel process alive
                     // after Quit.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(backWs);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWs);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(newWorkbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(generatedWorkbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWorkbooks);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(backBooks);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(back);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(backWs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(backWs);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(frontWs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWs);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(newWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(newWorkbook);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(generatedWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(generatedWorkbook);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(frontWorkbooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWorkbooks);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(backBooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(backBooks);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(back)) System.Runtime.InteropServices.Marshal.ReleaseComObject(back);
                     backBooks = null;
                     back = null;
                 }
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(workbookApp);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(backWorkbooks);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(workbookApp)) System.Runtime.InteropServices.Marshal.ReleaseComObject(workbookApp);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(backWorkbooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(backWorkbooks);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(workbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
             }
             catch (Exception e)
             {
@@ -698,7 +700,7 @@ namespace PrintableCalExcel
                 // the opened workbook has a pane in the map.
                 foreach (Excel.Workbook w in m_taskPanes.Keys)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(w);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(w)) System.Runtime.InteropServices.Marshal.ReleaseComObject(w);
                 }
                 m_taskPanes.Clear();
                 m_activeTaskPane = null;
@@ -743,7 +745,7 @@ namespace PrintableCalExcel
                                     mainControl.SelectDate((DateTime)target.Value);
                                 }
                             }
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(cells);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(cells)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cells);
                         }
                     }
                 }
@@ -781,8 +783,8 @@ namespace PrintableCalExcel
                     {
                         cell.ColumnWidth = columnWidth;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(column);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cell);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(column)) System.Runtime.InteropServices.Marshal.ReleaseComObject(column);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(cell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cell);
                 }
             }
             catch (Exception ex)
@@ -826,8 +828,8 @@ namespace PrintableCalExcel
                                 // the temporary PNG can be deleted right away.
                                 File.Delete(fileName);
 
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(shapes);
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(shapes)) System.Runtime.InteropServices.Marshal.ReleaseComObject(shapes);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(ws)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
                             }
                         }
                     }
@@ -902,9 +904,9 @@ namespace PrintableCalExcel
                                         conditions.Delete();
                                         formatBorders.LineStyle = Excel.XlLineStyle.xlContinuous;
                                         formatBorders.Color = borderColor;
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(conditions);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(conditions)) System.Runtime.InteropServices.Marshal.ReleaseComObject(conditions);
                                     }
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(formatBorders);
+                                    if (System.Runtime.InteropServices.Marshal.IsComObject(formatBorders)) System.Runtime.InteropServices.Marshal.ReleaseComObject(formatBorders);
                                 }
                                 catch
                                 { }
@@ -927,13 +929,13 @@ namespace PrintableCalExcel
                                 currentColumn++;
                             }
 
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(formatFont);
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(formatInterior);
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(box);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(formatFont)) System.Runtime.InteropServices.Marshal.ReleaseComObject(formatFont);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(formatInterior)) System.Runtime.InteropServices.Marshal.ReleaseComObject(formatInterior);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(box)) System.Runtime.InteropServices.Marshal.ReleaseComObject(box);
                         }
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(ws)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cell);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(cell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cell);
                 }
             }
             catch (Exception ex)
@@ -967,7 +969,7 @@ namespace PrintableCalExcel
             e.Template.CreateWorkbook(templateFileName);
             Excel.Workbooks workbooks = Application.Workbooks;
             workbooks.Open(templateFileName);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(workbooks);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(workbooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(workbooks);
         }
 
         void validationForm_SaveTemplateWithWarningsCommanded(object sender, SaveTemplateCommandedEventArgs e)
@@ -1014,7 +1016,7 @@ namespace PrintableCalExcel
                     {
                         if (e.Style == templateType.Metadata.Style)
                         {
-                            isValid = templateType.Value.Validate(Application.ActiveWorkbook, ref results);
+                            isValid = templateType.Value.Validate(Application.ActiveWorkbook, out results);
                             break;
                         }
                     }
@@ -1151,8 +1153,89 @@ namespace PrintableCalExcel
             }
         }
 
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            m_context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+            FormError.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            DataUtils.DeployAddins();
+            DataUtils.DeployTemplates();
+
+            // The plug-ins in the add-in folder, each from its exported types that load: under Mono a
+            // plug-in that also holds WPF views can't load those (nor reflect on types using them),
+            // and still takes part.
+            AggregateCatalog catalog = new AggregateCatalog();
+            foreach (string file in Directory.GetFiles(FileUtils.AddinPath, "Pribedex.PrintableCal.Addins.*.dll"))
+            {
+                Type[] types;
+                try
+                {
+                    types = Assembly.LoadFrom(file).GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types.Where(t => t != null).ToArray();
+                }
+                catalog.Catalogs.Add(new TypeCatalog(types.Where(t => t.IsDefined(typeof(ExportAttribute), false))));
+            }
+            m_compositionContainer = new CompositionContainer(catalog);
+            m_compositionContainer.ComposeParts(this);
+
+            try
+            {
+                if (File.Exists(FileUtils.SettingsDataFile))
+                {
+                    using (FileStream stream = File.OpenRead(FileUtils.SettingsDataFile))
+                    {
+                        m_programSettings = ProtoBuf.Serializer.Deserialize<ProgramSettings>(stream);
+                    }
+                }
+                if (File.Exists(FileUtils.CalendarsDataFile))
+                {
+                    using (FileStream stream = File.OpenRead(FileUtils.CalendarsDataFile))
+                    {
+                        m_calendarData = ProtoBuf.Serializer.Deserialize<Calendars>(stream);
+                    }
+                }
+            }
+            catch { }
+
+            m_calendarCollection = new CalendarCollection(m_programSettings);
+            foreach (CalendarData data in m_calendarData.Data)
+            {
+                m_calendarCollection.Add(DataUtils.ConvertToCalendarSource(data, m_calendarSourceTypes));
+            }
+
+            m_settingsTimer.Interval = 1000;
+            m_settingsTimer.Tick += new EventHandler(settingsTimer_Tick);
+            m_settingsTimer.Start();
+
+            Application.WorkbookActivate += new Excel.AppEvents_WorkbookActivateEventHandler(Application_WorkbookActivate);
+            Application.WindowActivate += new Excel.AppEvents_WindowActivateEventHandler(Application_WindowActivate);
+            Application.WorkbookOpen += new Excel.AppEvents_WorkbookOpenEventHandler(Application_WorkbookOpen);
+            Application.SheetSelectionChange += new Excel.AppEvents_SheetSelectionChangeEventHandler(Application_SheetSelectionChange);
+            Application.WorkbookBeforeClose += new Excel.AppEvents_WorkbookBeforeCloseEventHandler(Application_WorkbookBeforeClose);
+            Application.NewWorkbook += new Excel.AppEvents_NewWorkbookEventHandler(ThisAddIn_NewWorkbook);
+            if (Application.ActiveWorkbook != null)
+            {
+                CreateTaskPane(Application.ActiveWorkbook);
+            }
+
+            // At most one check a day, when the settings ask for it.
+            if (m_programSettings.AutoUpdateCheckEnabled && new DateTime(m_programSettings.DateLastCheckedForUpdates).Date < DateTime.Today)
+            {
+                m_programSettings.DateLastCheckedForUpdates = DateTime.Now.Ticks;
+                m_updateChecker = new UpdateChecker();
+                m_updateChecker.UpdateCheckCompleted += new UpdateCheckCompletedEventHandler(updateChecker_UpdateCheckCompleted);
+                m_updateChecker.CheckForUpdates();
+            }
+        }
+
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
         {
+            m_settingsTimer.Stop();
+            SaveSettings();
+            SaveCalendars();
+            Properties.Settings.Default.Save();
         }
 
         #region VSTO generated code

@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using System.Windows;
+using System.Windows.Forms;
 
 namespace Pribedex.PrintableCal.Common
 {

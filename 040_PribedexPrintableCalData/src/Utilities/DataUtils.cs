@@ -218,6 +218,35 @@ namespace Pribedex.PrintableCal.Data.Utilities
         }
 
         /// <summary>
+        /// Converts a stored CalendarData back to a live calendar source, the inverse of
+        /// ConvertToCalendarData: a new source of the plug-in whose SourceName is the stored
+        /// SourceType. Null when no such plug-in is loaded.
+        /// </summary>
+        public static ICalendarSource ConvertToCalendarSource(CalendarData data, IEnumerable<Lazy<ICalendarSource, ICalendarSourceType>> sourceTypes)
+        {
+            Lazy<ICalendarSource, ICalendarSourceType> sourceType = sourceTypes.FirstOrDefault(t => t.Metadata.SourceName == data.SourceType);
+            if (sourceType == null)
+            {
+                return null;
+            }
+
+            ICalendarSource source = sourceType.Value.Create();
+            source.CalendarId = data.CalendarId;
+            source.CalendarName = data.CalendarName;
+            source.DataLocation = data.DataLocation;
+            source.IsSelected = data.Selected;
+            source.ItemPrefix = data.Prefix;
+            source.ItemAppearance = ConvertToAppearance(data.Appearance);
+            Dictionary<string, object> dic = new Dictionary<string, object>();
+            foreach (ExtendedOption opt in data.ExtendedOptions)
+            {
+                dic[opt.Label] = DataUtils.ByteArrayToObject(opt.Value);
+            }
+            source.LoadSettings(dic);
+            return source;
+        }
+
+        /// <summary>
         /// Converts a set of options from the data-store format to the output's format.
         /// </summary>
         /// <param name="fromOptions">The options to convert.</param>

@@ -1,0 +1,504 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Tools.Ribbon;
+using Microsoft.VisualStudio.Tools.Applications.Runtime;
+using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Common.Licensing;
+using Pribedex.PrintableCal.Data;
+using Pribedex.PrintableCal.Data.Utilities;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace PrintableCal.Tests
+{
+    /// <summary>
+    /// Part 003 (the Excel add-in): each ribbon job, driven on the stand-in Excel with the add-in
+    /// started as examples/ExcelHost starts it. The add-in starts once per process (its Globals take
+    /// one add-in), so each test starts it in an application domain of its own, under a home of its
+    /// own, on data the test makes; modal windows are closed (and noted) as they open.
+    /// </summary>
+    [Collection("LicenseValidator")]
+    public class ExcelAddInTests
+    {
+        private const string MonthTitle = "Default Month Template";
+
+        [Fact]
+        public void CreateCalendarFillsTheMonthWithTheSourcesItems()
+        {
+            InAddIn(() =>
+            {
+                WriteCalendars(true);
+                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+                using (Host host = new Host())
+                {
+                    host.Click("toggleButtonShow");
+                    Assert.Equal("Create Calendar", host.MainControl.VisibleControl);
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Generate");
+
+                    List<string> cells = host.SheetTexts();
+                    Assert.Contains(DateTime.Today.ToString("MMMM"), cells);
+                    Assert.Contains("28", cells);
+                    Assert.Contains(cells, c => c.Contains("Dentist"));
+                    Assert.Contains(cells, c => c.Contains("Holiday"));
+                    Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
+                    Assert.Equal(MonthTitle, host.Settings.RecentTemplateTitles[0]);
+                }
+            });
+        }
+
+        [Fact]
+        public void QuickCalendarAndRecentRegenerateWithTheLastTemplateAndItsCalendars()
+        {
+            InAddIn(() =>
+            {
+                CalendarData calendar = WriteCalendars(false);
+                ProgramSettings settings = new ProgramSettings { DefaultTemplateTitle = MonthTitle };
+                settings.RecentTemplateTitles.Add(MonthTitle);
+                RecentCalendarsForTemplate recent = new RecentCalendarsForTemplate { TemplateTitle = MonthTitle };
+                recent.CalendarIds.Add(calendar.CalendarId);
+                settings.RecentCalendars.Add(recent);
+                Save(settings, FileUtils.SettingsDataFile);
+                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+                using (Host host = new Host())
+                {
+                    Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
+                    host.Click("buttonQuickCalendar");
+                    Assert.Contains(host.SheetTexts(), c => c.Contains("Dentist"));
+
+                    int sheets = host.Excel.ActiveWorkbook.Worksheets.Count;
+                    RibbonButton item = ((RibbonMenu)host.Ribbon("menuRecentTemplates")).Items.Cast<RibbonButton>().Single();
+                    Assert.Equal(MonthTitle, item.Label);
+                    item.PerformClick();
+                    Assert.Equal(sheets + 1, host.Excel.ActiveWorkbook.Worksheets.Count);
+                }
+            });
+        }
+
+        [Fact]
+        public void CustomizeOpensTheTemplatesLayoutReadyToSaveAsTemplate()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    host.Click("toggleButtonCustomize");
+                    Assert.Equal("Customize Template", host.MainControl.VisibleControl);
+                    host.ClickInPane("Edit");
+
+                    Assert.Equal(2, host.Excel.Workbooks.Count);
+                    Assert.NotEmpty(host.Excel.ActiveWorkbook.Names.Cast<object>());
+                    Assert.True(((RibbonToggleButton)host.Ribbon("toggleButtonSaveAsTemplate")).Checked);
+                    Assert.Equal("Save Template", host.MainControl.VisibleControl);
+                }
+            });
+        }
+
+        [Fact]
+        public void SaveAsTemplateWritesATemplateFileThatLoadsBack()
+        {
+            InAddIn(() =>
+            {
+                LicenseValidator.Instance.LicenseType = LicenseType.Standard;
+                using (Host host = new Host())
+                {
+                    TemplateFile month = DataUtils.GetTemplateFiles().Single(t => t.Title == MonthTitle);
+                    string layout = Path.Combine(FileUtils.LocalDataPath, "layout.xlsx");
+                    month.CreateWorkbook(layout);
+                    host.Excel.Workbooks.Open(layout);
+
+                    host.Click("toggleButtonSaveAsTemplate");
+                    host.Find<Control>(c => c.Name == "ultraComboEditorStyle").Text = "Month";
+                    host.Find<Control>(c => c.Name == "ultraTextEditorTitle").Text = "My Month";
+                    host.Find<Control>(c => c.Name == "ultraTextEditorDescription").Text = "Mine";
+                    List<string> shown = CloseModals(() => host.ClickInPane("Save"));
+
+                    Assert.Contains("Template Saved", shown);
+                    TemplateFile saved = new TemplateFile(Path.Combine(FileUtils.TemplatePathUserDefined, "My Month.xltp"));
+                    Assert.True(saved.IsValid);
+                    Assert.Equal("My Month", saved.Title);
+                    Assert.Equal("Month", saved.Type);
+                    Assert.Equal("Mine", saved.Description);
+                }
+            });
+        }
+
+        [Fact]
+        public void ImportWithoutTheFeatureOffersTheUpgradeInstead()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonImportTemplate")));
+                }
+            });
+        }
+
+        [Fact]
+        public void DateInsertsThePickedDateIntoTheActiveCell()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    Excel.Worksheet sheet = host.Excel.ActiveSheet;
+                    sheet.Cells[2, 3].Select();
+                    host.Click("toggleButtonDatePicker");
+                    Assert.Equal("Date Picker", host.MainControl.VisibleControl);
+                    host.Find<ToolStrip>(s => s.Visible && s.Items.Cast<ToolStripItem>().Any(i => i.Text == "Today"))
+                        .Items.Cast<ToolStripItem>().First(i => i.Text == "Today").PerformClick();
+
+                    Assert.Equal(DateTime.Today, (DateTime)sheet.Cells[2, 3].Value);
+                }
+            });
+        }
+
+        [Fact]
+        public void LegendInsertsTheCalendarsAtTheActiveCell()
+        {
+            InAddIn(() =>
+            {
+                WriteCalendars(true);
+                ProgramSettings settings = new ProgramSettings();
+                settings.LegendSettings = new LegendSettings { InsertLegendAsPicture = false };
+                Save(settings, FileUtils.SettingsDataFile);
+                using (Host host = new Host())
+                {
+                    Excel.Worksheet sheet = host.Excel.ActiveSheet;
+                    sheet.Cells[4, 2].Select();
+                    host.Click("toggleButtonLegend");
+                    Assert.Equal("Insert Legend", host.MainControl.VisibleControl);
+                    host.ClickInPane("Insert");
+
+                    Assert.Equal("Family", (string)sheet.Cells[4, 2].Value);
+                }
+            });
+        }
+
+        [Fact]
+        public void OptionsAboutAndUpgradeShowTheirWindows()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    Assert.Contains("FormOptions", CloseModals(() => host.Click("buttonOptions")));
+                    Assert.Contains("FormAbout", CloseModals(() => host.Click("buttonAbout")));
+                    Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonUpgrade")));
+                }
+            });
+        }
+
+        [Fact]
+        public void ActivateIsRefusedByTheLicenceServer()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    string answer = null;
+                    CloseModals(() => host.Click("buttonActivate"), form =>
+                    {
+                        if (form.GetType().Name != "FormActivate")
+                            return true;
+                        Control label = Host.Find<Control>(form, c => c.Name == "ultraLabelObtainingLicense");
+                        if (label.Text.StartsWith("An error"))
+                        {
+                            answer = label.Text;
+                            return true;
+                        }
+                        if (label.Text != "Please wait...")
+                        {
+                            // Online activation (the first choice), the key, then Next to activate.
+                            Host.Find<Control>(form, c => c.Name == "ultraTextEditorActivationKey").Text = "ABCD-EFGH-IJKL";
+                            ((Button)Host.Find<Control>(form, c => c.Name == "ultraButtonNext")).PerformClick();
+                        }
+                        return false;
+                    });
+
+                    Assert.Contains("can't be reached", answer);
+                    Assert.Equal(LicenseType.Lite, LicenseValidator.Instance.LicenseType);
+                    Assert.Equal("", LicenseValidator.Instance.ActivationKey);
+                }
+            });
+        }
+
+        [Fact]
+        public void HelpForumsMoreTemplatesAndGetVueMinderOpenTheirPages()
+        {
+            InAddIn(() =>
+            {
+                // There is no web browser here: the code's own call ends in its message saying so.
+                using (Host host = new Host())
+                {
+                    foreach (string button in new[] { "buttonHelp", "buttonForums", "buttonMoreTemplates", "buttonGetVueMinder" })
+                    {
+                        Assert.Contains("Unable to Open Web Page", CloseModals(() => host.Click(button)));
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void TheTrialShowsItsDaysLeftAndPurchase()
+        {
+            InAddIn(() =>
+            {
+                LicenseValidator.Instance.IsTrial = true;
+                LicenseValidator.Instance.TrialExpirationDate = DateTime.Today.AddDays(5).AddHours(12);
+                using (Host host = new Host())
+                {
+                    Assert.Equal("PrintableCal Trial - 5 Days Remaining", host.GroupLabel("groupAbout"));
+                    Assert.Equal("Purchase", host.Ribbon("buttonUpgrade").Label);
+                }
+            });
+        }
+
+        [Fact]
+        public void AnExpiredTrialSaysSoAndFallsBackToLite()
+        {
+            InAddIn(() =>
+            {
+                LicenseValidator.Instance.IsTrial = true;
+                LicenseValidator.Instance.TrialExpirationDate = DateTime.Today.AddDays(-1);
+                Host host = null;
+                Assert.Contains("FormTrialExpired", CloseModals(() => host = new Host()));
+                using (host)
+                {
+                    Assert.Equal(LicenseType.Lite, LicenseValidator.Instance.LicenseType);
+                    Assert.Equal(LicenseType.Lite.GetDescription(), host.GroupLabel("groupAbout"));
+                    Assert.Equal("Upgrade", host.Ribbon("buttonUpgrade").Label);
+                }
+            });
+        }
+
+        [Fact]
+        public void ARestartRestoresTheSettingsAndCalendars()
+        {
+            InAddIn(() =>
+            {
+                WriteCalendars(true);
+                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+                using (Host host = new Host())
+                {
+                    Assert.False(host.Ribbon("buttonQuickCalendar").Visible);
+                    host.Click("toggleButtonShow");
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Generate");
+                }
+                using (FileStream stream = File.OpenRead(FileUtils.CalendarsDataFile))
+                {
+                    Assert.Equal("Family", ProtoBuf.Serializer.Deserialize<Calendars>(stream).Data.Single().CalendarName);
+                }
+            });
+            InDomain(() =>
+            {
+                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+                using (Host host = new Host())
+                {
+                    Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
+                    host.Click("buttonQuickCalendar");
+                    Assert.Contains(host.SheetTexts(), c => c.Contains("Dentist"));
+                }
+            });
+        }
+
+        /// <summary>
+        /// One iCalendar File source in the saved calendars, reading an .ics file with two items this
+        /// month (a timed one on the 10th, an all-day one on the 15th).
+        /// </summary>
+        private static CalendarData WriteCalendars(bool selected)
+        {
+            string month = DateTime.Today.ToString("yyyyMM");
+            string ics = Path.Combine(FileUtils.LocalDataPath, "family.ics");
+            File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//test//EN\r\n" +
+                "BEGIN:VEVENT\r\nUID:1@test\r\nDTSTART:" + month + "10T090000\r\nDTEND:" + month + "10T100000\r\nSUMMARY:Dentist\r\nEND:VEVENT\r\n" +
+                "BEGIN:VEVENT\r\nUID:2@test\r\nDTSTART;VALUE=DATE:" + month + "15\r\nDTEND;VALUE=DATE:" + month + "16\r\nSUMMARY:Holiday\r\nEND:VEVENT\r\n" +
+                "END:VCALENDAR\r\n");
+            CalendarData calendar = new CalendarData
+            {
+                SourceType = "iCalendar File", CalendarId = ics, CalendarName = "Family", DataLocation = ics, Selected = selected,
+                Appearance = DataUtils.ConvertToAppearanceData(new Pribedex.PrintableCal.Common.Appearance { FontName = "Arial", FontSize = 9, ForeColor = System.Drawing.Color.Black, BackgroundColor = System.Drawing.Color.LightBlue })
+            };
+            Calendars calendars = new Calendars();
+            calendars.Data.Add(calendar);
+            Save(calendars, FileUtils.CalendarsDataFile);
+            return calendar;
+        }
+
+        private static void Save<T>(T data, string file)
+        {
+            using (FileStream stream = File.Create(file))
+            {
+                ProtoBuf.Serializer.Serialize(stream, data);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action while closing each modal window it opens, once handle says so (by
+        /// default at once); gives the type names and titles of the windows seen.
+        /// </summary>
+        private static List<string> CloseModals(Action action, Func<Form, bool> handle = null)
+        {
+            List<string> seen = new List<string>();
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        if (!seen.Contains(form.GetType().Name))
+                        {
+                            seen.Add(form.GetType().Name);
+                            seen.Add(form.Text);
+                        }
+                        if (handle == null || handle(form))
+                        {
+                            form.Close();
+                        }
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return seen;
+        }
+
+        /// <summary>
+        /// Runs body in an application domain of its own with a home of its own; a failure in it
+        /// fails the test with what it said.
+        /// </summary>
+        private static void InAddIn(CrossAppDomainDelegate body)
+        {
+            string home = Path.Combine(Path.GetTempPath(), "excel-addin-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+            InDomain(body);
+        }
+
+        private static void InDomain(CrossAppDomainDelegate body)
+        {
+            AppDomain domain = AppDomain.CreateDomain("add-in", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("body", body);
+                domain.DoCallBack(RunBody);
+                string error = (string)domain.GetData("error");
+                Assert.True(error == null, error);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void RunBody()
+        {
+            try
+            {
+                ((CrossAppDomainDelegate)AppDomain.CurrentDomain.GetData("body"))();
+            }
+            catch (Exception ex)
+            {
+                AppDomain.CurrentDomain.SetData("error", ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// What examples/ExcelHost does: the stand-in Excel with one workbook, the add-in started
+        /// as the Office runtime starts it, and its visible task pane shown in a window.
+        /// </summary>
+        private sealed class Host : IServiceProvider, IDisposable
+        {
+            public readonly Excel.Application Excel = new Excel.Application();
+            private readonly Microsoft.Office.Tools.Excel.ApplicationFactory m_factory = new Microsoft.Office.Tools.Excel.ApplicationFactory();
+            private readonly IEntryPoint m_addIn;
+            private readonly Form m_window = new Form { Width = 500, Height = 800 };
+
+            public Host()
+            {
+                Excel.Workbooks.Add();
+                m_addIn = new PrintableCalExcel.ThisAddIn(m_factory, this);
+                m_addIn.Initialize(this);
+                m_addIn.InitializeDataBindings();
+                m_addIn.FinishInitialization();
+                m_window.Show();
+            }
+
+            public ProgramSettings Settings => MainControl.ProgramSettings;
+
+            public Pribedex.PrintableCal.UI.Steps.ControlMain MainControl =>
+                (Pribedex.PrintableCal.UI.Steps.ControlMain)m_factory.CustomTaskPanes.Last().Control;
+
+            public object GetService(Type serviceType) => serviceType == typeof(Excel.Application) ? Excel : null;
+
+            private IEnumerable<RibbonGroup> Groups => m_factory.GetRibbonFactory().Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups);
+
+            public RibbonControl Ribbon(string name) => Groups.SelectMany(g => g.Items).First(c => c.Name == name);
+
+            public string GroupLabel(string name) => Groups.First(g => g.Name == name).Label;
+
+            /// <summary>
+            /// A ribbon click; then the visible pane is docked in the window.
+            /// </summary>
+            public void Click(string name)
+            {
+                ((RibbonButton)Ribbon(name)).PerformClick();
+                Microsoft.Office.Tools.CustomTaskPane pane = m_factory.CustomTaskPanes.LastOrDefault(p => p.Visible);
+                if (pane != null && pane.Control.Parent != m_window)
+                {
+                    m_window.Controls.Clear();
+                    pane.Control.Dock = DockStyle.Fill;
+                    m_window.Controls.Add(pane.Control);
+                }
+                Application.DoEvents();
+            }
+
+            public void ClickInPane(string text)
+            {
+                Find<Button>(b => b.Visible && b.Enabled && b.Text == text).PerformClick();
+                Application.DoEvents();
+            }
+
+            public T Find<T>(Func<T, bool> match) where T : Control => Find(m_window, match);
+
+            public static T Find<T>(Control root, Func<T, bool> match) where T : Control
+            {
+                foreach (Control child in root.Controls)
+                {
+                    T found = child is T c && match(c) ? c : Find(child, match);
+                    if (found != null)
+                        return found;
+                }
+                return null;
+            }
+
+            /// <summary>
+            /// The text of each filled cell of the active sheet.
+            /// </summary>
+            public List<string> SheetTexts()
+            {
+                Excel.Worksheet sheet = Excel.ActiveSheet;
+                Excel.Range used = sheet.UsedRange;
+                List<string> texts = new List<string>();
+                for (int row = used.Row; row < used.Row + used.Rows.Count; row++)
+                    for (int column = used.Column; column < used.Column + used.Columns.Count; column++)
+                        texts.Add((string)sheet.Cells[row, column].Text);
+                return texts.Where(t => t.Length > 0).ToList();
+            }
+
+            public void Dispose()
+            {
+                m_addIn.OnShutdown();
+                m_window.Dispose();
+            }
+        }
+    }
+}
