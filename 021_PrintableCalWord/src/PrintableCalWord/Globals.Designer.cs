@@ -5,6 +5,9 @@ namespace PrintableCalWord
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
     internal sealed partial class Globals
     {
+        private static ThisAddIn _ThisAddIn;
+        private static ThisRibbonCollection _ThisRibbonCollection;
+
         private Globals()
         {
         }

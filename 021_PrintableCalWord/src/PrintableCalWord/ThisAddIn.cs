@@ -80,10 +80,10 @@ namespace PrintableCalWord
 									break;
 								}
 
-								Marshal.ReleaseComObject(window);
+								if (Marshal.IsComObject(window)) Marshal.ReleaseComObject(window);
 							}
 
-							Marshal.ReleaseComObject(windows);
+							if (Marshal.IsComObject(windows)) Marshal.ReleaseComObject(windows);
 						}
 
 						if (activeWindow == null)
@@ -95,7 +95,7 @@ namespace PrintableCalWord
 								break;
 							}
 
-							Marshal.ReleaseComObject(windows);
+							if (Marshal.IsComObject(windows)) Marshal.ReleaseComObject(windows);
 						}
 
 						if (activeWindow != null)
@@ -115,7 +115,7 @@ namespace PrintableCalWord
 								{}
 							}
 
-							Marshal.ReleaseComObject(activeWindow);
+							if (Marshal.IsComObject(activeWindow)) Marshal.ReleaseComObject(activeWindow);
 						}
 					}
 					catch
@@ -457,8 +457,7 @@ namespace PrintableCalWord
 
 					Workbook excelWorkbook = null;
 				
-					Type type = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-					Microsoft.Office.Interop.Excel.Application excelApp = (Microsoft.Office.Interop.Excel.Application) Activator.CreateInstance(type);
+					Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
 					excelApp.Visible = false;
 					excelApp.DisplayAlerts = false;
 					excelApp.AlertBeforeOverwriting = false;
@@ -479,10 +478,10 @@ namespace PrintableCalWord
 								pageSetup.PaperSize = paperInfo.XlPaperSize;
 							} catch { }
 
-							Marshal.ReleaseComObject(pageSetup);
-							Marshal.ReleaseComObject(worksheet);
+							if (Marshal.IsComObject(pageSetup)) Marshal.ReleaseComObject(pageSetup);
+							if (Marshal.IsComObject(worksheet)) Marshal.ReleaseComObject(worksheet);
 						}
-						Marshal.ReleaseComObject(worksheets);
+						if (Marshal.IsComObject(worksheets)) Marshal.ReleaseComObject(worksheets);
 					}					
 					
 					var excelApplication = excelWorkbook.Application;
@@ -542,7 +541,7 @@ namespace PrintableCalWord
 						object documentType = System.Type.Missing;
 						document = documents.Add(ref documentType, ref missing, ref missing, ref missing);
 						document.Activate();
-						Marshal.ReleaseComObject(documents);
+						if (Marshal.IsComObject(documents)) Marshal.ReleaseComObject(documents);
 					}
 
 					Window docWindow = document.ActiveWindow;
@@ -565,11 +564,11 @@ namespace PrintableCalWord
 
 							var docPageSetup = document.PageSetup;
 							docPageSetup.PaperSize = paperInfo.WdPaperSize;
-							Marshal.ReleaseComObject(docPageSetup);
+							if (Marshal.IsComObject(docPageSetup)) Marshal.ReleaseComObject(docPageSetup);
 						}
 
-						Marshal.ReleaseComObject(pageSetup);
-						Marshal.ReleaseComObject(sel);
+						if (Marshal.IsComObject(pageSetup)) Marshal.ReleaseComObject(pageSetup);
+						if (Marshal.IsComObject(sel)) Marshal.ReleaseComObject(sel);
 					}
 
 					if (m_programSettings.DefaultTheme.Length > 0 && File.Exists(m_programSettings.DefaultTheme)) {
@@ -590,8 +589,8 @@ namespace PrintableCalWord
 								pageSetup.Orientation = WdOrientation.wdOrientLandscape;
 							}
 
-							Marshal.ReleaseComObject(pageSetup);
-							Marshal.ReleaseComObject(sel);
+							if (Marshal.IsComObject(pageSetup)) Marshal.ReleaseComObject(pageSetup);
+							if (Marshal.IsComObject(sel)) Marshal.ReleaseComObject(sel);
 						}
 
 						try {
@@ -605,14 +604,14 @@ namespace PrintableCalWord
 					((_Workbook)excelWorkbook).Close(missing, missing, missing);
 					excelInstance.Quit();
 
-					Marshal.ReleaseComObject(workSheets);
-					Marshal.ReleaseComObject(view);
-					Marshal.ReleaseComObject(docWindow);
-					Marshal.ReleaseComObject(document);
-					Marshal.ReleaseComObject(excelWorkbook);
-					Marshal.ReleaseComObject(workbooks);
-					Marshal.ReleaseComObject(excelApplication);
-					Marshal.ReleaseComObject(excelInstance);
+					if (Marshal.IsComObject(workSheets)) Marshal.ReleaseComObject(workSheets);
+					if (Marshal.IsComObject(view)) Marshal.ReleaseComObject(view);
+					if (Marshal.IsComObject(docWindow)) Marshal.ReleaseComObject(docWindow);
+					if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
+					if (Marshal.IsComObject(excelWorkbook)) Marshal.ReleaseComObject(excelWorkbook);
+					if (Marshal.IsComObject(workbooks)) Marshal.ReleaseComObject(workbooks);
+					if (Marshal.IsComObject(excelApplication)) Marshal.ReleaseComObject(excelApplication);
+					if (Marshal.IsComObject(excelInstance)) Marshal.ReleaseComObject(excelInstance);
 				
 					excelInstance = null;
 
@@ -694,10 +693,10 @@ namespace PrintableCalWord
 			containerType = WdMovementType.wdMove;
 			paste.MoveRight(ref unit, ref count, ref containerType);
 
-			Marshal.ReleaseComObject(pageSetup);
-			Marshal.ReleaseComObject(pickShape);
-			Marshal.ReleaseComObject(paste);
-			Marshal.ReleaseComObject(usedRange);
+			if (Marshal.IsComObject(pageSetup)) Marshal.ReleaseComObject(pageSetup);
+			if (Marshal.IsComObject(pickShape)) Marshal.ReleaseComObject(pickShape);
+			if (Marshal.IsComObject(paste)) Marshal.ReleaseComObject(paste);
+			if (Marshal.IsComObject(usedRange)) Marshal.ReleaseComObject(usedRange);
 		}
 
 		private static void Application_DocumentChange() {}
@@ -761,7 +760,85 @@ namespace PrintableCalWord
 			}
 		}
 
-		private static void ThisAddIn_Shutdown(object sender, EventArgs e) {}
+		private void ThisAddIn_Startup(object sender, EventArgs e) {
+			m_context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+			FormError.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+			DataUtils.DeployAddins();
+			DataUtils.DeployTemplates();
+
+			// The plug-ins in the add-in folder, each from the types of it that load: under Mono a
+			// plug-in that also holds WPF views can't load those, and still takes part.
+			var catalog = new System.ComponentModel.Composition.Hosting.AggregateCatalog();
+			foreach (string file in Directory.GetFiles(FileUtils.AddinPath, "Pribedex.PrintableCal.Addins.*.dll")) {
+				Type[] types;
+				try {
+					types = System.Reflection.Assembly.LoadFrom(file).GetTypes();
+				} catch (System.Reflection.ReflectionTypeLoadException ex) {
+					types = ex.Types.Where(t => t != null).ToArray();
+				}
+				catalog.Catalogs.Add(new System.ComponentModel.Composition.Hosting.TypeCatalog(types.Where(PartLoads)));
+			}
+			m_compositionContainer = new System.ComponentModel.Composition.Hosting.CompositionContainer(catalog);
+			System.ComponentModel.Composition.AttributedModelServices.ComposeParts(m_compositionContainer, this);
+
+			try {
+				if (File.Exists(FileUtils.SettingsDataFile)) {
+					using (FileStream stream = File.OpenRead(FileUtils.SettingsDataFile)) {
+						m_programSettings = Serializer.Deserialize<ProgramSettings>(stream);
+					}
+				}
+				if (File.Exists(FileUtils.CalendarsDataFile)) {
+					using (FileStream stream = File.OpenRead(FileUtils.CalendarsDataFile)) {
+						m_calendarData = Serializer.Deserialize<Calendars>(stream);
+					}
+				}
+			} catch { }
+
+			m_calendarCollection = new CalendarCollection(m_programSettings);
+			foreach (CalendarData data in m_calendarData.Data) {
+				ICalendarSource calendarSource = DataUtils.ConvertToCalendarSource(data, m_calendarSourceTypes);
+				if (calendarSource != null) {
+					m_calendarCollection.Add(calendarSource);
+				}
+			}
+
+			m_settingsTimer.Interval = 1000;
+			m_settingsTimer.Tick += settingsTimer_Tick;
+			m_settingsTimer.Start();
+
+			this.Application.NewDocument += ThisAddIn_NewDocument;
+			this.Application.DocumentOpen += Application_DocumentOpen;
+			this.Application.DocumentBeforeClose += Application_DocumentBeforeClose;
+			this.Application.WindowActivate += Application_WindowActivate;
+			this.Application.DocumentChange += Application_DocumentChange;
+			if (this.Application.ActiveDocument != null) {
+				CreateTaskPane(this.Application.ActiveDocument);
+			}
+
+			// At most one check a day, when the settings ask for it.
+			if (m_programSettings.AutoUpdateCheckEnabled && new DateTime(m_programSettings.DateLastCheckedForUpdates).Date < DateTime.Today) {
+				m_programSettings.DateLastCheckedForUpdates = DateTime.Now.Ticks;
+				m_updateChecker = new UpdateChecker();
+				m_updateChecker.UpdateCheckCompleted += updateChecker_UpdateCheckCompleted;
+				m_updateChecker.CheckForUpdates();
+			}
+		}
+
+		// A plug-in type MEF can read (some compiler-generated types of WPF plug-ins can't load under Mono).
+		private static bool PartLoads(Type type) {
+			try {
+				return new System.ComponentModel.Composition.Hosting.TypeCatalog(type).Parts.Sum(p => p.ExportDefinitions.Count() + p.ImportDefinitions.Count()) >= 0;
+			} catch (SystemException) {
+				return false;
+			}
+		}
+
+		private void ThisAddIn_Shutdown(object sender, EventArgs e) {
+			m_settingsTimer.Stop();
+			SaveSettings();
+			SaveCalendars();
+			Settings.Default.Save();
+		}
 
 		private void mainControl_GenerateCalendarCommanded(object sender, EventArgs e) {
 			try {
@@ -800,8 +877,8 @@ namespace PrintableCalWord
 					selection.TypeText(dateString);
 				}
 
-				Marshal.ReleaseComObject(options);
-				Marshal.ReleaseComObject(selection);
+				if (Marshal.IsComObject(options)) Marshal.ReleaseComObject(options);
+				if (Marshal.IsComObject(selection)) Marshal.ReleaseComObject(selection);
 			}
 			catch (Exception ex) {
 				FormError.ShowError(ex);
@@ -837,16 +914,16 @@ namespace PrintableCalWord
 									inlineShapes.AddPicture(imagePath, false, true, Type.Missing).ConvertToShape().ZOrder(Microsoft.Office.Core.MsoZOrderCmd.msoBringInFrontOfText);
 
 									File.Delete(imagePath);
-									Marshal.ReleaseComObject(inlineShapes);
+									if (Marshal.IsComObject(inlineShapes)) Marshal.ReleaseComObject(inlineShapes);
 								}
 							}
 
-							Marshal.ReleaseComObject(range);
+							if (Marshal.IsComObject(range)) Marshal.ReleaseComObject(range);
 							break;
 					}
 
-					Marshal.ReleaseComObject(selection);
-					Marshal.ReleaseComObject(document);
+					if (Marshal.IsComObject(selection)) Marshal.ReleaseComObject(selection);
+					if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
 				}
 			} catch (Exception ex) {
 				FormError.ShowError(ex);
@@ -865,144 +942,6 @@ namespace PrintableCalWord
 			this.Startup += new EventHandler(ThisAddIn_Startup);
 			this.Shutdown += new EventHandler(ThisAddIn_Shutdown);
 
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected override void Initialize()
-		{
-			base.Initialize();
-			this.Application = this.GetHostItem<Microsoft.Office.Interop.Word.Application>(typeof(Microsoft.Office.Interop.Word.Application), "Application");
-			Globals.ThisAddIn = this;
-			System.Windows.Forms.Application.EnableVisualStyles();
-			this.InitializeCachedData();
-			this.InitializeControls();
-			this.InitializeComponents();
-			this.InitializeData();
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected override void FinishInitialization()
-		{
-			this.InternalStartup();
-			this.OnStartup();
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected override void InitializeDataBindings()
-		{
-			this.BeginInitialization();
-			this.BindToData();
-			this.EndInitialization();
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void InitializeCachedData()
-		{
-			if (this.DataHost == null)
-			{
-				return;
-			}
-
-			if (this.DataHost.IsCacheInitialized)
-			{
-				this.DataHost.FillCachedData(this);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void InitializeData()
-		{
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void BindToData()
-		{
-		}
-
-		[DebuggerNonUserCode]
-		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		private void StartCaching(string MemberName)
-		{
-			this.DataHost.StartCaching(this, MemberName);
-		}
-
-		[DebuggerNonUserCode]
-		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		private void StopCaching(string MemberName)
-		{
-			this.DataHost.StopCaching(this, MemberName);
-		}
-
-		[DebuggerNonUserCode]
-		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		private bool IsCached(string MemberName)
-		{
-			return this.DataHost.IsCached(this, MemberName);
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void BeginInitialization()
-		{
-			this.BeginInit();
-			this.CustomTaskPanes.BeginInit();
-			this.VstoSmartTags.BeginInit();
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void EndInitialization()
-		{
-			this.VstoSmartTags.EndInit();
-			this.CustomTaskPanes.EndInit();
-			this.EndInit();
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void InitializeControls()
-		{
-			this.CustomTaskPanes = ((Microsoft.Office.Tools.Factory)Globals.Factory).CreateCustomTaskPaneCollection(null, null, "CustomTaskPanes", "CustomTaskPanes", this);
-			this.VstoSmartTags = ((Microsoft.Office.Tools.Factory)Globals.Factory).CreateSmartTagCollection(null, null, "VstoSmartTags", "VstoSmartTags", this);
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		private void InitializeComponents()
-		{
-		}
-
-		[DebuggerNonUserCode]
-		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		private bool NeedsFill(string MemberName)
-		{
-			return this.DataHost.NeedsFill(this, MemberName);
-		}
-
-		[DebuggerNonUserCode]
-		[System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "11.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		protected override void OnShutdown()
-		{
-			this.VstoSmartTags.Dispose();
-			this.CustomTaskPanes.Dispose();
-			base.OnShutdown();
 		}
 		#endregion
 	}

@@ -6,6 +6,8 @@ namespace PrintableCalWord
     [System.Diagnostics.DebuggerNonUserCode]
     internal sealed class ThisRibbonCollection : RibbonCollectionBase
     {
+        internal ThisRibbonCollection(RibbonFactory factory) : base(factory) { }
+
         internal PrintableCalRibbon PrintableCalRibbon
         {
             get { return this.GetRibbon<PrintableCalRibbon>(); }

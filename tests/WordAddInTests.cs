@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win.UltraWinSchedule;
+using Microsoft.Office.Tools.Ribbon;
+using Microsoft.VisualStudio.Tools.Applications.Runtime;
+using Pribedex.PrintableCal.Common;
+using Pribedex.PrintableCal.Common.Licensing;
+using Pribedex.PrintableCal.Data;
+using Pribedex.PrintableCal.Data.Utilities;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace PrintableCal.Tests
+{
+    /// <summary>
+    /// Part 021 (the Word add-in): each ribbon job, driven on the stand-in Word with the add-in
+    /// started as examples/WordHost starts it, each in an application domain and a home of its own
+    /// (the add-in's Globals take one add-in a process). What the Excel add-in's tests cover through
+    /// the same shared code (the licence server's refusal, the forms' insides) is not repeated.
+    /// </summary>
+    [Collection("LicenseValidator")]
+    public class WordAddInTests
+    {
+        private const string MonthTitle = "Default Month Template";
+
+        [Fact]
+        public void CreateCalendarPastesEachSheetIntoANewDocumentWithThePageSetupChosen()
+        {
+            InAddIn(() =>
+            {
+                WriteCalendars(true);
+                ProgramSettings settings = new ProgramSettings { TargetCurrent = false };
+                TemplateSettings month = new TemplateSettings { Style = "Month" };
+                month.ExtendedOptions.Add(new ExtendedOption { Label = "Number of months:", Value = DataUtils.ObjectToByteArray(2) });
+                settings.TemplateSettings.Add(month);
+                Save(settings, FileUtils.SettingsDataFile);
+                LicenseValidator.Instance.LicenseType = LicenseType.Basic;
+                using (Host host = new Host())
+                {
+                    host.Click("toggleButtonShow");
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Next");
+                    Assert.Equal("Page Setup", host.MainControl.VisibleControl);
+                    host.Find<UltraOptionSet>(c => c.Name == "ultraOptionSetOrientation").CheckedIndex = 1;
+                    host.Find<UltraNumericEditor>(c => c.Name == "ultraNumericEditorMarginTop").Value = 0.5;
+                    host.ClickInPane("Next");
+                    host.ClickInPane("Generate");
+
+                    Word.Document doc = host.Word.ActiveDocument;
+                    Assert.Equal(2, host.Word.Documents.Count);
+                    Assert.Equal(2, doc.Content.InlineShapes.Count);
+                    Assert.Equal(0, host.Word.Documents.First().Content.InlineShapes.Count);
+                    Assert.Equal(Word.WdOrientation.wdOrientLandscape, doc.PageSetup.Orientation);
+                    Assert.Equal(36f, doc.PageSetup.TopMargin, 2);
+                    Assert.True(doc.Content.InlineShapes[1].Width <= doc.PageSetup.PageWidth - doc.PageSetup.LeftMargin - doc.PageSetup.RightMargin + 0.01);
+                }
+                // Shutdown saves the settings and calendars.
+                Assert.Equal(MonthTitle, Load<ProgramSettings>(FileUtils.SettingsDataFile).RecentTemplateTitles.Single());
+                Assert.Equal("Family", Load<Calendars>(FileUtils.CalendarsDataFile).Data.Single().CalendarName);
+            });
+        }
+
+        [Fact]
+        public void QuickCalendarAndRecentRegenerateIntoTheCurrentDocument()
+        {
+            InAddIn(() =>
+            {
+                CalendarData calendar = WriteCalendars(false);
+                ProgramSettings settings = new ProgramSettings { DefaultTemplateTitle = MonthTitle };
+                settings.RecentTemplateTitles.Add(MonthTitle);
+                RecentCalendarsForTemplate recent = new RecentCalendarsForTemplate { TemplateTitle = MonthTitle };
+                recent.CalendarIds.Add(calendar.CalendarId);
+                settings.RecentCalendars.Add(recent);
+                Save(settings, FileUtils.SettingsDataFile);
+                using (Host host = new Host())
+                {
+                    Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
+                    host.Click("buttonQuickCalendar");
+                    Assert.Equal(1, host.Word.ActiveDocument.Content.InlineShapes.Count);
+
+                    RibbonButton item = ((RibbonMenu)host.Ribbon("menuRecentTemplates")).Items.Cast<RibbonButton>().Single();
+                    Assert.Equal(MonthTitle, item.Label);
+                    item.PerformClick();
+                    Assert.Equal(1, host.Word.Documents.Count);
+                    Assert.Equal(2, host.Word.ActiveDocument.Content.InlineShapes.Count);
+                }
+            });
+        }
+
+        [Fact]
+        public void DateTypesThePickedDateAtTheSelection()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    host.Word.Selection.TypeText("Due: ");
+                    host.Click("toggleButtonDatePicker");
+                    Assert.Equal("Date Picker", host.MainControl.VisibleControl);
+                    // A click on the 20th of this month in the month view.
+                    DateTime date = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 20);
+                    UltraMonthViewMulti months = host.Find<UltraMonthViewMulti>(c => c.Visible);
+                    System.Drawing.Point point = Enumerable.Range(0, months.Width * months.Height).Select(i => new System.Drawing.Point(i % months.Width, i / months.Width))
+                        .First(p => months.GetDayFromPoint(p)?.Date == date);
+                    typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(months, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
+
+                    Assert.Equal("Due: " + date.ToLongDateString() + " ", host.Word.ActiveDocument.Content.Text);
+                }
+            });
+        }
+
+        [Fact]
+        public void LegendInsertsAPictureInFrontOfTheText()
+        {
+            InAddIn(() =>
+            {
+                WriteCalendars(true);
+                using (Host host = new Host())
+                {
+                    host.Click("toggleButtonLegend");
+                    Assert.Equal("Insert Legend", host.MainControl.VisibleControl);
+                    host.ClickInPane("Insert");
+
+                    Word.Shape legend = host.Word.ActiveDocument.Shapes.Single();
+                    Assert.True(legend.Image.Width > 1 && legend.Width > 0);
+                }
+            });
+        }
+
+        [Fact]
+        public void ImportWithoutTheFeatureOffersTheUpgradeInstead()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonImportTemplate")));
+                }
+            });
+        }
+
+        [Fact]
+        public void OptionsAboutUpgradeAndActivateShowTheirWindows()
+        {
+            InAddIn(() =>
+            {
+                using (Host host = new Host())
+                {
+                    Assert.Contains("FormOptions", CloseModals(() => host.Click("buttonOptions")));
+                    Assert.Contains("FormAbout", CloseModals(() => host.Click("buttonAbout")));
+                    Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonUpgrade")));
+                    Assert.Contains("FormActivate", CloseModals(() => host.Click("buttonActivate")));
+                    Assert.Equal(LicenseType.Lite, LicenseValidator.Instance.LicenseType);
+                }
+            });
+        }
+
+        [Fact]
+        public void TheTrialShowsItsDaysLeftAndKeepsThemCurrent()
+        {
+            InAddIn(() =>
+            {
+                LicenseValidator.Instance.IsTrial = true;
+                LicenseValidator.Instance.TrialExpirationDate = DateTime.Today.AddDays(5).AddHours(12);
+                using (Host host = new Host())
+                {
+                    Assert.Equal("PrintableCal Trial - 5 Days Remaining", host.GroupLabel("groupAbout"));
+                    Assert.Equal("Purchase", host.Ribbon("buttonUpgrade").Label);
+                    Timer timer = (Timer)typeof(PrintableCalWord.PrintableCalRibbon).GetField("timerRefresh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .GetValue(host.RibbonBase);
+                    Assert.True(timer.Enabled);
+                    Assert.Equal(60000, timer.Interval);
+                }
+            });
+        }
+
+        /// <summary>
+        /// One iCalendar File source in the saved calendars, reading an .ics file with two items this month.
+        /// </summary>
+        private static CalendarData WriteCalendars(bool selected)
+        {
+            string month = DateTime.Today.ToString("yyyyMM");
+            string ics = Path.Combine(FileUtils.LocalDataPath, "family.ics");
+            File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//test//EN\r\n" +
+                "BEGIN:VEVENT\r\nUID:1@test\r\nDTSTART:" + month + "10T090000\r\nDTEND:" + month + "10T100000\r\nSUMMARY:Dentist\r\nEND:VEVENT\r\n" +
+                "BEGIN:VEVENT\r\nUID:2@test\r\nDTSTART;VALUE=DATE:" + month + "15\r\nDTEND;VALUE=DATE:" + month + "16\r\nSUMMARY:Holiday\r\nEND:VEVENT\r\n" +
+                "END:VCALENDAR\r\n");
+            CalendarData calendar = new CalendarData
+            {
+                SourceType = "iCalendar File", CalendarId = ics, CalendarName = "Family", DataLocation = ics, Selected = selected,
+                Appearance = DataUtils.ConvertToAppearanceData(new Pribedex.PrintableCal.Common.Appearance { FontName = "Arial", FontSize = 9, ForeColor = System.Drawing.Color.Black, BackgroundColor = System.Drawing.Color.LightBlue })
+            };
+            Calendars calendars = new Calendars();
+            calendars.Data.Add(calendar);
+            Save(calendars, FileUtils.CalendarsDataFile);
+            return calendar;
+        }
+
+        private static void Save<T>(T data, string file)
+        {
+            using (FileStream stream = File.Create(file))
+            {
+                ProtoBuf.Serializer.Serialize(stream, data);
+            }
+        }
+
+        private static T Load<T>(string file)
+        {
+            using (FileStream stream = File.OpenRead(file))
+            {
+                return ProtoBuf.Serializer.Deserialize<T>(stream);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action while closing each modal window it opens; gives the type names and titles seen.
+        /// </summary>
+        private static List<string> CloseModals(Action action)
+        {
+            List<string> seen = new List<string>();
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        seen.Add(form.GetType().Name);
+                        seen.Add(form.Text);
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return seen;
+        }
+
+        /// <summary>
+        /// Runs body in an application domain of its own with a home of its own; a failure in it
+        /// fails the test with what it said.
+        /// </summary>
+        private static void InAddIn(CrossAppDomainDelegate body)
+        {
+            string home = Path.Combine(Path.GetTempPath(), "word-addin-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+            AppDomain domain = AppDomain.CreateDomain("add-in", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("body", body);
+                domain.DoCallBack(RunBody);
+                string error = (string)domain.GetData("error");
+                Assert.True(error == null, error);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void RunBody()
+        {
+            try
+            {
+                Directory.CreateDirectory(FileUtils.LocalDataPath);
+                Directory.CreateDirectory(FileUtils.RoamingDataPath);
+                ((CrossAppDomainDelegate)AppDomain.CurrentDomain.GetData("body"))();
+            }
+            catch (Exception ex)
+            {
+                AppDomain.CurrentDomain.SetData("error", ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// What examples/WordHost does: the stand-in Word with one document, the add-in started as
+        /// the Office runtime starts it, and the active document's visible task pane shown in a window.
+        /// </summary>
+        private sealed class Host : IServiceProvider, IDisposable
+        {
+            public readonly Word.Application Word = new Word.Application();
+            private readonly Microsoft.Office.Tools.Word.ApplicationFactory m_factory = new Microsoft.Office.Tools.Word.ApplicationFactory();
+            private readonly IEntryPoint m_addIn;
+            private readonly Form m_window = new Form { Width = 500, Height = 800 };
+
+            public Host()
+            {
+                object missing = Type.Missing;
+                Word.Documents.Add(ref missing, ref missing, ref missing, ref missing);
+                m_addIn = new PrintableCalWord.ThisAddIn(m_factory, this);
+                m_addIn.Initialize(this);
+                m_addIn.InitializeDataBindings();
+                m_addIn.FinishInitialization();
+                m_window.Show();
+            }
+
+            public Pribedex.PrintableCal.UI.Steps.ControlMain MainControl =>
+                (Pribedex.PrintableCal.UI.Steps.ControlMain)m_factory.CustomTaskPanes.First(p => p.Window == Word.ActiveWindow).Control;
+
+            public object GetService(Type serviceType) => serviceType == typeof(Word.Application) ? Word : null;
+
+            public RibbonBase RibbonBase => m_factory.GetRibbonFactory().Ribbons.Single();
+
+            private IEnumerable<RibbonGroup> Groups => RibbonBase.Tabs.SelectMany(t => t.Groups);
+
+            public RibbonControl Ribbon(string name) => Groups.SelectMany(g => g.Items).First(c => c.Name == name);
+
+            public string GroupLabel(string name) => Groups.First(g => g.Name == name).Label;
+
+            /// <summary>
+            /// A ribbon click; then the active window's visible pane is docked in the window.
+            /// </summary>
+            public void Click(string name)
+            {
+                ((RibbonButton)Ribbon(name)).PerformClick();
+                Microsoft.Office.Tools.CustomTaskPane pane = m_factory.CustomTaskPanes.FirstOrDefault(p => p.Visible && p.Window == Word.ActiveWindow);
+                if (pane != null && pane.Control.Parent != m_window)
+                {
+                    m_window.Controls.Clear();
+                    pane.Control.Dock = DockStyle.Fill;
+                    m_window.Controls.Add(pane.Control);
+                }
+                Application.DoEvents();
+            }
+
+            public void ClickInPane(string text)
+            {
+                Find<Button>(b => b.Visible && b.Enabled && b.Text == text).PerformClick();
+                Application.DoEvents();
+            }
+
+            public T Find<T>(Func<T, bool> match) where T : Control => Find(m_window, match);
+
+            private static T Find<T>(Control root, Func<T, bool> match) where T : Control
+            {
+                foreach (Control child in root.Controls)
+                {
+                    T found = child is T c && match(c) ? c : Find(child, match);
+                    if (found != null)
+                        return found;
+                }
+                return null;
+            }
+
+            public void Dispose()
+            {
+                m_addIn.OnShutdown();
+                m_window.Dispose();
+            }
+        }
+    }
+}
