@@ -262,18 +262,32 @@ namespace Infragistics.Win.UltraWinEditors
             if (building) return;
             building = true;
             Controls.Clear();
-            int y = 0;
+            // Items flow left to right and wrap to the next line when the set is too narrow.
+            int x = 0, y = 0;
             for (int i = 0; i < Items.Count; i++)
             {
                 int index = i;
-                var radio = new RadioButton { Text = Items[i].DisplayText, AutoSize = true, Location = new Point(0, y), Checked = i == checkedIndex, BackColor = Color.Transparent };
+                var radio = new RadioButton { Text = Items[i].DisplayText, AutoSize = true, Checked = i == checkedIndex, BackColor = Color.Transparent };
+                Size size = radio.PreferredSize;
+                if (x > 0 && x + size.Width > Width)
+                {
+                    x = 0;
+                    y += size.Height + ItemSpacingVertical;
+                }
+                radio.Location = new Point(x, y);
+                x += size.Width + ItemSpacingHorizontal;
                 radio.CheckedChanged += (s, e) => { if (radio.Checked) CheckedIndex = index; };
                 Controls.Add(radio);
-                y += radio.PreferredSize.Height + ItemSpacingVertical;
                 if (Items[i].CheckState == CheckState.Checked && checkedIndex < 0) checkedIndex = i;
             }
             for (int i = 0; i < Controls.Count; i++) ((RadioButton)Controls[i]).Checked = i == checkedIndex;
             building = false;
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            Rebuild();
         }
 
         public void BeginInit() { }
