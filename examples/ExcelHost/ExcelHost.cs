@@ -31,6 +31,9 @@ namespace ExcelHost
         public static void Main()
         {
             Application.EnableVisualStyles();
+            // As Office does, an exception the add-in lets out is reported and the host goes on.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.ToString(), "Add-in error");
             Application.Run(new HostForm());
         }
 
