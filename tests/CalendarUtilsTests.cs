@@ -59,11 +59,16 @@ namespace PrintableCal.Tests
                 "BEGIN:VEVENT\nUID:2\nDTSTART;VALUE=DATE:20240110\nDTEND;VALUE=DATE:20240112\nSUMMARY:Trip\nEND:VEVENT\n" +
                 "BEGIN:VEVENT\nUID:3\nDTSTART:20231230T090000\nDURATION:PT1H\nSUMMARY:Before\nEND:VEVENT\n" +
                 "BEGIN:VEVENT\nUID:4\nDTSTART:20240201T090000\nSUMMARY:After\nEND:VEVENT\n" +
-                "BEGIN:VTODO\nUID:5\nDUE;VALUE=DATE:20240120\nSTATUS:COMPLETED\nSUMMARY:Report\nEND:VTODO\n",
+                "BEGIN:VTODO\nUID:5\nDUE;VALUE=DATE:20240120\nSTATUS:COMPLETED\nSUMMARY:Report\nEND:VTODO\n" +
+                "BEGIN:VTODO\nUID:6\nDUE:20231215T170000\nSUMMARY:Overdue\nEND:VTODO\n" +
+                "BEGIN:VTODO\nUID:7\nDUE:20231215T170000\nCOMPLETED:20231214T120000Z\nSUMMARY:Done\nEND:VTODO\n" +
+                "BEGIN:VTODO\nUID:8\nSTATUS:COMPLETED\nSUMMARY:Someday\nEND:VTODO\n",
                 new DateTime(2024, 1, 1), new DateTime(2024, 1, 31, 23, 59, 0));
 
-            Assert.Equal(new[] { "Plan, review", "Trip", "Report" }, items.Select(i => i.Title));
-            var plain = items[0];
+            // Open tasks due before the range stay (overdue), and tasks without dates have none.
+            Assert.Equal(new[] { "Someday", "Overdue", "Plan, review", "Trip", "Report" }, items.Select(i => i.Title));
+            Assert.Equal(new[] { DateTime.MinValue, DateTime.MinValue }, new[] { items[0].StartDateTime, items[0].EndDateTime });
+            var plain = items[2];
             Assert.Equal(new DateTime(2024, 1, 5, 9, 30, 0), plain.StartDateTime);
             Assert.Equal(new DateTime(2024, 1, 5, 10, 30, 0), plain.EndDateTime);
             Assert.False(plain.IsAllDay);
@@ -71,23 +76,37 @@ namespace PrintableCal.Tests
             Assert.Equal("First line\nsecond line", plain.Description);
             Assert.Equal(new[] { "Work", "Home" }, plain.Categories);
 
-            var allDay = items[1];
+            var allDay = items[3];
             Assert.True(allDay.IsAllDay);
             Assert.Equal(new DateTime(2024, 1, 10), allDay.StartDateTime);
             Assert.Equal(new DateTime(2024, 1, 11, 23, 59, 59), allDay.EndDateTime);
 
-            Assert.Equal(ScheduleItemType.Task, items[2].ItemType);
-            Assert.True(items[2].IsCompleted);
+            Assert.Equal(ScheduleItemType.Task, items[4].ItemType);
+            Assert.True(items[4].IsCompleted);
         }
 
+        // Zones as Outlook.com defines them: one with daylight time from the last Sunday of March
+        // to the last of October, and one without.
+        private const string Zones =
+            "BEGIN:VTIMEZONE\nTZID:W. Europe Standard Time\nBEGIN:STANDARD\nDTSTART:16010101T030000\nTZOFFSETFROM:+0200\nTZOFFSETTO:+0100\n" +
+            "RRULE:FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10\nEND:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T020000\nTZOFFSETFROM:+0100\n" +
+            "TZOFFSETTO:+0200\nRRULE:FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3\nEND:DAYLIGHT\nEND:VTIMEZONE\n" +
+            "BEGIN:VTIMEZONE\nTZID:India Standard Time\nBEGIN:STANDARD\nDTSTART:16010101T000000\nTZOFFSETFROM:+0530\nTZOFFSETTO:+0530\n" +
+            "END:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T000000\nTZOFFSETFROM:+0530\nTZOFFSETTO:+0530\nEND:DAYLIGHT\nEND:VTIMEZONE\n";
+
         [Theory]
-        [InlineData("DTSTART:20240105T150000Z")]
-        [InlineData("DTSTART;TZID=UTC:20240105T150000")]
-        public void ImportShowsUtcTimesInLocalTime(string start)
+        [InlineData("DTSTART:20240105T150000Z", "20240105T1500")]
+        [InlineData("DTSTART;TZID=UTC:20240105T150000", "20240105T1500")]
+        [InlineData("DTSTART;TZID=W. Europe Standard Time:20240330T100000", "20240330T0900")]
+        [InlineData("DTSTART;TZID=W. Europe Standard Time:20240331T100000", "20240331T0800")]
+        [InlineData("DTSTART;TZID=W. Europe Standard Time:20241026T100000", "20241026T0800")]
+        [InlineData("DTSTART;TZID=W. Europe Standard Time:20241027T100000", "20241027T0900")]
+        [InlineData("DTSTART;TZID=India Standard Time:20240705T100000", "20240705T0430")]
+        public void ImportShowsZonedTimesInLocalTime(string start, string utc)
         {
-            var item = Import("BEGIN:VEVENT\nUID:1\n" + start + "\nDURATION:PT30M\nEND:VEVENT\n",
-                new DateTime(2024, 1, 4), new DateTime(2024, 1, 7)).Single();
-            var expected = TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2024, 1, 5, 15, 0, 0), TimeZoneInfo.Local);
+            var expected = TimeZoneInfo.ConvertTimeFromUtc(DateTime.ParseExact(utc, "yyyyMMdd'T'HHmm", null), TimeZoneInfo.Local);
+            var item = Import(Zones + "BEGIN:VEVENT\nUID:1\n" + start + "\nDURATION:PT30M\nEND:VEVENT\n",
+                expected.Date.AddDays(-2), expected.Date.AddDays(2)).Single();
             Assert.Equal(expected, item.StartDateTime);
             Assert.Equal(expected.AddMinutes(30), item.EndDateTime);
         }

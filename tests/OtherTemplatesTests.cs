@@ -36,14 +36,16 @@ namespace PrintableCal.Tests
         private static readonly DateTime Monday = new DateTime(2024, 3, 4);
 
         // Dentist is listed before the earlier Standup; Launch is a milestone (no length); the
-        // Conference spans the 7th and 8th; the hike is on Saturday.
+        // Conference spans the 7th and 8th; the hike is on Saturday. Of the tasks, Passport is open
+        // and due before the week (overdue), Photos has no dates.
         private const string Events =
             "BEGIN:VEVENT\r\nUID:1\r\nSUMMARY:Dentist\r\nLOCATION:Main St\r\nDESCRIPTION:Bring card\\nAnd forms\r\nDTSTART:20240305T090000\r\nDTEND:20240305T100000\r\nEND:VEVENT\r\n" +
             "BEGIN:VEVENT\r\nUID:2\r\nSUMMARY:Standup\r\nDTSTART:20240305T080000\r\nDTEND:20240305T081500\r\nEND:VEVENT\r\n" +
             "BEGIN:VEVENT\r\nUID:3\r\nSUMMARY:Holiday\r\nDTSTART;VALUE=DATE:20240306\r\nDTEND;VALUE=DATE:20240307\r\nEND:VEVENT\r\n" +
             "BEGIN:VEVENT\r\nUID:4\r\nSUMMARY:Conference\r\nDTSTART;VALUE=DATE:20240307\r\nDTEND;VALUE=DATE:20240309\r\nEND:VEVENT\r\n" +
             "BEGIN:VEVENT\r\nUID:5\r\nSUMMARY:Launch\r\nDTSTART:20240308T120000\r\nDTEND:20240308T120000\r\nEND:VEVENT\r\n" +
-            "BEGIN:VEVENT\r\nUID:6\r\nSUMMARY:Hike\r\nDTSTART:20240309T100000\r\nDTEND:20240309T120000\r\nEND:VEVENT\r\n";
+            "BEGIN:VEVENT\r\nUID:6\r\nSUMMARY:Hike\r\nDTSTART:20240309T100000\r\nDTEND:20240309T120000\r\nEND:VEVENT\r\n" +
+            "BEGIN:VTODO\r\nUID:7\r\nSUMMARY:Passport\r\nDUE;VALUE=DATE:20240301\r\nEND:VTODO\r\nBEGIN:VTODO\r\nUID:8\r\nSUMMARY:Photos\r\nEND:VTODO\r\n";
 
         private static string Time(int day, int hour, int minute = 0) => CalendarUtils.GetTimeString(TimeFormat.Standard, new DateTime(2024, 3, day, hour, minute, 0));
 
@@ -117,9 +119,10 @@ namespace PrintableCal.Tests
         public void ListHasOneRowPerItemInItsColumns()
         {
             IXLWorksheet ws = Saved(Generate("ListTemplate", "List", "List.xltp", "Start date:", Monday, "Number of days:", 7)).Worksheet(1);
-            // Header row, then the items in time order.
-            Assert.Equal(new[] { "Standup", "Dentist", "Holiday", "Conference", "Launch", "Hike", "" }, Enumerable.Range(2, 7).Select(r => Text(ws.Cell(r, 6))));
-            IXLRow dentist = ws.Row(3);
+            // Header row, the items without dates, then the others (overdue tasks too) in time order.
+            Assert.Equal(new[] { "Photos", "Passport", "Standup", "Dentist", "Holiday", "Conference", "Launch", "Hike", "" },
+                Enumerable.Range(2, 9).Select(r => Text(ws.Cell(r, 6))));
+            IXLRow dentist = ws.Row(5);
             Assert.Equal(new DateTime(2024, 3, 5), dentist.Cell(2).GetDateTime());
             Assert.Equal(Time(5, 9), Text(dentist.Cell(3)));
             Assert.Equal(new DateTime(2024, 3, 5), dentist.Cell(4).GetDateTime());
@@ -128,7 +131,7 @@ namespace PrintableCal.Tests
             Assert.Equal("Bring card\nAnd forms", Text(dentist.Cell(10)));
             Assert.Equal(XLColor.FromColor(Color.LightBlue), dentist.Cell(1).Style.Fill.BackgroundColor);
             // An all-day item shows its dates only.
-            IXLRow conference = ws.Row(5);
+            IXLRow conference = ws.Row(7);
             Assert.Equal(new DateTime(2024, 3, 7), conference.Cell(2).GetDateTime());
             Assert.Equal(new DateTime(2024, 3, 8), conference.Cell(4).GetDateTime());
             Assert.Equal("", Text(conference.Cell(3)) + Text(conference.Cell(5)));

@@ -147,7 +147,7 @@ namespace PrintableCal.Tests
             Task(tasks, "Taxes", new DateTime(2023, 12, 20));
             Task(tasks, "Filed", new DateTime(2023, 12, 1), complete: true);
             Task(tasks, "Plan", new DateTime(2024, 3, 1));
-            ((TaskItem)tasks.Items.Add()).Subject = "Someday";
+            Task(tasks, "Someday", new DateTime(4501, 1, 1), complete: true); // Outlook's "None" due date
             Task(errands, "Groceries", new DateTime(2024, 1, 4));
 
             var source = RunDialog(c => new OutlookTasksParts.FormSelectOutlookCalendars(c), form =>
@@ -161,10 +161,11 @@ namespace PrintableCal.Tests
             string errors = "";
             Assert.True(source.InitializeItems(January, EndOfJanuary, ref errors), errors);
             var items = source.Items.OrderBy(i => i.StartDateTime).ToList();
-            Assert.Equal(new[] { ("Taxes", false), ("Invoice", true), ("Report", false) }, items.Select(i => (i.Title, i.IsCompleted)));
-            Assert.All(items, i => Assert.True(i.ItemType == ScheduleItemType.Task && i.IsAllDay && i.EndDateTime == i.StartDateTime.Date.AddDays(1).AddSeconds(-1)));
-            Assert.Equal(new DateTime(2024, 1, 15), items[2].StartDateTime);
-            Assert.Equal(new[] { "Work", "Urgent" }, items[2].Categories);
+            Assert.Equal(new[] { ("Someday", true), ("Taxes", false), ("Invoice", true), ("Report", false) }, items.Select(i => (i.Title, i.IsCompleted)));
+            Assert.Equal(new[] { DateTime.MinValue, DateTime.MinValue }, new[] { items[0].StartDateTime, items[0].EndDateTime });
+            Assert.All(items.Skip(1), i => Assert.True(i.ItemType == ScheduleItemType.Task && i.IsAllDay && i.EndDateTime == i.StartDateTime.Date.AddDays(1).AddSeconds(-1)));
+            Assert.Equal(new DateTime(2024, 1, 15), items[3].StartDateTime);
+            Assert.Equal(new[] { "Work", "Urgent" }, items[3].Categories);
         }
     }
 }

@@ -221,22 +221,25 @@ namespace PrintableCal.Tests
         private const string Tasks =
             "BEGIN:VTODO\r\nUID:t1\r\nSUMMARY:File taxes\r\nDUE;VALUE=DATE:20240304\r\nEND:VTODO\r\n" +
             "BEGIN:VTODO\r\nUID:t2\r\nSUMMARY:Pay rent\r\nDUE;VALUE=DATE:20240305\r\nEND:VTODO\r\n" +
-            "BEGIN:VTODO\r\nUID:t3\r\nSUMMARY:Buy milk\r\nDUE;VALUE=DATE:20240305\r\nSTATUS:COMPLETED\r\nEND:VTODO\r\n";
+            "BEGIN:VTODO\r\nUID:t3\r\nSUMMARY:Buy milk\r\nDUE;VALUE=DATE:20240305\r\nSTATUS:COMPLETED\r\nEND:VTODO\r\n" +
+            "BEGIN:VTODO\r\nUID:t4\r\nSUMMARY:Renew passport\r\nDUE;VALUE=DATE:20240301\r\nEND:VTODO\r\n" +
+            "BEGIN:VTODO\r\nUID:t5\r\nSUMMARY:Sort photos\r\nEND:VTODO\r\n";
 
         [Fact]
         public void TaskListShowsTheTasksItsOptionsAskFor()
         {
-            // Two days from Monday; Tuesday's sheet. By default overdue tasks show, completed don't.
+            // Two days from Monday; Tuesday's sheet. By default overdue and undated tasks show, completed don't.
             IXLWorksheet ws = Generate("SingleDayWithTaskListTemplate", "Day - 1 Day/Page with Task List", "SingleDayWithTaskList.xltp",
                 Week + Tasks, "Start date:", Monday, "Number of days:", 2).Worksheet(2);
             Assert.Equal(Monday.AddDays(1), ws.Cell(1, 2).GetDateTime());
             AssertAt(ws, "Dentist", 16, 19, 2, 4);
-            var tasks = new[] { 2, 3, 4 }.Select(r => Text(ws.Cell(r, 10))).ToList();
-            Assert.Equal(new[] { "File taxes", "Pay rent", "" }, tasks.Take(2).OrderBy(t => t).Concat(tasks.Skip(2)));
+            var tasks = new[] { 2, 3, 4, 5, 6 }.Select(r => Text(ws.Cell(r, 10))).ToList();
+            Assert.Equal(new[] { "File taxes", "Pay rent", "Renew passport", "Sort photos", "" }, tasks.Take(4).OrderBy(t => t).Concat(tasks.Skip(4)));
             Assert.Equal(Monday.AddDays(1), ws.Cell(tasks.IndexOf("Pay rent") + 2, 11).GetDateTime().Date);
 
             ws = Generate("SingleDayWithTaskListTemplate", "Day - 1 Day/Page with Task List", "SingleDayWithTaskList.xltp",
-                Week + Tasks, "Start date:", Monday, "Number of days:", 2, "Show completed tasks", true, "Show overdue tasks", false).Worksheet(2);
+                Week + Tasks, "Start date:", Monday, "Number of days:", 2, "Show completed tasks", true, "Show overdue tasks", false,
+                "Show tasks that have no due date", false).Worksheet(2);
             tasks = new[] { 2, 3, 4 }.Select(r => Text(ws.Cell(r, 10))).ToList();
             Assert.Equal(new[] { "Buy milk", "Pay rent", "" }, tasks.Take(2).OrderBy(t => t).Concat(tasks.Skip(2)));
             Assert.Equal("Completed", Text(ws.Cell(tasks.IndexOf("Buy milk") + 2, 11)));

@@ -7,7 +7,8 @@ using Pribedex.PrintableCal.Interfaces;
 namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
 {
 	/// <summary>
-	/// An Outlook task as an all-day item on its due date.
+	/// An Outlook task as an all-day item on its due date, or without dates (DateTime.MinValue)
+	/// for Outlook's "None" due date, 1/1/4501.
 	/// </summary>
 	public class OutlookTaskScheduleItem : ScheduleItem
 	{
@@ -19,8 +20,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
 			Description = task.Body;
 			IsCompleted = task.Complete;
 			IsAllDay = true;
-			StartDateTime = task.DueDate.Date;
-			EndDateTime = task.DueDate.Date.AddDays(1).AddSeconds(-1);
+			StartDateTime = task.DueDate.Year < 4501 ? task.DueDate.Date : DateTime.MinValue;
+			EndDateTime = task.DueDate.Year < 4501 ? task.DueDate.Date.AddDays(1).AddSeconds(-1) : DateTime.MinValue;
 
 			if (task.Categories != null)
 			{

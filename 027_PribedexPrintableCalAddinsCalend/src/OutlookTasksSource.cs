@@ -61,9 +61,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
 		}
 
 		/// <summary>
-		/// Reads the tasks with a due date from the folder, among the default task folder and its
-		/// subfolders (the ones the dialog lists), whose EntryID is CalendarId: those due within the
-		/// range, and open ones overdue before it.
+		/// Reads the tasks from the folder, among the default task folder and its subfolders (the
+		/// ones the dialog lists), whose EntryID is CalendarId: those due within the range, open ones
+		/// overdue before it, and those with no due date.
 		/// </summary>
 		public bool InitializeItems(DateTime startRange, DateTime endRange, ref string errors)
 		{
@@ -83,12 +83,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
 
 				foreach (object obj in folder.Items)
 				{
-					// Outlook's "None" due date is 1/1/4501.
-					if (obj is Outlook.TaskItem task && task.DueDate.Year < 4501)
+					if (obj is Outlook.TaskItem task)
 					{
 						IScheduleItem item = new OutlookTaskScheduleItem(this, task);
 
-						if (CalendarUtils.TimeRangesIntersect(item.StartDateTime, item.EndDateTime, startRange, endRange) || (!item.IsCompleted && item.EndDateTime < startRange))
+						if (CalendarUtils.TimeRangesIntersect(item.StartDateTime, item.EndDateTime, startRange, endRange) || (!item.IsCompleted && item.EndDateTime < startRange) || item.EndDateTime == DateTime.MinValue)
 						{
 							_items.Add(item);
 						}

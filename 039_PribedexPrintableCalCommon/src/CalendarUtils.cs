@@ -151,15 +151,22 @@ namespace Pribedex.PrintableCal.Common
 
         /// <summary>
         /// Adds the events and tasks of an iCalendar (RFC 5545) file that fall within start..end to
-        /// items, in local time. Recurring items are expanded (FREQ DAILY/WEEKLY/MONTHLY/YEARLY with
-        /// INTERVAL, COUNT, UNTIL, BYDAY, BYMONTHDAY, BYMONTH), less their EXDATEs and the
-        /// occurrences that a RECURRENCE-ID item replaces. A TZID that names no zone known here is
-        /// read as local time.
+        /// items, in local time, with the open tasks due before start and the tasks without dates
+        /// (DateTime.MinValue start and end). Recurring items are expanded (FREQ
+        /// DAILY/WEEKLY/MONTHLY/YEARLY with INTERVAL, COUNT, UNTIL, BYDAY, BYMONTHDAY, BYMONTH), less
+        /// their EXDATEs and the occurrences that a RECURRENCE-ID item replaces. A TZID that names no
+        /// zone known here is read by the file's VTIMEZONE of that TZID, or else as local time.
         /// </summary>
         public static void ImportIcsFile(string path, ICalendarSource source, DateTime start, DateTime end, List<IScheduleItem> items)
         {
             var zones = new Dictionary<string, TimeZoneInfo>();
             var components = ReadIcsComponents(path);
+            // A TZID that names no zone known here takes the zone the file defines for it.
+            foreach (var definition in components.Where(c => c.Type == "VTIMEZONE"))
+            {
+                if (FindZone(definition.Get("TZID").Value, zones) == null)
+                    zones[definition.Get("TZID").Value] = ReadZone(definition);
+            }
 
             // Local starts of the occurrences replaced by a RECURRENCE-ID item, by UID.
             var replaced = new Dictionary<string, List<DateTime>>();
@@ -183,8 +190,10 @@ namespace Pribedex.PrintableCal.Common
                 var dtEnd = ParseTimes(component.Get(isTask ? "DUE" : "DTEND"), zones).FirstOrDefault();
                 if (dtStart == null)
                     dtStart = dtEnd; // a task with a due date only
+                if (dtStart == null && !isTask)
+                    continue; // an event without a start, or a VTIMEZONE
                 if (dtStart == null)
-                    continue;
+                    dtStart = new IcsTime { Value = DateTime.MinValue }; // a task without dates
 
                 TimeSpan length = TimeSpan.Zero;
                 var duration = component.Get("DURATION");
@@ -204,6 +213,8 @@ namespace Pribedex.PrintableCal.Common
                 var exceptions = component.All("EXDATE").SelectMany(p => ParseTimes(p, zones)).ToList();
                 List<DateTime> replacedStarts;
                 replaced.TryGetValue(uid, out replacedStarts);
+                bool isCompleted = isTask && (component.Get("COMPLETED") != null
+                    || string.Equals(component.Get("STATUS")?.Value.Trim(), "COMPLETED", StringComparison.OrdinalIgnoreCase));
 
                 var starts = recurring ? ExpandRule(rule.Value, dtStart, end.AddDays(2)) : new[] { dtStart.Value };
                 int number = 0;
@@ -218,7 +229,8 @@ namespace Pribedex.PrintableCal.Common
                     number++;
                     var localEnd = localStart + length;
                     var lastMoment = localEnd > localStart ? localEnd.AddSeconds(-1) : localStart;
-                    if (!TimeRangesIntersect(localStart, lastMoment, start, end))
+                    if (!TimeRangesIntersect(localStart, lastMoment, start, end)
+                        && !(isTask && (localStart == DateTime.MinValue || (!isCompleted && lastMoment < start))))
                         continue;
 
                     var item = new IcsScheduleItem(source, recurring ? uid + "_" + localStart.Ticks : uid, localStart,
@@ -226,8 +238,7 @@ namespace Pribedex.PrintableCal.Common
                     item.ItemType = isTask ? ScheduleItemType.Task : ScheduleItemType.Event;
                     item.IsRecurring = recurring || isOverride;
                     item.OccurrenceNumber = recurring ? number : (int?)null;
-                    item.IsCompleted = isTask && (component.Get("COMPLETED") != null
-                        || string.Equals(component.Get("STATUS")?.Value.Trim(), "COMPLETED", StringComparison.OrdinalIgnoreCase));
+                    item.IsCompleted = isCompleted;
                     if (component.Get("SUMMARY") != null)
                         item.Title = Unescape(component.Get("SUMMARY").Value);
                     if (component.Get("LOCATION") != null)
@@ -273,8 +284,8 @@ namespace Pribedex.PrintableCal.Common
         }
 
         /// <summary>
-        /// The VEVENTs and VTODOs of the file, each with its own properties (not those of a VALARM
-        /// inside it).
+        /// The VEVENTs, VTODOs and VTIMEZONEs of the file, each with its own properties, and the
+        /// components inside it (VALARM, STANDARD, DAYLIGHT) with theirs.
         /// </summary>
         private static List<IcsComponent> ReadIcsComponents(string path)
         {
@@ -285,8 +296,10 @@ namespace Pribedex.PrintableCal.Common
                 if (property.Name == "BEGIN")
                 {
                     var component = new IcsComponent { Type = property.Value.Trim().ToUpperInvariant() };
-                    if (component.Type == "VEVENT" || component.Type == "VTODO")
+                    if (component.Type == "VEVENT" || component.Type == "VTODO" || component.Type == "VTIMEZONE")
                         components.Add(component);
+                    else if (open.Count > 0)
+                        open.Peek().Components.Add(component);
                     open.Push(component);
                 }
                 else if (property.Name == "END")
@@ -354,6 +367,7 @@ namespace Pribedex.PrintableCal.Common
         /// <summary>
         /// The zone a TZID names, tried as written and then without leading segments (as in
         /// "/mozilla.org/20050126_1/America/New_York"); null (local time) if none is known here.
+        /// Names already in zones (found before, or defined by the file) are not looked up again.
         /// </summary>
         private static TimeZoneInfo FindZone(string tzid, Dictionary<string, TimeZoneInfo> zones)
         {
@@ -376,6 +390,44 @@ namespace Pribedex.PrintableCal.Common
                 zones[tzid] = zone;
             }
             return zone;
+        }
+
+        /// <summary>
+        /// The zone a VTIMEZONE defines: its STANDARD offset, and its DAYLIGHT offset between the
+        /// yearly changes that the two give by DTSTART time and RRULE (BYMONTH and a numbered BYDAY,
+        /// as "-1SU"). A DAYLIGHT without RRULE (as for a zone without daylight time) is left out.
+        /// </summary>
+        private static TimeZoneInfo ReadZone(IcsComponent definition)
+        {
+            string id = definition.Get("TZID").Value;
+            var standard = definition.Components.First(c => c.Type == "STANDARD");
+            var daylight = definition.Components.FirstOrDefault(c => c.Type == "DAYLIGHT" && c.Get("RRULE") != null);
+            var offset = ParseOffset(standard.Get("TZOFFSETTO").Value);
+            var rules = daylight == null ? new TimeZoneInfo.AdjustmentRule[0] : new[]
+            {
+                TimeZoneInfo.AdjustmentRule.CreateAdjustmentRule(DateTime.MinValue.Date, DateTime.MaxValue.Date,
+                    ParseOffset(daylight.Get("TZOFFSETTO").Value) - offset, ReadChange(daylight), ReadChange(standard))
+            };
+            return TimeZoneInfo.CreateCustomTimeZone(id, offset, id, id, id, rules);
+        }
+
+        private static TimeZoneInfo.TransitionTime ReadChange(IcsComponent observance)
+        {
+            var time = ParseTimes(observance.Get("DTSTART"), null).First().Value.TimeOfDay;
+            var rule = observance.Get("RRULE").Value.ToUpperInvariant();
+            var day = Regex.Match(rule, @"BYDAY=([+-]?\d+)(\w\w)");
+            int week = int.Parse(day.Groups[1].Value);
+            return TimeZoneInfo.TransitionTime.CreateFloatingDateRule(new DateTime(1, 1, 1) + time,
+                int.Parse(Regex.Match(rule, @"BYMONTH=(\d+)").Groups[1].Value), week < 0 ? 5 : week, ParseDay(day.Groups[2].Value));
+        }
+
+        /// <summary>
+        /// A UTC offset as "+0100" or "-0500".
+        /// </summary>
+        private static TimeSpan ParseOffset(string value)
+        {
+            var span = TimeSpan.ParseExact(value.Trim().Substring(1, 4), "hhmm", CultureInfo.InvariantCulture);
+            return value.Trim()[0] == '-' ? span.Negate() : span;
         }
 
         private static TimeSpan ParseDuration(string value)
@@ -536,6 +588,7 @@ namespace Pribedex.PrintableCal.Common
         {
             public string Type;
             public List<IcsProperty> Properties = new List<IcsProperty>();
+            public List<IcsComponent> Components = new List<IcsComponent>();
 
             public IcsProperty Get(string name)
             {
