@@ -262,7 +262,9 @@ namespace PrintableCal.Tests
             IXLWorksheet ws = Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp", Events,
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
             // Weeks start on Monday; each day takes 4 columns (the items per day) from column B.
-            Assert.Equal("Mar - Mar 2024", ws.Name);
+            Assert.Equal("Mar 2024", ws.Name);
+            Assert.Equal("Mar 2024 - Mar 2025", Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13).Name);
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(3, 2 + 4 * (day.Day + 3)).GetDateTime());
@@ -281,7 +283,9 @@ namespace PrintableCal.Tests
             IXLWorksheet ws = Generate("MultiMonthColumnsTemplate", "Month - Multiple Months as Columns", "MultiMonthColumns.xltp", Events,
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
             // Weeks start on Monday; each day takes 4 rows (the items per day) from row 4.
-            Assert.Equal("Mar - Mar 2024", ws.Name);
+            Assert.Equal("Mar 2024", ws.Name);
+            Assert.Equal("Mar 2024 - Mar 2025", Generate("MultiMonthColumnsTemplate", "Month - Multiple Months as Columns", "MultiMonthColumns.xltp", Events,
+                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13).Name);
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(4 + 4 * (day.Day + 3), 1).GetDateTime());

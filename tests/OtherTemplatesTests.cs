@@ -191,22 +191,22 @@ namespace PrintableCal.Tests
             object[] blank = item("", "");
             var expected = new[]
             {
-                day(4), blank,
-                day(5), item(Time(5, 8), "Standup [Events]"), item(Time(5, 9), "Dentist (Main St) [Events]"), blank,
-                day(6), item("", "Holiday [Events]"), blank,
-                day(7), item("", "Conference [Events]"), blank,
-                day(8), item("", "Conference [Events]"), item(Time(8, 12), "Launch [Events]"),
+                day(4),
+                day(5), item(Time(5, 8), "Standup [Events]"), blank, item(Time(5, 9), "Dentist (Main St) [Events]"),
+                day(6), item("", "Holiday [Events]"),
+                day(7), item("", "Conference [Events]"),
+                day(8), item("", "Conference [Events]"), blank, item(Time(8, 12), "Launch [Events]"),
                 blank, blank,
             };
             // Weekends are left out; the template's rows are gone from below the last day.
             Assert.Equal(expected, Enumerable.Range(1, expected.Length).Select(r => Row(ws, r, 4)).ToArray());
-            Assert.Equal(XLColor.FromColor(Color.LightBlue), ws.Cell(4, 1).Style.Fill.BackgroundColor);
+            Assert.Equal(XLColor.FromColor(Color.LightBlue), ws.Cell(3, 1).Style.Fill.BackgroundColor);
 
             // By default: every day, with end times and descriptions; here titles in the calendar's colour.
             ws = Saved(Generate("AgendaTemplate", "Agenda", "Agenda.xltp", "Start date:", Monday, "Number of days:", 7, "Color item titles", true)).Worksheet(1);
             Assert.Equal(item(Time(5, 9) + " - " + Time(5, 10), "Dentist (Main St)").Take(3).Concat(new[] { "Bring card\nAnd forms" }), Row(ws, 5, 4));
             Assert.Equal(XLColor.FromColor(Color.Blue), ws.Cell(5, 3).Style.Font.FontColor);
-            Assert.Equal(new[] { day(9), item(Time(9, 10) + " - " + Time(9, 12), "Hike"), blank, day(10), blank }, Enumerable.Range(17, 5).Select(r => Row(ws, r, 4)));
+            Assert.Equal(new[] { day(9), item(Time(9, 10) + " - " + Time(9, 12), "Hike"), day(10), blank }, Enumerable.Range(14, 4).Select(r => Row(ws, r, 4)));
         }
     }
 }

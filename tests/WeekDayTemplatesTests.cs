@@ -164,13 +164,20 @@ namespace PrintableCal.Tests
         [Fact]
         public void TwoWeeksPutsTheSecondWeekBelowTheFirst()
         {
-            string events = Week + Event("Review", ":20240312T140000", ":20240312T150000");
-            IXLWorksheet ws = Generate("TwoWeekGridTemplate", "Week - 2 Weeks/Page", "TwoWeekGrid.xltp", events, "Start date:", Monday).Worksheet(1);
+            // Monday has 10 items: 7 fit above week 2, the rest go into "+3 more".
+            string events = Week + Event("Review", ":20240312T140000", ":20240312T150000") +
+                string.Concat(Enumerable.Range(0, 10).Select(i => Event("Busy" + i, $":20240304T{8 + i:D2}0000", $":20240304T{8 + i:D2}3000")));
+            XLWorkbook wb = Generate("TwoWeekGridTemplate", "Week - 2 Weeks/Page", "TwoWeekGrid.xltp", events, "Start date:", Monday, "Number of weeks:", 4);
+            IXLWorksheet ws = wb.Worksheet(1);
+            Assert.Equal(new[] { "Mar 4 - Mar 17", "Mar 18 - Mar 31" }, wb.Worksheets.Select(w => w.Name));
             Assert.Equal(Monday, ws.Cell(1, 1).GetDateTime());
             Assert.Equal(Monday.AddDays(7), ws.Cell(10, 1).GetDateTime());
             AssertListedUnder(ws, 1, 3, "Dentist", "Call");
             AssertListedUnder(ws, 1, 5, "Holiday");
             AssertListedUnder(ws, 10, 3, "Review");
+            Assert.Contains("Busy6", Text(ws.Cell(8, 1)));
+            Assert.Equal("+3 more", Text(ws.Cell(9, 1)));
+            AssertListedUnder(ws, 10, 1);
         }
 
         [Fact]

@@ -138,12 +138,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     // full year
                     sheetName = monthStart.ToString("yyyy");
                 }
-                else if (monthStart.Year == toDate.Year)
+                else if (monthStart.Year == toDate.Year && monthStart.Month != toDate.Month)
                 {
                     // multiple month, same year
                     sheetName = monthStart.ToString("MMM") + " - " + toDate.ToString("MMM yyyy");
                 }
-                else if (monthStart.Month != toDate.Month)
+                else if (monthStart.Year != toDate.Year)
                 {
                     // multiple months, spanning years
                     sheetName = monthStart.ToString("MMM yyyy") + " - " + toDate.ToString("MMM yyyy");

@@ -180,13 +180,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 {
                     tabName = firstMonth.ToString("yyyy");
                 }
-                else if (firstMonth.Year == finalDate.Year)
+                else if (firstMonth.Year == finalDate.Year && firstMonth.Month != finalDate.Month)
                 {
                     // If both ends fall in the same year, that year is printed once, e.g. "Mar -
                     // Aug 2024".
                     tabName = firstMonth.ToString("MMM") + " - " + finalDate.ToString("MMM yyyy");
                 }
-                else if (firstMonth.Month != finalDate.Month)
+                else if (firstMonth.Year != finalDate.Year)
                 {
                     tabName = firstMonth.ToString("MMM yyyy") + " - " + finalDate.ToString("MMM yyyy");
                 }

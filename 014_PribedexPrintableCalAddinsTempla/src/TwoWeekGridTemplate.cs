@@ -160,8 +160,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                     ExcelUtils.SetWorkSheetName(workbook, sheet, String.Format("{0} - {1}", dtWeekStart.ToString(halfWeekFormat), dtWeekEnd.AddDays(7).ToString(halfWeekFormat)));
 
                     dtWeekStart = dtWeekStart.AddDays(14);
-                    // The next page starts 14 days later and covers 14 days (start + 13).
-                    dtWeekEnd = dtWeekStart.AddDays(13);
+                    // The next page starts 14 days later; its first week ends at start + 6.
+                    dtWeekEnd = dtWeekStart.AddDays(6);
 
                     previousWorksheet = sheet;
                 }
@@ -237,6 +237,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                         if (!rowsAlreadyAdjustedForMergedCells.Contains(dayNumber.Row))
                             rowsAlreadyAdjustedForMergedCells.Add(dayNumber.Row);
                     }
+
+                    // Week 2's row bounds week 1 even before week 2 is filled.
+                    Int32 secondWeekRow = ((Range)names.Item("DayNumber2_1", Type.Missing, Type.Missing).RefersToRange).Row;
+                    if (!rowsAlreadyAdjustedForMergedCells.Contains(secondWeekRow))
+                        rowsAlreadyAdjustedForMergedCells.Add(secondWeekRow);
 
                     Dictionary<int, int> rowMergedLevels = new Dictionary<int, int>();
 

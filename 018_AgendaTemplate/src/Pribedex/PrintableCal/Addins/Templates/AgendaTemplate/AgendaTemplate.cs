@@ -185,14 +185,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.AgendaTemplate
                     if ((includeItemsOn == WEEKDAYS_ONLY && weekend) || (includeItemsOn == WEEKENDS_ONLY && !weekend))
                         continue;
 
-                    // A blank line separates each day from the one before it.
-                    if (showBlankLine && row > blockTop)
-                    {
-                        sheet.Range[sheet.Cells[row, 1].EntireRow, sheet.Cells[row, 1].EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
-                        templateTop++;
-                        row++;
-                    }
-
                     // Day header
                     InsertTemplateRows(sheet, row, templateTop, headerRowCount);
                     templateTop += headerRowCount;
@@ -200,12 +192,20 @@ namespace Pribedex.PrintableCal.Addins.Templates.AgendaTemplate
                         sheet.Cells[row + dayNameCell.Row - blockTop, dayNameCell.Column].Value = day.ToString("dddd");
                     sheet.Cells[row + dateCell.Row - blockTop, dateCell.Column].Value = day;
                     row += headerRowCount;
+                    int firstItemRow = row;
 
                     // Items of the day, in time order
                     if (itemRowCount == 0)
                         continue;
                     foreach (IScheduleItem item in calendars.GetItemsInRange(day, day.AddDays(1).AddSeconds(-1)))
                     {
+                        // A blank line separates each item from the one before it on the day.
+                        if (showBlankLine && row > firstItemRow)
+                        {
+                            sheet.Range[sheet.Cells[row, 1].EntireRow, sheet.Cells[row, 1].EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
+                            templateTop++;
+                            row++;
+                        }
                         allItems.Add(item);
                         InsertTemplateRows(sheet, row, templateTop + headerRowCount, itemRowCount);
                         templateTop += itemRowCount;
