@@ -165,6 +165,9 @@ namespace PrintableCal.Tests
             Excel.Range launch = sheet.Cells[8, 9];
             Assert.Equal(MsoAutoShapeType.msoShapeDiamond, diamond.AutoShapeType);
             Assert.Equal(new[] { (float)launch.Left, (float)launch.Top }, new[] { diamond.Left, diamond.Top });
+            // Saved and opened again, as the add-in does before it copies the sheets, it is still there.
+            Excel.Worksheet reopened = new Excel.Application().Workbooks.Open(workbook.FullName).Sheets[1];
+            Assert.Equal(MsoAutoShapeType.msoShapeDiamond, reopened.Shapes.Cast<Excel.Shape>().Single().AutoShapeType);
         }
 
         [Fact]

@@ -58,6 +58,10 @@ namespace Microsoft.Office.Interop.Excel
 
     public class ApplicationClass : Application
     {
+        // Drawn shapes, which ClosedXML can't write, go with a saved file for as long as this program
+        // runs (every Excel here): by full path, the file's write time and each sheet's shapes.
+        internal static readonly Dictionary<string, Tuple<DateTime, Dictionary<string, List<ShapeClass>>>> SavedShapes =
+            new Dictionary<string, Tuple<DateTime, Dictionary<string, List<ShapeClass>>>>();
         internal readonly List<WorkbookClass> Books = new List<WorkbookClass>();
         internal WorkbookClass Active;
         private int m_bookNumber;

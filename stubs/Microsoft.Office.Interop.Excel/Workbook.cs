@@ -63,6 +63,10 @@ namespace Microsoft.Office.Interop.Excel
             }
             foreach (var ws in X.Worksheets.OrderBy(w => w.Position))
                 SheetList.Add(new WorksheetClass(this, ws));
+            if (loadPath != null && ApplicationClass.SavedShapes.TryGetValue(System.IO.Path.GetFullPath(loadPath), out var saved) &&
+                saved.Item1 == File.GetLastWriteTimeUtc(loadPath))
+                foreach (var sheet in SheetList.Where(s => saved.Item2.ContainsKey(s.X.Name)))
+                    sheet.ShapeList.AddRange(saved.Item2[sheet.X.Name].Select(s => s.Copy()));
             ActiveWorksheet = SheetList.FirstOrDefault(s => s.X.TabActive) ?? SheetList[0];
             Window = new WindowClass(this);
         }
@@ -111,6 +115,8 @@ namespace Microsoft.Office.Interop.Excel
                 X.SaveAs(stream);
                 File.WriteAllBytes(path, stream.ToArray());
             }
+            ApplicationClass.SavedShapes[path] = Tuple.Create(File.GetLastWriteTimeUtc(path), SheetList.ToDictionary(s => s.X.Name,
+                s => s.ShapeList.Where(shape => shape.Picture == null).Select(shape => shape.Copy()).ToList()));
         }
 
         public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)
