@@ -263,6 +263,8 @@ namespace PrintableCal.Tests
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
             // Weeks start on Monday; each day takes 4 columns (the items per day) from column B.
             Assert.Equal("Mar - Mar 2024", ws.Name);
+            // The month label "Mar 2024" is read as a date, in the month-year format.
+            Assert.Equal(new object[] { March, "mmm-yy" }, new object[] { ws.Cell(3, 1).GetDateTime(), ws.Cell(3, 1).Style.NumberFormat.Format });
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(3, 2 + 4 * (day.Day + 3)).GetDateTime());
@@ -282,6 +284,7 @@ namespace PrintableCal.Tests
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
             // Weeks start on Monday; each day takes 4 rows (the items per day) from row 4.
             Assert.Equal("Mar - Mar 2024", ws.Name);
+            Assert.Equal(new object[] { March, "mmm-yy" }, new object[] { ws.Cell(3, 1).GetDateTime(), ws.Cell(3, 1).Style.NumberFormat.Format });
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(4 + 4 * (day.Day + 3), 1).GetDateTime());
