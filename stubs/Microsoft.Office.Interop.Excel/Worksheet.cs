@@ -167,7 +167,7 @@ namespace Microsoft.Office.Interop.Excel
         public void Select(object Replace = null) => Activate();
 
         // Both missing: the copy goes into a new workbook. The copy keeps the sheet's own names
-        // and pictures, takes the next free "Name (n)", and becomes the active sheet.
+        // and pictures, takes the next free "Name (n)", and becomes the active sheet unless hidden.
         public void Copy(object Before = null, object After = null)
         {
             var target = WorkbookClass.Given(After) ? (WorksheetClass)After
@@ -188,7 +188,8 @@ namespace Microsoft.Office.Interop.Excel
             book.SheetList.Add(copy);
             book.Reorder();
             blank?.X.Delete();
-            book.ActiveWorksheet = copy;
+            if (blank != null || copy.X.Visibility == XLWorksheetVisibility.Visible)
+                book.ActiveWorksheet = copy;
         }
 
         public void Delete()
