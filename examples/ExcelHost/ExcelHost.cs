@@ -1,8 +1,9 @@
 // Host for the Excel add-in. Excel can't be had here, so this program does its part and no more:
 // it creates the stand-in Excel with one workbook, creates and starts the add-in the way the Office
 // runtime does, and shows one window: the add-in's ribbon as buttons (kept in step with the
-// ribbon's labels, images, checks and visibility), its visible task panes docked at the right, and
-// the active sheet's cells in a grid, where selecting a cell selects it in the workbook.
+// ribbon's labels, images, checks and visibility), the active window's visible task panes docked
+// at the right, and the active sheet's cells in a grid, where selecting a cell selects it in the
+// workbook.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,13 +133,14 @@ namespace ExcelHost
             {
                 foreach (Microsoft.Office.Tools.CustomTaskPane pane in m_factory.CustomTaskPanes)
                 {
-                    if (pane.Visible && pane.Control.Parent != m_panes)
+                    bool shown = pane.Visible && pane.Window == m_excel.ActiveWindow;
+                    if (shown && pane.Control.Parent != m_panes)
                     {
                         pane.Control.Dock = DockStyle.Fill;
                         m_panes.Controls.Add(pane.Control);
                         m_panes.Width = pane.Width;
                     }
-                    else if (!pane.Visible && pane.Control.Parent == m_panes)
+                    else if (!shown && pane.Control.Parent == m_panes)
                     {
                         m_panes.Controls.Remove(pane.Control);
                     }

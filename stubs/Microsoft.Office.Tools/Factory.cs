@@ -35,10 +35,12 @@ namespace Microsoft.Office.Tools
 
 namespace Microsoft.Office.Tools.Excel
 {
-    // Excel's task panes are not told apart by window here (the add-in keeps one per workbook).
     public class ApplicationFactory : Factory
     {
-        internal override object ActiveWindow(AddInBase addIn) { return null; }
+        internal override object ActiveWindow(AddInBase addIn)
+        {
+            return addIn.HostObject<Microsoft.Office.Interop.Excel.Application>()?.ActiveWindow;
+        }
     }
 }
 
