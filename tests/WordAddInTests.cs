@@ -110,6 +110,11 @@ namespace PrintableCal.Tests
                         .Invoke(months, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
 
                     Assert.Equal("Due: " + date.ToLongDateString() + " ", host.Word.ActiveDocument.Content.Text);
+
+                    // Today types today's date, once.
+                    host.Find<ToolStrip>(s => s.Visible && s.Items.Cast<ToolStripItem>().Any(i => i.Text == "Today"))
+                        .Items.Cast<ToolStripItem>().First(i => i.Text == "Today").PerformClick();
+                    Assert.Equal("Due: " + date.ToLongDateString() + " " + DateTime.Today.ToLongDateString() + " ", host.Word.ActiveDocument.Content.Text);
                 }
             });
         }

@@ -1,7 +1,7 @@
 // Stand-in for Infragistics' month views and calendar combo (Infragistics.Win.UltraWinSchedule):
 // the library can't be had here. UltraMonthViewMulti draws a grid of months (caption, day-of-week
-// row, six week rows each) starting at FirstMonth; a click activates the day under the mouse in
-// its calendar info. UltraCalendarCombo is a DateTimePicker whose Value may be null.
+// row, six week rows each) starting at FirstMonth; a click activates and selects the day under the
+// mouse in its calendar info. UltraCalendarCombo is a DateTimePicker whose Value may be null.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -202,7 +202,7 @@ namespace Infragistics.Win.UltraWinSchedule
         protected override void OnMouseDown(MouseEventArgs e)
         {
             Day day = GetDayFromPoint(e.Location);
-            if (day != null && e.Button == MouseButtons.Left) CalendarInfo.ActivateDay(day.Date);
+            if (day != null && e.Button == MouseButtons.Left) CalendarInfo.ClickDay(day.Date);
             base.OnMouseDown(e);
         }
 
