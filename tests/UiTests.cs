@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTree;
 using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
@@ -19,7 +20,8 @@ namespace PrintableCal.Tests
 {
     /// <summary>
     /// Part 041 (UI), under xvfb: the task pane's wizard as the add-ins make it, the calendar
-    /// list's licence message and the validation window's choices. Data goes under a temporary home.
+    /// list's licence message and Remove button, and the validation window's choices. Data goes
+    /// under a temporary home.
     /// </summary>
     [Collection("LicenseValidator")]
     public class UiTests
@@ -65,6 +67,11 @@ namespace PrintableCal.Tests
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).First();
+        }
+
+        private static void Mouse(Control control, string method, MouseEventArgs e)
+        {
+            typeof(Control).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { e });
         }
 
         private static IEnumerable<Control> All(Control parent)
@@ -159,6 +166,30 @@ namespace PrintableCal.Tests
                 Assert.True(list.MaxCalendarSourcesExceeded);
                 Assert.Equal("Please upgrade to include more than 1 calendar data source in the output.",
                     Find<UltraStatusBar>(list, "ultraStatusBar").Panels["Text"].Text);
+
+                // With Work selected, a click on Home's Remove button (shown under the mouse), answered Yes, removes Home.
+                // (Work is selected quietly: under the test runner the selection handler fails to load WPF.)
+                var tree = Find<UltraTree>(list, "ultraTreeCalendars");
+                tree.EventManager.SetEnabled(EventGroups.AfterEvents, false);
+                tree.ActiveNode = tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == "Work");
+                tree.EventManager.SetEnabled(EventGroups.AfterEvents, true);
+                UltraTreeNode home = tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == "Home");
+                int row = Enumerable.Range(0, tree.Height).First(y => tree.GetNodeFromPoint(new Point(1, y)) == home);
+                Mouse(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, row, 0));
+                Func<Infragistics.Win.UIElement, IEnumerable<Infragistics.Win.UIElement>> elements = null;
+                elements = e => new[] { e }.Concat(e.ChildElements.SelectMany(elements));
+                Rectangle remove = elements(tree.UIElement).OfType<Infragistics.Win.EditorButtonUIElement>()
+                    .Single(b => b.GetContext(typeof(UltraTreeNode)) == home && (string)b.Button.Tag == "Remove").Rect;
+                var click = new MouseEventArgs(MouseButtons.Left, 1, remove.X + remove.Width / 2, remove.Y + remove.Height / 2, 0);
+                using (var timer = new Timer { Interval = 200 })
+                {
+                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                    timer.Start();
+                    Mouse(tree, "OnMouseDown", click);
+                    Mouse(tree, "OnMouseClick", click);
+                }
+                Assert.Equal(new[] { "Work" }, tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
+                Assert.False(list.MaxCalendarSourcesExceeded);
             }
             finally
             {

@@ -260,6 +260,7 @@ namespace Infragistics.Win.UltraWinTree
     {
         const int Indent = 16;
         UltraTreeNode hovered;
+        bool pressingButton;
 
         public UltraTree()
         {
@@ -417,6 +418,7 @@ namespace Infragistics.Win.UltraWinTree
             {
                 if (element is ExpansionIndicatorUIElement) node.Expanded = !node.Expanded;
                 else if (element is NodeCheckBoxUIElement) ToggleCheck(node);
+                else if (element is EditorButtonUIElement) { pressingButton = true; ActiveNode = node; pressingButton = false; }
             }
             base.OnMouseDown(e);
         }
@@ -454,10 +456,11 @@ namespace Infragistics.Win.UltraWinTree
             if (EventManager.IsEnabled(EventGroups.AfterEvents)) AfterCheck?.Invoke(this, new NodeEventArgs(node));
         }
 
-        /// <summary>A press on an editor button does not select the node under it.</summary>
+        /// <summary>A press on an editor button makes its node the active one first, without a
+        /// selection event (the button's click then acts on it); the press selects nothing else.</summary>
         protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
         {
-            if (MouseButtons != MouseButtons.None && UIElement.ElementFromPoint(PointToClient(MousePosition)) is EditorButtonUIElement) e.Cancel = true;
+            if (!pressingButton && MouseButtons != MouseButtons.None && UIElement.ElementFromPoint(PointToClient(MousePosition)) is EditorButtonUIElement) e.Cancel = true;
             base.OnBeforeSelect(e);
         }
 
@@ -465,7 +468,7 @@ namespace Infragistics.Win.UltraWinTree
         {
             base.OnAfterSelect(e);
             Invalidate();
-            if (EventManager.IsEnabled(EventGroups.AfterEvents)) AfterSelect?.Invoke(this, new SelectEventArgs(SelectedNodes));
+            if (!pressingButton && EventManager.IsEnabled(EventGroups.AfterEvents)) AfterSelect?.Invoke(this, new SelectEventArgs(SelectedNodes));
         }
 
         protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
