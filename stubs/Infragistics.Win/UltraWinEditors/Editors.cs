@@ -274,7 +274,7 @@ namespace Infragistics.Win.UltraWinEditors
                     x = 0;
                     y += size.Height + ItemSpacingVertical;
                 }
-                radio.Location = new Point(x, y);
+                radio.Bounds = new Rectangle(new Point(x, y), size);
                 x += size.Width + ItemSpacingHorizontal;
                 radio.CheckedChanged += (s, e) => { if (radio.Checked) CheckedIndex = index; };
                 Controls.Add(radio);
