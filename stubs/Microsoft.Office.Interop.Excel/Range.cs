@@ -590,8 +590,9 @@ namespace Microsoft.Office.Interop.Excel
             return true;
         }
 
-        // Without a Destination the cells go to the clipboard as text. A destination that is a
-        // whole multiple of the source's size is filled with repeats of it, as Excel pastes.
+        // Without a Destination the cells go to the clipboard as text and as an HTML table, where a
+        // merged range is one cell. A destination that is a whole multiple of the source's size is
+        // filled with repeats of it, as Excel pastes.
         public dynamic Copy(object Destination = null)
         {
             var a = A;
@@ -600,9 +601,20 @@ namespace Microsoft.Office.Interop.Excel
                 var area = Clamp(a);
                 var text = string.Join("\r\n", Enumerable.Range(area.R1, area.Rows).Select(r =>
                     string.Join("\t", Enumerable.Range(area.C1, area.Cols).Select(c => CellText(X.Cell(r, c))))));
+                var merges = X.MergedRanges.Select(m => new Area(m)).ToList();
+                var html = "<table>" + string.Concat(Enumerable.Range(area.R1, area.Rows).Select(r => "<tr>" + string.Concat(Enumerable.Range(area.C1, area.Cols).Select(c =>
+                {
+                    var m = merges.Where(x => x.Intersects(new Area(r, c, r, c))).DefaultIfEmpty(new Area(r, c, r, c)).First();
+                    int r1 = Math.Max(m.R1, area.R1), c1 = Math.Max(m.C1, area.C1);
+                    return r != r1 || c != c1 ? "" : string.Format("<td rowspan={0} colspan={1}>{2}</td>", Math.Min(m.R2, area.R2) - r1 + 1,
+                        Math.Min(m.C2, area.C2) - c1 + 1, System.Net.WebUtility.HtmlEncode(CellText(X.Cell(r, c))));
+                })) + "</tr>")) + "</table>";
                 try
                 {
-                    System.Windows.Forms.Clipboard.SetText(text.Length > 0 ? text : " ");
+                    var data = new System.Windows.Forms.DataObject();
+                    data.SetData(System.Windows.Forms.DataFormats.UnicodeText, text.Length > 0 ? text : " ");
+                    data.SetData(System.Windows.Forms.DataFormats.Html, html);
+                    System.Windows.Forms.Clipboard.SetDataObject(data, true);
                 }
                 catch (Exception)
                 {

@@ -71,7 +71,7 @@ namespace Microsoft.Office.Interop.Word
         {
             Image picture = Clipboard.GetImage();
             if (picture == null && Clipboard.ContainsText())
-                picture = InlineShape.DrawCells(Clipboard.GetText());
+                picture = InlineShape.DrawCells(Clipboard.GetText(), Clipboard.GetData(DataFormats.Html) as string);
             if (picture == null)
                 throw new COMException("This method or property is not available because the Clipboard is empty or not valid.");
             int start = Start;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
@@ -57,18 +58,49 @@ namespace Microsoft.Office.Interop.Word
         public float Height { get; set; }
         public MsoTriState LockAspectRatio { get; set; }
 
-        // A picture of copied cells (columns split by tabs, one line a row), drawn as a grid.
-        internal static Bitmap DrawCells(string text)
+        // A picture of copied cells (columns split by tabs, one line a row), drawn as a grid. The
+        // HTML table copied beside them, if any, tells the merged ranges (colspan, rowspan): each
+        // is drawn as one cell, as wide as its text needs.
+        internal static Bitmap DrawCells(string text, string html = null)
         {
             string[][] rows = text.Replace("\r\n", "\n").TrimEnd('\n').Split('\n').Select(r => r.Split('\t')).ToArray();
+            var spans = new Dictionary<Point, Size>();
+            var covered = new HashSet<Point>();
+            string[] tableRows = html == null ? new string[0] : Regex.Split(html, "<tr[\\s>]", RegexOptions.IgnoreCase).Skip(1).ToArray();
+            for (int r = 0; r < tableRows.Length; r++)
+            {
+                int c = 0;
+                foreach (Match td in Regex.Matches(tableRows[r], "<td([^>]*)>", RegexOptions.IgnoreCase))
+                {
+                    while (covered.Contains(new Point(c, r)))
+                        c++;
+                    var span = new Size(Span(td, "colspan"), Span(td, "rowspan"));
+                    for (int i = 0; i < span.Height; i++)
+                        for (int j = 0; j < span.Width; j++)
+                            if (i > 0 || j > 0)
+                                covered.Add(new Point(c + j, r + i));
+                    spans[new Point(c, r)] = span;
+                    c += span.Width;
+                }
+            }
+            Size SpanAt(int c, int r) => spans.TryGetValue(new Point(c, r), out Size s) ? s : new Size(1, 1);
             Font font = SystemFonts.DefaultFont;
             int height = font.Height + 4;
             var widths = new int[rows.Max(r => r.Length)];
             using (var measure = new Bitmap(1, 1))
             using (Graphics g = Graphics.FromImage(measure))
-                foreach (string[] row in rows)
-                    for (int c = 0; c < row.Length; c++)
-                        widths[c] = Math.Max(widths[c], (int)g.MeasureString(row[c], font).Width + 6);
+            {
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < rows[r].Length; c++)
+                        if (!covered.Contains(new Point(c, r)) && SpanAt(c, r).Width == 1)
+                            widths[c] = Math.Max(widths[c], (int)g.MeasureString(rows[r][c], font).Width + 6);
+                foreach (var span in spans.Where(s => s.Value.Width > 1 && s.Key.Y < rows.Length && s.Key.X < rows[s.Key.Y].Length))
+                {
+                    int need = (int)g.MeasureString(rows[span.Key.Y][span.Key.X], font).Width + 6 - widths.Skip(span.Key.X).Take(span.Value.Width).Sum();
+                    if (need > 0)
+                        widths[Math.Min(span.Key.X + span.Value.Width, widths.Length) - 1] += need;
+                }
+            }
             var bitmap = new Bitmap(widths.Sum() + 1, rows.Length * height + 1);
             using (Graphics g = Graphics.FromImage(bitmap))
             {
@@ -76,12 +108,21 @@ namespace Microsoft.Office.Interop.Word
                 for (int r = 0, x = 0; r < rows.Length; r++, x = 0)
                     for (int c = 0; c < widths.Length; x += widths[c++])
                     {
-                        g.DrawRectangle(Pens.Silver, x, r * height, widths[c], height);
+                        if (covered.Contains(new Point(c, r)))
+                            continue;
+                        Size span = SpanAt(c, r);
+                        g.DrawRectangle(Pens.Silver, x, r * height, widths.Skip(c).Take(span.Width).Sum(), span.Height * height);
                         if (c < rows[r].Length)
                             g.DrawString(rows[r][c], font, Brushes.Black, x + 3, r * height + 2);
                     }
             }
             return bitmap;
+        }
+
+        private static int Span(Match td, string name)
+        {
+            Match value = Regex.Match(td.Groups[1].Value, name + "\\s*=\\s*[\"']?(\\d+)", RegexOptions.IgnoreCase);
+            return value.Success ? int.Parse(value.Groups[1].Value) : 1;
         }
 
         // The shape leaves the text and floats over it, as a Shape of the document.
