@@ -265,6 +265,8 @@ namespace PrintableCal.Tests
             Assert.Equal("Mar 2024", ws.Name);
             Assert.Equal("Mar 2024 - Mar 2025", Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp", Events,
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13).Name);
+            // The month label "Mar 2024" is read as a date, in the month-year format.
+            Assert.Equal(new object[] { March, "mmm-yy" }, new object[] { ws.Cell(3, 1).GetDateTime(), ws.Cell(3, 1).Style.NumberFormat.Format });
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(3, 2 + 4 * (day.Day + 3)).GetDateTime());
@@ -286,6 +288,7 @@ namespace PrintableCal.Tests
             Assert.Equal("Mar 2024", ws.Name);
             Assert.Equal("Mar 2024 - Mar 2025", Generate("MultiMonthColumnsTemplate", "Month - Multiple Months as Columns", "MultiMonthColumns.xltp", Events,
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13).Name);
+            Assert.Equal(new object[] { March, "mmm-yy" }, new object[] { ws.Cell(3, 1).GetDateTime(), ws.Cell(3, 1).Style.NumberFormat.Format });
             for (var day = March; day.Month == 3; day = day.AddDays(1))
             {
                 Assert.Equal(day, ws.Cell(4 + 4 * (day.Day + 3), 1).GetDateTime());
