@@ -625,7 +625,7 @@ namespace Pribedex.PrintableCal.UI.Forms
 			// 
 			this.ultraNumericEditorProxyPort.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
 			this.ultraNumericEditorProxyPort.Location = new System.Drawing.Point(329, 7);
-			this.ultraNumericEditorProxyPort.MaxValue = 65536;
+			this.ultraNumericEditorProxyPort.MaxValue = 65535;
 			this.ultraNumericEditorProxyPort.MinValue = 1;
 			this.ultraNumericEditorProxyPort.Name = "ultraNumericEditorProxyPort";
 			this.ultraNumericEditorProxyPort.NullText = "0";
