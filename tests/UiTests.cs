@@ -43,7 +43,7 @@ namespace PrintableCal.Tests
             public TestTemplate() : base("UI Test Style")
             {
                 TemplateOptions.Add(new TemplateOptionCheckbox("Show week numbers", true));
-                TemplateOptions.Add(new TemplateOptionComboBox("Months", 1, 1, 12));
+                TemplateOptions.Add(new TemplateOptionComboBox("Months:", 1, 1, 12));
                 TemplateOptions.Add(new TemplateOptionTimeFormat("Time format", TimeFormat.Standard));
             }
 
@@ -129,6 +129,7 @@ namespace PrintableCal.Tests
                 Assert.Equal(ControlMain.CONTROL_TEMPLATE_SETTINGS, pane.VisibleControl);
 
                 Control options = Find<Control>(pane, "controlTemplateSettings");
+                Assert.Equal(new[] { "Months:", "Time format:" }, All(options).OfType<Infragistics.Win.Misc.UltraLabel>().Select(l => l.Text).Where(t => t.EndsWith(":")));
                 All(options).OfType<CheckBox>().Single(c => c.Text == "Show week numbers").Checked = false;
                 Find<Button>(options, "ultraButtonNext").PerformClick();
                 Assert.Equal(ControlMain.CONTROL_SELECT_CALENDARS, pane.VisibleControl);

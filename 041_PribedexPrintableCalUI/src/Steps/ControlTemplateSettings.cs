@@ -90,7 +90,7 @@ namespace Pribedex.PrintableCal.UI.Steps
                 else
                 {
                     label = new Infragistics.Win.Misc.UltraLabel();
-                    label.Text = option.Label + ":";
+                    label.Text = option.Label.EndsWith(":") ? option.Label : option.Label + ":";
                     label.AutoSize = true;
                     label.Anchor = AnchorStyles.Left;
                     table.Controls.Add(label);
