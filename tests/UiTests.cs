@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTree;
 using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
@@ -97,7 +98,7 @@ namespace PrintableCal.Tests
             var calendars = new CalendarCollection(settings);
             foreach (string id in calendarIds)
             {
-                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true });
+                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true, ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.SeaGreen } });
             }
             var pane = new ControlMain(new Calendars(), settings, calendars, templates, sourceTypes, AddInType.Excel) { Dock = DockStyle.Fill };
             var window = new Form { ClientSize = new Size(350, 580) };
@@ -160,6 +161,8 @@ namespace PrintableCal.Tests
                 Assert.True(list.MaxCalendarSourcesExceeded);
                 Assert.Equal("Please upgrade to include more than 1 calendar data source in the output.",
                     Find<UltraStatusBar>(list, "ultraStatusBar").Panels["Text"].Text);
+                Bitmap swatch = (Bitmap)Find<UltraTree>(list, "ultraTreeCalendars").Nodes[0].Nodes[0].LeftImages[0];
+                Assert.Equal(Color.SeaGreen.ToArgb(), swatch.GetPixel(swatch.Width / 2, swatch.Height / 2).ToArgb());
             }
             finally
             {
