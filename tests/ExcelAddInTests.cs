@@ -176,6 +176,16 @@ namespace PrintableCal.Tests
                     host.ClickInPane("Insert");
 
                     Assert.Equal("Family", (string)sheet.Cells[4, 2].Value);
+
+                    // As a picture: at the active cell, its pixels sized in points at the pane's resolution.
+                    host.Find<CheckBox>(c => c.Name == "ultraCheckEditorPicture").Checked = true;
+                    Excel.Range cell = sheet.Cells[8, 3];
+                    cell.Select();
+                    host.ClickInPane("Insert");
+                    Excel.Shape picture = sheet.Shapes.Cast<Excel.Shape>().Single();
+                    Assert.Equal(((float)cell.Left, (float)cell.Top), (picture.Left, picture.Top));
+                    Assert.InRange(picture.Width, 20, 500);
+                    Assert.InRange(picture.Height, 10, 100);
                 }
             });
         }

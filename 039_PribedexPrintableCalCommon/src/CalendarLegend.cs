@@ -99,6 +99,7 @@ namespace Pribedex.PrintableCal.Common
 
             // Create the legend
             _legend = new Bitmap(bounds.Width, bounds.Height);
+            _legend.SetResolution(graphics.DpiX, graphics.DpiY);
             // These counters are reset to their first-column values because the drawing pass has
             // to walk the same column breaks as the measuring pass.
             calendarRowCnt = initialRowCnt;
