@@ -113,7 +113,7 @@ namespace PrintableCal.Tests
                 tree.Nodes[0].Nodes[0].CheckedState = CheckState.Checked;
                 form.AcceptButton.PerformClick();
             }
-            ICalendarSource source = calendars.Single();
+            ICalendarSource source = calendars.SelectedCalendars.Single();
             Assert.Equal(("work-id", "Work", DataFolder), (source.CalendarId, source.CalendarName, source.DataLocation));
             Assert.Equal(Header.ToArgb(), source.ItemAppearance.BackgroundColor.ToArgb());
             Assert.Equal((16, true), (source.CalendarIcon.Width, source.CalendarIconXaml.StartsWith("<Canvas")));

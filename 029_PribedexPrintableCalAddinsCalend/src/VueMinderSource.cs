@@ -121,6 +121,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
         public VueMinderSource()
         {
             _items = new List<IScheduleItem>();
+            _isSelected = true;
             _optionColorItemsUsing = new CalendarSourceOptionComboBox("Color items using", "Calendar data source colors",
                 new object[] { "Calendar data source colors", "Category colors", "Same colors shown in VueMinder" });
             _optionExcludeFilteredItems = new CalendarSourceOptionCheckbox("Exclude items hidden by filters", false);
