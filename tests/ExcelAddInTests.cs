@@ -200,6 +200,19 @@ namespace PrintableCal.Tests
                     Assert.Contains("FormOptions", CloseModals(() => host.Click("buttonOptions")));
                     Assert.Contains("FormAbout", CloseModals(() => host.Click("buttonAbout")));
                     Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonUpgrade")));
+
+                    // With a key the licence server grants for the version running, About shows the
+                    // version, each add-in's version and the key.
+                    LicenseValidator.Instance.LicenseServer = (string key, string computer, out string result) => { result = ""; return true; };
+                    Assert.True(LicenseValidator.Instance.Activate("ABCD-EFGH-IJKL", out _));
+                    List<string> about = new List<string>();
+                    CloseModals(() => host.Click("buttonAbout"), form =>
+                    {
+                        about.AddRange(new[] { "ultraLabelVersion", "ultraLabelRegistered" }.Select(name => form.Controls.Find(name, true)[0].Text));
+                        about.AddRange(((DataGridView)form.Controls.Find("ultraGrid", true)[0]).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Version"].Value).Distinct());
+                        return true;
+                    });
+                    Assert.Equal(new[] { "Version 2023.01", "Activation Key: ABCD-EFGH-IJKL", "2023.01" }, about);
                 }
             });
         }

@@ -156,6 +156,13 @@ namespace PrintableCal.Tests
                     Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonUpgrade")));
                     Assert.Contains("FormActivate", CloseModals(() => host.Click("buttonActivate")));
                     Assert.Equal(LicenseType.Lite, LicenseValidator.Instance.LicenseType);
+
+                    // With a key the licence server grants for the version running, About shows the version and the key.
+                    LicenseValidator.Instance.LicenseServer = (string key, string computer, out string result) => { result = ""; return true; };
+                    Assert.True(LicenseValidator.Instance.Activate("ABCD-EFGH-IJKL", out _));
+                    string[] about = null;
+                    CloseModals(() => host.Click("buttonAbout"), form => about = new[] { "ultraLabelVersion", "ultraLabelRegistered" }.Select(name => form.Controls.Find(name, true)[0].Text).ToArray());
+                    Assert.Equal(new[] { "Version 2023.01", "Activation Key: ABCD-EFGH-IJKL" }, about);
                 }
             });
         }
@@ -218,9 +225,10 @@ namespace PrintableCal.Tests
         }
 
         /// <summary>
-        /// Runs the action while closing each modal window it opens; gives the type names and titles seen.
+        /// Runs the action while closing each modal window it opens, each first shown to look (when
+        /// given); gives the type names and titles seen.
         /// </summary>
-        private static List<string> CloseModals(Action action)
+        private static List<string> CloseModals(Action action, Action<Form> look = null)
         {
             List<string> seen = new List<string>();
             using (Timer timer = new Timer { Interval = 200 })
@@ -231,6 +239,7 @@ namespace PrintableCal.Tests
                     {
                         seen.Add(form.GetType().Name);
                         seen.Add(form.Text);
+                        look?.Invoke(form);
                         form.Close();
                     }
                 };

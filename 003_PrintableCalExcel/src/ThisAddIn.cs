@@ -1156,6 +1156,7 @@ namespace PrintableCalExcel
         private void ThisAddIn_Startup(object sender, System.EventArgs e)
         {
             m_context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+            VersionInfo.CurrentVersion = GetType().Assembly.GetName().Version;
             FormError.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             DataUtils.DeployAddins();
             DataUtils.DeployTemplates();

@@ -762,6 +762,7 @@ namespace PrintableCalWord
 
 		private void ThisAddIn_Startup(object sender, EventArgs e) {
 			m_context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+			VersionInfo.CurrentVersion = GetType().Assembly.GetName().Version;
 			FormError.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 			DataUtils.DeployAddins();
 			DataUtils.DeployTemplates();
