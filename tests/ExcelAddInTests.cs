@@ -309,6 +309,7 @@ namespace PrintableCal.Tests
                 LicenseValidator.Instance.LicenseType = LicenseType.Basic;
                 using (Host host = new Host())
                 {
+                    host.Settings.ProxySettings = new ProxySettings { UseInternetExplorer = false, ProxyServer = "127.0.0.1", ProxyPort = 3128 };
                     Assert.False(host.Ribbon("buttonQuickCalendar").Visible);
                     host.Click("toggleButtonShow");
                     host.ClickInPane("Next");
@@ -328,6 +329,8 @@ namespace PrintableCal.Tests
                     Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
                     host.Click("buttonQuickCalendar");
                     Assert.Contains(host.SheetTexts(), c => c.Contains("Dentist"));
+                    // The saved proxy carries every web request, the update check's too.
+                    Assert.Equal(new Uri("http://127.0.0.1:3128/"), System.Net.WebRequest.DefaultWebProxy.GetProxy(new Uri(Pribedex.PrintableCal.UI.Utilities.UpdateChecker.UpdateUrl)));
                 }
             });
         }

@@ -1197,6 +1197,7 @@ namespace PrintableCalExcel
                         m_calendarData = ProtoBuf.Serializer.Deserialize<Calendars>(stream);
                     }
                 }
+                WebUtils.UpdateDefaultWebProxy(m_programSettings);
             }
             catch { }
 

@@ -793,6 +793,7 @@ namespace PrintableCalWord
 						m_calendarData = Serializer.Deserialize<Calendars>(stream);
 					}
 				}
+				WebUtils.UpdateDefaultWebProxy(m_programSettings);
 			} catch { }
 
 			m_calendarCollection = new CalendarCollection(m_programSettings);
