@@ -176,6 +176,16 @@ namespace PrintableCal.Tests
                     host.ClickInPane("Insert");
 
                     Assert.Equal("Family", (string)sheet.Cells[4, 2].Value);
+
+                    // As a picture: at the active cell, its pixels sized in points at the pane's resolution.
+                    host.Find<CheckBox>(c => c.Name == "ultraCheckEditorPicture").Checked = true;
+                    Excel.Range cell = sheet.Cells[8, 3];
+                    cell.Select();
+                    host.ClickInPane("Insert");
+                    Excel.Shape picture = sheet.Shapes.Cast<Excel.Shape>().Single();
+                    Assert.Equal(((float)cell.Left, (float)cell.Top), (picture.Left, picture.Top));
+                    Assert.InRange(picture.Width, 20, 500);
+                    Assert.InRange(picture.Height, 10, 100);
                 }
             });
         }
@@ -190,6 +200,19 @@ namespace PrintableCal.Tests
                     Assert.Contains("FormOptions", CloseModals(() => host.Click("buttonOptions")));
                     Assert.Contains("FormAbout", CloseModals(() => host.Click("buttonAbout")));
                     Assert.Contains("FormUpgrade", CloseModals(() => host.Click("buttonUpgrade")));
+
+                    // With a key the licence server grants for the version running, About shows the
+                    // version, each add-in's version and the key.
+                    LicenseValidator.Instance.LicenseServer = (string key, string computer, out string result) => { result = ""; return true; };
+                    Assert.True(LicenseValidator.Instance.Activate("ABCD-EFGH-IJKL", out _));
+                    List<string> about = new List<string>();
+                    CloseModals(() => host.Click("buttonAbout"), form =>
+                    {
+                        about.AddRange(new[] { "ultraLabelVersion", "ultraLabelRegistered" }.Select(name => form.Controls.Find(name, true)[0].Text));
+                        about.AddRange(((DataGridView)form.Controls.Find("ultraGrid", true)[0]).Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["Version"].Value).Distinct());
+                        return true;
+                    });
+                    Assert.Equal(new[] { "Version 2023.01", "Activation Key: ABCD-EFGH-IJKL", "2023.01" }, about);
                 }
             });
         }
@@ -286,6 +309,7 @@ namespace PrintableCal.Tests
                 LicenseValidator.Instance.LicenseType = LicenseType.Basic;
                 using (Host host = new Host())
                 {
+                    host.Settings.ProxySettings = new ProxySettings { UseInternetExplorer = false, ProxyServer = "127.0.0.1", ProxyPort = 3128 };
                     Assert.False(host.Ribbon("buttonQuickCalendar").Visible);
                     host.Click("toggleButtonShow");
                     host.ClickInPane("Next");
@@ -305,6 +329,8 @@ namespace PrintableCal.Tests
                     Assert.True(host.Ribbon("buttonQuickCalendar").Visible);
                     host.Click("buttonQuickCalendar");
                     Assert.Contains(host.SheetTexts(), c => c.Contains("Dentist"));
+                    // The saved proxy carries every web request, the update check's too.
+                    Assert.Equal(new Uri("http://127.0.0.1:3128/"), System.Net.WebRequest.DefaultWebProxy.GetProxy(new Uri(Pribedex.PrintableCal.UI.Utilities.UpdateChecker.UpdateUrl)));
                 }
             });
         }

@@ -45,7 +45,7 @@ namespace PrintableCal.Tests
             public TestTemplate() : base("UI Test Style")
             {
                 TemplateOptions.Add(new TemplateOptionCheckbox("Show week numbers", true));
-                TemplateOptions.Add(new TemplateOptionComboBox("Months", 1, 1, 12));
+                TemplateOptions.Add(new TemplateOptionComboBox("Months:", 1, 1, 12));
                 TemplateOptions.Add(new TemplateOptionTimeFormat("Time format", TimeFormat.Standard));
             }
 
@@ -104,7 +104,7 @@ namespace PrintableCal.Tests
             var calendars = new CalendarCollection(settings);
             foreach (string id in calendarIds)
             {
-                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true });
+                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true, ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.SeaGreen } });
             }
             var pane = new ControlMain(new Calendars(), settings, calendars, templates, sourceTypes, AddInType.Excel) { Dock = DockStyle.Fill };
             var window = new Form { ClientSize = new Size(350, 580) };
@@ -136,6 +136,7 @@ namespace PrintableCal.Tests
                 Assert.Equal(ControlMain.CONTROL_TEMPLATE_SETTINGS, pane.VisibleControl);
 
                 Control options = Find<Control>(pane, "controlTemplateSettings");
+                Assert.Equal(new[] { "Months:", "Time format:" }, All(options).OfType<Infragistics.Win.Misc.UltraLabel>().Select(l => l.Text).Where(t => t.EndsWith(":")));
                 All(options).OfType<CheckBox>().Single(c => c.Text == "Show week numbers").Checked = false;
                 Find<Button>(options, "ultraButtonNext").PerformClick();
                 Assert.Equal(ControlMain.CONTROL_SELECT_CALENDARS, pane.VisibleControl);
@@ -166,10 +167,12 @@ namespace PrintableCal.Tests
                 Assert.True(list.MaxCalendarSourcesExceeded);
                 Assert.Equal("Please upgrade to include more than 1 calendar data source in the output.",
                     Find<UltraStatusBar>(list, "ultraStatusBar").Panels["Text"].Text);
+                var tree = Find<UltraTree>(list, "ultraTreeCalendars");
+                Bitmap swatch = (Bitmap)tree.Nodes[0].Nodes[0].LeftImages[0];
+                Assert.Equal(Color.SeaGreen.ToArgb(), swatch.GetPixel(swatch.Width / 2, swatch.Height / 2).ToArgb());
 
                 // With Work selected, a click on Home's Remove button (shown under the mouse), answered Yes, removes Home.
                 // (Work is selected quietly: under the test runner the selection handler fails to load WPF.)
-                var tree = Find<UltraTree>(list, "ultraTreeCalendars");
                 tree.EventManager.SetEnabled(EventGroups.AfterEvents, false);
                 tree.ActiveNode = tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == "Work");
                 tree.EventManager.SetEnabled(EventGroups.AfterEvents, true);

@@ -1156,6 +1156,7 @@ namespace PrintableCalExcel
         private void ThisAddIn_Startup(object sender, System.EventArgs e)
         {
             m_context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+            VersionInfo.CurrentVersion = GetType().Assembly.GetName().Version;
             FormError.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             DataUtils.DeployAddins();
             DataUtils.DeployTemplates();
@@ -1196,6 +1197,7 @@ namespace PrintableCalExcel
                         m_calendarData = ProtoBuf.Serializer.Deserialize<Calendars>(stream);
                     }
                 }
+                WebUtils.UpdateDefaultWebProxy(m_programSettings);
             }
             catch { }
 
