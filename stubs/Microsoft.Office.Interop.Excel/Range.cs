@@ -334,10 +334,10 @@ namespace Microsoft.Office.Interop.Excel
             {
                 if (cell.HasFormula)
                     cell.FormulaA1 = null;
-                var general = FormatOf(cell.Style) == "General";
+                var general = value is string && FormatOf(cell.Style) == "General";
                 cell.Value = value is Enum ? Convert.ToInt32(value) : value;
                 // Text read as a month and year ("Mar 2024") takes Excel's month-year format.
-                if (general && value is string month && cell.DataType == XLDataType.DateTime && DateTime.TryParseExact(month.Trim(),
+                if (general && cell.DataType == XLDataType.DateTime && DateTime.TryParseExact(((string)value).Trim(),
                     new[] { "MMM yyyy", "MMMM yyyy" }, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out _))
                     cell.Style.NumberFormat.Format = "mmm-yy";
             }
