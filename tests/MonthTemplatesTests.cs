@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using ClosedXML.Excel;
 using Pribedex.PrintableCal.Common;
-using Pribedex.PrintableCal.Common.Licensing;
-using Pribedex.PrintableCal.Data;
-using Pribedex.PrintableCal.Interfaces;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -32,7 +26,6 @@ namespace PrintableCal.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
         }
 
-        private const string Prefix = "Pribedex.PrintableCal.Addins.Templates.";
         private static readonly DateTime March = new DateTime(2024, 3, 1);
         private static readonly string Sunday = System.Globalization.DateTimeFormatInfo.CurrentInfo.GetDayName(DayOfWeek.Sunday);
 
@@ -43,67 +36,10 @@ namespace PrintableCal.Tests
             "BEGIN:VEVENT\r\nUID:3\r\nSUMMARY:Conference\r\nDTSTART;VALUE=DATE:20240319\r\nDTEND;VALUE=DATE:20240322\r\nEND:VEVENT\r\n";
 
         /// <summary>
-        /// An iCalendar file source, as the ICS file plug-in reads one.
+        /// The first sheet of the template's saved result for the events (TemplateRun.Generate).
         /// </summary>
-        private class IcsSource : CalendarSourceICS
-        {
-            public override string SourceName => "iCalendar File";
-            public override Image CalendarIcon => null;
-            public override ICalendarSource Create() => new IcsSource();
-            public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
-        }
-
-        /// <summary>
-        /// Finds the template by its Style among the exports of its assembly, sets its options,
-        /// opens its default template file through the Excel stand-in, validates and generates
-        /// with the given events, and returns the first sheet of the saved result.
-        /// </summary>
-        private static IXLWorksheet Generate(string assembly, string style, string file, string events, params object[] options)
-        {
-            var catalog = new AssemblyCatalog(Assembly.Load(Prefix + assembly));
-            var template = new CompositionContainer(catalog).GetExports<ITemplate, ITemplateType>()
-                .Single(e => e.Metadata.Style == style).Value;
-            for (int i = 0; i < options.Length; i += 2)
-            {
-                template.TemplateOptions.Single(o => o.Label == (string)options[i]).Value = options[i + 1];
-            }
-
-            string dir = Path.Combine(Path.GetTempPath(), "month-templates-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var templateFile = new TemplateFile(Path.Combine(Path.GetDirectoryName(new Uri(typeof(MonthTemplatesTests).Assembly.CodeBase).LocalPath), file));
-            Assert.True(templateFile.IsValid);
-            Assert.Equal(style, templateFile.Type);
-            templateFile.CreateWorkbook(Path.Combine(dir, "in.xlsx"));
-            Excel.Workbook workbook = new Excel.Application().Workbooks.Open(Path.Combine(dir, "in.xlsx"));
-
-            bool valid = template.Validate(workbook, out List<ValidationResult> results);
-            Assert.Empty(results.Where(r => r.Type != ValidationResultType.Passed).Select(r => r.Summary));
-            Assert.True(valid);
-
-            File.WriteAllText(Path.Combine(dir, "events.ics"), "BEGIN:VCALENDAR\r\nVERSION:2.0\r\n" + events + "END:VCALENDAR\r\n");
-            var calendars = new CalendarCollection(new ProgramSettings());
-            calendars.Add(new IcsSource
-            {
-                CalendarName = "Events", CalendarId = "events", DataLocation = Path.Combine(dir, "events.ics"),
-                ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.LightBlue, BorderColor = Color.Blue }
-            });
-
-            LicenseType licence = LicenseValidator.Instance.LicenseType;
-            LicenseValidator.Instance.LicenseType = LicenseType.Basic;
-            try
-            {
-                template.Generate(workbook, calendars, new Status());
-            }
-            finally
-            {
-                LicenseValidator.Instance.LicenseType = licence;
-            }
-
-            workbook.SaveAs(Path.Combine(dir, "out.xlsx"));
-            var saved = new MemoryStream(File.ReadAllBytes(Path.Combine(dir, "out.xlsx")));
-            Directory.Delete(dir, true);
-            return new XLWorkbook(saved).Worksheet(1);
-        }
+        private static IXLWorksheet Generate(string assembly, string style, string file, string events, params object[] options) =>
+            TemplateRun.Saved(TemplateRun.Generate(assembly, style, file, new[] { ("Events", events) }, false, options)).Worksheet(1);
 
         /// <summary>
         /// The cell holding the date within the given rows and columns (the whole sheet by default).

@@ -1,17 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using ClosedXML.Excel;
 using Microsoft.Office.Core;
-using Pribedex.PrintableCal.Addins.CalendarSources.IcsFileSource;
 using Pribedex.PrintableCal.Common;
-using Pribedex.PrintableCal.Common.Licensing;
-using Pribedex.PrintableCal.Data;
-using Pribedex.PrintableCal.Interfaces;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -49,63 +42,10 @@ namespace PrintableCal.Tests
 
         private static string Time(int day, int hour, int minute = 0) => CalendarUtils.GetTimeString(TimeFormat.Standard, new DateTime(2024, 3, day, hour, minute, 0));
 
-        /// <summary>
-        /// Finds the template by its Style among the exports of its assembly, sets its options,
-        /// opens its default template file through the Excel stand-in, validates, and generates with
-        /// an iCalendar File source holding the events. Returns the workbook as generated.
-        /// </summary>
-        private static Excel.Workbook Generate(string assembly, string style, string file, params object[] options)
-        {
-            var catalog = new AssemblyCatalog(Assembly.Load("Pribedex.PrintableCal.Addins.Templates." + assembly));
-            var template = new CompositionContainer(catalog).GetExports<ITemplate, ITemplateType>()
-                .Single(e => e.Metadata.Style == style).Value;
-            for (int i = 0; i < options.Length; i += 2)
-            {
-                template.TemplateOptions.Single(o => o.Label == (string)options[i]).Value = options[i + 1];
-            }
+        private static Excel.Workbook Generate(string assembly, string style, string file, params object[] options) =>
+            TemplateRun.Generate(assembly, style, file, new[] { ("Events", Events) }, true, options);
 
-            string dir = Path.Combine(Path.GetTempPath(), "other-templates-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var templateFile = new TemplateFile(Path.Combine(Path.GetDirectoryName(new Uri(typeof(OtherTemplatesTests).Assembly.CodeBase).LocalPath), file));
-            Assert.True(templateFile.IsValid);
-            Assert.Equal(style, templateFile.Type);
-            templateFile.CreateWorkbook(Path.Combine(dir, "in.xlsx"));
-            Excel.Workbook workbook = new Excel.Application().Workbooks.Open(Path.Combine(dir, "in.xlsx"));
-
-            bool valid = template.Validate(workbook, out List<ValidationResult> results);
-            Assert.Empty(results.Where(r => r.Type != ValidationResultType.Passed && r.Type != ValidationResultType.Informational).Select(r => r.Summary));
-            Assert.True(valid);
-
-            File.WriteAllText(Path.Combine(dir, "events.ics"), "BEGIN:VCALENDAR\r\nVERSION:2.0\r\n" + Events + "END:VCALENDAR\r\n");
-            var calendars = new CalendarCollection(new ProgramSettings());
-            calendars.Add(new IcsFileSource
-            {
-                CalendarName = "Events", CalendarId = "events", DataLocation = Path.Combine(dir, "events.ics"),
-                ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.LightBlue, BorderColor = Color.Blue }
-            });
-
-            LicenseType licence = LicenseValidator.Instance.LicenseType;
-            LicenseValidator.Instance.LicenseType = LicenseType.Basic;
-            try
-            {
-                template.Generate(workbook, calendars, new Status());
-            }
-            finally
-            {
-                LicenseValidator.Instance.LicenseType = licence;
-            }
-            return workbook;
-        }
-
-        /// <summary>
-        /// The generated workbook as saved, read back.
-        /// </summary>
-        private static XLWorkbook Saved(Excel.Workbook workbook)
-        {
-            string path = Path.Combine(Path.GetTempPath(), "other-templates-" + Guid.NewGuid().ToString("N") + ".xlsx");
-            workbook.SaveAs(path);
-            return new XLWorkbook(path);
-        }
+        private static XLWorkbook Saved(Excel.Workbook workbook) => TemplateRun.Saved(workbook);
 
         private static string Text(IXLCell cell) => cell.GetFormattedString();
 

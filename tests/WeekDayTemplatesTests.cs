@@ -1,16 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
-using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using ClosedXML.Excel;
 using Pribedex.PrintableCal.Common;
-using Pribedex.PrintableCal.Common.Licensing;
-using Pribedex.PrintableCal.Data;
-using Pribedex.PrintableCal.Interfaces;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -33,7 +25,6 @@ namespace PrintableCal.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
         }
 
-        private const string Prefix = "Pribedex.PrintableCal.Addins.Templates.";
         private static readonly DateTime Monday = new DateTime(2024, 3, 4);
 
         private static string Event(string title, string start, string end) =>
@@ -46,67 +37,8 @@ namespace PrintableCal.Tests
             Event("Holiday", ";VALUE=DATE:20240306", ";VALUE=DATE:20240307") + Event("Lunch", ":20240307T120000", ":20240307T130000") +
             Event("Party", ":20240309T200000", ":20240309T220000");
 
-        private class IcsSource : CalendarSourceICS
-        {
-            public override string SourceName => "iCalendar File";
-            public override Image CalendarIcon => null;
-            public override ICalendarSource Create() => new IcsSource();
-            public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
-        }
-
-        /// <summary>
-        /// Finds the template by its Style among the exports of its assembly, sets its options,
-        /// opens its default template file through the Excel stand-in, validates, and generates
-        /// with one iCalendar source per entry of `sources` (name, events).
-        /// </summary>
-        private static XLWorkbook Generate(string assembly, string style, string file, (string Name, string Events)[] sources, params object[] options)
-        {
-            var catalog = new AssemblyCatalog(Assembly.Load(Prefix + assembly));
-            var template = new CompositionContainer(catalog).GetExports<ITemplate, ITemplateType>()
-                .Single(e => e.Metadata.Style == style).Value;
-            for (int i = 0; i < options.Length; i += 2)
-            {
-                template.TemplateOptions.Single(o => o.Label == (string)options[i]).Value = options[i + 1];
-            }
-
-            string dir = Path.Combine(Path.GetTempPath(), "week-day-templates-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var templateFile = new TemplateFile(Path.Combine(Path.GetDirectoryName(new Uri(typeof(WeekDayTemplatesTests).Assembly.CodeBase).LocalPath), file));
-            Assert.True(templateFile.IsValid);
-            Assert.Equal(style, templateFile.Type);
-            templateFile.CreateWorkbook(Path.Combine(dir, "in.xlsx"));
-            Excel.Workbook workbook = new Excel.Application().Workbooks.Open(Path.Combine(dir, "in.xlsx"));
-
-            bool valid = template.Validate(workbook, out List<ValidationResult> results);
-            Assert.All(results, r => Assert.True(r.Type == ValidationResultType.Passed, r.Summary));
-            Assert.True(valid);
-
-            var calendars = new CalendarCollection(new ProgramSettings());
-            foreach (var source in sources)
-            {
-                string ics = Path.Combine(dir, source.Name + ".ics");
-                File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\n" + source.Events + "END:VCALENDAR\r\n");
-                calendars.Add(new IcsSource
-                {
-                    CalendarName = source.Name, CalendarId = source.Name, DataLocation = ics,
-                    ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.LightBlue, BorderColor = Color.Blue }
-                });
-            }
-
-            LicenseType licence = LicenseValidator.Instance.LicenseType;
-            LicenseValidator.Instance.LicenseType = LicenseType.Standard;
-            try
-            {
-                template.Generate(workbook, calendars, new Status());
-            }
-            finally
-            {
-                LicenseValidator.Instance.LicenseType = licence;
-            }
-
-            workbook.SaveAs(Path.Combine(dir, "out.xlsx"));
-            return new XLWorkbook(Path.Combine(dir, "out.xlsx"));
-        }
+        private static XLWorkbook Generate(string assembly, string style, string file, (string Name, string Events)[] sources, params object[] options) =>
+            TemplateRun.Saved(TemplateRun.Generate(assembly, style, file, sources, false, options));
 
         private static XLWorkbook Generate(string assembly, string style, string file, string events, params object[] options) =>
             Generate(assembly, style, file, new[] { ("Work", events) }, options);
