@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Office.Tools.Ribbon;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
@@ -441,70 +440,28 @@ namespace PrintableCal.Tests
         /// What examples/ExcelHost does: the stand-in Excel with one workbook, the add-in started
         /// as the Office runtime starts it, and its visible task pane shown in a window.
         /// </summary>
-        private sealed class Host : IServiceProvider, IDisposable
+        private sealed class Host : AddInHost
         {
             public readonly Excel.Application Excel = new Excel.Application();
-            private readonly Microsoft.Office.Tools.Excel.ApplicationFactory m_factory = new Microsoft.Office.Tools.Excel.ApplicationFactory();
-            private readonly IEntryPoint m_addIn;
-            private readonly Form m_window = new Form { Width = 500, Height = 800 };
 
-            public Host()
+            public Host() : this(new Microsoft.Office.Tools.Excel.ApplicationFactory())
+            {
+            }
+
+            private Host(Microsoft.Office.Tools.Excel.ApplicationFactory factory) : base(factory)
             {
                 Excel.Workbooks.Add();
-                m_addIn = new PrintableCalExcel.ThisAddIn(m_factory, this);
-                m_addIn.Initialize(this);
-                m_addIn.InitializeDataBindings();
-                m_addIn.FinishInitialization();
-                m_window.Show();
+                Start(new PrintableCalExcel.ThisAddIn(factory, this));
             }
 
             public ProgramSettings Settings => MainControl.ProgramSettings;
 
             public Pribedex.PrintableCal.UI.Steps.ControlMain MainControl =>
-                (Pribedex.PrintableCal.UI.Steps.ControlMain)m_factory.CustomTaskPanes.Last().Control;
+                (Pribedex.PrintableCal.UI.Steps.ControlMain)Panes.Last().Control;
 
-            public object GetService(Type serviceType) => serviceType == typeof(Excel.Application) ? Excel : null;
+            protected override Microsoft.Office.Tools.CustomTaskPane VisiblePane => Panes.LastOrDefault(p => p.Visible);
 
-            private IEnumerable<RibbonGroup> Groups => m_factory.GetRibbonFactory().Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups);
-
-            public RibbonControl Ribbon(string name) => Groups.SelectMany(g => g.Items).First(c => c.Name == name);
-
-            public string GroupLabel(string name) => Groups.First(g => g.Name == name).Label;
-
-            /// <summary>
-            /// A ribbon click; then the visible pane is docked in the window.
-            /// </summary>
-            public void Click(string name)
-            {
-                ((RibbonButton)Ribbon(name)).PerformClick();
-                Microsoft.Office.Tools.CustomTaskPane pane = m_factory.CustomTaskPanes.LastOrDefault(p => p.Visible);
-                if (pane != null && pane.Control.Parent != m_window)
-                {
-                    m_window.Controls.Clear();
-                    pane.Control.Dock = DockStyle.Fill;
-                    m_window.Controls.Add(pane.Control);
-                }
-                Application.DoEvents();
-            }
-
-            public void ClickInPane(string text)
-            {
-                Find<Button>(b => b.Visible && b.Enabled && b.Text == text).PerformClick();
-                Application.DoEvents();
-            }
-
-            public T Find<T>(Func<T, bool> match) where T : Control => Find(m_window, match);
-
-            public static T Find<T>(Control root, Func<T, bool> match) where T : Control
-            {
-                foreach (Control child in root.Controls)
-                {
-                    T found = child is T c && match(c) ? c : Find(child, match);
-                    if (found != null)
-                        return found;
-                }
-                return null;
-            }
+            public override object GetService(Type serviceType) => serviceType == typeof(Excel.Application) ? Excel : null;
 
             /// <summary>
             /// The text of each filled cell of the active sheet.
@@ -518,12 +475,6 @@ namespace PrintableCal.Tests
                     for (int column = used.Column; column < used.Column + used.Columns.Count; column++)
                         texts.Add((string)sheet.Cells[row, column].Text);
                 return texts.Where(t => t.Length > 0).ToList();
-            }
-
-            public void Dispose()
-            {
-                m_addIn.OnShutdown();
-                m_window.Dispose();
             }
         }
     }

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinSchedule;
 using Microsoft.Office.Tools.Ribbon;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Pribedex.PrintableCal.Common;
 using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
@@ -296,77 +295,28 @@ namespace PrintableCal.Tests
         /// What examples/WordHost does: the stand-in Word with one document, the add-in started as
         /// the Office runtime starts it, and the active document's visible task pane shown in a window.
         /// </summary>
-        private sealed class Host : IServiceProvider, IDisposable
+        private sealed class Host : AddInHost
         {
             public readonly Word.Application Word = new Word.Application();
-            private readonly Microsoft.Office.Tools.Word.ApplicationFactory m_factory = new Microsoft.Office.Tools.Word.ApplicationFactory();
-            private readonly IEntryPoint m_addIn;
-            private readonly Form m_window = new Form { Width = 500, Height = 800 };
 
-            public Host()
+            public Host() : this(new Microsoft.Office.Tools.Word.ApplicationFactory())
+            {
+            }
+
+            private Host(Microsoft.Office.Tools.Word.ApplicationFactory factory) : base(factory)
             {
                 object missing = Type.Missing;
                 Word.Documents.Add(ref missing, ref missing, ref missing, ref missing);
-                m_addIn = new PrintableCalWord.ThisAddIn(m_factory, this);
-                m_addIn.Initialize(this);
-                m_addIn.InitializeDataBindings();
-                m_addIn.FinishInitialization();
-                m_window.Show();
+                Start(new PrintableCalWord.ThisAddIn(factory, this));
             }
 
             public Pribedex.PrintableCal.UI.Steps.ControlMain MainControl =>
-                (Pribedex.PrintableCal.UI.Steps.ControlMain)m_factory.CustomTaskPanes.First(p => p.Window == Word.ActiveWindow).Control;
+                (Pribedex.PrintableCal.UI.Steps.ControlMain)Panes.First(p => p.Window == Word.ActiveWindow).Control;
 
-            public object GetService(Type serviceType) => serviceType == typeof(Word.Application) ? Word : null;
+            protected override Microsoft.Office.Tools.CustomTaskPane VisiblePane =>
+                Panes.FirstOrDefault(p => p.Visible && p.Window == Word.ActiveWindow);
 
-            public RibbonBase RibbonBase => m_factory.GetRibbonFactory().Ribbons.Single();
-
-            private IEnumerable<RibbonGroup> Groups => RibbonBase.Tabs.SelectMany(t => t.Groups);
-
-            public RibbonControl Ribbon(string name) => Groups.SelectMany(g => g.Items).First(c => c.Name == name);
-
-            public string GroupLabel(string name) => Groups.First(g => g.Name == name).Label;
-
-            /// <summary>
-            /// A ribbon click; then the active window's visible pane is docked in the window.
-            /// </summary>
-            public void Click(string name)
-            {
-                ((RibbonButton)Ribbon(name)).PerformClick();
-                Microsoft.Office.Tools.CustomTaskPane pane = m_factory.CustomTaskPanes.FirstOrDefault(p => p.Visible && p.Window == Word.ActiveWindow);
-                if (pane != null && pane.Control.Parent != m_window)
-                {
-                    m_window.Controls.Clear();
-                    pane.Control.Dock = DockStyle.Fill;
-                    m_window.Controls.Add(pane.Control);
-                }
-                Application.DoEvents();
-            }
-
-            public void ClickInPane(string text)
-            {
-                Find<Button>(b => b.Visible && b.Enabled && b.Text == text).PerformClick();
-                Application.DoEvents();
-            }
-
-            public T Find<T>(Func<T, bool> match) where T : Control => Find(m_window, match);
-
-            private static T Find<T>(Control root, Func<T, bool> match) where T : Control
-            {
-                foreach (Control child in root.Controls)
-                {
-                    T found = child is T c && match(c) ? c : Find(child, match);
-                    if (found != null)
-                        return found;
-                }
-                return null;
-            }
-
-            public void Dispose()
-            {
-                m_addIn.OnShutdown();
-                m_window.Dispose();
-            }
+            public override object GetService(Type serviceType) => serviceType == typeof(Word.Application) ? Word : null;
         }
     }
 }
