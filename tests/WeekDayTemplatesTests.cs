@@ -96,9 +96,10 @@ namespace PrintableCal.Tests
         [Fact]
         public void TwoWeeksPutsTheSecondWeekBelowTheFirst()
         {
-            // Monday has 10 items: 7 fit above week 2, the rest go into "+3 more".
+            // Each Monday has 10 items: 7 fit in its week's rows, the rest go into "+3 more".
             string events = Week + Event("Review", ":20240312T140000", ":20240312T150000") +
-                string.Concat(Enumerable.Range(0, 10).Select(i => Event("Busy" + i, $":20240304T{8 + i:D2}0000", $":20240304T{8 + i:D2}3000")));
+                string.Concat(Enumerable.Range(0, 10).Select(i => Event("Busy" + i, $":20240304T{8 + i:D2}0000", $":20240304T{8 + i:D2}3000") +
+                    Event("Late" + i, $":20240311T{8 + i:D2}0000", $":20240311T{8 + i:D2}3000")));
             XLWorkbook wb = Generate("TwoWeekGridTemplate", "Week - 2 Weeks/Page", "TwoWeekGrid.xltp", events, "Start date:", Monday, "Number of weeks:", 4);
             IXLWorksheet ws = wb.Worksheet(1);
             Assert.Equal(new[] { "Mar 4 - Mar 17", "Mar 18 - Mar 31" }, wb.Worksheets.Select(w => w.Name));
@@ -109,7 +110,8 @@ namespace PrintableCal.Tests
             AssertListedUnder(ws, 10, 3, "Review");
             Assert.Contains("Busy6", Text(ws.Cell(8, 1)));
             Assert.Equal("+3 more", Text(ws.Cell(9, 1)));
-            AssertListedUnder(ws, 10, 1);
+            Assert.Contains("Late6", Text(ws.Cell(17, 1)));
+            Assert.Equal("+3 more", Text(ws.Cell(18, 1)));
         }
 
         [Fact]

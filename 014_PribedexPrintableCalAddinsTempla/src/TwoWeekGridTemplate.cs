@@ -254,7 +254,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                     {
                         Int32 rowNum = rowsAlreadyAdjustedForMergedCells[j] + 1;
                         Int32 numMerged = 0;
-                        while (rowNum <= lastNonEmptyRow)
+                        while (rowNum <= lastNonEmptyRow + 1)
                         {
                             if (rowsAlreadyAdjustedForMergedCells.Contains(rowNum))
                             {
