@@ -86,13 +86,17 @@ namespace PrintableCal.Tests
         }
 
         // Zones as Outlook.com defines them: one with daylight time from the last Sunday of March
-        // to the last of October, and one without.
+        // to the last of October, and one without; and one from the second Sunday of March to the
+        // last of October, given by the month days the Sunday falls on.
         private const string Zones =
             "BEGIN:VTIMEZONE\nTZID:W. Europe Standard Time\nBEGIN:STANDARD\nDTSTART:16010101T030000\nTZOFFSETFROM:+0200\nTZOFFSETTO:+0100\n" +
             "RRULE:FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=10\nEND:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T020000\nTZOFFSETFROM:+0100\n" +
             "TZOFFSETTO:+0200\nRRULE:FREQ=YEARLY;INTERVAL=1;BYDAY=-1SU;BYMONTH=3\nEND:DAYLIGHT\nEND:VTIMEZONE\n" +
             "BEGIN:VTIMEZONE\nTZID:India Standard Time\nBEGIN:STANDARD\nDTSTART:16010101T000000\nTZOFFSETFROM:+0530\nTZOFFSETTO:+0530\n" +
-            "END:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T000000\nTZOFFSETFROM:+0530\nTZOFFSETTO:+0530\nEND:DAYLIGHT\nEND:VTIMEZONE\n";
+            "END:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T000000\nTZOFFSETFROM:+0530\nTZOFFSETTO:+0530\nEND:DAYLIGHT\nEND:VTIMEZONE\n" +
+            "BEGIN:VTIMEZONE\nTZID:Month Day Time\nBEGIN:STANDARD\nDTSTART:16010101T030000\nTZOFFSETFROM:+0200\nTZOFFSETTO:+0100\n" +
+            "RRULE:FREQ=YEARLY;BYMONTH=10;BYDAY=SU;BYMONTHDAY=25,26,27,28,29,30,31\nEND:STANDARD\nBEGIN:DAYLIGHT\nDTSTART:16010101T020000\n" +
+            "TZOFFSETFROM:+0100\nTZOFFSETTO:+0200\nRRULE:FREQ=YEARLY;BYMONTH=3;BYDAY=SU;BYMONTHDAY=8,9,10,11,12,13,14\nEND:DAYLIGHT\nEND:VTIMEZONE\n";
 
         [Theory]
         [InlineData("DTSTART:20240105T150000Z", "20240105T1500")]
@@ -102,6 +106,8 @@ namespace PrintableCal.Tests
         [InlineData("DTSTART;TZID=W. Europe Standard Time:20241026T100000", "20241026T0800")]
         [InlineData("DTSTART;TZID=W. Europe Standard Time:20241027T100000", "20241027T0900")]
         [InlineData("DTSTART;TZID=India Standard Time:20240705T100000", "20240705T0430")]
+        [InlineData("DTSTART;TZID=Month Day Time:20240310T100000", "20240310T0800")]
+        [InlineData("DTSTART;TZID=Month Day Time:20231028T100000", "20231028T0800")]
         public void ImportShowsZonedTimesInLocalTime(string start, string utc)
         {
             var expected = TimeZoneInfo.ConvertTimeFromUtc(DateTime.ParseExact(utc, "yyyyMMdd'T'HHmm", null), TimeZoneInfo.Local);

@@ -395,7 +395,7 @@ namespace Pribedex.PrintableCal.Common
         /// <summary>
         /// The zone a VTIMEZONE defines: its STANDARD offset, and its DAYLIGHT offset between the
         /// yearly changes that the two give by DTSTART time and RRULE (BYMONTH and a numbered BYDAY,
-        /// as "-1SU"). A DAYLIGHT without RRULE (as for a zone without daylight time) is left out.
+        /// as "-1SU", or a BYDAY within BYMONTHDAY=25,...,31). A DAYLIGHT without RRULE (as for a zone without daylight time) is left out.
         /// </summary>
         private static TimeZoneInfo ReadZone(IcsComponent definition)
         {
@@ -415,10 +415,19 @@ namespace Pribedex.PrintableCal.Common
         {
             var time = ParseTimes(observance.Get("DTSTART"), null).First().Value.TimeOfDay;
             var rule = observance.Get("RRULE").Value.ToUpperInvariant();
-            var day = Regex.Match(rule, @"BYDAY=([+-]?\d+)(\w\w)");
-            int week = int.Parse(day.Groups[1].Value);
+            var day = Regex.Match(rule, @"BYDAY=([+-]?\d*)(\w\w)");
+            int month = int.Parse(Regex.Match(rule, @"BYMONTH=(\d+)").Groups[1].Value);
+            int week;
+            if (day.Groups[1].Value != "")
+                week = int.Parse(day.Groups[1].Value);
+            else
+            {
+                // The day falls in the seven from the first BYMONTHDAY: the last week where they end the month.
+                int end = int.Parse(Regex.Match(rule, @"BYMONTHDAY=(\d+)").Groups[1].Value) + 6;
+                week = end >= DateTime.DaysInMonth(2001, month) ? -1 : end / 7;
+            }
             return TimeZoneInfo.TransitionTime.CreateFloatingDateRule(new DateTime(1, 1, 1) + time,
-                int.Parse(Regex.Match(rule, @"BYMONTH=(\d+)").Groups[1].Value), week < 0 ? 5 : week, ParseDay(day.Groups[2].Value));
+                month, week < 0 ? 5 : week, ParseDay(day.Groups[2].Value));
         }
 
         /// <summary>
