@@ -153,6 +153,15 @@ namespace PrintableCal.Tests
                         .Items.Cast<ToolStripItem>().First(i => i.Text == "Today").PerformClick();
 
                     Assert.Equal(DateTime.Today, (DateTime)sheet.Cells[2, 3].Value);
+
+                    // A cell holding a date selects that day in the picker, its month in view.
+                    DateTime christmas = new DateTime(2030, 12, 25);
+                    sheet.Cells[5, 1].Value = christmas;
+                    sheet.Cells[5, 1].Select();
+                    var months = host.Find<Infragistics.Win.UltraWinSchedule.UltraMonthViewMulti>(c => c.Visible);
+                    Assert.Contains(months.UIElement.ChildElements.OfType<Infragistics.Win.UltraWinSchedule.MonthUIElement>()
+                        .Where(m => m.Month.Equals(months.CalendarInfo.GetMonth(christmas))).SelectMany(m => m.ChildElements),
+                        e => e is Infragistics.Win.UltraWinSchedule.DayUIElement day && day.Day.Date == christmas && day.Day.Selected);
                 }
             });
         }

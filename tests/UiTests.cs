@@ -171,26 +171,37 @@ namespace PrintableCal.Tests
                 Bitmap swatch = (Bitmap)tree.Nodes[0].Nodes[0].LeftImages[0];
                 Assert.Equal(Color.SeaGreen.ToArgb(), swatch.GetPixel(swatch.Width / 2, swatch.Height / 2).ToArgb());
 
-                // With Work selected, a click on Home's Remove button (shown under the mouse), answered Yes, removes Home.
-                // (Work is selected quietly: under the test runner the selection handler fails to load WPF.)
-                tree.EventManager.SetEnabled(EventGroups.AfterEvents, false);
-                tree.ActiveNode = tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == "Work");
-                tree.EventManager.SetEnabled(EventGroups.AfterEvents, true);
-                UltraTreeNode home = tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == "Home");
-                int row = Enumerable.Range(0, tree.Height).First(y => tree.GetNodeFromPoint(new Point(1, y)) == home);
-                Mouse(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, row, 0));
+                // A click on a calendar's editor button (shown under the mouse); a question is answered Yes.
                 Func<Infragistics.Win.UIElement, IEnumerable<Infragistics.Win.UIElement>> elements = null;
                 elements = e => new[] { e }.Concat(e.ChildElements.SelectMany(elements));
-                Rectangle remove = elements(tree.UIElement).OfType<Infragistics.Win.EditorButtonUIElement>()
-                    .Single(b => b.GetContext(typeof(UltraTreeNode)) == home && (string)b.Button.Tag == "Remove").Rect;
-                var click = new MouseEventArgs(MouseButtons.Left, 1, remove.X + remove.Width / 2, remove.Y + remove.Height / 2, 0);
-                using (var timer = new Timer { Interval = 200 })
+                Func<string, UltraTreeNode> calendar = text => tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == text);
+                Action<string, string> press = (text, button) =>
                 {
-                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
-                    timer.Start();
-                    Mouse(tree, "OnMouseDown", click);
-                    Mouse(tree, "OnMouseClick", click);
-                }
+                    int row = Enumerable.Range(0, tree.Height).First(y => tree.GetNodeFromPoint(new Point(1, y)) == calendar(text));
+                    Mouse(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, row, 0));
+                    Rectangle rect = elements(tree.UIElement).OfType<Infragistics.Win.EditorButtonUIElement>()
+                        .Single(b => b.GetContext(typeof(UltraTreeNode)) == calendar(text) && (string)b.Button.Tag == button).Rect;
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, rect.X + rect.Width / 2, rect.Y + rect.Height / 2, 0);
+                    using (var timer = new Timer { Interval = 200 })
+                    {
+                        timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                        timer.Start();
+                        Mouse(tree, "OnMouseDown", click);
+                        Mouse(tree, "OnMouseClick", click);
+                    }
+                };
+
+                // Move Down puts Work below Home, and the rows all fit, so the group's row stays on top.
+                press("Work", "MoveDown");
+                Assert.Equal(new[] { "Home", "Work" }, tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
+                Assert.Same(tree.Nodes[0], tree.TopNode);
+
+                // With Work selected, Home's Remove button, answered Yes, removes Home.
+                // (Work is selected quietly: under the test runner the selection handler fails to load WPF.)
+                tree.EventManager.SetEnabled(EventGroups.AfterEvents, false);
+                tree.ActiveNode = calendar("Work");
+                tree.EventManager.SetEnabled(EventGroups.AfterEvents, true);
+                press("Home", "Remove");
                 Assert.Equal(new[] { "Work" }, tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
                 Assert.False(list.MaxCalendarSourcesExceeded);
             }

@@ -268,17 +268,17 @@ namespace Infragistics.Win.UltraWinSchedule
         internal Day GetDay(DateTime date) { return new Day(this, date); }
         public Month GetMonth(DateTime date) { return new Month(this, date.Year, date.Month); }
 
-        /// <summary>Makes the date the active day.</summary>
+        /// <summary>Makes the date the active day and the single selected day, its month in view.</summary>
         public void ActivateDay(DateTime date)
         {
             activeDay = GetDay(date);
+            SelectedDateRanges.Start = SelectedDateRanges.End = date.Date;
             DisplayChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>A click on a day: it becomes the active day and the single selected day.</summary>
+        /// <summary>A click on a day: it is activated, and the selection change raised.</summary>
         internal void ClickDay(DateTime date)
         {
-            SelectedDateRanges.Start = SelectedDateRanges.End = date.Date;
             ActivateDay(date);
             AfterSelectedDateRangeChange?.Invoke(this, EventArgs.Empty);
         }

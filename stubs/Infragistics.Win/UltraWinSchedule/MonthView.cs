@@ -1,7 +1,7 @@
 // Stand-in for Infragistics' month views and calendar combo (Infragistics.Win.UltraWinSchedule):
 // the library can't be had here. UltraMonthViewMulti draws a grid of months (caption, day-of-week
-// row, six week rows each) starting at FirstMonth; a click activates and selects the day under the
-// mouse in its calendar info. UltraCalendarCombo is a DateTimePicker whose Value may be null.
+// row, six week rows each) starting at FirstMonth, scrolled to keep the active day's month in view;
+// a click activates and selects the day under the mouse in its calendar info. UltraCalendarCombo is a DateTimePicker whose Value may be null.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -85,7 +85,15 @@ namespace Infragistics.Win.UltraWinSchedule
             }
         }
 
-        void InfoChanged(object sender, EventArgs e) { Invalidate(); }
+        /// <summary>Scrolls the fewest months that bring the active day's month into view.</summary>
+        void InfoChanged(object sender, EventArgs e)
+        {
+            DateTime active = calendarInfo.ActiveDay.Date, month = new DateTime(active.Year, active.Month, 1);
+            int shown = dimensions.Width * dimensions.Height;
+            if (month < first) first = month;
+            else if (month >= first.AddMonths(shown)) first = month.AddMonths(1 - shown);
+            Invalidate();
+        }
 
         public Month FirstMonth
         {

@@ -294,7 +294,19 @@ namespace Infragistics.Win.UltraWinTree
         static UltraTreeNode Of(TreeNode node) { return node?.Tag as UltraTreeNode; }
 
         public UltraTreeNode ActiveNode { get { return Of(SelectedNode); } set { SelectedNode = value?.Inner; } }
-        public new UltraTreeNode TopNode { get { return Of(base.TopNode); } set { if (value != null) base.TopNode = value.Inner; } }
+        /// <summary>The first row on screen: set, it scrolls no further than where the last row sits at the bottom.</summary>
+        public new UltraTreeNode TopNode
+        {
+            get { return Of(base.TopNode); }
+            set
+            {
+                if (value == null) return;
+                var rows = new List<TreeNode>();
+                for (TreeNode n = base.Nodes.Count > 0 ? base.Nodes[0] : null; n != null; n = n.NextVisibleNode) rows.Add(n);
+                int index = rows.IndexOf(value.Inner);
+                base.TopNode = index < 0 ? value.Inner : rows[Math.Max(0, Math.Min(index, rows.Count - VisibleCount))];
+            }
+        }
 
         public SelectedNodesCollection SelectedNodes
         {
