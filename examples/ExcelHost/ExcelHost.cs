@@ -142,9 +142,12 @@ namespace ExcelHost
                         pane.Control.Dock = DockStyle.Fill;
                         m_panes.Controls.Add(pane.Control);
                         m_panes.Width = pane.Width;
+                        pane.Control.Visible = true;
                     }
                     else if (!shown && pane.Control.Parent == m_panes)
                     {
+                        // As Office hides a pane's window, the control is hidden as it is taken out.
+                        pane.Control.Visible = false;
                         m_panes.Controls.Remove(pane.Control);
                     }
                 }

@@ -137,7 +137,11 @@ namespace WordHost
             {
                 foreach (Control control in m_panes.Controls.Cast<Control>().ToList())
                     if (!m_factory.CustomTaskPanes.Any(p => p.Control == control && p.Visible && p.Window == m_word.ActiveWindow))
+                    {
+                        // As Office hides a pane's window, the control is hidden as it is taken out.
+                        control.Visible = false;
                         m_panes.Controls.Remove(control);
+                    }
                 foreach (Microsoft.Office.Tools.CustomTaskPane pane in m_factory.CustomTaskPanes)
                 {
                     if (pane.Visible && pane.Window == m_word.ActiveWindow && pane.Control.Parent != m_panes)
@@ -145,6 +149,7 @@ namespace WordHost
                         pane.Control.Dock = DockStyle.Fill;
                         m_panes.Controls.Add(pane.Control);
                         m_panes.Width = pane.Width;
+                        pane.Control.Visible = true;
                     }
                 }
                 m_panes.Visible = m_panes.Controls.Count > 0;
