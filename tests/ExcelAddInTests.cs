@@ -9,6 +9,7 @@ using Pribedex.PrintableCal.Common.Licensing;
 using Pribedex.PrintableCal.Data;
 using Pribedex.PrintableCal.Data.Utilities;
 using Xunit;
+using static PrintableCal.Tests.AddInHost;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace PrintableCal.Tests
@@ -344,37 +345,6 @@ namespace PrintableCal.Tests
         }
 
         /// <summary>
-        /// One iCalendar File source in the saved calendars, reading an .ics file with two items this
-        /// month (a timed one on the 10th, an all-day one on the 15th).
-        /// </summary>
-        private static CalendarData WriteCalendars(bool selected)
-        {
-            string month = DateTime.Today.ToString("yyyyMM");
-            string ics = Path.Combine(FileUtils.LocalDataPath, "family.ics");
-            File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//test//EN\r\n" +
-                "BEGIN:VEVENT\r\nUID:1@test\r\nDTSTART:" + month + "10T090000\r\nDTEND:" + month + "10T100000\r\nSUMMARY:Dentist\r\nEND:VEVENT\r\n" +
-                "BEGIN:VEVENT\r\nUID:2@test\r\nDTSTART;VALUE=DATE:" + month + "15\r\nDTEND;VALUE=DATE:" + month + "16\r\nSUMMARY:Holiday\r\nEND:VEVENT\r\n" +
-                "END:VCALENDAR\r\n");
-            CalendarData calendar = new CalendarData
-            {
-                SourceType = "iCalendar File", CalendarId = ics, CalendarName = "Family", DataLocation = ics, Selected = selected,
-                Appearance = DataUtils.ConvertToAppearanceData(new Pribedex.PrintableCal.Common.Appearance { FontName = "Arial", FontSize = 9, ForeColor = System.Drawing.Color.Black, BackgroundColor = System.Drawing.Color.LightBlue })
-            };
-            Calendars calendars = new Calendars();
-            calendars.Data.Add(calendar);
-            Save(calendars, FileUtils.CalendarsDataFile);
-            return calendar;
-        }
-
-        private static void Save<T>(T data, string file)
-        {
-            using (FileStream stream = File.Create(file))
-            {
-                ProtoBuf.Serializer.Serialize(stream, data);
-            }
-        }
-
-        /// <summary>
         /// Runs the action while closing each modal window it opens, once handle says so (by
         /// default at once); gives the type names and titles of the windows seen.
         /// </summary>
@@ -402,47 +372,6 @@ namespace PrintableCal.Tests
                 action();
             }
             return seen;
-        }
-
-        /// <summary>
-        /// Runs body in an application domain of its own with a home of its own; a failure in it
-        /// fails the test with what it said.
-        /// </summary>
-        private static void InAddIn(CrossAppDomainDelegate body)
-        {
-            string home = Path.Combine(Path.GetTempPath(), "excel-addin-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
-            InDomain(body);
-        }
-
-        private static void InDomain(CrossAppDomainDelegate body)
-        {
-            AppDomain domain = AppDomain.CreateDomain("add-in", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.SetData("body", body);
-                domain.DoCallBack(RunBody);
-                string error = (string)domain.GetData("error");
-                Assert.True(error == null, error);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        private static void RunBody()
-        {
-            try
-            {
-                ((CrossAppDomainDelegate)AppDomain.CurrentDomain.GetData("body"))();
-            }
-            catch (Exception ex)
-            {
-                AppDomain.CurrentDomain.SetData("error", ex.ToString());
-            }
         }
 
         /// <summary>
