@@ -261,6 +261,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
                     else
                     {
                         Instructions = "An error occurred while attempting to download the list of public calendars.";
+                        IsBusy = false;
                     }
                 }
             }
@@ -269,6 +270,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
                 // Catches download failures and any exception rethrown from the dispatched parse.
                 // The message is shown to the user in place of the instructions.
                 Instructions = "An error occurred while attempting to download the list of public calendars:"+Environment.NewLine + ex.Message;
+                IsBusy = false;
             }
         }
 
