@@ -202,6 +202,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
       try
       {
         List<string> ExistingCalendarURLS = new List<string>();
+        List<string> UntickedCalendarURLS = new List<string>();
 
         foreach (ICalendarSource calendarSource in m_calendars)
         {
@@ -217,8 +218,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
           {
             if (node.CheckedState == System.Windows.Forms.CheckState.Checked)
             {
-              // A checked calendar that is already a source is struck from the list, so the list
-              // ends up holding only calendars the user unticked.
+              // A checked calendar that is already a source is struck from the list, so it is not
+              // added a second time.
               if (ExistingCalendarURLS.Contains(node.Key))
               {
                 ExistingCalendarURLS.Remove(node.Key);
@@ -234,6 +235,10 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
                 m_calendars.Add(calendar);
               }
             }
+            else if (ExistingCalendarURLS.Contains(node.Key))
+            {
+              UntickedCalendarURLS.Add(node.Key);
+            }
           }
         }
 
@@ -242,7 +247,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
         for (int i = m_calendars.Count - 1; i >= 0; i--)
         {
           ICalendarSource sel_calendar = m_calendars[i];
-          if (ExistingCalendarURLS.Contains(sel_calendar.CalendarId))
+          if (UntickedCalendarURLS.Contains(sel_calendar.CalendarId))
           {
             m_calendars.Remove(sel_calendar);
           }
