@@ -125,6 +125,9 @@ namespace PrintableCal.Tests
                 "Ends: " + new DateTime(2024, 3, 5).ToLongDateString() + " " + Time(5, 10), "Duration: 1 hour" }, Enumerable.Range(3, 5).Select(r => Text(dentist.Cell(r, 1))));
             Assert.Equal(new[] { "Bring card", "And forms", "" }, new[] { 10, 11, 12 }.Select(r => Text(dentist.Cell(r, 1))));
             Assert.DoesNotContain(wb.Worksheets.SelectMany(w => w.CellsUsed()), c => Text(c).Contains("<<"));
+            // A range without items makes no form and keeps the template's only sheet.
+            Assert.Single(Saved(Generate("FormLetterTemplate", "Form Letter", "FormLetter.xltp",
+                "Date range:", new DateRangeOptionData(Monday.AddDays(14), Monday.AddDays(20)))).Worksheets);
         }
 
         [Fact]

@@ -253,7 +253,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                 }
 
                 // Remove template sheet
-                gstSht.Delete();
+                if (workbook.Sheets.Count > 1) gstSht.Delete();
 
                 // Try and activate the first built form
                 if (firstExcelSheet != null) firstExcelSheet.Activate();
