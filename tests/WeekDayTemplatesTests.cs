@@ -195,8 +195,10 @@ namespace PrintableCal.Tests
         [Fact]
         public void WithoutOverlayGivesEachCalendarItsOwnColumns()
         {
-            // Each calendar has 4 columns from B: Work B to E, Home F to I.
-            IXLWorksheet ws = Generate("SingleDayTemplateNoOverlay", "Day - 1 Day/Page Without Overlay", "SingleDayNoOverlay.xltp", TwoCalendars,
+            // Each calendar has 4 columns from B: Work B to E, Home F to I. Home's all-day Offsite of 9 lines wraps
+            // down to the all-day area's last row (8), not into 7:00.
+            IXLWorksheet ws = Generate("SingleDayTemplateNoOverlay", "Day - 1 Day/Page Without Overlay", "SingleDayNoOverlay.xltp",
+                new[] { TwoCalendars[0], ("Home", TwoCalendars[1].Item2 + Event("Offsite\\n2\\n3\\n4\\n5\\n6\\n7\\n8\\n9", ";VALUE=DATE:20240305", ";VALUE=DATE:20240306")) },
                 "Start date:", Monday.AddDays(1)).Worksheet(1);
             Assert.Equal("Work", Text(ws.Cell(2, 2)));
             Assert.Equal("Home", Text(ws.Cell(2, 6)));
@@ -204,6 +206,7 @@ namespace PrintableCal.Tests
             AssertAt(ws, "Call", 19, 22, 4, 5);
             AssertAt(ws, "Gym", 17, 20, 6, 9);
             AssertAt(ws, "Birthday", 3, 3, 6, 9);
+            AssertAt(ws, "Offsite", 4, 8, 6, 9);
         }
 
         [Fact]

@@ -346,13 +346,16 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         {
                             // All leftover time rows but the first are deleted with their item
                             // columns, and the first stays as the closing boundary row.
-                            currWorksheet
-                                .Range
-                                [
-                                    currWorksheet.Cells[firstRemainingTimeslotRow + 1, firstColTimeslot],
-                                    currWorksheet.Cells[lastRemainingTimeslotRow, lastColTimeslot]
-                                ]
-                                .Delete(XlDeleteShiftDirection.xlShiftUp);
+                            if (lastRemainingTimeslotRow > firstRemainingTimeslotRow)
+                            {
+                                currWorksheet
+                                    .Range
+                                    [
+                                        currWorksheet.Cells[firstRemainingTimeslotRow + 1, firstColTimeslot],
+                                        currWorksheet.Cells[lastRemainingTimeslotRow, lastColTimeslot]
+                                    ]
+                                    .Delete(XlDeleteShiftDirection.xlShiftUp);
+                            }
 
                             // Clear the label of the first remaining time slot
                             Microsoft.Office.Interop.Excel.Range dateCell = currWorksheet.Cells[firstRemainingTimeslotRow, firstColTimeslot];
@@ -1130,10 +1133,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         // 49.5pt gives 3.3, so 3 extra rows.
                         int rowsNeededOffset = (Convert.ToInt32(roundedNum - Math.Truncate(roundedNum) > 0.2 ? Math.Ceiling(roundedNum) : Math.Floor(roundedNum)) - 1);
 
-                        // The all-day area ends _maxAllDayRows rows below AllDayRow1; for any item
+                        // The all-day area ends _maxAllDayRows - 1 rows below AllDayRow1; for any item
                         // but the last, one row less is allowed so the row reserved for "+N more"
                         // stays free.
-                        int allDayEndRow = resolvedDataName.RefersToRange.Row + _maxAllDayRows;
+                        int allDayEndRow = resolvedDataName.RefersToRange.Row + _maxAllDayRows - 1;
                         if (!isLastItem)
                         {
                             allDayEndRow--;
