@@ -199,8 +199,12 @@ namespace PrintableCal.Tests
                 "Start output at:", "Selected month", "Start month:", March, "Number of months:", 1);
             // Weeks start on Monday; each day takes 4 columns (the items per day) from column B.
             Assert.Equal("Mar 2024", ws.Name);
-            Assert.Equal("Mar 2024 - Mar 2025", Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp", Events,
-                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13).Name);
+            // Five items on the 1st and 2nd: the fifth does not fit March's four item rows, so April's dates below (row 8) stay.
+            IXLWorksheet months = Generate("MultiMonthRowsTemplate", "Month - Multiple Months as Rows", "MultiMonthRows.xltp",
+                Events + string.Concat(Enumerable.Range(1, 5).Select(i => $"BEGIN:VEVENT\r\nUID:c{i}\r\nSUMMARY:Camp {i}\r\nDTSTART;VALUE=DATE:20240301\r\nDTEND;VALUE=DATE:20240303\r\nEND:VEVENT\r\n")),
+                "Start output at:", "Selected month", "Start month:", March, "Number of months:", 13);
+            Assert.Equal("Mar 2024 - Mar 2025", months.Name);
+            Assert.Equal(new DateTime(2024, 4, 5), months.Cell(8, 18).GetDateTime());
             // The month label "Mar 2024" is read as a date, in the month-year format.
             Assert.Equal(new object[] { March, "mmm-yy" }, new object[] { ws.Cell(3, 1).GetDateTime(), ws.Cell(3, 1).Style.NumberFormat.Format });
             for (var day = March; day.Month == 3; day = day.AddDays(1))

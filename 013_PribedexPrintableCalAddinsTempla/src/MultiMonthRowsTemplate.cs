@@ -394,9 +394,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                                         availableRow++;
                                     }
 
-                                    // Rows at or beyond row + numOfRowsInCalendar belong to the
+                                    // Rows at or beyond row + numOfRowsInCalendar - 1 belong to the
                                     // next month's block, so the item is skipped. -1 marks this.
-                                    if (availableRow >= row + numOfRowsInCalendar)
+                                    if (availableRow >= row + numOfRowsInCalendar - 1)
                                     {
                                         // This one won't fit.
                                         availableRow = -1;
