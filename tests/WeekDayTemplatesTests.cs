@@ -118,7 +118,9 @@ namespace PrintableCal.Tests
         public void WeekdaysOnlyLaysTimedItemsIntoTimeslotsOfTheirDay()
         {
             // Days are blocks of 6 columns from B; StartTime is A9 and the all-day rows 3 to 8.
-            IXLWorksheet ws = Generate("WeekdayColumnTemplate", "Week - Weekdays Only", "WeekdayColumn.xltp", Week, "Start date:", Monday).Worksheet(1);
+            // Trip runs Thursday to Saturday; its location on a second line makes it 2 rows high.
+            string trip = Event("Trip", ";VALUE=DATE:20240307", ";VALUE=DATE:20240310").Replace("END:VEVENT", "LOCATION:Lisbon\r\nEND:VEVENT");
+            IXLWorksheet ws = Generate("WeekdayColumnTemplate", "Week - Weekdays Only", "WeekdayColumn.xltp", Week + trip, "Start date:", Monday).Worksheet(1);
             for (int day = 0; day < 5; day++)
             {
                 Assert.Equal(Monday.AddDays(day), ws.Cell(2, 2 + 6 * day).GetDateTime());
@@ -128,6 +130,13 @@ namespace PrintableCal.Tests
             AssertAt(ws, "Holiday", 3, 3, 14, 19);
             AssertAt(ws, "Lunch", 29, 32, 20, 25);
             Assert.Null(Item(ws, "Party"));
+            AssertAt(ws, "Trip", 3, 4, 20, 31);
+
+            // A Wednesday start shows the next week, with its items.
+            ws = Generate("WeekdayColumnTemplate", "Week - Weekdays Only", "WeekdayColumn.xltp", Week + Event("Review", ":20240314T120000", ":20240314T130000"),
+                "Start date:", Monday.AddDays(2)).Worksheet(1);
+            Assert.Equal("Mar 11 - Mar 15", ws.Name);
+            AssertAt(ws, "Review", 29, 32, 20, 25);
         }
 
         [Fact]

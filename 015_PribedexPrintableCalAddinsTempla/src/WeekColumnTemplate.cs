@@ -168,7 +168,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                 else
                     _overrideFontSize = null;
 
-                // Last day of the whole run. For example, 2 weeks gives startDate + 13 days.
+                // Last day of the whole run. For example, 2 weeks from a Monday gives startDate + 13 days.
                 DateTime endDate = startDate.AddDays(7 * numWeeks).AddDays(-1);
 
                 TimeslotOptionData timeSlots = (TimeslotOptionData)GetTemplateOption(OPTION_TIMESLOTS);
@@ -183,6 +183,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                 {
                     date = date.AddDays(1);
                 }
+                endDate = date.AddDays(7 * numWeeks).AddDays(-1);
                 DateTime curEnd = date.AddDays(4);
 
                 status.StartOperation("Retrieving data from calendar sources...", 50);
@@ -394,10 +395,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             // rows below it are deleted, from the label column to the DayName5
                             // column, shifting up.
                             Range firstExtraCell = ws.Cells[firstExtraRow, firstColumn];
-                            ((Range)ws.Range[ws.Cells[firstExtraRow + 1, firstColumn], ws.Cells[lastExtraRow, columnBounds]]).Delete(XlDeleteShiftDirection.xlShiftUp);
-
                             if (lastExtraRow > firstExtraRow)
                             {
+                                ((Range)ws.Range[ws.Cells[firstExtraRow + 1, firstColumn], ws.Cells[lastExtraRow, columnBounds]]).Delete(XlDeleteShiftDirection.xlShiftUp);
                                 firstExtraCell.Value = null;
                                 // Assumes each removed row had the height of the boundary row. For
                                 // example, 3 leftover rows of 15 pt give 45 pt.
@@ -637,7 +637,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                     items.AddRange(workWeekItems);
 
                     ExcelUtils.FitToPage(ws);
-                    PopulateAllDayArea(ws, testCell, startDateOfWeek, endDate, dateCellMap, workWeekItems);
+                    PopulateAllDayArea(ws, testCell, startDateOfWeek, curEnd, dateCellMap, workWeekItems);
                     ExcelUtils.InsertLegend(names, workbook, items);
                     ExcelUtils.InsertMiniMonthCalendar(names, workbook, startDate);
 
@@ -1055,7 +1055,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         // gives the wrapped height. Column width is capped at 250 and grows in
                         // steps of 0.5.
                         testCell.ColumnWidth = Math.Min((double)cellRange.ColumnWidth * totalColumns, 250);
-                        while (testCell.ColumnWidth < 250 && testCell.Width < cellRange.Width * totalColumns)
+                        while (testCell.ColumnWidth < 250 && testCell.Width < (ReferenceEquals(cellRange, cell) ? cellRange.Width : cellRange.Width * totalColumns))
                         {
                             testCell.ColumnWidth = (double)testCell.ColumnWidth + 0.5;
                         }
