@@ -618,8 +618,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             // The first is kept and cleared, so 5 leftover rows lose 4.
                             Excel.Range firstOffDayCell = currentWorksheet.Cells[startOffDayRowIndex, cardinalTimeColumn];
 
-                            ((Excel.Worksheet)currentWorksheet).Range[currentWorksheet.Cells[startOffDayRowIndex + 1, cardinalTimeColumn],
-                                currentWorksheet.Cells[endOffDayRowIndex, endColumn]].Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
+                            if (endOffDayRowIndex > startOffDayRowIndex)
+                            {
+                                ((Excel.Worksheet)currentWorksheet).Range[currentWorksheet.Cells[startOffDayRowIndex + 1, cardinalTimeColumn],
+                                    currentWorksheet.Cells[endOffDayRowIndex, endColumn]].Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
+                            }
 
                             // spread the removed height over the timeslot rows
                             if (endOffDayRowIndex > startOffDayRowIndex)
@@ -1436,7 +1439,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                         // 50.58.
                         testCell.ColumnWidth = Math.Min(checkCell.ColumnWidth * columnCount, 250);
 
-                        while (testCell.Width < (checkCell.Width * columnCount) && testCell.ColumnWidth < 250)
+                        while (testCell.Width < cell.Width && testCell.ColumnWidth < 250)
                         {
                             testCell.ColumnWidth += (0.5);
                         }
