@@ -35,6 +35,11 @@ namespace PrintableCal.Tests
             "BEGIN:VEVENT\r\nUID:2\r\nSUMMARY:Holiday\r\nDTSTART;VALUE=DATE:20240312\r\nDTEND;VALUE=DATE:20240313\r\nEND:VEVENT\r\n" +
             "BEGIN:VEVENT\r\nUID:3\r\nSUMMARY:Conference\r\nDTSTART;VALUE=DATE:20240319\r\nDTEND;VALUE=DATE:20240322\r\nEND:VEVENT\r\n";
 
+        // An item from the 7th over a week break to the 11th, with a description 12 lines long.
+        private const string Trip =
+            "BEGIN:VEVENT\r\nUID:4\r\nSUMMARY:Trip\r\nDESCRIPTION:1\\n2\\n3\\n4\\n5\\n6\\n7\\n8\\n9\\n10\\n11\\n12\r\n" +
+            "DTSTART;VALUE=DATE:20240307\r\nDTEND;VALUE=DATE:20240312\r\nEND:VEVENT\r\n";
+
         /// <summary>
         /// The first sheet of the template's saved result for the events (TemplateRun.Generate).
         /// </summary>
@@ -107,6 +112,17 @@ namespace PrintableCal.Tests
         }
 
         /// <summary>
+        /// With descriptions shown, the Trip's part before the week break grows down only within
+        /// its own week, above the row of the 11th.
+        /// </summary>
+        private static void AssertTripStaysInItsWeek(string assembly, string style, string file, params object[] options)
+        {
+            IXLWorksheet ws = Generate(assembly, style, file, Events + Trip, options.Concat(new object[] { "Show descriptions within items", true }).ToArray());
+            IXLCell trip = ws.CellsUsed().Where(c => Text(c).StartsWith("Trip")).OrderBy(c => c.Address.RowNumber).First();
+            Assert.True(trip.MergedRange().LastRow().RowNumber() < Find(ws, new DateTime(2024, 3, 11)).Address.RowNumber);
+        }
+
+        /// <summary>
         /// Small-month blocks (a name row, a letter row, 6 weeks of 7 days from `top`, `left`):
         /// March's dates in place, and the days with items coloured with a note naming them.
         /// </summary>
@@ -168,6 +184,8 @@ namespace PrintableCal.Tests
             Assert.Equal("March", Text(ws.Cell(1, 1)));
             Assert.Equal(new DateTime(2024, 2, 26), ws.Cell(3, 1).GetDateTime());
             AssertMonthGrid(ws, 1, true);
+            AssertTripStaysInItsWeek("MonthWeekdaysTemplate", "Month - Weekdays Only", "MonthWeekdays.xltp",
+                "Start output at:", "Selected month", "Start month:", March);
         }
 
         [Fact]

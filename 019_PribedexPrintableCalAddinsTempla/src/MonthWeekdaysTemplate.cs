@@ -777,7 +777,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                             continue;
                         }
 
-                        startCellName = cellName;
                         // knownRow holds a column number. When the next date's column is not
                         // directly to the right of the previous one, a new week row has started,
                         // so a new segment is begun.
@@ -798,6 +797,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                                 headCell = null;
                             }
 
+                            startCellName = cellName;
+
                             // With overflow pages, the row normally kept for the marker is also
                             // usable, so one extra row is searched.
                             if (_overflowToAdditionalPage)
@@ -810,8 +811,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                                 if (_overflowToAdditionalPage)
                                 {
                                     // The item is deferred to a following page. Its remaining
-                                    // dates are still visited, so it can be added more than once.
-                                    overflowItems.Add(item);
+                                    // dates are still visited, but it is added only once.
+                                    if (!overflowItems.Contains(item))
+                                        overflowItems.Add(item);
                                     currentDate = currentDate.AddDays(1);
                                     continue;
                                 }
@@ -1005,7 +1007,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                         // then widened in 0.5 steps until its width in points at least matches.
                         testCell.ColumnWidth = System.Math.Min(cell.ColumnWidth * columns, 250);
 
-                        while ((testCell.Width) < (cell.Width * columns) && testCell.ColumnWidth < 250)
+                        while ((testCell.Width) < (cell.Width) && testCell.ColumnWidth < 250)
                             testCell.ColumnWidth += (0.5);
                     }
                     catch
