@@ -259,12 +259,17 @@ namespace PrintableCal.Tests
             Assert.Equal(4 + 4 * 24 + 3, ws.Range(4 + 4 * 22, 2, 4 + 4 * 22 + 3, 4).CellsUsed().Single().MergedRange().LastRow().RowNumber());
         }
 
-        [Fact]
-        public void MultiweekShowsEachWeekWithItsItems()
+        [Theory]
+        [InlineData(8)]
+        [InlineData(3)]
+        [InlineData(2)]
+        public void MultiweekShowsEachWeekWithItsItems(int maxRows)
         {
+            // The template's block has 3 rows under the week header: 3 keeps them, 2 deletes one.
             IXLWorksheet ws = Generate("MultiweekTemplate", "Week - Multiweek", "Multiweek.xltp", Events,
-                "Start date:", new DateTime(2024, 3, 3), "Number of weeks:", 3, "First day of week:", Sunday);
+                "Start date:", new DateTime(2024, 3, 3), "Number of weeks:", 3, "First day of week:", Sunday, "Max rows per day:", maxRows);
             Assert.Equal("Mar 3 - Mar 9", Text(ws.Cell(3, 1)));
+            Assert.Equal("Mar 10 - Mar 16", Text(ws.Cell(3 + maxRows + 1, 1)));
             var previous = Find(ws, new DateTime(2024, 3, 3));
             Assert.Equal(2, previous.Address.ColumnNumber);
             for (var day = new DateTime(2024, 3, 4); day.Day <= 23; day = day.AddDays(1))

@@ -396,9 +396,6 @@ namespace MultiweekTemplate
                     Range range = targetSheet.Cells[weekHeader.RefersToRange.Row + 2, 1];
                     Range endRange = targetSheet.Cells[weekHeader.RefersToRange.Row + rowsToAddToTemplate + 1, 1];
                     targetSheet.Range[range.EntireRow, endRange.EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
-                    // Adds the rows inserted plus two to the total, so later copies of the block
-                    // use this full height.
-                    rowCount += rowsToAddToTemplate + 2;
                 }
                 else if (rowsToAddToTemplate < 0)
                 {
@@ -406,6 +403,9 @@ namespace MultiweekTemplate
                     Range endRange = targetSheet.Cells[weekHeader.RefersToRange.Row - rowsToAddToTemplate, 1];
                     targetSheet.Range[range.EntireRow, endRange.EntireRow].Delete(XlDeleteShiftDirection.xlShiftUp);
                 }
+                // Adds the rows inserted (negative when deleted) plus two to the total, so later
+                // copies of the block use this full height.
+                rowCount += rowsToAddToTemplate + 2;
                 // The first week block runs from the header row to lastRow; later weeks are copies
                 // placed right after it.
                 Range firstRow = targetSheet.Cells[weekHeader.RefersToRange.Row, 1];
@@ -949,7 +949,7 @@ namespace MultiweekTemplate
                         // The test cell is widened to match the merged span, up to Excel's column
                         // width limit of 250 characters.
                         testCell.ColumnWidth = Math.Min(cell.ColumnWidth * mergedColumns, 250);
-                        while (testCell.Width < cell.Width * mergedColumns && testCell.ColumnWidth < 250)
+                        while (testCell.Width < cell.Width && testCell.ColumnWidth < 250)
                         {
                             testCell.ColumnWidth += 0.5;
                         }
