@@ -125,7 +125,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
                     RaisePropertyChanged(nameof(IsExpanded));
 
                     // _isPopulated is set before the task starts, so expanding and selecting load
-                    // the children only once. It is never reset, so a load is not repeated.
+                    // the children only once. It is reset only when a load fails, so a successful
+                    // load is not repeated.
                     if (_isExpanded && !_isPopulated)
                     {
                         _isPopulated = true;
@@ -220,7 +221,17 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
         {
             // The server call runs on the worker thread. Only adding nodes goes through the
             // dispatcher, because Calendars is bound to the tree.
-            FindFoldersResults results = _folder.FindFolders(_folderView);
+            FindFoldersResults results;
+            try
+            {
+                results = _folder.FindFolders(_folderView);
+            }
+            catch (Exception e)
+            {
+                _isPopulated = false;
+                ReportError(e);
+                return;
+            }
 
             this._dispatcher.Invoke(() =>
             {
@@ -258,6 +269,20 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
             });
         }
 
+        private void ReportError(Exception e)
+        {
+            // If anyone subscribes, the error goes to them. Otherwise FormError shows it.
+            if (this.OnError != null)
+            {
+                this.ErrorMessage = e.Message;
+                this.OnError.Invoke(this, null);
+            }
+            else
+            {
+                FormError.ShowError(e);
+            }
+        }
+
         private void PopulateMyCalendarsRoot()
         {
             FindFoldersResults results;
@@ -291,6 +316,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
             }
             catch (Exception e)
             {
+                _isPopulated = false;
                 // If anyone subscribes, the error goes to them. Otherwise FormError shows it.
                 if (this.OnError != null)
                 {
@@ -306,7 +332,17 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
 
         private void PopulatePublicCalendarsRoot()
         {
-            FindFoldersResults results = this._exchangeViewModel.ConnectToExchange.ExchangeService.FindFolders(WellKnownFolderName.PublicFoldersRoot, this._folderView);
+            FindFoldersResults results;
+            try
+            {
+                results = this._exchangeViewModel.ConnectToExchange.ExchangeService.FindFolders(WellKnownFolderName.PublicFoldersRoot, this._folderView);
+            }
+            catch (Exception e)
+            {
+                _isPopulated = false;
+                ReportError(e);
+                return;
+            }
 
             this._dispatcher.Invoke(() =>
             {
