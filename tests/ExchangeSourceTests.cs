@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net.Security;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
@@ -205,6 +207,21 @@ namespace PrintableCal.Tests
             source.OnInvalidCredentials += (s, e) => source.Password = Security.ToSecureString(Password);
             Assert.True(source.InitializeItems(January, EndOfJanuary, ref errors), errors);
             Assert.Equal((2, "Review"), (reported, source.Items.Single().Title));
+
+            // The connection checks the server's certificate: a self-signed one (CN=mail.example) is refused for another name.
+            var selfSigned = new X509Certificate2(Convert.FromBase64String(SelfSignedCertificate));
+            var chain = new X509Chain();
+            chain.Build(selfSigned);
+            RemoteCertificateValidationCallback check = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            Assert.False(check(null, selfSigned, chain, SslPolicyErrors.RemoteCertificateChainErrors | SslPolicyErrors.RemoteCertificateNameMismatch));
         }
+
+        private const string SelfSignedCertificate =
+            "MIIBnzCCAQgCAQEwDQYJKoZIhvcNAQELBQAwFzEVMBMGA1UEAwwMbWFpbC5leGFtcGxlMCAXDTAwMDEwMTAwMDAwMFoYDzIxMDAw"
+            + "MTAxMDAwMDAwWjAXMRUwEwYDVQQDDAxtYWlsLmV4YW1wbGUwgZ8wDQYJKoZIhvcNAQEBBQADgY0AMIGJAoGBANRFueS4+0gV2NXm"
+            + "lCQhCSyfmB0zbs9HckEmObJzl6UXQRq6ecaeBf2AT2YJwd35cWUw1fN4dCJJSRMv5FfLrE3M+6Ha2SLfoFM6XMMt28voxZxuh0tZ"
+            + "0YJm5XtdjC/gLp/9hooiVaWLQxoILGwLngjEGi9xJZ7oMmDDYmC4Ls3PAgMBAAEwDQYJKoZIhvcNAQELBQADgYEAUN42ZtzmZS/U"
+            + "RD5F6KZmEibbDKm4stEgaKG/D9bJVnd3GADyIfLkZSYC/Y3GwTxirm3nH2E7qy66vAPQBNqqLn7EIT2EOgux1KiHM1kJGzOXbPP+"
+            + "fs8iM+SxKW6UXoAUqqSWTFIvkGPn64WKUNsBGlC//QGYKbPlgjVgavDtp64=";
     }
 }
