@@ -154,6 +154,7 @@ namespace PrintableCal.Tests
             Appointment(mailbox.Calendar, "Standup", new DateTime(2024, 1, 2, 8, 0, 0), new DateTime(2024, 1, 2, 8, 15, 0), "Exchange Travel").Recurrence =
                 new Recurrence.WeeklyPattern(new DateTime(2024, 1, 2), 1, DayOfTheWeek.Tuesday) { EndDate = new DateTime(2024, 1, 23) };
             Appointment(mailbox.Calendar, "Later", new DateTime(2024, 2, 5, 9, 0, 0), new DateTime(2024, 2, 5, 10, 0, 0));
+            Appointment(mailbox.Calendar, "Late shift", new DateTime(2024, 2, 1, 22, 0, 0), new DateTime(2024, 2, 2, 2, 0, 0));
 
             var source = Source(mailbox, mailbox.Calendar, Password);
             string errors = "";
@@ -175,6 +176,10 @@ namespace PrintableCal.Tests
             Assert.Equal(new[] { 2, 9, 16, 23 }, standups.Select(i => i.StartDateTime.Day));
             Assert.All(standups, i => Assert.True(i.IsRecurring && i.StartDateTime.Hour == 8 && (i.EndDateTime - i.StartDateTime).TotalMinutes == 15));
             Assert.All(standups, i => Assert.Equal(Color.FromArgb(0, 188, 242).ToArgb(), i.Appearance.BackgroundColor.ToArgb()));
+
+            // Over two months, read a month at a time: an appointment on the day one month's request ends, running into the next, is read once.
+            Assert.True(source.InitializeItems(January, new DateTime(2024, 2, 29, 23, 59, 0), ref errors), errors);
+            Assert.Equal(new[] { "Late shift", "Later" }, source.Items.Where(i => i.StartDateTime.Month == 2).OrderBy(i => i.StartDateTime).Select(i => i.Title));
 
             mailbox.Tasks.AddItem(new Task { Subject = "Report", StartDate = new DateTime(2024, 1, 8), DueDate = new DateTime(2024, 1, 12) }).Categories.Add("Exchange Work");
             mailbox.Tasks.AddItem(new Task { Subject = "Invoice", DueDate = new DateTime(2024, 1, 3), CompleteDate = new DateTime(2024, 1, 3), Status = TaskStatus.Completed });

@@ -812,8 +812,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
             DateTime current = startRange;
             var allAppointments = new List<Appointment>();
             // The range is fetched one month per request. For example, a range from 15 January to
-            // 10 March becomes 15 January to 15 February, then 15 February to 10 March. The loop
-            // stops when the next start, 15 March, passes the end. It also stops at the first
+            // 10 March becomes 15 January to 15 February, then 16 February to 10 March. The loop
+            // stops when the next start, 11 March, passes the end. It also stops at the first
             // window that fails.
             while (current <= endRange && success)
             {
@@ -832,7 +832,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
                 
                 if ((appointments != null))
                 {
-                    allAppointments.AddRange(appointments);
+                    // An appointment running from one window into the next is found by both
+                    // requests and kept once.
+                    allAppointments.AddRange(appointments.Where(a => allAppointments.All(x => x.Id.UniqueId != a.Id.UniqueId)).ToList());
                 }
                 else
                 {
@@ -842,7 +844,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
                     errors += "The Exchange calendar '" + this.CalendarName + "' could not be found. To fix the problem, try re-adding the calendar to PrintableCal." + Environment.NewLine + Environment.NewLine;
                 }
 
-                current = current.AddMonths(1);
+                current = end.AddDays(1);
             }
 
             if (allAppointments.Any())
