@@ -164,7 +164,11 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 					IsConnecting = true;
 					try
 					{
-						await RefreshCalendarListAsync();
+						if (!await RefreshCalendarListAsync())
+						{
+							IsShowingAvailableCalendars = false;
+							return;
+						}
 						Dispatcher.Invoke(() =>
 						{
 							// Must restore the state where the window is only showing account options.
