@@ -159,14 +159,13 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 				// left.
 				var tasksSource = listTasksRequest.Execute();
 
-				// A null Items on the first page is reported as a missing list, so an empty task
-				// list also takes this branch.
-				if (tasksSource.Items != null)
+				// A null response is reported as a missing list; a null Items is an empty page.
+				if (tasksSource != null)
 				{
 					bool complete = false;
 					while (!complete)
 					{
-						foreach (Google.Apis.Tasks.v1.Data.Task googleTask in tasksSource.Items)
+						foreach (Google.Apis.Tasks.v1.Data.Task googleTask in tasksSource.Items ?? new List<Google.Apis.Tasks.v1.Data.Task>())
 						{
 							try
 							{
