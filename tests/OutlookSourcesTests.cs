@@ -61,12 +61,14 @@ namespace PrintableCal.Tests
         }
 
         /// <summary>
-        /// Shows the dialog on an empty calendar list (its Load lists the folders), lets check look
-        /// and tick, clicks OK, and returns the list.
+        /// Shows the dialog on the calendar list (empty unless given; its Load lists the folders),
+        /// lets check look and tick, clicks OK, and returns the list.
         /// </summary>
-        private static ICalendarCollection RunDialog(Func<ICalendarCollection, Form> newForm, Action<Form> check)
+        private static ICalendarCollection RunDialog(Func<ICalendarCollection, Form> newForm, Action<Form> check, params ICalendarSource[] sources)
         {
             var calendars = new CalendarCollection(new ProgramSettings());
+            foreach (ICalendarSource source in sources)
+                calendars.Add(source);
             using (Form form = newForm(calendars))
             {
                 form.Show();
@@ -133,6 +135,15 @@ namespace PrintableCal.Tests
             var standups = items.Where(i => i.Title == "Standup").ToList();
             Assert.Equal(new[] { 2, 9, 16, 23 }, standups.Select(i => i.StartDateTime.Day));
             Assert.All(standups, i => Assert.True(i.IsRecurring && i.StartDateTime.Hour == 8 && (i.EndDateTime - i.StartDateTime).TotalMinutes == 15));
+
+            // Opened again, the calendar shows ticked; unticked, OK removes it, but not a calendar the dialog did not list.
+            var gone = new OutlookSourceParts.OutlookSource { CalendarId = "gone" };
+            Assert.Same(gone, RunDialog(c => new OutlookSourceParts.FormSelectOutlookCalendars(c), form =>
+            {
+                UltraTreeNode node = Field<UltraTree>(form, "ultraTree").Nodes.Single().Nodes.Single();
+                Assert.Equal(CheckState.Checked, node.CheckedState);
+                node.CheckedState = CheckState.Unchecked;
+            }, source, gone).Single());
         }
 
         [Fact]

@@ -219,10 +219,12 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 					AddSelectedCalendars(node);
 				}
 
-				// Cleanup Step 1: Remove calendars still in the global list from the stale list
+				// Cleanup Step 1: Remove calendars still ticked, or not shown in the tree, from the stale list
 				for (int i = staleCalendarIds.Count - 1; i >= 0; i--)
 				{
-					if (m_calendars.Any(c => c.CalendarId == staleCalendarIds[i]))
+					UltraTreeNode staleNode = ultraTree.GetNodeByKey(staleCalendarIds[i]);
+
+					if (staleNode == null || staleNode.CheckedState == CheckState.Checked)
 					{
 						staleCalendarIds.RemoveAt(i);
 					}

@@ -326,6 +326,20 @@ namespace Infragistics.Win.UltraWinTree
             EndUpdate();
         }
 
+        /// <summary>The node with this key at any level, or null.</summary>
+        public UltraTreeNode GetNodeByKey(string key) { return Find(Nodes, key); }
+
+        static UltraTreeNode Find(TreeNodesCollection nodes, string key)
+        {
+            foreach (UltraTreeNode node in nodes)
+            {
+                if (node.Key == key) return node;
+                UltraTreeNode found = Find(node.Nodes, key);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
         public UltraTreeNode GetNodeFromPoint(Point point)
         {
             foreach (TreeNode node in VisibleNodes()) if (point.Y >= node.Bounds.Top && point.Y < node.Bounds.Bottom) return Of(node);
