@@ -69,6 +69,7 @@ namespace PrintableCal.Tests
 
                 Item(info, chores, "Pay rent", new DateTime(2024, 1, 31), new DateTime(2024, 1, 31)).Tag = Task("rent", false, "Home");
                 Item(info, chores, "Old errand", new DateTime(2023, 12, 1), new DateTime(2023, 12, 1)).Tag = Task("errand", true);
+                Item(info, chores, "Someday", new DateTime(2024, 1, 10, 9, 0, 0), new DateTime(1, 1, 1)).Tag = Task("someday", false);
                 info.Save(Path.Combine(DataFolder, "CalendarInfo.bin"), CalendarInfoCategories.All);
             }
         }
@@ -146,8 +147,11 @@ namespace PrintableCal.Tests
                 { CalendarId = "chores-id", CalendarName = "Chores", DataLocation = DataFolder, ItemAppearance = new Pribedex.PrintableCal.Common.Appearance() };
             string errors = "";
             Assert.True(source.InitializeItems(January, EndOfJanuary, ref errors), errors);
-            IScheduleItem task = source.Items.Single();
+            Assert.Equal(new[] { "Pay rent", "Someday" }, source.Items.Select(i => i.Title).OrderBy(t => t));
+            IScheduleItem task = source.Items.Single(i => i.Title == "Pay rent");
             Assert.Equal(("Pay rent", ScheduleItemType.Task, "Home", "Chores"), (task.Title, task.ItemType, task.Categories.Single(), task.Appearance.Source));
+            // A task with a start but no due date keeps its unset end.
+            Assert.Equal(DateTime.MinValue, source.Items.Single(i => i.Title == "Someday").EndDateTime);
 
             source.CalendarId = "missing";
             Assert.False(source.InitializeItems(January, EndOfJanuary, ref errors));

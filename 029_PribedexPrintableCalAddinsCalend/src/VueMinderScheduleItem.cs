@@ -50,6 +50,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                 // Example: 09:00 to next day 00:00 becomes 09:00 to 23:59:59. A zero-length item
                 // at midnight is left untouched, so it never ends before it starts.
                 if (EndDateTime.TimeOfDay.TotalSeconds == 0
+                    && EndDateTime != DateTime.MinValue
                     && StartDateTime != EndDateTime)
                     EndDateTime = EndDateTime.AddSeconds(-1);
             }
