@@ -352,13 +352,18 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
 
                     int count = 0;
                     int wait = 100;
-                    // The time compared is from the file chosen before the save request, so a save
-                    // that only touches the other file is not detected and the loop runs to the
-                    // timeout.
+                    // The newer of the two data files is chosen again on each poll, so a save that
+                    // writes either file ends the wait and that file is loaded.
                     while (lastModTimeBefore == lastModTimeAfter)
                     {
                         Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                         Thread.Sleep(wait);
+                        string latestFile = GetDataFileName(dataFolder);
+                        if (latestFile.Length > 0)
+                        {
+                            filename = latestFile;
+                            fileInfo = new FileInfo(filename);
+                        }
                         fileInfo.Refresh();
                         lastModTimeAfter = fileInfo.LastWriteTime;
                         count += wait;
