@@ -156,6 +156,8 @@ namespace PrintableCal.Tests
             Assert.Equal("2024", Text(ws.Cell(1, 7)));
             Assert.Equal(new DateTime(2024, 2, 25), ws.Cell(3, 1).GetDateTime());
             AssertMonthGrid(ws, 1, false);
+            AssertTripStaysInItsWeek("MonthTemplate", "Month", "Month.xltp",
+                "Start output at:", "Selected month", "Start month:", March, "First day of week:", Sunday);
         }
 
         [Fact]
@@ -174,6 +176,16 @@ namespace PrintableCal.Tests
             Assert.Equal("+3 more", Text(more));
             Assert.Contains("Item 08", more.Comment.Text);
             Assert.Contains("Item 10", more.Comment.Text);
+
+            // With overflow pages, 2 of 3 items on the 12th and 13th fit; the third goes to the next page once.
+            events = string.Concat(new[] { "Alpha", "Beta", "Gamma" }.Select(t =>
+                $"BEGIN:VEVENT\r\nUID:{t}\r\nSUMMARY:{t}\r\nDTSTART;VALUE=DATE:20240312\r\nDTEND;VALUE=DATE:20240314\r\nEND:VEVENT\r\n"));
+            foreach (var template in new[] { ("MonthTemplate", "Month", "Month.xltp"), ("MonthWeekdaysTemplate", "Month - Weekdays Only", "MonthWeekdays.xltp") })
+            {
+                XLWorkbook wb = TemplateRun.Saved(TemplateRun.Generate(template.Item1, template.Item2, template.Item3, new[] { ("Events", events) }, false,
+                    "Start output at:", "Selected month", "Start month:", March, "Max rows per day:", 2, "If an item doesn't fit:", "Overflow to additional page"));
+                Assert.Single(wb.Worksheet(2).CellsUsed(), c => Text(c).Contains("Gamma"));
+            }
         }
 
         [Fact]

@@ -844,7 +844,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                             day = day.AddDays(1);
                             continue;
                         }
-                        resolvedDataName = curDataName;
 
                         // Start a new cell when the date isn't in the column right after the current one.
                         if (curDataName.RefersToRange.Column <= col || curDataName.RefersToRange.Column > col + 1) {
@@ -862,6 +861,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                              isLastApptOnDate, appt, apptsForThisSpecificMonth, dateToKnownOffsetMap);
                                 curCell = null;
                             }
+                            resolvedDataName = curDataName;
 
                             // With overflow pages, the row normally kept for the note can also be
                             // used.
@@ -874,7 +874,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                 // A day with no room sends the item to the next page but still
                                 // tries the following days.
                                 if (_overflowToAdditionalPage) {
-                                    apptsForThisSpecificMonth.Add(appt);
+                                    if (!apptsForThisSpecificMonth.Contains(appt)) {
+                                        apptsForThisSpecificMonth.Add(appt);
+                                    }
                                     day = day.AddDays(1);
                                     continue;
                                 }
@@ -1030,7 +1032,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                         // Width is capped at 250, and then widened in half steps until the test
                         // cell is at least as wide as the spanned cells.
                         testCell.ColumnWidth = Math.Min(cell.ColumnWidth * spannedColumns, 250);
-                        while (testCell.Width < (cell.Width * spannedColumns) && testCell.ColumnWidth < 250) {
+                        while (testCell.Width < cell.Width && testCell.ColumnWidth < 250) {
                             testCell.ColumnWidth += 0.5;
                         }
                     } catch {
