@@ -179,10 +179,14 @@ namespace PrintableCal.Tests
         public void TaskListShowsTheTasksItsOptionsAskFor()
         {
             // Two days from Monday; Tuesday's sheet. By default overdue and undated tasks show, completed don't.
+            // Tuesday's all-day Offsite of 9 lines wraps to row 6: the area's last row (7) stays for Pay rent, which no longer fits.
             IXLWorksheet ws = Generate("SingleDayWithTaskListTemplate", "Day - 1 Day/Page with Task List", "SingleDayWithTaskList.xltp",
-                Week + Tasks, "Start date:", Monday, "Number of days:", 2).Worksheet(2);
+                Week + Tasks + Event("Offsite\\n2\\n3\\n4\\n5\\n6\\n7\\n8\\n9", ";VALUE=DATE:20240305", ";VALUE=DATE:20240306"),
+                "Start date:", Monday, "Number of days:", 2).Worksheet(2);
             Assert.Equal(Monday.AddDays(1), ws.Cell(1, 2).GetDateTime());
             AssertAt(ws, "Dentist", 16, 19, 2, 4);
+            AssertAt(ws, "Offsite", 3, 6, 2, 8);
+            Assert.Equal("Pay rent", Text(ws.Cell(7, 2)));
             var tasks = new[] { 2, 3, 4, 5, 6 }.Select(r => Text(ws.Cell(r, 10))).ToList();
             Assert.Equal(new[] { "File taxes", "Pay rent", "Renew passport", "Sort photos", "" }, tasks.Take(4).OrderBy(t => t).Concat(tasks.Skip(4)));
             Assert.Equal(Monday.AddDays(1), ws.Cell(tasks.IndexOf("Pay rent") + 2, 11).GetDateTime().Date);

@@ -417,7 +417,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         {
                             Range firstTimeslotCell = ws.Cells[firstTimeslotRow, firstCol];
 
-                            ws.Range[ws.Cells[firstTimeslotRow + 1, firstCol], ws.Cells[lastTimeslotRow, lastCol]].Delete(XlDeleteShiftDirection.xlShiftUp);
+                            if (lastTimeslotRow > firstTimeslotRow)
+                                ws.Range[ws.Cells[firstTimeslotRow + 1, firstCol], ws.Cells[lastTimeslotRow, lastCol]].Delete(XlDeleteShiftDirection.xlShiftUp);
 
                             if (lastTimeslotRow > firstTimeslotRow)
                                 firstTimeslotCell.Value = null;
@@ -1121,7 +1122,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                         // Items other than the last stop one row short, which leaves the overflow
                         // row free.
-                        int endRow = resolvedDataName.RefersToRange.Row + _maxAllDayRows;
+                        int endRow = resolvedDataName.RefersToRange.Row + _maxAllDayRows - 1;
                         if (!isLastItem)
                         {
                             endRow--;
