@@ -282,10 +282,10 @@ namespace SixMonthTemplate
                     (GetTemplateOption(OPTION_START_MONTH_AND_YEAR));
                 _colorDates = Convert.ToBoolean(GetTemplateOption(OPTION_COLOR_DATES));
                 _timeFormat = (TimeFormat) GetTemplateOption(OPTION_TIME_FORMAT);
-                // The end is the last day of the seventh month, not the sixth. A start of 1 Jan
-                // 2021 gives 31 Jul 2021, and a start of 1 Jul 2020 gives 31 Jan 2021. Calendar
+                // The end is the last day of the sixth month. A start of 1 Jan 2021 gives
+                // 30 Jun 2021, and a start of 1 Jul 2020 gives 31 Dec 2020. Calendar
                 // data is loaded for this whole range, and the year check below also uses it.
-                DateTime endDate = startDate.AddMonths(7).AddDays(-1);
+                DateTime endDate = startDate.AddMonths(6).AddDays(-1);
 
                 // Retrieve calendar data
                 status.StartOperation("Retrieving data from calendar sources...", 50);
@@ -314,8 +314,8 @@ namespace SixMonthTemplate
                 Range year = names.Item("Year", Type.Missing, Type.Missing).RefersToRange;
                 bool showYearInMonthNames = false;
                 List<IScheduleItem> processedItems = new List<IScheduleItem>();
-                // Because endDate falls in the seventh month, the year shows as a span whenever
-                // that month is in the next year. A start of Jul 2020 shows "2020-21". A span also
+                // Because endDate falls in the sixth month, the year shows as a span whenever
+                // that month is in the next year. A start of Aug 2020 shows "2020-21". A span also
                 // turns on the year in every month name.
                 if (startDate.Year == endDate.Year)
                 {
