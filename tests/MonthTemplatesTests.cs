@@ -209,6 +209,8 @@ namespace PrintableCal.Tests
             Assert.Equal("April", Text(ws.Cell(1, 9)));
             AssertMonthGrid(ws, 1, false);
             Assert.Equal(ws.Cell(3, 10).GetDateTime(), new DateTime(2024, 4, 1));
+            AssertTripStaysInItsWeek("TwoMonthTemplate", "Month - 2 Months/Page", "TwoMonth.xltp",
+                "Start output at:", "Selected month", "Start month:", March, "First day of week:", Sunday);
         }
 
         [Theory]

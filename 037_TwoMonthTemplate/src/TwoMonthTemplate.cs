@@ -777,8 +777,6 @@ namespace TwoMonthTemplate
           {
             if (dateToNameMap.TryGetValue(itemDate, out resolvedDataName))
             {
-              lastResolvedDataName = resolvedDataName;
-
               // A new week row or a non-adjacent column starts a new cell
               if (resolvedDataName.RefersToRange.Column <= rowDestroyThreshold || resolvedDataName.RefersToRange.Column > rowDestroyThreshold + 1)
               {
@@ -797,6 +795,8 @@ namespace TwoMonthTemplate
                   cell = WrapCellText(wb, ws, testCell, populatedCells, calendarCell, cell, lastResolvedDataName, startCol, endCol, isLastItemOnDate);
                   cell = null;
                 }
+
+                lastResolvedDataName = resolvedDataName;
 
                 // Find an available cell for this date
                 cell = FindAvailableCell(ws, names, dateToNameMap, dateToKnownOffsetMap, populatedCells, itemDate, _maxRowsPerDay);
@@ -1007,7 +1007,7 @@ namespace TwoMonthTemplate
             // then widens in half steps until it is at least as wide.
             testCell.ColumnWidth = Math.Min(cell.ColumnWidth * colCount, 250);
 
-            while (testCell.Width < cell.Width * colCount && testCell.ColumnWidth < 250)
+            while (testCell.Width < cell.Width && testCell.ColumnWidth < 250)
             {
               testCell.ColumnWidth += 0.5;
             }
