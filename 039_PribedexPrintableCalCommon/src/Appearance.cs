@@ -129,6 +129,7 @@ namespace Pribedex.PrintableCal.Common
         {
             destination.BackgroundColor = BackgroundColor;
             destination.BorderColor = BorderColor;
+            destination.BorderThickness = BorderThickness;
             destination.FontName = FontName;
             destination.FontSize = FontSize;
             destination.ForeColor = ForeColor;
