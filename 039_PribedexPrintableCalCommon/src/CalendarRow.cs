@@ -156,6 +156,10 @@ namespace Pribedex.PrintableCal.Common
                             if (item.StartDateTime == item.EndDateTime) // if 0 length add 1 second.
                                 notHighestTime = notHighestTime.AddSeconds(1);
 
+                            // Rows and heights before this item, so they can be put back if it
+                            // cannot be placed.
+                            var savedLayout = _timeslotItems.ToDictionary(t => t, t => new { t.StartRow, t.Height });
+
                             // This advances the shared currentTime, so the outer scan resumes
                             // after the item's last slot rather than rescanning it.
                             while (currentTime < notHighestTime && currentTime < endTime)
@@ -233,10 +237,18 @@ namespace Pribedex.PrintableCal.Common
                                 {
                                     // maxRowReached -- meaning that the item cant fit -- so lets remove it from all
                                     _timeslotItems.Remove(timeslot);
-                                    // The item stays in the slot lists for earlier columns it
-                                    // already took, and other items' heights changed for it are
-                                    // not restored.
+                                    // The item is taken out of every slot list it joined, and
+                                    // other items' rows and heights changed for it are restored.
                                     items.Remove(timeslot);
+                                    foreach (List<TimeSlotItem> slotItems in _timeslotsToItems.Values)
+                                    {
+                                        slotItems.Remove(timeslot);
+                                    }
+                                    foreach (var saved in savedLayout)
+                                    {
+                                        saved.Key.StartRow = saved.Value.StartRow;
+                                        saved.Key.Height = saved.Value.Height;
+                                    }
                                     // Marked for removal so it is not retried, even though it
                                     // could not be placed.
                                     itemsToRemove.Add(item);
@@ -357,7 +369,9 @@ namespace Pribedex.PrintableCal.Common
             GetTimeslots(item.Item, out currentItemStartTime, out currentItemEndTime);
 
             TimeSpan time = currentItemStartTime;
-            while (time < currentItemEndTime)
+            while (time < currentItemEndTime ||
+                   (time == currentItemEndTime &&
+                    (time == currentItemStartTime || item.Item.EndDateTime.TimeOfDay > currentItemEndTime)))
             {
                 if (_timeslotsToItems.ContainsKey(time))
                 {
