@@ -49,9 +49,11 @@ namespace Pribedex.PrintableCal.Common
 
         public int GetHashCode(DateRangeOptionData obj)
         {
-            // Calls the object's own hash, which is not overridden, so equal ranges can hash
-            // differently in hashed collections.
-            return obj.GetHashCode();
+            // Combines both dates, so equal ranges hash the same in hashed collections.
+            unchecked
+            {
+                return (obj.StartDate.GetHashCode() * 397) ^ obj.EndDate.GetHashCode();
+            }
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
