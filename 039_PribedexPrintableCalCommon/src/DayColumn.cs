@@ -220,6 +220,7 @@ namespace Pribedex.PrintableCal.Common
                         if (item.IsAllDay || _excludeItemTypes.Contains(item.ItemType))
                         {
                             allDayItems.Add(item);
+                            continue;
                         }
                         TimeSpan firstTimeslot = new TimeSpan();
                         TimeSpan lastTimeslot = new TimeSpan();
