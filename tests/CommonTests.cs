@@ -99,6 +99,23 @@ namespace PrintableCal.Tests
         }
 
         [Fact]
+        public void SheetNamesClashIgnoringCaseAndFitToPagesTallScalesColumns()
+        {
+            var workbook = Workbook();
+            Excel.Worksheet sheet = workbook.Worksheets.Add();
+            ExcelUtils.SetWorkSheetName(workbook, sheet, "SHEET1");
+            Assert.Equal("SHEET1 (2)", sheet.Name);
+
+            // One page tall, any number wide: Zoom reads False, so the columns are fitted.
+            sheet.get_Range("A1:C40").Value = "x";
+            sheet.PageSetup.FitToPagesWide = false;
+            sheet.PageSetup.FitToPagesTall = 1;
+            double width = sheet.get_Range("A1").EntireColumn.ColumnWidth;
+            ExcelUtils.FitToPage(sheet);
+            Assert.NotEqual(width, (double)sheet.get_Range("A1").EntireColumn.ColumnWidth);
+        }
+
+        [Fact]
         public void FreshInstallIsUnlicensedAndActivationIsRefused()
         {
             var validator = LicenseValidator.Instance;

@@ -118,7 +118,7 @@ namespace Pribedex.PrintableCal.Common
 				// zoom other than 100 is also treated as active scaling.
 				if ( ws.PageSetup.Zoom is bool )
 				{
-					fitPageActive = Convert.ToBoolean(ws.PageSetup.Zoom);
+					fitPageActive = !Convert.ToBoolean(ws.PageSetup.Zoom);
 				}
 				else
 				{
@@ -499,6 +499,8 @@ namespace Pribedex.PrintableCal.Common
 				// if offset was specified, adjust the start month for the mini-cal
 				if ( monthOffset != 0 )
 					startMonthToUse = startMonth.AddMonths(monthOffset);
+				else
+					startMonthToUse = startMonth;
 
 				using (var infragCalendarInfo = new UltraCalendarInfo())
 				using ( var infragMonths = new UltraMonthViewMulti() )
@@ -658,7 +660,7 @@ namespace Pribedex.PrintableCal.Common
 
 		/// <summary>
 		/// Compares against every other sheet's name and appends " (2)", " (3)" and so on until the
-		/// name is unused. The comparison is case-sensitive.
+		/// name is unused. The comparison is case-insensitive.
 		/// </summary>
 		public static void SetWorkSheetName(Workbook wb, Worksheet ws, string desiredName)
 		{
@@ -671,7 +673,7 @@ namespace Pribedex.PrintableCal.Common
 			var newWSName = desiredName;
 			var attempt = 2;
 
-			while ( existingSheetNames.Contains(newWSName) )
+			while ( existingSheetNames.Contains(newWSName, StringComparer.OrdinalIgnoreCase) )
 			{
 				newWSName = string.Format("{0} ({1})", desiredName, attempt);
 				attempt++;
