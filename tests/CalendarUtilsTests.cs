@@ -30,6 +30,7 @@ namespace PrintableCal.Tests
                 StartDateTime = start;
                 EndDateTime = end;
                 IsAllDay = allDay;
+                ResolveAllDayFlag();
             }
         }
 
@@ -239,6 +240,13 @@ namespace PrintableCal.Tests
             Assert.Equal("* Trip\nRome", cell.Tooltip);
             Assert.True(cell.IsAllDay);
             Assert.True(cell.IsMultiday);
+
+            // An item from midnight to midnight, not flagged all-day, is taken as all-day.
+            cell.Initialize(new TestItem(source, new DateTime(2024, 1, 5), new DateTime(2024, 1, 6)) { Title = "Trip" },
+                TimeFormat.Standard, true, true, false, false, true, false, false);
+            Assert.Equal("* Trip", cell.Text);
+            Assert.True(cell.IsAllDay);
+            Assert.False(cell.IsMultiday);
         }
     }
 }

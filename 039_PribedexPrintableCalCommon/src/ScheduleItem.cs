@@ -108,13 +108,13 @@ namespace Pribedex.PrintableCal.Common {
 
         protected void ResolveAllDayFlag() {
             // In case the all-day flag isn't on, let's see if the time is 12am, and the end time is also 12am.
-            if (IsAllDay == false && EndDateTime > this.StartDateTime) {
+            if (IsAllDay == false && _endDateTime > this.StartDateTime) {
                 if (StartDateTime.TimeOfDay.TotalMinutes == 0) {
-                    if (EndDateTime.TimeOfDay.TotalMinutes == 0) {
+                    if (_endDateTime.TimeOfDay.TotalMinutes == 0) {
                         IsAllDay = true;
-                        // The getter has already taken one second off a midnight end, so this
-                        // takes off a second more.
-                        EndDateTime = EndDateTime.AddSeconds(-1); // Times are different because we are utilizing the out-of-range day, convert so it stays within range
+                        // The stored midnight end is moved back one second, matching what the
+                        // getter returns.
+                        EndDateTime = _endDateTime.AddSeconds(-1); // Times are different because we are utilizing the out-of-range day, convert so it stays within range
                     }
                 }
             }
