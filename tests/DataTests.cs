@@ -89,9 +89,9 @@ namespace PrintableCal.Tests
             }
         }
 
-        private static CalendarCollection TwoSources()
+        private static CalendarCollection TwoSources(ProgramSettings settings = null)
         {
-            var collection = new CalendarCollection(new ProgramSettings());
+            var collection = new CalendarCollection(settings ?? new ProgramSettings());
             collection.Add(new Source("Work", s => new IScheduleItem[]
             {
                 new Item(s, "Meeting", Day.AddHours(10), Day.AddHours(11)),
@@ -125,6 +125,8 @@ namespace PrintableCal.Tests
                 Assert.Equal(new[] { "Breakfast", "Holiday", "Meeting" }, Titles(calendars.GetItemsInRange(start, end, includeMultiDayItems: false)));
                 Assert.Equal(new[] { "Trip", "Holiday" }, Titles(calendars.GetItemsInRange(start, end, includeTimedItems: false)));
                 Assert.Equal(new[] { "Holiday", "Meeting" }, Titles(calendars.GetItemsInRange(calendars[0], start, end)));
+                calendars = TwoSources(new ProgramSettings { TitleFilterType = FilterType.Exclude, FilterTitles = "meet" });
+                Assert.Equal(new[] { "Holiday" }, Titles(calendars.GetItemsInRange(calendars[0], start, end)));
                 Assert.Equal(new[] { "Next month" }, Titles(calendars.GetItemsInRange(Day.AddDays(27), Day.AddDays(28))));
             }
             finally

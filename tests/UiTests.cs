@@ -195,6 +195,9 @@ namespace PrintableCal.Tests
                 press("Work", "MoveDown");
                 Assert.Equal(new[] { "Home", "Work" }, tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
                 Assert.Same(tree.Nodes[0], tree.TopNode);
+                // The moved calendar still has the collection's handler for a refused login.
+                Assert.NotNull(typeof(CalendarSourceICS).GetField("OnInvalidCredentials", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .GetValue(calendar("Work").Tag));
 
                 // With Work selected, Home's Remove button, answered Yes, removes Home.
                 // (Work is selected quietly: under the test runner the selection handler fails to load WPF.)

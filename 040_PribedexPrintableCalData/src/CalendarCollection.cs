@@ -11,8 +11,8 @@ namespace Pribedex.PrintableCal.Data
 {
     /// <summary>
     /// Holds calendar sources in display order. Initialize loads the selected ones, and the range
-    /// queries then read the four dated lists it fills. Only Add and Reorder subscribe to a
-    /// source's OnInvalidCredentials. Insert and the indexer setter do not.
+    /// queries then read the four dated lists it fills. Only Add, Insert and Reorder subscribe to a
+    /// source's OnInvalidCredentials. The indexer setter does not.
     /// </summary>
     public class CalendarCollection : ICalendarCollection
     {
@@ -368,6 +368,11 @@ namespace Pribedex.PrintableCal.Data
                 items = FilterItemsByCategory(items);
             }
 
+            if (_settings.TitleFilterType != FilterType.None && !string.IsNullOrEmpty(_settings.FilterTitles))
+            {
+                items = FilterItemsByTitle(items);
+            }
+
             items = items.Distinct(new DistintItemComparer()).ToList();
             items.Sort();
 
@@ -538,8 +543,9 @@ namespace Pribedex.PrintableCal.Data
         }
 
         /// <summary>
-        /// Returns without doing anything if the item is null or its id already exists. It raises
-        /// no CalendarAdded and does not subscribe OnInvalidCredentials.
+        /// Returns without doing anything if the item is null or its id already exists. Like Add, it
+        /// subscribes OnInvalidCredentials and raises CalendarAdded, so a calendar moved by Remove
+        /// and Insert keeps its reauthentication.
         /// </summary>
         public void Insert(int index, ICalendarSource item)
         {
@@ -549,6 +555,8 @@ namespace Pribedex.PrintableCal.Data
             }
 
             _calendars.Insert(index, item);
+            item.OnInvalidCredentials += CalendarSource_OnInvalidCredentials;
+            CalendarAdded?.Invoke(this, new CalendarEventArgs(item));
         }
 
         public void MoveDown(ICalendarSource calendar)
