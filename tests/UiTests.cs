@@ -171,6 +171,19 @@ namespace PrintableCal.Tests
                 Bitmap swatch = (Bitmap)tree.Nodes[0].Nodes[0].LeftImages[0];
                 Assert.Equal(Color.SeaGreen.ToArgb(), swatch.GetPixel(swatch.Width / 2, swatch.Height / 2).ToArgb());
 
+                // The calendar's settings paint its colour on the colour button.
+                var calendarSettings = Find<ControlCalendarSettings>(list, "controlCalendarSettings");
+                calendarSettings.Calendar = (ICalendarSource)tree.Nodes[0].Nodes[0].Tag;
+                var colorButton = Find<Infragistics.Win.Misc.UltraDropDownButton>(calendarSettings, "ultraDropDownButtonBackgroundColor");
+                var icon = new Bitmap(16, 16); // the resources here are blank; a black icon stands in for the button's image
+                using (Graphics g = Graphics.FromImage(icon)) { g.Clear(Color.Black); }
+                colorButton.Appearance.Image = icon;
+                using (var shot = new Bitmap(colorButton.Width, colorButton.Height))
+                {
+                    colorButton.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size));
+                    Assert.Equal(Color.SeaGreen.ToArgb(), shot.GetPixel((colorButton.Width - 12) / 2, colorButton.Height / 2).ToArgb());
+                }
+
                 // A click on a calendar's editor button (shown under the mouse); a question is answered Yes.
                 Func<Infragistics.Win.UIElement, IEnumerable<Infragistics.Win.UIElement>> elements = null;
                 elements = e => new[] { e }.Concat(e.ChildElements.SelectMany(elements));

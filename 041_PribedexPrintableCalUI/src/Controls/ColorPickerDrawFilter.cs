@@ -58,6 +58,7 @@ namespace Pribedex.PrintableCal.UI.Controls
                         drawParams.Graphics.DrawRectangle(Pens.Black, drawParams.Element.Rect);
                     }
                 }
+                return true;
             }
             return false;
         }

@@ -53,8 +53,8 @@ namespace Infragistics.Win.Misc
 
     /// <summary>
     /// A button with a drop-down arrow. A click drops down PopupItem (an UltraPopupControlContainer's
-    /// control) or the popup menu PopupItemKey of PopupItemProvider (a toolbars manager). A draw
-    /// filter, when set, is asked to paint over the button's image.
+    /// control) or the popup menu PopupItemKey of PopupItemProvider (a toolbars manager). The
+    /// image is drawn in its own element, left of the arrow, after a draw filter's BeforeDrawImage.
     /// </summary>
     public class UltraDropDownButton : UltraButton
     {
@@ -103,12 +103,13 @@ namespace Infragistics.Win.Misc
             int arrow = 12;
             int x = Width - arrow - 2, y = Height / 2 - 2;
             pe.Graphics.FillPolygon(SystemBrushes.ControlText, new[] { new Point(x + 2, y), new Point(x + 9, y), new Point(x + 5, y + 4) });
-            if (DrawFilter == null) return;
             var root = new UIElement(this, ClientRectangle);
             var image = new ImageAndTextDependentImageUIElement(root, Appearance.GetImage()) { Rect = new Rectangle((Width - arrow) / 2 - 8, Height / 2 - 8, 16, 16) };
             var drawParams = new UIElementDrawParams(image, pe.Graphics, Appearance);
-            if ((DrawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.BeforeDrawImage) != 0)
-                DrawFilter.DrawElement(DrawPhase.BeforeDrawImage, ref drawParams);
+            // A draw filter returning true on BeforeDrawImage stops the default image drawing.
+            bool drawn = DrawFilter != null && (DrawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.BeforeDrawImage) != 0
+                && DrawFilter.DrawElement(DrawPhase.BeforeDrawImage, ref drawParams);
+            if (!drawn && Appearance.GetImage() != null) pe.Graphics.DrawImage(Appearance.GetImage(), image.Rect);
         }
     }
 

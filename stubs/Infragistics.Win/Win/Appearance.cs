@@ -141,7 +141,7 @@ namespace Infragistics.Win
             else if (c is ButtonBase b)
             {
                 if (a.TextHAlign != HAlign.Default || a.TextVAlign != VAlign.Default) b.TextAlign = text;
-                b.Image = a.GetImage();
+                b.Image = c is Misc.UltraDropDownButton ? null : a.GetImage(); // the drop-down button draws its own
                 if (b.Image != null)
                 {
                     b.ImageAlign = a.ImageHAlign == HAlign.Default && a.ImageVAlign == VAlign.Default ? ContentAlignment.MiddleLeft : image;
