@@ -61,6 +61,7 @@ namespace Pribedex.PrintableCal.UI.Controls
     string m_text = "";
     Color m_textColor = Color.White;
     private static PrivateFontCollection m_pfc = null;
+    private static IntPtr m_fontMemory = IntPtr.Zero;
     private static Font m_font = null;
     private static Brush m_brush = null;
     private static StringFormat m_format = null;
@@ -89,9 +90,9 @@ namespace Pribedex.PrintableCal.UI.Controls
 
           m_pfc = new PrivateFontCollection();
           m_pfc.AddMemoryFont(pFont, data.Length);
-          // AddMemoryFont has already copied the font into the collection, so the buffer is
-          // released right away.
-          Marshal.FreeCoTaskMem(pFont); // Don't forget to free this
+          // The collection keeps reading the font from this buffer, so it is released only
+          // once the collection is disposed.
+          m_fontMemory = pFont;
         }
       }
 
@@ -117,6 +118,15 @@ namespace Pribedex.PrintableCal.UI.Controls
       {
         m_format = new StringFormat();
         m_format.LineAlignment = StringAlignment.Center;
+      }
+    }
+
+    private static void FreeFontMemory()
+    {
+      if (m_fontMemory != IntPtr.Zero)
+      {
+        Marshal.FreeCoTaskMem(m_fontMemory);
+        m_fontMemory = IntPtr.Zero;
       }
     }
 
@@ -153,6 +163,7 @@ namespace Pribedex.PrintableCal.UI.Controls
               m_font.Dispose();
               m_format.Dispose();
               m_pfc.Dispose();
+              FreeFontMemory();
 
               m_brush = null;
               m_font = null;
@@ -189,6 +200,7 @@ namespace Pribedex.PrintableCal.UI.Controls
         {
           m_font.Dispose();
           m_pfc.Dispose();
+          FreeFontMemory();
           m_brush.Dispose();
           m_format.Dispose();
         }
