@@ -58,7 +58,8 @@ namespace PrintableCal.Tests
 
         private class TestSource : CalendarSourceICS
         {
-            public override string SourceName => "Test Source";
+            public string Group { get; set; } = "Test Source";
+            public override string SourceName => Group;
             public override Image CalendarIcon => new Bitmap(16, 16);
             public override ICalendarSource Create() => new TestSource();
             public override DialogResult ShowAddCalendarForm(ICalendarCollection calendars) => DialogResult.Cancel;
@@ -104,7 +105,9 @@ namespace PrintableCal.Tests
             var calendars = new CalendarCollection(settings);
             foreach (string id in calendarIds)
             {
-                calendars.Add(new TestSource { CalendarId = id, CalendarName = id, IsSelected = true, ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.SeaGreen } });
+                // "Group/Name" gives the calendar a source type of its own.
+                string[] parts = id.Split('/');
+                calendars.Add(new TestSource { Group = parts.Length > 1 ? parts[0] : "Test Source", CalendarId = parts.Last(), CalendarName = parts.Last(), IsSelected = true, ItemAppearance = new Pribedex.PrintableCal.Common.Appearance { BackgroundColor = Color.SeaGreen } });
             }
             var pane = new ControlMain(new Calendars(), settings, calendars, templates, sourceTypes, AddInType.Excel) { Dock = DockStyle.Fill };
             var window = new Form { ClientSize = new Size(350, 580) };
@@ -188,12 +191,12 @@ namespace PrintableCal.Tests
                 Func<Infragistics.Win.UIElement, IEnumerable<Infragistics.Win.UIElement>> elements = null;
                 elements = e => new[] { e }.Concat(e.ChildElements.SelectMany(elements));
                 Func<string, UltraTreeNode> calendar = text => tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Single(n => n.Text == text);
-                Action<string, string> press = (text, button) =>
+                Action<UltraTreeNode, string> pressNode = (node, button) =>
                 {
-                    int row = Enumerable.Range(0, tree.Height).First(y => tree.GetNodeFromPoint(new Point(1, y)) == calendar(text));
+                    int row = Enumerable.Range(0, tree.Height).First(y => tree.GetNodeFromPoint(new Point(1, y)) == node);
                     Mouse(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 1, row, 0));
                     Rectangle rect = elements(tree.UIElement).OfType<Infragistics.Win.EditorButtonUIElement>()
-                        .Single(b => b.GetContext(typeof(UltraTreeNode)) == calendar(text) && (string)b.Button.Tag == button).Rect;
+                        .Single(b => b.GetContext(typeof(UltraTreeNode)) == node && (string)b.Button.Tag == button).Rect;
                     var click = new MouseEventArgs(MouseButtons.Left, 1, rect.X + rect.Width / 2, rect.Y + rect.Height / 2, 0);
                     using (var timer = new Timer { Interval = 200 })
                     {
@@ -203,6 +206,7 @@ namespace PrintableCal.Tests
                         Mouse(tree, "OnMouseClick", click);
                     }
                 };
+                Action<string, string> press = (text, button) => pressNode(calendar(text), button);
 
                 // Move Down puts Work below Home, and the rows all fit, so the group's row stays on top.
                 press("Work", "MoveDown");
@@ -220,6 +224,15 @@ namespace PrintableCal.Tests
                 press("Home", "Remove");
                 Assert.Equal(new[] { "Work" }, tree.Nodes[0].Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
                 Assert.False(list.MaxCalendarSourcesExceeded);
+
+                // Move Down on a group of two calendars puts the next group above it.
+                pane.FindForm().Close();
+                pane = CreatePane(new ProgramSettings(), new TestTemplate(), "Work", "Home", "Other/Trips");
+                pane.VisibleControl = ControlMain.CONTROL_SELECT_CALENDARS;
+                Pump();
+                tree = Find<UltraTree>(pane, "ultraTreeCalendars");
+                pressNode(tree.Nodes[0], "MoveDown");
+                Assert.Equal(new[] { "Other", "Test Source" }, tree.Nodes.Cast<UltraTreeNode>().Select(n => n.Text));
             }
             finally
             {

@@ -525,8 +525,8 @@ namespace Pribedex.PrintableCal.UI.Controls
         }
 
         /// <summary>
-        /// Moves a group down by putting its first calendar just after the next group's first
-        /// calendar. The next group then appears first in m_calendars and is drawn above it.
+        /// Moves a group down by putting the next group's first calendar just before this group's
+        /// first calendar. The next group then appears first in m_calendars and is drawn above it.
         /// </summary>
         private void MoveCalendarSourceTypeDown()
         {
@@ -556,8 +556,8 @@ namespace Pribedex.PrintableCal.UI.Controls
                         string active = activeNode.Text;
                         ICalendarSource activeCalendarSource = (ICalendarSource)activeNode.Nodes[0].Tag;
                         ICalendarSource nextCalendarSource = (ICalendarSource)nextNode.Nodes[0].Tag;
-                        m_calendars.Remove(activeCalendarSource);
-                        m_calendars.Insert(m_calendars.IndexOf(nextCalendarSource) + 1, activeCalendarSource);
+                        m_calendars.Remove(nextCalendarSource);
+                        m_calendars.Insert(m_calendars.IndexOf(activeCalendarSource), nextCalendarSource);
                         InitializeTree();
                         SelectCalendarSourceType(active);
                         if (topCalendarSource != null) { ScrollToCalendar(topCalendarSource); }
