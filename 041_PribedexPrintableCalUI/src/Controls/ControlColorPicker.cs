@@ -445,7 +445,7 @@ namespace Pribedex.PrintableCal.UI.Controls
       this.ultraGroupBoxThemeColors.Dock = DockStyle.Fill;
       this.ultraGroupBoxThemeColors.Location = new Point(0, 0);
       this.ultraGroupBoxThemeColors.Name = "ultraGroupBoxThemeColors";
-      this.ultraGroupBoxThemeColors.Size = new Size(210, 107);
+      this.ultraGroupBoxThemeColors.Size = new Size(210, 126);
       this.ultraGroupBoxThemeColors.TabIndex = 3;
       this.ultraGroupBoxThemeColors.Paint += new PaintEventHandler(this.ultraGroupBoxThemeColors_Paint);
       this.ultraGroupBoxThemeColors.MouseDown += new MouseEventHandler(this.ultraGroupBox_MouseDown);
@@ -514,7 +514,7 @@ namespace Pribedex.PrintableCal.UI.Controls
       this.Controls.Add(this.ultraButtonRandom);
       this.Controls.Add(this.ultraButtonMoreColors);
       this.Name = "ControlColorPicker";
-      this.Size = new Size(210, 288);
+      this.Size = new Size(210, 307);
       ((System.ComponentModel.ISupportInitialize)(this.ultraGroupBoxThemeColors)).EndInit();
       ((System.ComponentModel.ISupportInitialize)(this.ultraGroupBox1)).EndInit();
       ((System.ComponentModel.ISupportInitialize)(this.ultraGroupBox2)).EndInit();
