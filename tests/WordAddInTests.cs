@@ -45,6 +45,13 @@ namespace PrintableCal.Tests
                     host.ClickInPane("Next");
                     host.ClickInPane("Next");
                     Assert.Equal("Page Setup", host.MainControl.VisibleControl);
+                    // Other options loaded into the page keep their margins; the month's are loaded back.
+                    var page = host.Find<Pribedex.PrintableCal.UI.Controls.ControlOutputSettings>(c => true);
+                    OutputOptions monthOptions = host.MainControl.ProgramSettings.TemplateSettings.Single(s => s.Style == "Month").OutputOptions;
+                    var other = new OutputOptions { MarginUnits = monthOptions.MarginUnits, PageMarginLeftPts = 9, PageMarginRightPts = 9, PageMarginBottomPts = 9 };
+                    page.LoadSettings(other, host.MainControl.ProgramSettings, true);
+                    Assert.Equal(new[] { 9f, 9f, 9f }, new[] { other.PageMarginLeftPts, other.PageMarginRightPts, other.PageMarginBottomPts });
+                    page.LoadSettings(monthOptions, host.MainControl.ProgramSettings, true);
                     host.Find<UltraOptionSet>(c => c.Name == "ultraOptionSetOrientation").CheckedIndex = 1;
                     host.Find<UltraNumericEditor>(c => c.Name == "ultraNumericEditorMarginTop").Value = 0.5;
                     host.ClickInPane("Next");

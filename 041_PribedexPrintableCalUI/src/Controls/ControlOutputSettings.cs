@@ -32,6 +32,9 @@ namespace Pribedex.PrintableCal.UI.Controls
         /// <param name="settings">program options</param>
         public void LoadSettings(OutputOptions options, ProgramSettings settings, bool newDocument)
         {
+            //disable event handling while loading
+            m_processEvents = false;
+
             //save local copy
             m_options = options;
 
