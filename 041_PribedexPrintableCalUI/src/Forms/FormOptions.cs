@@ -417,7 +417,7 @@ namespace Pribedex.PrintableCal.UI.Forms
                     if (m_optionToControlMap.TryGetValue(option, out value))
                     {
                         if (value is Infragistics.Win.UltraWinEditors.UltraComboEditor)
-                            option.Value = value.Text;
+                            option.Value = ((Infragistics.Win.UltraWinEditors.UltraComboEditor)value).Value;
                         else if (value is Infragistics.Win.UltraWinEditors.UltraCheckEditor)
                         {
                             Infragistics.Win.UltraWinEditors.UltraCheckEditor check = (Infragistics.Win.UltraWinEditors.UltraCheckEditor)value;
