@@ -177,6 +177,15 @@ namespace PrintableCal.Tests
             Assert.All(items.Skip(1), i => Assert.True(i.ItemType == ScheduleItemType.Task && i.IsAllDay && i.EndDateTime == i.StartDateTime.Date.AddDays(1).AddSeconds(-1)));
             Assert.Equal(new DateTime(2024, 1, 15), items[3].StartDateTime);
             Assert.Equal(new[] { "Work", "Urgent" }, items[3].Categories);
+
+            // Opened again, the folder shows ticked; unticked, OK removes it, but not a folder the dialog did not list.
+            var gone = new OutlookTasksParts.OutlookTasksSource { CalendarId = "gone" };
+            Assert.Same(gone, RunDialog(c => new OutlookTasksParts.FormSelectOutlookCalendars(c), form =>
+            {
+                var listed = Field<UltraListView>(form, "ultraListView").Items.Single(i => i.Key == tasks.EntryID);
+                Assert.Equal(CheckState.Checked, listed.CheckState);
+                listed.CheckState = CheckState.Unchecked;
+            }, source, gone).Single());
         }
     }
 }

@@ -155,6 +155,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                 // Rebuilt from the collection at click time. It is not the list used to pre-check
                 // items on load.
                 var prevCalendars = new List<string>();
+                var untickedCalendars = new List<string>();
                 foreach (var calendar in m_calendars)
                 {
                     if (calendar.SourceName == "Outlook Tasks (Local)")
@@ -166,8 +167,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                 {
                     if (item.CheckState == CheckState.Checked)
                     {
-                        // A checked folder that is already a source is kept as it is and taken off
-                        // the removal list, so it is not added twice or deleted.
+                        // A checked folder that is already a source is kept as it is, so it is not
+                        // added twice.
                         if (prevCalendars.Contains(item.Key))
                         {
                             prevCalendars.Remove(item.Key);
@@ -185,6 +186,10 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                             m_calendars.Add(calendar);
                         }
                     }
+                    else if (prevCalendars.Contains(item.Key))
+                    {
+                        untickedCalendars.Add(item.Key);
+                    }
                 }
 
                 // Walk backwards so that removing an entry does not shift the indices still to be
@@ -192,8 +197,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                 for (var i = m_calendars.Count - 1; i >= 0; i--)
                 {
                     var calendar = m_calendars[i];
-                    // Whatever is left in prevCalendars was added earlier but is now unchecked.
-                    if (prevCalendars.Contains(calendar.CalendarId))
+                    // Only folders listed and now unchecked are removed; a folder not listed
+                    // (Outlook could not be read) is kept.
+                    if (untickedCalendars.Contains(calendar.CalendarId))
                     {
                         m_calendars.Remove(calendar);
                     }
