@@ -174,7 +174,7 @@ namespace PrintableCal.Tests
                 Bitmap swatch = (Bitmap)tree.Nodes[0].Nodes[0].LeftImages[0];
                 Assert.Equal(Color.SeaGreen.ToArgb(), swatch.GetPixel(swatch.Width / 2, swatch.Height / 2).ToArgb());
 
-                // The calendar's settings paint its colour on the colour button.
+                // The calendar's settings paint its colour on the colour button, and its colour picker shows all six theme rows.
                 var calendarSettings = Find<ControlCalendarSettings>(list, "controlCalendarSettings");
                 calendarSettings.Calendar = (ICalendarSource)tree.Nodes[0].Nodes[0].Tag;
                 var colorButton = Find<Infragistics.Win.Misc.UltraDropDownButton>(calendarSettings, "ultraDropDownButtonBackgroundColor");
@@ -186,6 +186,7 @@ namespace PrintableCal.Tests
                     colorButton.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size));
                     Assert.Equal(Color.SeaGreen.ToArgb(), shot.GetPixel((colorButton.Width - 12) / 2, colorButton.Height / 2).ToArgb());
                 }
+                Assert.True(Find<Control>(Find<ControlColorPicker>(calendarSettings, "controlColorPickerBackground"), "ultraGroupBoxThemeColors").Height >= 126);
 
                 // A click on a calendar's editor button (shown under the mouse); a question is answered Yes.
                 Func<Infragistics.Win.UIElement, IEnumerable<Infragistics.Win.UIElement>> elements = null;

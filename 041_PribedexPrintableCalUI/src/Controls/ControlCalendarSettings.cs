@@ -1085,7 +1085,7 @@ namespace Pribedex.PrintableCal.UI.Controls
 			this.controlColorPickerBackground.Location = new Point(-26, 13);
 			this.controlColorPickerBackground.Name = "controlColorPickerBackground";
 			this.controlColorPickerBackground.SelectedColor = Color.Empty;
-			this.controlColorPickerBackground.Size = new Size(210, 288);
+			this.controlColorPickerBackground.Size = new Size(210, 307);
 			this.controlColorPickerBackground.TabIndex = 8;
 			this.controlColorPickerBackground.Visible = false;
 			this.controlColorPickerBackground.ColorSelected += new EventHandler(this.controlColorPickerBackground_ColorSelected);
@@ -1097,7 +1097,7 @@ namespace Pribedex.PrintableCal.UI.Controls
 			this.controlColorPickerBorder.Location = new Point(-84, 3);
 			this.controlColorPickerBorder.Name = "controlColorPickerBorder";
 			this.controlColorPickerBorder.SelectedColor = Color.Empty;
-			this.controlColorPickerBorder.Size = new Size(210, 288);
+			this.controlColorPickerBorder.Size = new Size(210, 307);
 			this.controlColorPickerBorder.TabIndex = 9;
 			this.controlColorPickerBorder.Visible = false;
 			this.controlColorPickerBorder.ColorSelected += new EventHandler(this.controlColorPickerBorder_ColorSelected);
