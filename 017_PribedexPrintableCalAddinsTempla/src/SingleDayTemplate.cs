@@ -354,11 +354,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         if (firstRow > 0)
                         {
                             Excel.Range timeCell = sheet1.Cells[firstRow, timeCol];
-                            Excel.Range leftoverArea = sheet1.Range[sheet1.Cells[firstRow + 1, timeCol], sheet1.Cells[lastRow, lastCol]];
-                            leftoverArea.Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
 
                             if (lastRow > firstRow)
                             {
+                                Excel.Range leftoverArea = sheet1.Range[sheet1.Cells[firstRow + 1, timeCol], sheet1.Cells[lastRow, lastCol]];
+                                leftoverArea.Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
                                 timeCell.Value = null;
                             }
                         }
