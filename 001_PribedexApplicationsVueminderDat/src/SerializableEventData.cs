@@ -62,13 +62,13 @@ namespace Pribedex.Applications.Vueminder.Data
 		/// </summary>
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			using (MemoryStream msInput = new MemoryStream())
+			using (MemoryStream msOutput = new MemoryStream())
 			{
 				// Writes the protobuf form into memory first, because SerializationInfo needs the
 				// finished byte array.
-				Serializer.Serialize(msInput, m_data);
-				info.AddValue("EventData", msInput.ToArray());
-				msInput.Close();
+				Serializer.Serialize(msOutput, m_data);
+				info.AddValue("EventData", msOutput.ToArray());
+				msOutput.Close();
 			}
 		}
 
