@@ -815,8 +815,8 @@ namespace PrintableCalExcel
                                 Excel.Worksheet ws = Application.ActiveSheet;
 
                                 // Left and Top are in points, the unit AddPicture expects.
-                                float left = Convert.ToSingle(Convert.ToSingle(cell.Left));
-                                float top = Convert.ToSingle(Convert.ToSingle(cell.Top));
+                                float left = Convert.ToSingle(cell.Left);
+                                float top = Convert.ToSingle(cell.Top);
                                 // Pixels are converted to points at 72 points per inch. For
                                 // example, 192 pixels at 96 dpi gives 144 points.
                                 float width = image.Width * 72 / image.HorizontalResolution;
