@@ -231,8 +231,6 @@ namespace PrintableCalExcel
         {
             Tools.CustomTaskPane taskPane = null;
 
-            double ver = 14;
-            double.TryParse(this.Application.Version, out ver);
             // Before 2013, a single task pane is shared and reused for every workbook. From 2013
             // on, each workbook gets its own pane, looked up in m_taskPanes.
             if (!IsExcel2013)
