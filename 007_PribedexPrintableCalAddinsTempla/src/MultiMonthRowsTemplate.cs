@@ -163,8 +163,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
                 workingSheet.Delete();
 
-                Dictionary<DateTime, int> dateRowMap = new Dictionary<DateTime, int>();
                 Dictionary<DateTime, int> dateColumnMap = new Dictionary<DateTime, int>();
+                Dictionary<DateTime, int> dateRowMap = new Dictionary<DateTime, int>();
                 XL.Names names = sheet.Names;
 
                 XL.Range dateRange = names.Item("DateRange").RefersToRange;
@@ -219,12 +219,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             // Dictionary.Add throws on a repeated key, so each date must be
                             // written once; days outside the month are skipped, which keeps two
                             // month blocks from claiming the same date.
-                            dateColumnMap.Add(dayCollection, rowIndex);
-                            // The two maps are named the other way round from what they hold:
-                            // dateColumnMap gives the worksheet row of a day, and dateRowMap gives
-                            // the first item column of the month holding it. The code below keeps
-                            // to this, so renaming one means swapping every use.
-                            dateRowMap.Add(dayCollection, monthNameColumn + 1);
+                            dateRowMap.Add(dayCollection, rowIndex);
+                            dateColumnMap.Add(dayCollection, monthNameColumn + 1);
                         }
                         else
                         {
@@ -308,7 +304,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     var thisMonthCellsUsed = new List<IScheduleItem>();
 
                     // Handle overlapping cells for all day items
-                    int itemYOffset = dateRowMap[start] + monthColumnWidth - 2;
+                    int itemYOffset = dateColumnMap[start] + monthColumnWidth - 2;
                     foreach (IScheduleItem itemToOutput in allDayItems)
                     {
                         if (!thisMonthCellsUsed.Contains(itemToOutput) && CalendarUtils.TimeRangesIntersect(itemToOutput.StartDateTime, itemToOutput.EndDateTime, start, end))
@@ -325,21 +321,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             if (itemToOutput.StartDateTime < start)
                             {
                                 // this cell spans multiple months
-                                itemStartColumn = dateColumnMap[start];
+                                itemStartColumn = dateRowMap[start];
                             }
                             else
                             {
-                                itemStartColumn = dateColumnMap[date];
+                                itemStartColumn = dateRowMap[date];
                             }
 
                             if (itemToOutput.EndDateTime > end)
                             {
                                 // this cell spans multiple months
-                                itemEndColumn = dateColumnMap[end.Date] + _maxItemsPerDay - 1;
+                                itemEndColumn = dateRowMap[end.Date] + _maxItemsPerDay - 1;
                             }
                             else
                             {
-                                itemEndColumn = dateColumnMap[itemToOutput.EndDateTime.Date] + _maxItemsPerDay - 1;
+                                itemEndColumn = dateRowMap[itemToOutput.EndDateTime.Date] + _maxItemsPerDay - 1;
                             }
 
                             // Check each day to find an empty row
@@ -358,7 +354,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
                                     // Once the search passes the month's first item column, the
                                     // item cannot fit, and -1 marks it as skipped.
-                                    if (xOffsetToUse < dateRowMap[start])
+                                    if (xOffsetToUse < dateColumnMap[start])
                                     {
                                         // if stacking this further up won't allow it to fit on any one date, then abort
                                         xOffsetToUse = -1;
@@ -405,7 +401,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     // this month, so each row of a day takes at most one timed or remaining item.
                     List<int> thisMonthConsumedYOffsets = new List<int>();
 
-                    itemYOffset = dateRowMap[start];
+                    itemYOffset = dateColumnMap[start];
                     foreach (IScheduleItem timedItemToOutput in timedItems)
                     {
                         // NB: The way we handle the time displayed on a given day is tightly coupled wit the way
@@ -420,7 +416,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
                             int yOffset = itemYOffset;
                             int endYOffset = itemYOffset;
-                            int xOffset = dateColumnMap[timedItemToOutput.StartDateTime.Date];
+                            int xOffset = dateRowMap[timedItemToOutput.StartDateTime.Date];
 
                             // Check each day to find an empty row
                             while (thisMonthConsumedYOffsets.Contains(xOffset))
@@ -428,7 +424,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                                 xOffset++;
                                 // Give up once the search leaves the rows of the item's start day,
                                 // which are _maxItemsPerDay rows from that day's first row.
-                                if (xOffset >= dateColumnMap[timedItemToOutput.StartDateTime.Date] + _maxItemsPerDay)
+                                if (xOffset >= dateRowMap[timedItemToOutput.StartDateTime.Date] + _maxItemsPerDay)
                                 {
                                     xOffset = -1;
                                     break;
@@ -486,7 +482,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     // then handle the remaining items the same way
                     List<IScheduleItem> remainingItems = calendars.GetItemsInRange(monthStart, toDate, true, false, false, false);
 
-                    itemYOffset = dateRowMap[start];
+                    itemYOffset = dateColumnMap[start];
                     foreach (IScheduleItem remainingItemToOutput in remainingItems)
                     {
                         if (CalendarUtils.TimeRangesIntersect(remainingItemToOutput.StartDateTime, remainingItemToOutput.EndDateTime, start, end))
@@ -497,13 +493,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             int yOffset = itemYOffset;
                             int endYOffset = itemYOffset;
                             DateTime itemDate = remainingItemToOutput.StartDateTime.Date;
-                            int xOffset = dateColumnMap[itemDate];
+                            int xOffset = dateRowMap[itemDate];
 
                             // Find a row of this day that isn't taken yet
                             while (thisMonthConsumedYOffsets.Contains(xOffset))
                             {
                                 xOffset++;
-                                if (xOffset >= dateColumnMap[itemDate] + _maxItemsPerDay)
+                                if (xOffset >= dateRowMap[itemDate] + _maxItemsPerDay)
                                 {
                                     xOffset = -1;
                                     break;
