@@ -313,29 +313,29 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             cell.Initialize(itemToOutput, _timeFormat, _showStartTime, _showStartTime, false, false, false, false, false, _boldTimeText);
 
                             int xOffsetToUse = itemYOffset;
-                            int itemStartColumn = -1;
-                            int itemEndColumn = -1;
+                            int itemStartRow = -1;
+                            int itemEndRow = -1;
                             DateTime date = itemToOutput.StartDateTime.Date;
 
                             // make sure this cells fits in the calendar as it's configured
                             if (itemToOutput.StartDateTime < start)
                             {
                                 // this cell spans multiple months
-                                itemStartColumn = dateRowMap[start];
+                                itemStartRow = dateRowMap[start];
                             }
                             else
                             {
-                                itemStartColumn = dateRowMap[date];
+                                itemStartRow = dateRowMap[date];
                             }
 
                             if (itemToOutput.EndDateTime > end)
                             {
                                 // this cell spans multiple months
-                                itemEndColumn = dateRowMap[end.Date] + _maxItemsPerDay - 1;
+                                itemEndRow = dateRowMap[end.Date] + _maxItemsPerDay - 1;
                             }
                             else
                             {
-                                itemEndColumn = dateRowMap[itemToOutput.EndDateTime.Date] + _maxItemsPerDay - 1;
+                                itemEndRow = dateRowMap[itemToOutput.EndDateTime.Date] + _maxItemsPerDay - 1;
                             }
 
                             // Check each day to find an empty row
@@ -382,7 +382,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                                     date = date.AddDays(1);
                                 }
 
-                                var mergedCell = sheet.Range[sheet.Cells[itemStartColumn, xOffsetToUse], sheet.Cells[itemEndColumn, xOffsetToUse]];
+                                var mergedCell = sheet.Range[sheet.Cells[itemStartRow, xOffsetToUse], sheet.Cells[itemEndRow, xOffsetToUse]];
                                 mergedCell.Merge();
                                 // -90 turns the text so it reads down the merged vertical run of
                                 // rows.
