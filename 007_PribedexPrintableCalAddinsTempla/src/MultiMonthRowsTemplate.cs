@@ -287,7 +287,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                 dateRange = sheet.Range[sheet.Cells[dateRange.Row, dateRange.Column], sheet.Cells[dateRange.Row, monthNameColumn - 1]];
                 dateRange.Merge();
 
-                Dictionary<DateTime, List<int>> rowUsageMap = new Dictionary<DateTime, List<int>>();
+                Dictionary<DateTime, List<int>> columnUsageMap = new Dictionary<DateTime, List<int>>();
                 start = monthStart.Date;
                 end = monthStart.AddMonths(1).AddMinutes(-1);
 
@@ -304,7 +304,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     var thisMonthCellsUsed = new List<IScheduleItem>();
 
                     // Handle overlapping cells for all day items
-                    int itemYOffset = dateColumnMap[start] + monthColumnWidth - 2;
+                    int itemXOffset = dateColumnMap[start] + monthColumnWidth - 2;
                     foreach (IScheduleItem itemToOutput in allDayItems)
                     {
                         if (!thisMonthCellsUsed.Contains(itemToOutput) && CalendarUtils.TimeRangesIntersect(itemToOutput.StartDateTime, itemToOutput.EndDateTime, start, end))
@@ -312,7 +312,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             var cell = new ScheduleItemCell();
                             cell.Initialize(itemToOutput, _timeFormat, _showStartTime, _showStartTime, false, false, false, false, false, _boldTimeText);
 
-                            int xOffsetToUse = itemYOffset;
+                            int xOffsetToUse = itemXOffset;
                             int itemStartRow = -1;
                             int itemEndRow = -1;
                             DateTime date = itemToOutput.StartDateTime.Date;
@@ -341,9 +341,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             // Check each day to find an empty row
                             while (date <= itemToOutput.EndDateTime.Date)
                             {
-                                if (rowUsageMap.ContainsKey(date.Date))
+                                if (columnUsageMap.ContainsKey(date.Date))
                                 {
-                                    List<int> usedCells = rowUsageMap[date.Date];
+                                    List<int> usedCells = columnUsageMap[date.Date];
                                     // Move one column left for as long as this column is already
                                     // taken on this date. The offset carries over to later dates,
                                     // so the item ends up in a column that is free on every day it
@@ -373,12 +373,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                                 date = itemToOutput.StartDateTime.Date;
                                 while (date <= itemToOutput.EndDateTime.Date)
                                 {
-                                    if (!rowUsageMap.ContainsKey(date.Date))
+                                    if (!columnUsageMap.ContainsKey(date.Date))
                                     {
-                                        rowUsageMap.Add(date.Date, new List<int>());
+                                        columnUsageMap.Add(date.Date, new List<int>());
                                     }
 
-                                    rowUsageMap[date.Date].Add(xOffsetToUse);
+                                    columnUsageMap[date.Date].Add(xOffsetToUse);
                                     date = date.AddDays(1);
                                 }
 
@@ -401,7 +401,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     // this month, so each row of a day takes at most one timed or remaining item.
                     List<int> thisMonthConsumedYOffsets = new List<int>();
 
-                    itemYOffset = dateColumnMap[start];
+                    itemXOffset = dateColumnMap[start];
                     foreach (IScheduleItem timedItemToOutput in timedItems)
                     {
                         // NB: The way we handle the time displayed on a given day is tightly coupled wit the way
@@ -414,36 +414,36 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             var timedCell = new ScheduleItemCell();
                             timedCell.Initialize(timedItemToOutput, _timeFormat, _showStartTime, false, false, false, false, false, false);
 
-                            int yOffset = itemYOffset;
-                            int endYOffset = itemYOffset;
-                            int xOffset = dateRowMap[timedItemToOutput.StartDateTime.Date];
+                            int xOffset = itemXOffset;
+                            int endXOffset = itemXOffset;
+                            int yOffset = dateRowMap[timedItemToOutput.StartDateTime.Date];
 
                             // Check each day to find an empty row
-                            while (thisMonthConsumedYOffsets.Contains(xOffset))
+                            while (thisMonthConsumedYOffsets.Contains(yOffset))
                             {
-                                xOffset++;
+                                yOffset++;
                                 // Give up once the search leaves the rows of the item's start day,
                                 // which are _maxItemsPerDay rows from that day's first row.
-                                if (xOffset >= dateRowMap[timedItemToOutput.StartDateTime.Date] + _maxItemsPerDay)
+                                if (yOffset >= dateRowMap[timedItemToOutput.StartDateTime.Date] + _maxItemsPerDay)
                                 {
-                                    xOffset = -1;
+                                    yOffset = -1;
                                     break;
                                 }
                             }
 
                             bool foundSomethingToUse = false;
-                            if (xOffset > 0)
+                            if (yOffset > 0)
                             {
                                 int idx = 0;
                                 // Start at the month's first item column and run right until a
                                 // column already used by a multi-day item on that date. The item
                                 // fills that free run of columns; if the first column is taken,
                                 // nothing is found.
-                                for (idx = itemYOffset; idx < itemYOffset + monthColumnWidth - 1; idx++)
+                                for (idx = itemXOffset; idx < itemXOffset + monthColumnWidth - 1; idx++)
                                 {
-                                    if (rowUsageMap.ContainsKey(timedItemToOutput.StartDateTime.Date))
+                                    if (columnUsageMap.ContainsKey(timedItemToOutput.StartDateTime.Date))
                                     {
-                                        if (rowUsageMap[timedItemToOutput.StartDateTime.Date].Contains(idx))
+                                        if (columnUsageMap[timedItemToOutput.StartDateTime.Date].Contains(idx))
                                         {
                                             break;
                                         }
@@ -458,20 +458,20 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                                     // overlapping another event on the day we planned to insert it into....so great.
                                     // Remember to de-increment the index so that we write to where we found
                                     // the empty cell
-                                    endYOffset = idx - 1;
+                                    endXOffset = idx - 1;
                                 }
                                 else
                                 {
-                                    yOffset = -1;
+                                    xOffset = -1;
                                 }
                             }
 
                             // The offsets are 1-based worksheet indices, so -1 and 0 both mean
                             // "not placed".
-                            if (xOffset > 0 && yOffset > 0 && endYOffset >= yOffset)
+                            if (yOffset > 0 && xOffset > 0 && endXOffset >= xOffset)
                             {
-                                thisMonthConsumedYOffsets.Add(xOffset);
-                                var mergedCell = sheet.Range[sheet.Cells[xOffset, yOffset], sheet.Cells[xOffset, endYOffset]];
+                                thisMonthConsumedYOffsets.Add(yOffset);
+                                var mergedCell = sheet.Range[sheet.Cells[yOffset, xOffset], sheet.Cells[yOffset, endXOffset]];
                                 mergedCell.Merge();
                                 PopulateCell(timedCell, mergedCell);
                                 thisMonthCellsUsed.Add(timedItemToOutput);
@@ -482,7 +482,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                     // then handle the remaining items the same way
                     List<IScheduleItem> remainingItems = calendars.GetItemsInRange(monthStart, toDate, true, false, false, false);
 
-                    itemYOffset = dateColumnMap[start];
+                    itemXOffset = dateColumnMap[start];
                     foreach (IScheduleItem remainingItemToOutput in remainingItems)
                     {
                         if (CalendarUtils.TimeRangesIntersect(remainingItemToOutput.StartDateTime, remainingItemToOutput.EndDateTime, start, end))
@@ -490,29 +490,29 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
                             var remainingCell = new ScheduleItemCell();
                             remainingCell.Initialize(remainingItemToOutput, _timeFormat, _showStartTime, false, false, false, false, false, false, _boldTimeText);
 
-                            int yOffset = itemYOffset;
-                            int endYOffset = itemYOffset;
+                            int xOffset = itemXOffset;
+                            int endXOffset = itemXOffset;
                             DateTime itemDate = remainingItemToOutput.StartDateTime.Date;
-                            int xOffset = dateRowMap[itemDate];
+                            int yOffset = dateRowMap[itemDate];
 
                             // Find a row of this day that isn't taken yet
-                            while (thisMonthConsumedYOffsets.Contains(xOffset))
+                            while (thisMonthConsumedYOffsets.Contains(yOffset))
                             {
-                                xOffset++;
-                                if (xOffset >= dateRowMap[itemDate] + _maxItemsPerDay)
+                                yOffset++;
+                                if (yOffset >= dateRowMap[itemDate] + _maxItemsPerDay)
                                 {
-                                    xOffset = -1;
+                                    yOffset = -1;
                                     break;
                                 }
                             }
 
                             bool foundRoom = false;
-                            if (xOffset > 0)
+                            if (yOffset > 0)
                             {
                                 int idx = 0;
-                                for (idx = itemYOffset; idx < itemYOffset + monthColumnWidth - 1; idx++)
+                                for (idx = itemXOffset; idx < itemXOffset + monthColumnWidth - 1; idx++)
                                 {
-                                    if (rowUsageMap.ContainsKey(itemDate) && rowUsageMap[itemDate].Contains(idx))
+                                    if (columnUsageMap.ContainsKey(itemDate) && columnUsageMap[itemDate].Contains(idx))
                                     {
                                         break;
                                     }
@@ -522,18 +522,18 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
                                 if (foundRoom)
                                 {
-                                    endYOffset = idx - 1;
+                                    endXOffset = idx - 1;
                                 }
                                 else
                                 {
-                                    yOffset = -1;
+                                    xOffset = -1;
                                 }
                             }
 
-                            if (xOffset > 0 && yOffset > 0 && endYOffset >= yOffset)
+                            if (yOffset > 0 && xOffset > 0 && endXOffset >= xOffset)
                             {
-                                thisMonthConsumedYOffsets.Add(xOffset);
-                                var mergedCell = sheet.Range[sheet.Cells[xOffset, yOffset], sheet.Cells[xOffset, endYOffset]];
+                                thisMonthConsumedYOffsets.Add(yOffset);
+                                var mergedCell = sheet.Range[sheet.Cells[yOffset, xOffset], sheet.Cells[yOffset, endXOffset]];
                                 mergedCell.Merge();
                                 PopulateCell(remainingCell, mergedCell);
                                 thisMonthCellsUsed.Add(remainingItemToOutput);
