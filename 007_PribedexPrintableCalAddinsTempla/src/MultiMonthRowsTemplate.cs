@@ -155,8 +155,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthColumnsTemplate
 
                 XL.Worksheet workingSheet = workbook.Sheets[1];
                 ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, workingSheet);
-                XL.Worksheet outputSheet = workingSheet;
-                workingSheet.Copy(Type.Missing, outputSheet);
+                workingSheet.Copy(Type.Missing, workingSheet);
                 XL.Worksheet sheet = workbook.Sheets[2];
 
                 ExcelUtils.SetWorkSheetName(workbook, sheet, sheetName);

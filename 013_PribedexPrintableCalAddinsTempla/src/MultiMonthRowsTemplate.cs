@@ -199,10 +199,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 // Names are rescoped to the template sheet before copying, so the copy carries its
                 // own sheet-level names. The lookups on targetSheet.Names below depend on this.
                 ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, template);
-                Worksheet monthSheet = template;
                 // The copy is placed after the template, which makes it sheet 2. The original is
                 // then deleted, so only the named copy remains.
-                template.Copy(Type.Missing, monthSheet);
+                template.Copy(Type.Missing, template);
                 Worksheet targetSheet = workbook.Sheets[2];
                 ExcelUtils.SetWorkSheetName(workbook, targetSheet, tabName);
                 template.Delete();
