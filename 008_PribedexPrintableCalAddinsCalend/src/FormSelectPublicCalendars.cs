@@ -64,9 +64,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
 
         foreach (ICalendarSource calendarSource in m_calendars)
         {
-          // Only sources with exactly this SourceName count as already added. The OK handler tests
-          // the same text, so the two must stay identical.
-          if (calendarSource.SourceName == "Holidays, Sports, More")
+          // Only sources with exactly this SourceName count as already added.
+          if (calendarSource.SourceName == PublicCalendarSource.SOURCE_NAME)
           {
             ExistingCalendarURLS.Add(calendarSource.CalendarId);
           }
@@ -206,7 +205,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
 
         foreach (ICalendarSource calendarSource in m_calendars)
         {
-          if (calendarSource.SourceName == "Holidays, Sports, More")
+          if (calendarSource.SourceName == PublicCalendarSource.SOURCE_NAME)
           {
             ExistingCalendarURLS.Add(calendarSource.CalendarId);
           }

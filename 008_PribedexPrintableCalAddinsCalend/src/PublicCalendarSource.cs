@@ -9,11 +9,11 @@ using Pribedex.PrintableCal.Interfaces;
 namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
 {
     /// <summary>
-    /// The metadata name matches SOURCE_NAME, which is what existing calendars are compared against
-    /// when adding. Keep the two equal.
+    /// The metadata name is SOURCE_NAME, which is what existing calendars are compared against
+    /// when adding.
     /// </summary>
     [Export(typeof(ICalendarSource))]
-    [ExportMetadata("SourceName", "Holidays, Sports, More")]
+    [ExportMetadata("SourceName", SOURCE_NAME)]
     public class PublicCalendarSource : CalendarSourceICS
     {
         public const string SOURCE_NAME = "Holidays, Sports, More";
