@@ -54,7 +54,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
     /// <summary>
     /// Download the list of available calendar sources and check the ones already in use.
     /// </summary>
-    private void FormSelectVueMinderCalendars_Load(object sender, EventArgs e)
+    private void FormSelectPublicCalendars_Load(object sender, EventArgs e)
     {
       Cursor.Current = Cursors.WaitCursor;
 
@@ -530,7 +530,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
       this.Name = "FormSelectPublicCalendars";
       this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
       this.Text = "Add Calendar Source - Holidays, Sports, More";
-      this.Load += new System.EventHandler(this.FormSelectVueMinderCalendars_Load);
+      this.Load += new System.EventHandler(this.FormSelectPublicCalendars_Load);
       this.FormSelectPublicCalendars_Fill_Panel.ResumeLayout(false);
       this.panel1.ResumeLayout(false);
       this.panel2.ResumeLayout(false);
