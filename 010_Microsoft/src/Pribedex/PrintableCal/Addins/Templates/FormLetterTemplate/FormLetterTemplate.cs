@@ -82,8 +82,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
 		{
 		    try
 		    {
-                DateTimeFormatInfo dtfi = DateTimeFormatInfo.CurrentInfo; // Localization
-
                 // The cast relies on the constructor having registered this key with a
                 // DateRangeOptionData value.
                 DateRangeOptionData od = (DateRangeOptionData) GetTemplateOption(OPTION_DATE_RANGE);
@@ -114,11 +112,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                 // the end.
                 Excel.Worksheet firstExcelSheet = null;
 
-                int WgusStart = 1;
-                int SgusStart = gstSht.UsedRange.Rows.Count;
                 int SgusEnd = gstSht.UsedRange.Rows.Count;
-                Excel.Range Wgus = gstSht.Rows[WgusStart];
-                Excel.Range Sgus = gstSht.Rows[SgusEnd];
 
                 // Build the target sheets.
                 double ppp = (Convert.ToDouble(40) / Convert.ToDouble(scheduleItems.Count));
