@@ -101,21 +101,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                 status.StartOperation("Preparing output...", 60);
 
                 // Setup work space
-                Excel.Worksheet gstSht = workbook.Sheets[1];
+                Excel.Worksheet templateSheet = workbook.Sheets[1];
                 // This runs once, before any copy is made, so every copied form starts from the
                 // rescoped template sheet.
-                ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, gstSht);
+                ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, templateSheet);
                 // The first copy is placed right after the template. Each later copy goes after
                 // the previous form, so sheets come out in item order.
-                Excel.Worksheet lastExcelSheet = gstSht;
+                Excel.Worksheet lastExcelSheet = templateSheet;
                 // This stays null when the range has no items, and then nothing is activated at
                 // the end.
                 Excel.Worksheet firstExcelSheet = null;
 
-                int SgusEnd = gstSht.UsedRange.Rows.Count;
+                int templateRowCount = templateSheet.UsedRange.Rows.Count;
 
                 // Build the target sheets.
-                double ppp = (Convert.ToDouble(40) / Convert.ToDouble(scheduleItems.Count));
+                double percentPerItem = (Convert.ToDouble(40) / Convert.ToDouble(scheduleItems.Count));
                 // The remaining 40 percent is shared across the items; with 8 items each adds 5.
                 // With no items the loop never runs, so the quotient is never used.
                 double startPerc = status.PercentComplete;
@@ -125,7 +125,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     status.StartOperation("Processing form letter for '" + item.Title + "'...", System.Convert.ToInt32(startPerc));
                     // Before is left missing and After is the last built sheet, so the copy lands
                     // at lastExcelSheet.Index + 1.
-                    gstSht.Copy(Type.Missing, lastExcelSheet);
+                    templateSheet.Copy(Type.Missing, lastExcelSheet);
 
                     // Get the newly copied sheet.
                     Excel.Worksheet sht = workbook.Sheets[lastExcelSheet.Index + 1];
@@ -137,7 +137,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     lastExcelSheet = sht;
 
                     // Replacements are limited to rows 1 through the template's used row count.
-                    Excel.Range spr = sht.Range[sht.Rows[1], sht.Rows[SgusEnd]];
+                    Excel.Range formRange = sht.Range[sht.Rows[1], sht.Rows[templateRowCount]];
 
 
                     // Replace all the text.  I have set the max length to 255 due to excel restrictions.
@@ -160,29 +160,29 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
 
                     // Missing arguments make Excel reuse the find settings from its previous
                     // search, so LookAt and MatchCase are not fixed by this call.
-                    spr.Replace("<<Title>>", title, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<Location>>", location, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<Calendar>>", calName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<Start Date>>", item.StartDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<Start Date Short>>", item.StartDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<Start Date Long>>", item.StartDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<End Date>>", item.EndDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<End Date Short>>", item.EndDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<End Date Long>>", item.EndDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Title>>", title, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Location>>", location, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Calendar>>", calName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Start Date>>", item.StartDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Start Date Short>>", item.StartDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Start Date Long>>", item.StartDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<End Date>>", item.EndDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<End Date Short>>", item.EndDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<End Date Long>>", item.EndDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
                     // The 12-hour format is always used, whatever the current culture.
-                    spr.Replace("<<Start Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    spr.Replace("<<End Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Start Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<End Time>>", CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                     TimeSpan ts;
                     // All-day items fill the combined date/time placeholders with dates only.
                     if (item.IsAllDay)
                     {
-                        spr.Replace("<<Start Date/Time>>", item.StartDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time>>", item.StartDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString(), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                         // All-day duration counts whole days inclusively: start 3 March and end 4
                         // March give 2 days.
                         ts = item.EndDateTime.Date.AddDays(1) - item.StartDateTime.Date;
@@ -190,18 +190,18 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     }
                     else
                     {
-                        spr.Replace("<<Start Date/Time>>", item.StartDateTime.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        spr.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time>>", item.StartDateTime.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time>>", item.EndDateTime.Date.ToString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time Short>>", item.StartDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<Start Date/Time Long>>", item.StartDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.StartDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time Short>>", item.EndDateTime.Date.ToShortDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        formRange.Replace("<<End Date/Time Long>>", item.EndDateTime.Date.ToLongDateString() + " " + CalendarUtils.GetTimeString(TimeFormat.Standard, item.EndDateTime), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
                         // Timed duration is the exact difference: 9:00 to 10:30 gives 1:30.
                         ts = item.EndDateTime - item.StartDateTime;
                     }
 
-                    spr.Replace("<<Duration>>", CalendarUtils.TimeSpanToString(ts), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    formRange.Replace("<<Duration>>", CalendarUtils.TimeSpanToString(ts), Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
 
                     // Set Description
@@ -213,17 +213,17 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                     {
                         // The closing ">>" keeps "<<Description Line 1>>" from matching inside
                         // "<<Description Line 10>>".
-                        string tfName = string.Format("<<Description Line {0}>>", line);
+                        string placeholder = string.Format("<<Description Line {0}>>", line);
                         if (line <= lines.Length)
                         {
-                            string tfValue = lines[line - 1];
-                            if (tfValue == null) tfValue = string.Empty;
-                            else if (tfValue.Length > 255) tfValue = tfValue.Substring(0, 255); 
-                            spr.Replace(tfName, tfValue, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                            string lineText = lines[line - 1];
+                            if (lineText == null) lineText = string.Empty;
+                            else if (lineText.Length > 255) lineText = lineText.Substring(0, 255); 
+                            formRange.Replace(placeholder, lineText, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                         }
                         else
                         {
-                            spr.Replace(tfName, "", Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                            formRange.Replace(placeholder, "", Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                         }
                     }
 
@@ -242,12 +242,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
 
                     status.EndOperation();
 
-                    startPerc += ppp;
+                    startPerc += percentPerItem;
                     form++;
                 }
 
                 // Remove template sheet
-                if (workbook.Sheets.Count > 1) gstSht.Delete();
+                if (workbook.Sheets.Count > 1) templateSheet.Delete();
 
                 // Try and activate the first built form
                 if (firstExcelSheet != null) firstExcelSheet.Activate();
