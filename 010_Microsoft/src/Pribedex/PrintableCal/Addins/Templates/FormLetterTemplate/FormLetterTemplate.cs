@@ -115,7 +115,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FormLetterTemplate
                 int templateRowCount = templateSheet.UsedRange.Rows.Count;
 
                 // Build the target sheets.
-                double percentPerItem = (Convert.ToDouble(40) / Convert.ToDouble(scheduleItems.Count));
+                double percentPerItem = 40d / scheduleItems.Count;
                 // The remaining 40 percent is shared across the items; with 8 items each adds 5.
                 // With no items the loop never runs, so the quotient is never used.
                 double startPerc = status.PercentComplete;
