@@ -198,7 +198,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
         var sheetStartDate = startDate;
         // Holds the day number cells of every sheet processed so far, so it grows by seven per
         // week; the row scan below only walks its first seven entries.
-        var allCalendarItems = new List<Range>();
+        var dayNumberCells = new List<Range>();
         for (var sheetNum = 1; sheetNum <= numWeeks; sheetNum++)
         {
           var rowsPerEvent = new Dictionary<int, List<int>>();
@@ -234,7 +234,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
             // Keys are dates and Add throws on a duplicate, which holds because each sheet covers
             // seven new consecutive days.
             sheetTempStartDates.Add(sheetStartDate, namedRanges.Item(startDayNameLabel));
-            allCalendarItems.Add(dayNumberRange);
+            dayNumberCells.Add(dayNumberRange);
 
             var startEventsRange = ExcelUtils.GetNamedRange(namedRanges, $"StartEvents{day}");
             var endEventsRange = ExcelUtils.GetNamedRange(namedRanges, $"EndEvents{day}");
@@ -258,24 +258,24 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
           // another day number is found in the same column (or the used range ends). Example: day
           // number on row 3 and the next one in that column on row 8 gives mergedRows 5, stored as
           // 4 item rows.
-          for (var day = 0; day < allCalendarItems.Count; day++)
+          for (var day = 0; day < dayNumberCells.Count; day++)
           {
             if (!mergedRowsPerColumn.ContainsKey(day + 1))
             {
-              var curRow = allCalendarItems[day].Row + 1;
+              var curRow = dayNumberCells[day].Row + 1;
               var mergedRows = 0;
-              var eventFound = false;
+              var dayNumberFound = false;
               while (curRow <= lastRowNum)
               {
-                foreach (Range calendarEventLabel in allCalendarItems)
+                foreach (Range dayNumberCell in dayNumberCells)
                 {
-                  if (calendarEventLabel.Row != curRow || calendarEventLabel.Column != allCalendarItems[day].Column)
+                  if (dayNumberCell.Row != curRow || dayNumberCell.Column != dayNumberCells[day].Column)
                     continue;
-                  eventFound = true;
+                  dayNumberFound = true;
                   mergedRows++;
                   break;
                 }
-                if (eventFound)
+                if (dayNumberFound)
                   break;
                 mergedRows++;
                 curRow++;
