@@ -299,7 +299,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
               calendars.GetItemsInRange(sheetStartDate, sheetStartDate.AddDays(1).AddSeconds(-1),
                 true, true, true, false);
 
-            var daysName = (Range) sheetTempStartDates[sheetStartDate].RefersToRange;
+            var daysName = sheetTempStartDates[sheetStartDate].RefersToRange;
             var mergedRows = mergedRowsPerColumn[day];
             var row = 1;
             var startRow = daysName.Row;
