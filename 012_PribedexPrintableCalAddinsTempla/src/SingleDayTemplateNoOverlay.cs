@@ -254,8 +254,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         {
                             // Excel keeps times as fractions of a day, so multiplying by 24 gives
                             // hours, and a value from 0 to 24 counts as a time.
-                            double days = Convert.ToDouble(timeCell.Value) * 24;
-                            if (days >= 0 && days <= 24)
+                            double hours = Convert.ToDouble(timeCell.Value) * 24;
+                            if (hours >= 0 && hours <= 24)
                             {
                                 isTemplatePageShort = false;
                             }
@@ -1122,16 +1122,16 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                     // width, which is compared against the real cell's height.
                     testCell.EntireRow.AutoFit();
 
-                    double numRows = Convert.ToDouble(testCell.Height);
-                    double orgRows = Convert.ToDouble(cell.Height);
-                    if (numRows > orgRows)
+                    double textHeight = Convert.ToDouble(testCell.Height);
+                    double cellHeight = Convert.ToDouble(cell.Height);
+                    if (textHeight > cellHeight)
                     {
-                        double roundedNum = numRows / orgRows;
+                        double heightInRows = textHeight / cellHeight;
                         // Ratio of measured height to one row's height, rounded up only when the
                         // fraction exceeds 0.2, minus the row already used. Example: 45pt measured
                         // over 15pt rows gives 3.0, so 2 extra rows; 48pt gives 3.2, still 2;
                         // 49.5pt gives 3.3, so 3 extra rows.
-                        int rowsNeededOffset = (Convert.ToInt32(roundedNum - Math.Truncate(roundedNum) > 0.2 ? Math.Ceiling(roundedNum) : Math.Floor(roundedNum)) - 1);
+                        int rowsNeededOffset = (Convert.ToInt32(heightInRows - Math.Truncate(heightInRows) > 0.2 ? Math.Ceiling(heightInRows) : Math.Floor(heightInRows)) - 1);
 
                         // The all-day area ends _maxAllDayRows - 1 rows below AllDayRow1; for any item
                         // but the last, one row less is allowed so the row reserved for "+N more"
