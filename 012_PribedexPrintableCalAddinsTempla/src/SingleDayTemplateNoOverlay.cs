@@ -192,9 +192,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                 }
 
                 // Add a hidden worksheet whose first cell is used to measure all-day item text; it is deleted at the end.
-                Microsoft.Office.Interop.Excel.Worksheet conditionalFormattingDataSheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
-                conditionalFormattingDataSheet.Visible = XlSheetVisibility.xlSheetHidden;
-                Microsoft.Office.Interop.Excel.Range typicalCell = (Microsoft.Office.Interop.Excel.Range)(conditionalFormattingDataSheet.Cells[1, 1]);
+                Microsoft.Office.Interop.Excel.Worksheet testSheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
+                testSheet.Visible = XlSheetVisibility.xlSheetHidden;
+                Microsoft.Office.Interop.Excel.Range testCell = (Microsoft.Office.Interop.Excel.Range)(testSheet.Cells[1, 1]);
 
                 if (_wrapAllDayText)
                 {
@@ -358,12 +358,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                             }
 
                             // Clear the label of the first remaining time slot
-                            Microsoft.Office.Interop.Excel.Range dateCell = currWorksheet.Cells[firstRemainingTimeslotRow, firstColTimeslot];
+                            Microsoft.Office.Interop.Excel.Range firstRemainingTimeCell = currWorksheet.Cells[firstRemainingTimeslotRow, firstColTimeslot];
                             // The remaining row's label is cleared only when more than one
                             // leftover row existed.
                             if (lastRemainingTimeslotRow > firstRemainingTimeslotRow)
                             {
-                                dateCell.Value = null;
+                                firstRemainingTimeCell.Value = null;
                             }
                         }
                     }
@@ -402,19 +402,19 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                     Microsoft.Office.Interop.Excel.Range startCalendarTarget = names.Item("StartCalendar").RefersToRange;
                     // The width of the StartCalendar range is taken as the columns per calendar in
                     // the template.
-                    int startCalendar = startCalendarTarget.Columns.Count;
-                    if (startCalendar < _maxColumnsPerDay)
+                    int columnsPerCalendar = startCalendarTarget.Columns.Count;
+                    if (columnsPerCalendar < _maxColumnsPerDay)
                     {
                         // Insert needed columns.
                         Microsoft.Office.Interop.Excel.Range insertTarget = currWorksheet.Cells[1, startCalendarTarget.Column + 2];
-                        Microsoft.Office.Interop.Excel.Range insertSource = currWorksheet.Cells[1, startCalendarTarget.Column + _maxColumnsPerDay - startCalendar + 1];
+                        Microsoft.Office.Interop.Excel.Range insertSource = currWorksheet.Cells[1, startCalendarTarget.Column + _maxColumnsPerDay - columnsPerCalendar + 1];
                         currWorksheet.Range[insertTarget.EntireColumn, insertSource.EntireColumn].Insert(XlInsertShiftDirection.xlShiftToRight, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
                     }
-                    else if (startCalendar > _maxColumnsPerDay)
+                    else if (columnsPerCalendar > _maxColumnsPerDay)
                     {
                         // Delete extra columns.
                         Microsoft.Office.Interop.Excel.Range deleteTarget = currWorksheet.Cells[1, startCalendarTarget.Column + 1];
-                        Microsoft.Office.Interop.Excel.Range deleteSource = currWorksheet.Cells[1, startCalendarTarget.Column + startCalendar - _maxColumnsPerDay];
+                        Microsoft.Office.Interop.Excel.Range deleteSource = currWorksheet.Cells[1, startCalendarTarget.Column + columnsPerCalendar - _maxColumnsPerDay];
                         currWorksheet.Range[deleteTarget.EntireColumn, deleteSource.EntireColumn].Delete();
                     }
 
@@ -619,20 +619,20 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
 
                     // Handle all-day items.
                     startColumn = names.Item("Date").RefersToRange.Column;
-                    foreach (ICalendarSource calendarSrc2 in calendars.SelectedCalendars)
+                    foreach (ICalendarSource calendarSrc in calendars.SelectedCalendars)
                     {
-                        status.StartOperation("Processing all-day items in " + calendarSrc2.CalendarName + "...",
+                        status.StartOperation("Processing all-day items in " + calendarSrc.CalendarName + "...",
                                               status.PercentComplete + progressPerDisplayedCalendar);
 
                         // Items are requested for the whole calendar day, not only the time-slot
                         // window.
-                        List<IScheduleItem> possiblyAllDayItems = calendars.GetItemsInRange(calendarSrc2, currDate.Date, currDate.Date.AddDays(1).AddSeconds(-1), false, true, true);
+                        List<IScheduleItem> possiblyAllDayItems = calendars.GetItemsInRange(calendarSrc, currDate.Date, currDate.Date.AddDays(1).AddSeconds(-1), false, true, true);
 
                         // All-day items are added to the legend list even when they go into "+N
                         // more".
                         itemsDisplayed.AddRange(possiblyAllDayItems);
 
-                        PopulateAllDayArea(currWorksheet, typicalCell, currDate, allDayRow1, startColumn,
+                        PopulateAllDayArea(currWorksheet, testCell, currDate, allDayRow1, startColumn,
                                                            possiblyAllDayItems);
                         status.EndOperation();
 
@@ -648,7 +648,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
 
                 // The measuring sheet is removed only after all days are done, because every
                 // all-day wrap uses it.
-                conditionalFormattingDataSheet.Delete();
+                testSheet.Delete();
 
                 // Activate the first worksheet generated.
                 if (firstDayWorksheet != null)
@@ -817,7 +817,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                     DateTime currDateForItem = item.StartDateTime.Date;
 
                     Microsoft.Office.Interop.Excel.Range availableCell = null;
-                    Microsoft.Office.Interop.Excel.Range typicalCell = null;
+                    Microsoft.Office.Interop.Excel.Range mergedCell = null;
                     int row = -1;
                     int firstCol = -1;
                     int lastCol = -1;
@@ -883,9 +883,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
 
                             // The item spans all _maxColumnsPerDay columns of this calendar, so
                             // those columns are merged and marked for the row.
-                            typicalCell = ws.Range[ws.Cells[availableCell.Row, firstCol], ws.Cells[availableCell.Row, lastCol]];
-                            typicalCell.UnMerge();
-                            typicalCell.Merge();
+                            mergedCell = ws.Range[ws.Cells[availableCell.Row, firstCol], ws.Cells[availableCell.Row, lastCol]];
+                            mergedCell.UnMerge();
+                            mergedCell.Merge();
                         }
                     }
                     if (availableCell == null)
@@ -896,7 +896,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                     {
                         // Populate the cell
                         row = availableCell.Row;
-                        PopulateAllDayCell(calendarCell, typicalCell != null ? typicalCell : availableCell);
+                        PopulateAllDayCell(calendarCell, mergedCell != null ? mergedCell : availableCell);
 
                         // Handle multi-row text
                         if (_wrapAllDayText)
