@@ -207,21 +207,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 template.Delete();
 
 
-                Dictionary<DateTime, int> indexNextWeek = new Dictionary<DateTime, int>();
+                Dictionary<DateTime, int> dateItemRow = new Dictionary<DateTime, int>();
                 Dictionary<DateTime, int> dateColumn = new Dictionary<DateTime, int>();
                 // We'll use the named cells to get the layout of the template.
                 var names = targetSheet.Names;
                 Range dateRangeCell = names.Item("DateRange", Type.Missing, Type.Missing).RefersToRange;
                 Range nameCell = names.Item("MonthName", Type.Missing, Type.Missing).RefersToRange;
                 Range date1Cell = names.Item("Date1", Type.Missing, Type.Missing).RefersToRange;
-                Range date7Cell = names.Item("Date2", Type.Missing, Type.Missing).RefersToRange;
+                Range date2Cell = names.Item("Date2", Type.Missing, Type.Missing).RefersToRange;
 
                 // Some settings can be figured out here and used repeatedly in the loop.
                 int numOfRowsInCalendar = nameCell.Rows.Count;
                 // This is the number of columns between the Date1 and Date2 cells, which is how
                 // many columns one day occupies in the template. It is measured before any columns
                 // are inserted or deleted.
-                int cellOffset = date7Cell.Column - date1Cell.Column;
+                int cellOffset = date2Cell.Column - date1Cell.Column;
                 // Each month block starts on the row of the MonthName cell and is as tall as that
                 // cell's range.
                 int currWeekStartRow = nameCell.Row;
@@ -270,7 +270,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                             dateColumn.Add(printDate, currCol);
                             // This is the first row below the date row. It is where items for that
                             // day are placed.
-                            indexNextWeek.Add(printDate, currWeekStartRow + 1); // We'll need this for overflow items.
+                            dateItemRow.Add(printDate, currWeekStartRow + 1); // We'll need this for overflow items.
                         }
                         else
                         {
@@ -342,7 +342,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                     List<IScheduleItem> itemsAddedForDay = new List<IScheduleItem>();
 
                     // Placement for this month starts on the row below the month's date row.
-                    int row = indexNextWeek[currDate];
+                    int row = dateItemRow[currDate];
                     foreach (IScheduleItem item in allDayMultiDayItems)
                     {
                         if (!itemsAddedForDay.Contains(item) &&
@@ -385,10 +385,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                                 // For each day in the rage, check the usage
                                 if (usage.ContainsKey(dateInLoop.Date))
                                 {
-                                    List<int> columnsInUse = usage[dateInLoop.Date];
+                                    List<int> rowsInUse = usage[dateInLoop.Date];
                                     // For each day of the item's span, the row moves down past
                                     // rows already taken in usage.
-                                    while (columnsInUse.Contains(availableRow))
+                                    while (rowsInUse.Contains(availableRow))
                                     {
                                         availableRow++;
                                     }
@@ -440,7 +440,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                     // Instead, we go for the first column;
 
                     List<int> columnsUsed = new List<int>();
-                    row = indexNextWeek[currDate];
+                    row = dateItemRow[currDate];
                     foreach (IScheduleItem item in nonAllDayMultiDayItems)
                     {
                         if (CalendarUtils.TimeRangesIntersect(item.StartDateTime, item.EndDateTime, currDate, endOfMonth))
@@ -517,7 +517,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                     // Items show halfway through the day, rather than sequentially. i.e. Appointment 1 goes Monday - Friday and shows on the Wednesday, meaning it needs more space on Monday and Tuesday for other items.
                     // Horizontal placement is for each day, need the column; no need to start at row 1.
                     // Instead, we go for the first column;
-                    row = indexNextWeek[currDate];
+                    row = dateItemRow[currDate];
 
                     foreach (IScheduleItem item in nonAllDayNonMultiDayItems)
                     {
@@ -690,9 +690,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 // x 100 becomes 400 x 150.
                 if (comment.Shape.Width > 400)
                 {
-                    float ratio = comment.Shape.Width * comment.Shape.Height;
+                    float area = comment.Shape.Width * comment.Shape.Height;
                     comment.Shape.Width = 400;
-                    comment.Shape.Height = ratio / 400;
+                    comment.Shape.Height = area / 400;
                 }
             }
 
