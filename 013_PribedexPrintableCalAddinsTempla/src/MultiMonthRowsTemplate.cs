@@ -224,7 +224,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                 int cellOffset = date2Cell.Column - date1Cell.Column;
                 // Each month block starts on the row of the MonthName cell and is as tall as that
                 // cell's range.
-                int currWeekStartRow = nameCell.Row;
+                int currMonthStartRow = nameCell.Row;
                 int lastYear = 0;
 
                 dateRangeCell.Value = tabName;
@@ -236,12 +236,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                     // new year. Other months show just the month name.
                     if (lastYear != currDate.Year)
                     {
-                        targetSheet.Cells[currWeekStartRow, nameCell.Column].Value = currDate.ToString("MMM yyyy");
+                        targetSheet.Cells[currMonthStartRow, nameCell.Column].Value = currDate.ToString("MMM yyyy");
                         lastYear = currDate.Year;
                     }
                     else
                     {
-                        targetSheet.Cells[currWeekStartRow, nameCell.Column].Value = currDate.ToString("MMM");
+                        targetSheet.Cells[currMonthStartRow, nameCell.Column].Value = currDate.ToString("MMM");
                     }
 
                     // Move date back to Monday.
@@ -264,17 +264,17 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                         if (printDate.Month == currDate.Month &&
                             printDate.Year == currDate.Year)
                         {
-                            targetSheet.Cells[currWeekStartRow, currCol].Value = printDate;
+                            targetSheet.Cells[currMonthStartRow, currCol].Value = printDate;
                             // Each date is added once, because a block writes only dates of its
                             // own month. Dictionary.Add throws if a date is added twice.
                             dateColumn.Add(printDate, currCol);
                             // This is the first row below the date row. It is where items for that
                             // day are placed.
-                            dateItemRow.Add(printDate, currWeekStartRow + 1); // We'll need this for overflow items.
+                            dateItemRow.Add(printDate, currMonthStartRow + 1); // We'll need this for overflow items.
                         }
                         else
                         {
-                            targetSheet.Cells[currWeekStartRow, currCol].Value = null;
+                            targetSheet.Cells[currMonthStartRow, currCol].Value = null;
                         }
                         // Also make space for all possible items for this day. Weeks start on Monday, so the last column will be Sunday.
                         if (firstRow)
@@ -286,7 +286,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                             if (cellOffset < _maxItemsPerDay)
                             {
                                 // Expand the range to accommodate all the possible items.
-                                targetSheet.Range[targetSheet.Cells[currWeekStartRow, currCol + 1].EntireColumn, targetSheet.Cells[currWeekStartRow, currCol + (_maxItemsPerDay - cellOffset)].EntireColumn].Insert(XlInsertShiftDirection.xlShiftToRight);
+                                targetSheet.Range[targetSheet.Cells[currMonthStartRow, currCol + 1].EntireColumn, targetSheet.Cells[currMonthStartRow, currCol + (_maxItemsPerDay - cellOffset)].EntireColumn].Insert(XlInsertShiftDirection.xlShiftToRight);
                             }
                             else if (cellOffset > _maxItemsPerDay)
                             {
@@ -307,7 +307,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
 
                     // Increment to next month.
                     currDate = currDate.AddMonths(1);
-                    currWeekStartRow = currWeekStartRow + numOfRowsInCalendar;
+                    currMonthStartRow = currMonthStartRow + numOfRowsInCalendar;
 
                     // The first block's rows, formatting included, are copied to the next block's
                     // start row only when another month follows.
@@ -316,7 +316,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                         // Copy Range
                         Range copyRange = targetSheet.Rows[nameCell.Row];
                         Range pasteRange = targetSheet.Rows[nameCell.Row + numOfRowsInCalendar - 1];
-                        targetSheet.Range[copyRange.EntireRow, pasteRange.EntireRow].Copy(targetSheet.Rows[currWeekStartRow]);
+                        targetSheet.Range[copyRange.EntireRow, pasteRange.EntireRow].Copy(targetSheet.Rows[currMonthStartRow]);
                     }
 
                 }
@@ -339,13 +339,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
 
                     // All day item sorting needs to be done all at once.
                     List<IScheduleItem> allDayMultiDayItems = calendars.GetItemsInRange(firstMonth, finalDate, true, true, true, false).Where(x => !x.StartDateTime.Date.Equals(x.EndDateTime.Date)).ToList();
-                    List<IScheduleItem> itemsAddedForDay = new List<IScheduleItem>();
+                    List<IScheduleItem> itemsAddedForMonth = new List<IScheduleItem>();
 
                     // Placement for this month starts on the row below the month's date row.
                     int row = dateItemRow[currDate];
                     foreach (IScheduleItem item in allDayMultiDayItems)
                     {
-                        if (!itemsAddedForDay.Contains(item) &&
+                        if (!itemsAddedForMonth.Contains(item) &&
                            CalendarUtils.TimeRangesIntersect(item.StartDateTime, item.EndDateTime, currDate, endOfMonth))
                         {
                             ScheduleItemCell itemCell = new ScheduleItemCell();
@@ -427,7 +427,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                                 // text.
                                 cell.Merge();
                                 PopulateCell(itemCell, cell);
-                                itemsAddedForDay.Add(item);
+                                itemsAddedForMonth.Add(item);
                             }
                         }
                     }
@@ -506,7 +506,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                                 // degrees.
                                 cell.Orientation = 90;
                                 PopulateCell(itemCell, cell);
-                                itemsAddedForDay.Add(item);
+                                itemsAddedForMonth.Add(item);
                             }
                         }
                     }
@@ -573,13 +573,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.MultiMonthRowsTemplate
                                 cell.Merge();
                                 cell.Orientation = 90;
                                 PopulateCell(itemCell, cell);
-                                itemsAddedForDay.Add(item);
+                                itemsAddedForMonth.Add(item);
                             }
                         }
                     }
 
                     // Items that were placed feed the legend once all months are done.
-                    itemsProcessed.AddRange(itemsAddedForDay);
+                    itemsProcessed.AddRange(itemsAddedForMonth);
                     currDate = currDate.AddMonths(1);
                     // Recomputed from the new month, giving 23:59 on its last day.
                     endOfMonth = currDate.AddMonths(1).AddMinutes(-1);
