@@ -591,13 +591,13 @@ namespace PrintableCalExcel
                     // generated file makes it the active workbook.
                     string currentWorkbook = front.ActiveWorkbook.Name;
                     Excel.Workbooks frontWorkbooks = front.Workbooks;
-                    Excel.Workbook newWorkbook = null;
+                    Excel.Workbook targetWorkbook = null;
                     Excel.Workbook generatedWorkbook = frontWorkbooks.Open(templateFileName);
                     foreach (Excel.Workbook w in frontWorkbooks)
                     {
                         if (w.Name == currentWorkbook)
                         {
-                            newWorkbook = w;
+                            targetWorkbook = w;
                             break;
                         }
                         else
@@ -605,15 +605,15 @@ namespace PrintableCalExcel
                             if (System.Runtime.InteropServices.Marshal.IsComObject(w)) System.Runtime.InteropServices.Marshal.ReleaseComObject(w);
                         }
                     }
-                    if (newWorkbook == null)
+                    if (targetWorkbook == null)
                     {
                         // If the previously active workbook cannot be found by name, the sheets go
                         // into a new blank workbook instead.
-                        newWorkbook = frontWorkbooks.Add();
+                        targetWorkbook = frontWorkbooks.Add();
                     }
                     try
                     {
-                        Office.OfficeTheme theme = newWorkbook.Theme;
+                        Office.OfficeTheme theme = targetWorkbook.Theme;
                         Office.ThemeColorScheme themeColors = theme.ThemeColorScheme;
                         themeColors.Load(themeFile);
                         if (System.Runtime.InteropServices.Marshal.IsComObject(themeColors)) System.Runtime.InteropServices.Marshal.ReleaseComObject(themeColors);
@@ -621,7 +621,7 @@ namespace PrintableCalExcel
                     }
                     catch { }
 
-                    frontWs = newWorkbook.Worksheets;
+                    frontWs = targetWorkbook.Worksheets;
                     backWs = generatedWorkbook.Worksheets;
                     foreach (Excel.Worksheet ws in backWs)
                     {
@@ -640,7 +640,7 @@ namespace PrintableCalExcel
                     {
                         if (File.Exists(m_programSettings.DefaultTheme))
                         {
-                            newWorkbook.ApplyTheme(m_programSettings.DefaultTheme);
+                            targetWorkbook.ApplyTheme(m_programSettings.DefaultTheme);
                         }
                     }
 
@@ -657,7 +657,7 @@ namespace PrintableCalExcel
                     // after Quit.
                     if (System.Runtime.InteropServices.Marshal.IsComObject(backWs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(backWs);
                     if (System.Runtime.InteropServices.Marshal.IsComObject(frontWs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWs);
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(newWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(newWorkbook);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(targetWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(targetWorkbook);
                     if (System.Runtime.InteropServices.Marshal.IsComObject(generatedWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(generatedWorkbook);
                     if (System.Runtime.InteropServices.Marshal.IsComObject(frontWorkbooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(frontWorkbooks);
                     if (System.Runtime.InteropServices.Marshal.IsComObject(backBooks)) System.Runtime.InteropServices.Marshal.ReleaseComObject(backBooks);
