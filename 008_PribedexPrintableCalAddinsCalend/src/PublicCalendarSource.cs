@@ -42,7 +42,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
             if (window.ShowDialog() == true)
             {
                 var vm = (AddPublicCalendarSourceViewModel) window.DataContext;
-                var selectedCalendars = new List<string>();
+                var existingCalendarIds = new List<string>();
 
                 // Collects the ids of calendars this source already owns, so re-checked or
                 // pre-checked catalog entries are not added twice.
@@ -50,13 +50,13 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.PublicCalendarSource
                 {
                     if (c.SourceName == SOURCE_NAME)
                     {
-                        selectedCalendars.Add(c.CalendarId);
+                        existingCalendarIds.Add(c.CalendarId);
                     }
                 }
 
                 foreach (var calendarItem in vm.CheckedCalendars)
                 {
-                    if (!selectedCalendars.Contains(calendarItem.Url))
+                    if (!existingCalendarIds.Contains(calendarItem.Url))
                     {
                         // The catalog URL serves as both the calendar id and the location its data
                         // is read from.
