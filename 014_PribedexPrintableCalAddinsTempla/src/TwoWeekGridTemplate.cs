@@ -224,14 +224,14 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                         string dayNameString = String.Format("DayName{0}_{1}", index, j);
                         string dayNumberString = String.Format("DayNumber{0}_{1}", index, j);
 
-                        Range dayName = (Range)names.Item(dayNameString, Type.Missing, Type.Missing).RefersToRange;
-                        Range dayNumber = (Range)names.Item(dayNumberString, Type.Missing, Type.Missing).RefersToRange;
+                        Range dayName = names.Item(dayNameString, Type.Missing, Type.Missing).RefersToRange;
+                        Range dayNumber = names.Item(dayNumberString, Type.Missing, Type.Missing).RefersToRange;
 
                         dayName.Value = currentDate;
                         dayNumber.Value = currentDate;
 
                         //Store the name definition for the Day Name placeholder (which is anchored to both cells) in a dictionary with the associated date as the key. This is used later for scheduling events.
-                        dayNames.Add(currentDate, (Name)names.Item(dayNameString, Type.Missing, Type.Missing));
+                        dayNames.Add(currentDate, names.Item(dayNameString, Type.Missing, Type.Missing));
 
                         currentDate = currentDate.AddDays(1);
                         if (!rowsAlreadyAdjustedForMergedCells.Contains(dayNumber.Row))
@@ -239,7 +239,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                     }
 
                     // Week 2's row bounds week 1 even before week 2 is filled.
-                    Int32 secondWeekRow = ((Range)names.Item("DayNumber2_1", Type.Missing, Type.Missing).RefersToRange).Row;
+                    Int32 secondWeekRow = names.Item("DayNumber2_1", Type.Missing, Type.Missing).RefersToRange.Row;
                     if (!rowsAlreadyAdjustedForMergedCells.Contains(secondWeekRow))
                         rowsAlreadyAdjustedForMergedCells.Add(secondWeekRow);
 

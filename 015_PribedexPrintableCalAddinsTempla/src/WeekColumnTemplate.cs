@@ -418,7 +418,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                     }
 
                     // Find the row (all-day area) where planar date cells are
-                    int row1 = (int)ws.Names.Item("AllDayRow1").RefersToRange.Row;
+                    int row1 = ws.Names.Item("AllDayRow1").RefersToRange.Row;
                     // Counts rows from AllDayRow1 down to the row just above StartTime. For
                     // example, AllDayRow1 at row 5 and StartTime at row 12 give 7 rows.
                     int allDayRows = (startTime.Row - 1) - row1 + 1;
@@ -431,7 +431,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         // row1+2 through row1+4. Row row1 + 1 is then copied onto them so they
                         // take its formats.
                         Range bottomRow = ((Range)ws.Cells[row1 + 2 + rowsToAdd, 1]);
-                        ((Range)ws.Range[topRow.EntireRow, bottomRow.EntireRow]).Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
+                        ws.Range[topRow.EntireRow, bottomRow.EntireRow].Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
 
                         ((Range)ws.Cells[row1 + 1, 1]).EntireRow.Copy(ws.Range[((Range)ws.Cells[row1 + 2, 1]).EntireRow, ((Range)ws.Cells[row1 + 2 + rowsToAdd, 1]).EntireRow]);
                     }
@@ -445,11 +445,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         {
                             Range topRow = (Range)ws.Cells[row1 + 1, 1];
                             Range bottomRow = (Range)ws.Cells[row1 + 1 + rowCount, 1];
-                            ((Range)ws.Range[topRow.EntireRow, bottomRow.EntireRow]).Delete();
+                            ws.Range[topRow.EntireRow, bottomRow.EntireRow].Delete();
                         }
                     }
 
-                    Range date1 = (Range)names.Item("Date1").RefersToRange;
+                    Range date1 = names.Item("Date1").RefersToRange;
                     // The distance from Date1 to Date2 is the current number of columns per day.
                     int colOffset = names.Item("Date2").RefersToRange.Column - date1.Column;
                     if (colOffset < this._maxColumnsPerDay)
@@ -465,7 +465,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             // columns at +3 and +4.
                             Range topRow = (Range)ws.Cells[1, dateRangeItem.Column + 3];
                             Range bottomRow = (Range)ws.Cells[1, dateRangeItem.Column + 2 + (_maxColumnsPerDay - colOffset)];
-                            ((Range)ws.Range[topRow.EntireColumn, bottomRow.EntireColumn]).Insert(XlInsertShiftDirection.xlShiftToRight, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
+                            ws.Range[topRow.EntireColumn, bottomRow.EntireColumn].Insert(XlInsertShiftDirection.xlShiftToRight, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
                         }
                     }
                     else if (colOffset > this._maxColumnsPerDay)
@@ -478,7 +478,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             // columns per day with a maximum of 6 removes +2 and +3.
                             Range topRow = (Range)ws.Cells[1, dateRangeItem.Column + 2];
                             Range bottomRow = (Range)ws.Cells[1, dateRangeItem.Column + 1 + (colOffset - this._maxColumnsPerDay)];
-                            ((Range)ws.Range[topRow.EntireColumn, bottomRow.EntireColumn]).Delete(XlInsertShiftDirection.xlShiftToRight);
+                            ws.Range[topRow.EntireColumn, bottomRow.EntireColumn].Delete(XlInsertShiftDirection.xlShiftToRight);
                         }
                     }
 
@@ -780,7 +780,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             // starts a fresh segment with a new row search.
                             if (resolvedDataName.RefersToRange.Column <= columnIndex)
                             {
-                                columnIndex = (int)resolvedDataName.RefersToRange.Column;
+                                columnIndex = resolvedDataName.RefersToRange.Column;
                                 cellRow = -1;
                             }
 
@@ -795,7 +795,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                                 // after all items are placed.
                                 if (cell == null)
                                 {
-                                    cell = ws.Cells[(int)resolvedDataName.RefersToRange.Row + this._maxAllDayRows, (int)resolvedDataName.RefersToRange.Column];
+                                    cell = ws.Cells[resolvedDataName.RefersToRange.Row + this._maxAllDayRows, resolvedDataName.RefersToRange.Column];
                                     if (!moreItems.TryGetValue(critDate, out MoreItemInfo moreItemInfo))
                                     {
                                         cell.Value = "";
@@ -1126,7 +1126,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         Range r2 = ws.Cells[cell.Row + rowOffset, endCol];
                         // Re-merges the segment down to the extra rows, which were just marked as
                         // used.
-                        cell = ((Range)ws.Range[cell, r2]);
+                        cell = ws.Range[cell, r2];
                         cell.UnMerge();
                         cell.Merge();
                         cell.VerticalAlignment = XlVAlign.xlVAlignTop;

@@ -620,7 +620,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
 
                             if (endOffDayRowIndex > startOffDayRowIndex)
                             {
-                                ((Excel.Worksheet)currentWorksheet).Range[currentWorksheet.Cells[startOffDayRowIndex + 1, cardinalTimeColumn],
+                                currentWorksheet.Range[currentWorksheet.Cells[startOffDayRowIndex + 1, cardinalTimeColumn],
                                     currentWorksheet.Cells[endOffDayRowIndex, endColumn]].Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
                             }
 
@@ -821,7 +821,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                                 this._showEndTime, this._showLocation, false, false, this._showTimeOnSeparateLine,
                                 this._showLocationOnSeparateLine, this._boldTimeText, this._boldTitleText);
 
-                            Excel.Range cell = ((Excel.Worksheet)currentWorksheet).Range[currentWorksheet.Cells[scheduleItem.FirstRow, scheduleItem.FirstCol],
+                            Excel.Range cell = currentWorksheet.Range[currentWorksheet.Cells[scheduleItem.FirstRow, scheduleItem.FirstCol],
                                 currentWorksheet.Cells[scheduleItem.LastRow, scheduleItem.LastCol]];
 
                             // Unmerging first clears any merge already inside the block, so the
@@ -1167,7 +1167,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             }
 
                             Excel.Range cell2 = ws.Cells[cell.Row, lastCol];
-                            cell = ((Excel.Worksheet)ws).Range[cell, cell2];
+                            cell = ws.Range[cell, cell2];
 
                             cell.UnMerge();
 
@@ -1190,7 +1190,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             }
 
                             Excel.Range lastCell = ws.Cells[cell.Row, lastCol];
-                            cell = ((Excel.Worksheet)ws).Range[cell, lastCell];
+                            cell = ws.Range[cell, lastCell];
 
                             cell.UnMerge();
 
@@ -1522,7 +1522,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
 
                         Excel.Range cell2 = ws.Cells[cell.Row + nextLargest, endCol];
 
-                        cell = ((Excel.Worksheet)ws).Range[cell, cell2];
+                        cell = ws.Range[cell, cell2];
                         cell.UnMerge();
 
                         cell.Merge(System.Type.Missing);

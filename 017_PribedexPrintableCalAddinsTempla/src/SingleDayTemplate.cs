@@ -215,7 +215,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                 // The last 40 percent of progress is split evenly across days: 60 percent is
                 // reached above, and 4 days advance it by 10 each.
-                double itemsPerDayPercentage = 40.0 / (double)days;
+                double itemsPerDayPercentage = 40.0 / days;
                 date = firstVisibleDate;
 
                 // Go through each day sheet and populate it

@@ -535,7 +535,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 
             foreach (Name dayNameCell in dayNameCells.Values)
             {
-                var row = (Range)dayNameCell.RefersToRange;
+                var row = dayNameCell.RefersToRange;
                 if (row != null && !dayNameCellLocation.Contains(row.Row))
                     dayNameCellLocation.Add(row.Row);
             }
@@ -821,7 +821,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                                 {
                                     // The marker goes in the last row of the block, just below the
                                     // item rows.
-                                    headCell = ws.Cells[(cellName.RefersToRange.Row + _maxRowsPerDay + 1), (int)cellName.RefersToRange.Column];
+                                    headCell = ws.Cells[(cellName.RefersToRange.Row + _maxRowsPerDay + 1), cellName.RefersToRange.Column];
 
                                     if (!dateToMoreItemsMap.ContainsKey(currentDate))
                                     {

@@ -58,7 +58,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 
 					// Only calendars of this source and this same account count as already added;
 					// the same calendar id under another account stays unchecked.
-					foreach (ICalendarSource c in currentCalendars.Where(c => (c as ICalendarSourceType).SourceName == GoogleCalendarSource.SOURCE_NAME && c.DataLocation == this.SelectedAccountName))
+					foreach (ICalendarSource c in currentCalendars.Where(c => c.SourceName == GoogleCalendarSource.SOURCE_NAME && c.DataLocation == this.SelectedAccountName))
 					{
 						existingCalendars.Add(c.CalendarId);
 					}

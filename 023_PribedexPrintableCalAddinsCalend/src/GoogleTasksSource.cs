@@ -240,7 +240,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 				{
 					// Matches on the id only, not on the account, so a list id already added under
 					// any account is not added again.
-					if ((c as ICalendarSourceType).SourceName == GoogleTasksSource.SOURCE_NAME)
+					if (c.SourceName == GoogleTasksSource.SOURCE_NAME)
 					{
 						existingCalendars.Add(c.CalendarId);
 					}

@@ -62,7 +62,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.IcsFileSource
                             // its extension.
                             calendarName = new FileInfo(chosenFile).Name.Replace(".ics", "");
                         }
-                        newIcsCalendar.ItemAppearance = (IAppearance) DrawUtils.GetRandomAppearance();
+                        newIcsCalendar.ItemAppearance = DrawUtils.GetRandomAppearance();
                         newIcsCalendar.DataLocation = chosenFile;
                         // The file path doubles as the calendar's identity, so the same file added
                         // twice gets the same id.

@@ -168,7 +168,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.AgendaTemplate
                 int blockTop = dayNameCell != null ? Math.Min(dayNameCell.Row, dateCell.Row) : dateCell.Row;
                 int templateTop = blockTop;
                 int[] itemRows = new[] { colorCell, timeCell, timeAndTitleCell, titleCell, descriptionCell }
-                    .Where(c => c != null).Select(c => (int)c.Row).ToArray();
+                    .Where(c => c != null).Select(c => c.Row).ToArray();
                 int itemTop = itemRows.Length > 0 ? itemRows.Min() : dateCell.Row + 1;
                 int headerRowCount = itemTop - blockTop;
                 int itemRowCount = itemRows.Length > 0 ? itemRows.Max() - itemTop + 1 : 0;
