@@ -383,7 +383,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                                         // giving 2 extra rows; 2.1 rounds down to 2, giving 1
                                         // extra row. Small overshoots therefore never take another
                                         // row.
-                                        int rowsRequired = Convert.ToInt32(((multiple - Math.Truncate(multiple)) > 0.2) ? Math.Ceiling(multiple) : Math.Floor(multiple)) - 1;
+                                        int rowsRequired = Convert.ToInt32(((multiple - Math.Truncate(multiple)) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(multiple) : Math.Floor(multiple)) - 1;
 
                                         int lastRowOfDay = dayNameRange.Row + rangeHeight - 1;
                                         bool isDone = false;

@@ -1081,7 +1081,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                     // The height ratio is read as a row count. A fraction above 0.2 rounds up and
                     // anything else rounds down, then 1 is subtracted for the existing row. For
                     // example, 2.3 gives 2 extra rows and 2.1 gives 1.
-                    int rowOffset = Convert.ToInt32((historyRatio - Math.Truncate(historyRatio)) > 0.2 ? Math.Ceiling(historyRatio) : Math.Floor(historyRatio)) - 1;
+                    int rowOffset = Convert.ToInt32((historyRatio - Math.Truncate(historyRatio)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(historyRatio) : Math.Floor(historyRatio)) - 1;
                     int rowBounds = resolvedDataName.RefersToRange.Row + _maxAllDayRows;
                     // rowBounds is the overflow row at the Date row + _maxAllDayRows. Items other
                     // than the last stop one row above it.

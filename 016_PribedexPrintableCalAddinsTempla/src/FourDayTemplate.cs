@@ -1471,7 +1471,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                     // exceeds 0.2. One is then taken off because the cell already covers one row.
                     // 50 pt over 15 pt gives 3.33, which rounds to 4, so 3 extra rows; 46 pt gives
                     // 3.07, which rounds to 3, so 2 extra rows.
-                    int nextLargest = Convert.ToInt32((v - Math.Truncate(v) > 0.2) ? Math.Ceiling(v) : Math.Floor(v)) - 1;
+                    int nextLargest = Convert.ToInt32((v - Math.Truncate(v) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(v) : Math.Floor(v)) - 1;
 
                     // A wrapped item may reach down to the overflow row, maxAllDayRows below the
                     // date cell. Every item but the last stops one row above it, so the "+N more"

@@ -1023,7 +1023,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     double rowsSpanned = testCellHeight/cellHeight;
                     // A fractional part over 0.2 rounds up and anything smaller rounds down, minus
                     // the row already used. A ratio of 2.3 gives 2 extra rows, and 2.15 gives 1.
-                    int rowDifferential = Convert.ToInt32((rowsSpanned - Math.Truncate(rowsSpanned) > .2
+                    int rowDifferential = Convert.ToInt32((rowsSpanned - Math.Truncate(rowsSpanned) > ExcelUtils.WRAP_FUDGE_FACTOR
                                                                ? Math.Ceiling(rowsSpanned)
                                                                : Math.Floor(rowsSpanned))) - 1;
                     // Wrapping may reach at most the overflow row below the Date cell, and one row

@@ -1028,7 +1028,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     // Rounds the height ratio up only when its fraction is above 0.2, then
                     // subtracts the row already used. Example: 2.3 gives 2 extra rows; 2.15 gives
                     // 1.
-                    int numCellsToMerge = Convert.ToInt32(heightRatio - Math.Truncate(heightRatio) > 0.2 ? Math.Ceiling(heightRatio) : Math.Floor(heightRatio)) - 1;
+                    int numCellsToMerge = Convert.ToInt32(heightRatio - Math.Truncate(heightRatio) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(heightRatio) : Math.Floor(heightRatio)) - 1;
 
                     // The last row the item may reach: the date row plus the item rows, plus one
                     // for the marker row.

@@ -970,7 +970,7 @@ namespace MultiweekTemplate
                     // A fractional part above 0.20 rounds up, otherwise down; one is subtracted
                     // because the cell already supplies a row. Example: height 50 over row height
                     // 15 gives 3.33, so 3 rows are needed and 2 are added.
-                    var rowsToAdd = Convert.ToInt32(rowsNeeded - Math.Truncate(rowsNeeded) > .20 ? Math.Ceiling(rowsNeeded) : Math.Floor(rowsNeeded)) - 1;
+                    var rowsToAdd = Convert.ToInt32(rowsNeeded - Math.Truncate(rowsNeeded) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(rowsNeeded) : Math.Floor(rowsNeeded)) - 1;
                     // Growth stops at the last item row for the date, or one row later for the
                     // last item on that date.
                     var maxRow = resolvedDateRange.Row + _maxRowsPerDay;

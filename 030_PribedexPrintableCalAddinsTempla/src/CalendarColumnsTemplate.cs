@@ -400,7 +400,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                                             // up to 4, so it takes 3 extra rows. The trailing
                                             // minus one is there because the item's own first row
                                             // is already counted.
-                                            int result = Convert.ToInt32((resultValue - Math.Truncate(resultValue)) > 0.2 ? Math.Ceiling(resultValue) : Math.Floor(resultValue)) - 1;
+                                            int result = Convert.ToInt32((resultValue - Math.Truncate(resultValue)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(resultValue) : Math.Floor(resultValue)) - 1;
                                             // Clamps the extra rows so the merged block never
                                             // reaches the reserved overflow row. Example: with 10
                                             // rows per day, maxItemRows is 9, and at itemIndex 7
