@@ -41,7 +41,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
             string domain = "";
 
             // The cast assumes every source named "Exchange Server" is an ExchangeSource.
-            foreach (ExchangeSource calendar in calendars.Where(c => c.SourceName == "Exchange Server"))
+            foreach (ExchangeSource calendar in calendars.Where(c => c.SourceName == ExchangeSource.SOURCE_NAME))
             {
                 mailboxName = calendar.MailboxName;
                 useDefaultCredeentials = calendar.UseDefaultLogin;

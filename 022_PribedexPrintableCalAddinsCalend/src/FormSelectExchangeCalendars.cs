@@ -344,7 +344,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
 			// whichever one is last, so they pre-fill the connect form.
 			foreach (ICalendarSource cs in m_calendars)
 			{
-				if (cs.SourceName == "Exchange Server")
+				if (cs.SourceName == ExchangeSource.SOURCE_NAME)
 				{
                     m_previouslySelectedIds.Add (cs.CalendarId);
 

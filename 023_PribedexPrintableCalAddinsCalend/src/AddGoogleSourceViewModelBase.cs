@@ -237,8 +237,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 			ExistingAccountNames.Clear();
 
 			foreach (var c in CurrentCalendars.Where(c=>
-				(c.SourceName == "Google Calendar" 
-				|| c.SourceName == "Google Tasks") 
+				(c.SourceName == GoogleCalendarSource.SOURCE_NAME 
+				|| c.SourceName == GoogleTasksSource.SOURCE_NAME) 
 				&& !String.IsNullOrEmpty(c.DataLocation) && c.DataLocation != c.CalendarId))
 			{
 				// Finding a calendar implies the data location given to it is an account name.

@@ -73,7 +73,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 
 					var calendarAlreadyExists = new List<string>();
 					foreach (var c in CurrentCalendars)
-						if (c.SourceName == "Google Tasks" && c.DataLocation == SelectedAccountName)
+						if (c.SourceName == GoogleTasksSource.SOURCE_NAME && c.DataLocation == SelectedAccountName)
 						{
 							calendarAlreadyExists.Add(c.CalendarId);
 						}

@@ -21,7 +21,7 @@ using ComboBoxItem = Telerik.Windows.Controls.ComboBoxItem;
 namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
 {
     [Export(typeof(ICalendarSource))]
-    [ExportMetadata("SourceName", "Google Calendar")]
+    [ExportMetadata("SourceName", SOURCE_NAME)]
     public class GoogleCalendarSource : ICalendarSource
     {
         public GoogleCalendarSource()
@@ -131,7 +131,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
         /// Matches the option value against the modern label, so the label text and this string
         /// must stay the same.
         /// </summary>
-        public bool UseModernColors => Convert.ToString(_optionColorSet.Value) == "Modern (with white text)";
+        public bool UseModernColors => Convert.ToString(_optionColorSet.Value) == COLOR_SET_MODERN;
 
         public ICalendarSource Create()
         {

@@ -156,8 +156,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 
 			foreach (ICalendarSource source in m_calendars)
 			{
-				// This literal must match the one in the OK handler.
-				if (source.SourceName == "Outlook (Local)")
+				if (source.SourceName == OutlookSource.SOURCE_NAME)
 				{
 					m_previouslySelectedCalendars.Add(source.CalendarId);
 				}
@@ -205,7 +204,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 				// Initially populate the staleCalendarIds list with the IDs of the Outlook calendars already in the list
 				foreach (ICalendarSource source in m_calendars)
 				{
-					if (source.SourceName == "Outlook (Local)")
+					if (source.SourceName == OutlookSource.SOURCE_NAME)
 					{
 						staleCalendarIds.Add(source.CalendarId);
 					}

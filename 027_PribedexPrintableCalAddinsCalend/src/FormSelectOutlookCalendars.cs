@@ -139,7 +139,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
             {
                 // Only sources with this exact name are treated as this dialog's folders. The same
                 // string is checked on OK.
-                if (calendar.SourceName == "Outlook Tasks (Local)")
+                if (calendar.SourceName == OutlookTasksSource.SOURCE_NAME)
                 {
                     m_previouslySelectedCalendars.Add(calendar.CalendarId);
                 }
@@ -158,7 +158,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookTasksSource
                 var untickedCalendars = new List<string>();
                 foreach (var calendar in m_calendars)
                 {
-                    if (calendar.SourceName == "Outlook Tasks (Local)")
+                    if (calendar.SourceName == OutlookTasksSource.SOURCE_NAME)
                     {
                         prevCalendars.Add(calendar.CalendarId);
                     }

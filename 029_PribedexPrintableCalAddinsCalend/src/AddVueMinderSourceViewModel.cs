@@ -144,7 +144,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             // to reload the first one that still has an existing datafolder, so we can allow users to add more calendars from 
             // that same folder.
 
-            var currentCalendar = calendars.FirstOrDefault(x => x.SourceName == "VueMinder" && Directory.Exists(x.DataLocation)) as VueMinderSource;
+            var currentCalendar = calendars.FirstOrDefault(x => x.SourceName == VueMinderSource.SOURCE_NAME && Directory.Exists(x.DataLocation)) as VueMinderSource;
 
             // The match is by SourceName only. If the matching entry is not a VueMinderSource, the
             // cast yields null and the default folder is tried instead.
@@ -188,7 +188,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                 // folder it came from. A reused id in another folder is therefore pre-checked as
                 // well.
                 foreach (var calendar in CurrentCalendars)
-                    if (calendar.SourceName == "VueMinder")
+                    if (calendar.SourceName == VueMinderSource.SOURCE_NAME)
                         previouslySelectedCalendars.Add(calendar.CalendarId);
 
                 // Load the CalendarInfo so we can get a list of VueMinder calendars

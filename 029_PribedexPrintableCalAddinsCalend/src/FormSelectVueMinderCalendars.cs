@@ -60,7 +60,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             List<string> selectedCalendars = new List<string>();
             foreach (ICalendarSource source in m_calendars)
             {
-                if (source.SourceName == "VueMinder")
+                if (source.SourceName == VueMinderSource.SOURCE_NAME)
                 {
                     selectedCalendars.Add(source.CalendarId);
                 }
@@ -259,7 +259,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             List<string> existingCalendars = new List<string>();
             foreach (ICalendarSource source in m_calendars)
             {
-                if (source.SourceName == "VueMinder")
+                if (source.SourceName == VueMinderSource.SOURCE_NAME)
                 {
                     existingCalendars.Add(source.CalendarId);
                 }

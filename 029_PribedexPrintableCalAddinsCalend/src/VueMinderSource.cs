@@ -15,7 +15,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
     /// instance for each calendar the user adds.
     /// </summary>
     [Export(typeof(ICalendarSource))]
-    [ExportMetadata("SourceName", "VueMinder")]
+    [ExportMetadata("SourceName", SOURCE_NAME)]
     public class VueMinderSource : ICalendarSource
     {
         public const string SOURCE_NAME = "VueMinder";
