@@ -577,8 +577,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             TimeSpan ts = default(TimeSpan);
                             if (cell.Value is double)
                             {
-                                double hr = Convert.ToDouble(cell.Value) * 24;
-
                                 if (startOffDayRowIndex < 0)
                                 {
                                     startOffDayRowIndex = timeRow;

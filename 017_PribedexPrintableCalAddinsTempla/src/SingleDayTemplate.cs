@@ -229,12 +229,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                                           status.PercentComplete + itemsPerDayPercentage);
 
                     // Fill in the timeslots column
-                    Excel.Worksheet sheet1 = sheet;
-                    Excel.Names names = sheet1.Names;
+                    Excel.Names names = sheet.Names;
 
                     if (firstDaySheet == null)
                     {
-                        firstDaySheet = sheet1;
+                        firstDaySheet = sheet;
                     }
 
                     // Set output date
@@ -252,7 +251,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     // write 22 labels, 7:00 through 17:30.
                     for (; timeSlot < timeslotData.LastTimeslot; timeSlot += timeslotData.TimeslotLength)
                     {
-                        Excel.Range cell = sheet1.Cells[row, col];
+                        Excel.Range cell = sheet.Cells[row, col];
 
                         // See if anything is populated in the cell
                         populatedCalendars = true;
@@ -302,13 +301,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         int firstRow = -1;
                         int lastRow = -1;
                         int timeCol = col;
-                        int lastCol = sheet1.UsedRange.Columns.Count;
+                        int lastCol = sheet.UsedRange.Columns.Count;
 
                         // This scans down from the first row after the generated labels,
                         // collecting template time labels until the first empty cell.
-                        for (; row <= sheet1.UsedRange.Rows.Count; row++)
+                        for (; row <= sheet.UsedRange.Rows.Count; row++)
                         {
-                            Excel.Range cell = sheet1.Cells[row, col];
+                            Excel.Range cell = sheet.Cells[row, col];
 
                             if (cell.Value is double)
                             {
@@ -353,11 +352,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         // cleared. A single leftover row keeps its value.
                         if (firstRow > 0)
                         {
-                            Excel.Range timeCell = sheet1.Cells[firstRow, timeCol];
+                            Excel.Range timeCell = sheet.Cells[firstRow, timeCol];
 
                             if (lastRow > firstRow)
                             {
-                                Excel.Range leftoverArea = sheet1.Range[sheet1.Cells[firstRow + 1, timeCol], sheet1.Cells[lastRow, lastCol]];
+                                Excel.Range leftoverArea = sheet.Range[sheet.Cells[firstRow + 1, timeCol], sheet.Cells[lastRow, lastCol]];
                                 leftoverArea.Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
                                 timeCell.Value = null;
                             }
@@ -375,18 +374,18 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         // below the second all-day row. With a maximum of 6 and a count of 4,
                         // rowsToAdd is 2 and three rows are inserted.
                         int rowsToAdd = _maxAllDayRows - allDayRowCount;
-                        Excel.Range insertStart = sheet1.Cells[allDayRow1.Row + 2, 1];
-                        Excel.Range insertEnd = sheet1.Cells[allDayRow1.Row + 2 + rowsToAdd, 1];
+                        Excel.Range insertStart = sheet.Cells[allDayRow1.Row + 2, 1];
+                        Excel.Range insertEnd = sheet.Cells[allDayRow1.Row + 2 + rowsToAdd, 1];
 
-                        sheet1.Range[insertStart.EntireRow, insertEnd.EntireRow].Insert(
+                        sheet.Range[insertStart.EntireRow, insertEnd.EntireRow].Insert(
                             Excel.XlInsertShiftDirection.xlShiftDown,
                             Excel.XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
 
                         // The new rows take the second all-day row's formatting and height, so the
                         // area stays uniform.
-                        sheet1.Cells[allDayRow1.Row + 1, 1].EntireRow.Copy(
-                            sheet1.Range[sheet1.Cells[allDayRow1.Row + 2, 1].EntireRow,
-                                         sheet1.Cells[allDayRow1.Row + 2 + rowsToAdd, 1].EntireRow]);
+                        sheet.Cells[allDayRow1.Row + 1, 1].EntireRow.Copy(
+                            sheet.Range[sheet.Cells[allDayRow1.Row + 2, 1].EntireRow,
+                                        sheet.Cells[allDayRow1.Row + 2 + rowsToAdd, 1].EntireRow]);
                     }
                     else if (allDayRowCount > _maxAllDayRows)
                     {
@@ -396,15 +395,15 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         int rowsToRemove = allDayRowCount - _maxAllDayRows - 1;
                         if (rowsToRemove > 0)
                         {
-                            Excel.Range deleteStart = sheet1.Cells[allDayRow1.Row + 1, 1];
-                            Excel.Range deleteEnd = sheet1.Cells[allDayRow1.Row + 1 + rowsToRemove, 1];
+                            Excel.Range deleteStart = sheet.Cells[allDayRow1.Row + 1, 1];
+                            Excel.Range deleteEnd = sheet.Cells[allDayRow1.Row + 1 + rowsToRemove, 1];
 
-                            sheet1.Range[deleteStart.EntireRow, deleteEnd.EntireRow].Delete();
+                            sheet.Range[deleteStart.EntireRow, deleteEnd.EntireRow].Delete();
                         }
                     }
 
                     // Determine the width of the area to the right of the time column
-                    int width = (sheet1.UsedRange.Column - 1) + sheet1.UsedRange.Columns.Count - col;
+                    int width = (sheet.UsedRange.Column - 1) + sheet.UsedRange.Columns.Count - col;
 
                     // Insert or delete columns to match the maximum columns per day
                     if (width < _maxColumnsPerDay)
@@ -412,10 +411,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         // Columns are inserted after the first item column, not right next to the
                         // time column, and take their format from the right. A width of 4 and a
                         // maximum of 7 insert 3 columns.
-                        Excel.Range start = sheet1.Cells[1, col + 2];
-                        Excel.Range end = sheet1.Cells[1, col + 1 + _maxColumnsPerDay - width];
+                        Excel.Range start = sheet.Cells[1, col + 2];
+                        Excel.Range end = sheet.Cells[1, col + 1 + _maxColumnsPerDay - width];
 
-                        sheet1.Range[start.EntireColumn, end.EntireColumn].Insert(
+                        sheet.Range[start.EntireColumn, end.EntireColumn].Insert(
                             Excel.XlInsertShiftDirection.xlShiftToRight,
                             Excel.XlInsertFormatOrigin.xlFormatFromRightOrBelow);
                     }
@@ -424,10 +423,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         // Deletion also starts after the first item column, so the time column and
                         // at least one item column stay. A width of 9 and a maximum of 7 delete 2
                         // columns.
-                        Excel.Range start = sheet1.Cells[1, col + 2];
-                        Excel.Range end = sheet1.Cells[1, col + 1 + width - _maxColumnsPerDay];
+                        Excel.Range start = sheet.Cells[1, col + 2];
+                        Excel.Range end = sheet.Cells[1, col + 1 + width - _maxColumnsPerDay];
 
-                        sheet1.Range[start.EntireColumn, end.EntireColumn].Delete();
+                        sheet.Range[start.EntireColumn, end.EntireColumn].Delete();
                     }
 
                     // If no time slots were populated, just populate them
@@ -498,15 +497,15 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                             _boldTitleText);
 
                         // Merge cells if more than 1
-                        Excel.Range cell = sheet1.Range[sheet1.Cells[itemInfo.FirstRow, itemInfo.FirstCol],
-                                                        sheet1.Cells[itemInfo.LastRow, itemInfo.LastCol]];
+                        Excel.Range cell = sheet.Range[sheet.Cells[itemInfo.FirstRow, itemInfo.FirstCol],
+                                                       sheet.Cells[itemInfo.LastRow, itemInfo.LastCol]];
                         // Unmerging first clears any merge left by the template that partly
                         // overlaps this block, so the merge that follows covers exactly the block.
                         cell.UnMerge();
                         cell.Merge(Type.Missing);
 
                         // Output text 
-                        ExcelUtils.ClearConditionalFormats(sheet1, cell, calendarCell);
+                        ExcelUtils.ClearConditionalFormats(sheet, cell, calendarCell);
                         string value = calendarCell.Text;
                         if (_showDescription && !string.IsNullOrWhiteSpace(itemInfo.Item.Description))
                         {
@@ -604,9 +603,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         allDayItems.Sort();
                     }
 
-                    ExcelUtils.FitToPage(sheet1);
+                    ExcelUtils.FitToPage(sheet);
 
-                    PopulateAllDayArea(sheet1, testCell, date, dateName, allDayItems);
+                    PopulateAllDayArea(sheet, testCell, date, dateName, allDayItems);
 
                     // The legend is built from both timed and all-day items, so every calendar
                     // shown on the page gets an entry.

@@ -32,8 +32,7 @@ public class OutlookScheduleItem : ScheduleItem
                 // Line breaks are stripped before conversion; a conversion failure leaves
                 // Description unset.
                 bodyTemp = bodyTemp.Replace("\r\n", "");
-                var description = htmlConverter.ConvertHtml(bodyTemp);
-                Description = description;
+                Description = htmlConverter.ConvertHtml(bodyTemp);
             }
 
 

@@ -99,12 +99,10 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                             // owners with the same ID would make this Add fail.
                             UltraTreeNode calNode = groupNode.Nodes.Add(data.CalendarID, owner.Name);
 
-                            string imageKey = IMAGE_NORMAL;
-
                             // Overrides the tree-wide CheckBoxTriState so a calendar has only two
                             // states; only group nodes can show Indeterminate.
                             calNode.Override.NodeStyle = NodeStyle.CheckBox;
-                            calNode.LeftImages.Add(imageListCalendars.Images[imageKey]);
+                            calNode.LeftImages.Add(imageListCalendars.Images[IMAGE_NORMAL]);
 
                             // Checking a child here fires AfterCheck, which updates the group's
                             // checkbox, so groups start out showing the correct all, some or none
@@ -131,10 +129,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
 
                             UltraTreeNode calNode = groupNode.Nodes.Add(data.CalendarID, owner.Name);
 
-                            string imageKey = IMAGE_TASKS;
-
                             calNode.Override.NodeStyle = NodeStyle.CheckBox;
-                            calNode.LeftImages.Add(imageListCalendars.Images[imageKey]);
+                            calNode.LeftImages.Add(imageListCalendars.Images[IMAGE_TASKS]);
 
                             if (selectedCalendars.Contains(data.CalendarID))
                             {

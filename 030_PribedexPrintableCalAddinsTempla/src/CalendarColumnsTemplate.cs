@@ -135,8 +135,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                 // its own sheet-level names. The code then reads those names from
                 // originalCalendarWorksheet.Names.
                 ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, template);
-                Worksheet worksheet = template;
-                template.Copy(System.Type.Missing, worksheet);
+                template.Copy(System.Type.Missing, template);
                 // After Copy with the template as the "after" sheet, the copy is at index 2. It
                 // becomes the output sheet once the template is deleted.
                 Worksheet originalCalendarWorksheet = workbook.Sheets[2];
