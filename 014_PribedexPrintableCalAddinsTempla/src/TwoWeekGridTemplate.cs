@@ -168,10 +168,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
 
                 // This hidden scratch sheet, placed last, is only used to measure how tall wrapped
                 // item text becomes. It is removed once all pages are filled.
-                Worksheet filler = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
-                filler.Visible = XlSheetVisibility.xlSheetHidden;
+                Worksheet testSheet = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
+                testSheet.Visible = XlSheetVisibility.xlSheetHidden;
 
-                Range timeNameCell = filler.Cells[1, 1];
+                Range testCell = testSheet.Cells[1, 1];
 
                 // The normal style must be updated from the template sheet before that sheet is
                 // deleted.
@@ -330,34 +330,34 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                                     // and the scratch cell is widened to match the target. After
                                     // that, an AutoFit of its row gives the height the wrapped
                                     // text needs.
-                                    timeNameCell.Value = calendarCell.Text;
+                                    testCell.Value = calendarCell.Text;
 
                                     if (_overrideFontSize != null)
-                                        timeNameCell.Font.Size = _overrideFontSize;
+                                        testCell.Font.Size = _overrideFontSize;
                                     else if (calendarCell.Appearance.FontSize > 1)
-                                        timeNameCell.Font.Size = calendarCell.Appearance.FontSize;
+                                        testCell.Font.Size = calendarCell.Appearance.FontSize;
 
                                     if (!String.IsNullOrEmpty(calendarCell.Appearance.FontName))
-                                        timeNameCell.Font.Name = calendarCell.Appearance.FontName;
+                                        testCell.Font.Name = calendarCell.Appearance.FontName;
 
-                                    timeNameCell.Font.Bold = calendarCell.Appearance.IsBold;
-                                    timeNameCell.Font.Italic = calendarCell.Appearance.IsItalic;
-                                    timeNameCell.Font.Underline = calendarCell.Appearance.IsUnderline;
+                                    testCell.Font.Bold = calendarCell.Appearance.IsBold;
+                                    testCell.Font.Italic = calendarCell.Appearance.IsItalic;
+                                    testCell.Font.Underline = calendarCell.Appearance.IsUnderline;
 
-                                    ExcelUtils.FormatCellText(timeNameCell);
+                                    ExcelUtils.FormatCellText(testCell);
 
                                     if (eventRange.ColumnWidth is double)
                                     {
                                         try
                                         {
-                                            timeNameCell.ColumnWidth = eventRange.ColumnWidth;
+                                            testCell.ColumnWidth = eventRange.ColumnWidth;
 
                                             // Widen in half-unit steps until the scratch cell is
                                             // at least as wide as the target. The 250 cap stops
                                             // runaway widths when the target cannot be matched.
-                                            while (timeNameCell.Width < eventRange.Width && timeNameCell.ColumnWidth < 250)
+                                            while (testCell.Width < eventRange.Width && testCell.ColumnWidth < 250)
                                             {
-                                                timeNameCell.ColumnWidth += .5;
+                                                testCell.ColumnWidth += .5;
                                             }
                                         }
                                         catch
@@ -366,11 +366,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                                         }
                                     }
 
-                                    timeNameCell.WrapText = true;
+                                    testCell.WrapText = true;
 
-                                    timeNameCell.EntireRow.AutoFit();
+                                    testCell.EntireRow.AutoFit();
 
-                                    double testHeight = timeNameCell.Height;
+                                    double testHeight = testCell.Height;
                                     double currentCellHeight = eventRange.Height;
 
                                     if (testHeight > currentCellHeight)
@@ -498,7 +498,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.TwoWeekGridTemplate
                     status.EndOperation();
                 }
 
-                filler.Delete();
+                testSheet.Delete();
 
                 // Leaves the workbook showing the first page. This stays null only when no weeks
                 // were processed.
