@@ -305,7 +305,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                     int timeslotColumn = startTime.Column;
 
                     TimeSpan ts = timeSlots.FirstTimeslot;
-                    bool repeatLastBoundary = false;
+                    bool are24HourDaysRequired = false;
                     while (ts < timeSlots.LastTimeslot)
                     {
                         Range c = ws.Cells[timeslotRow, timeslotColumn];
@@ -313,7 +313,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         // cell already holds a time. After the loop it describes only the last row
                         // written. False means the template may still have more time rows below,
                         // which are removed next.
-                        repeatLastBoundary = true;
+                        are24HourDaysRequired = true;
                         if (c.Value is double)
                         {
                             // Excel stores a time as a fraction of a day, so multiplying by 24
@@ -322,7 +322,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             double cValue = Convert.ToDouble(c.Value) * 24;
                             if (cValue >= 0 && cValue <= 24)
                             {
-                                repeatLastBoundary = false;
+                                are24HourDaysRequired = false;
                             }
                         }
                         else if (c.Value != null)
@@ -330,7 +330,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                             TimeSpan tsFromCell = new TimeSpan();
                             if (CalendarUtils.StringToTimeOfDay(Convert.ToString(c.Value), ref tsFromCell, false))
                             {
-                                repeatLastBoundary = false;
+                                are24HourDaysRequired = false;
                             }
                         }
 
@@ -352,7 +352,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                     }
 
                     // Remove leftover time slot rows from the template
-                    if (!repeatLastBoundary)
+                    if (!are24HourDaysRequired)
                     {
                         int firstExtraRow = -1;
                         int lastExtraRow = -1;
@@ -1077,11 +1077,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                 double singleCellHeight = Convert.ToDouble(cell.Height);
                 if (totalHeight > singleCellHeight)
                 {
-                    double historyRatio = (totalHeight / singleCellHeight);
+                    double heightRatio = (totalHeight / singleCellHeight);
                     // The height ratio is read as a row count. A fraction above 0.2 rounds up and
                     // anything else rounds down, then 1 is subtracted for the existing row. For
                     // example, 2.3 gives 2 extra rows and 2.1 gives 1.
-                    int rowOffset = Convert.ToInt32((historyRatio - Math.Truncate(historyRatio)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(historyRatio) : Math.Floor(historyRatio)) - 1;
+                    int rowOffset = Convert.ToInt32((heightRatio - Math.Truncate(heightRatio)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(heightRatio) : Math.Floor(heightRatio)) - 1;
                     int rowBounds = resolvedDataName.RefersToRange.Row + _maxAllDayRows;
                     // rowBounds is the overflow row at the Date row + _maxAllDayRows. Items other
                     // than the last stop one row above it.
