@@ -399,10 +399,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                 }
 
                 // Hidden sheet used to measure text
-                Excel.Worksheet templateSheet = workbook.Sheets.Add(Type.Missing,
+                Excel.Worksheet testSheet = workbook.Sheets.Add(Type.Missing,
                     workbook.Sheets[workbook.Sheets.Count]);
-                templateSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
-                Excel.Range templateCell = templateSheet.Cells[1, 1];
+                testSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
+                Excel.Range testCell = testSheet.Cells[1, 1];
                 if (this._wrapAllDayText)
                 {
                     // The normal style is updated only in wrap mode, the one mode that measures
@@ -448,12 +448,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                     for (int DayCounter = 1; DayCounter <= 4; DayCounter++)
                     {
                         string DateName = "Date" + DayCounter.ToString();
-                        string NameName = "DayName" + DayCounter.ToString();
+                        string DayName = "DayName" + DayCounter.ToString();
 
                         // Both cells receive the full date, and each cell's number format decides
                         // what is shown.
                         wsNames.Item(DateName).RefersToRange.Value = currentPageDate;
-                        wsNames.Item(NameName).RefersToRange.Value = currentPageDate;
+                        wsNames.Item(DayName).RefersToRange.Value = currentPageDate;
 
                         // add to dictionary to be able to write out all-day items to the proper column.
                         datesByName.Add(currentPageDate, wsNames.Item(DateName));
@@ -700,9 +700,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                     // Columns per day in the template are the distance from Date1 to Date2. After
                     // this step, adjacent Date columns are maxColumnsPerDay apart, which the
                     // all-day merge relies on.
-                    int currentDayCount = wsNames.Item("Date2").RefersToRange.Column - firstDate.Column;
+                    int currentColumnsPerDay = wsNames.Item("Date2").RefersToRange.Column - firstDate.Column;
 
-                    if (currentDayCount < this._maxColumnsPerDay)
+                    if (currentColumnsPerDay < this._maxColumnsPerDay)
                     {
                         // add columns
                         for (int DayCounter = 1; DayCounter <= 4; DayCounter++)
@@ -713,14 +713,14 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             Excel.Range currentDay = wsNames.Item(string.Format("Date{0}", DayCounter)).RefersToRange;
 
                             Excel.Range firstColumn = currentWorksheet.Cells[1, currentDay.Column + 3];
-                            Excel.Range lastColumn = currentWorksheet.Cells[1, currentDay.Column + 2 + (this._maxColumnsPerDay - currentDayCount)];
+                            Excel.Range lastColumn = currentWorksheet.Cells[1, currentDay.Column + 2 + (this._maxColumnsPerDay - currentColumnsPerDay)];
 
                             currentWorksheet.Range[firstColumn.EntireColumn,
                                 lastColumn.EntireColumn].Insert(Excel.XlInsertShiftDirection.xlShiftToRight,
                                     Excel.XlInsertFormatOrigin.xlFormatFromRightOrBelow);
                         }
                     }
-                    else if (currentDayCount > this._maxColumnsPerDay)
+                    else if (currentColumnsPerDay > this._maxColumnsPerDay)
                     {
                         // remove columns
                         for (int DayCounter = 1; DayCounter <= 4; DayCounter++)
@@ -730,7 +730,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             // Columns go out from the day's third column, keeping the first two: 8
                             // per day and 6 wanted deletes offsets +2 and +3.
                             Excel.Range firstColumn = currentWorksheet.Cells[1, currentDay.Column + 2];
-                            Excel.Range lastColumn = currentWorksheet.Cells[1, currentDay.Column + 1 + (currentDayCount - this._maxColumnsPerDay)];
+                            Excel.Range lastColumn = currentWorksheet.Cells[1, currentDay.Column + 1 + (currentColumnsPerDay - this._maxColumnsPerDay)];
 
                             currentWorksheet
                                 .Range[firstColumn.EntireColumn,
@@ -930,11 +930,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
 
                     if (this._showTimedMultidayItemsInAllDayArea)
                     {
-                        var tmp = calendars.GetItemsInRange(starting.Date, starting.Date.AddDays(4).AddSeconds(-1),
+                        var multidayItems = calendars.GetItemsInRange(starting.Date, starting.Date.AddDays(4).AddSeconds(-1),
                             true, false, true, false)
                             .Where(i => { return i.StartDateTime.Date != i.EndDateTime.Date; });
 
-                        items.AddRange(tmp);
+                        items.AddRange(multidayItems);
 
                         // Appending breaks the order. The all-day placement gives upper rows to
                         // earlier items, so the list is sorted again by the items' default
@@ -948,7 +948,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                     ExcelUtils.FitToPage(currentWorksheet, new int[] { });
 
                     // populate the all-day area
-                    this.PopulateAllDayArea(currentWorksheet, templateCell, firstPageDate, lastVisibleDate, datesByName, items);
+                    this.PopulateAllDayArea(currentWorksheet, testCell, firstPageDate, lastVisibleDate, datesByName, items);
 
                     // Add legend and mini calendar
                     ExcelUtils.InsertLegend(wsNames, workbook, visibleItems);
@@ -965,7 +965,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                 }
 
                 // Remove the measuring sheet
-                templateSheet.Delete();
+                testSheet.Delete();
 
                 if (activeSheet != null)
                 {
@@ -1069,12 +1069,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
             Dictionary<DateTime, Excel.Name> dateToNameMap, List<IScheduleItem> items)
         {
             // populatedCells maps a row to the columns already taken in it. moreCells collects
-            // overflow items per date, and names caches the next row offset per date.
+            // overflow items per date, and dateToKnownOffsetMap caches the next row offset per
+            // date.
             Dictionary<int, List<int>> populatedCells = new Dictionary<int, List<int>>();
             Dictionary<DateTime, MoreItemInfo> moreCells = new Dictionary<DateTime, MoreItemInfo>();
-            Dictionary<DateTime, int> names = new Dictionary<DateTime, int>();
+            Dictionary<DateTime, int> dateToKnownOffsetMap = new Dictionary<DateTime, int>();
 
-            var names1 = ws.Names;
+            var names = ws.Names;
 
             foreach (IScheduleItem item in items)
             {
@@ -1089,7 +1090,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                     Excel.Range cell = null;
                     Excel.Name ename = null;
                     int lastCol = -1;
-                    int firstCol = -1;
+                    int cellRow = -1;
                     int previousMaxColumn = -1;
 
                     while (itemDate <= item.EndDateTime.Date)
@@ -1105,23 +1106,23 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                         if (ename.RefersToRange.Column <= previousMaxColumn)
                         {
                             previousMaxColumn = ename.RefersToRange.Column;
-                            firstCol = -1;
+                            cellRow = -1;
                         }
 
                         bool skipPopulate = false;
 
-                        if (firstCol == -1)
+                        if (cellRow == -1)
                         {
-                            // Only the day's first column is searched. The offset cache in names
-                            // makes each later search for that date start below the rows already
-                            // handed out.
-                            cell = this.FindAvailableAllDayCell(ws, names1, dateToNameMap, names, populatedCells, itemDate, this._maxAllDayRows);
+                            // Only the day's first column is searched. The offset cache in
+                            // dateToKnownOffsetMap makes each later search for that date start below
+                            // the rows already handed out.
+                            cell = this.FindAvailableAllDayCell(ws, names, dateToNameMap, dateToKnownOffsetMap, populatedCells, itemDate, this._maxAllDayRows);
 
                             if (cell == null)
                             {
                                 // With no free row left, the item goes to that day's overflow
                                 // cell, maxAllDayRows below the date cell, and is collected per
-                                // date for the "+N more" pass. firstCol stays -1, so the item's
+                                // date for the "+N more" pass. cellRow stays -1, so the item's
                                 // next day searches its own rows again.
                                 cell = (Excel.Range)ws.Cells[ename.RefersToRange.Row + this._maxAllDayRows, ename.RefersToRange.Column];
 
@@ -1207,7 +1208,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                         {
                             // Any value other than -1 makes the item's following days extend this
                             // cell instead of searching for a new row.
-                            firstCol = cell.Row;
+                            cellRow = cell.Row;
 
                             this.PopulateAllDayCell(calendarCell, cell);
                         }
@@ -1464,12 +1465,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
 
                 if (currentHeight > shrunkSize)
                 {
-                    double v = currentHeight / shrunkSize;
+                    double heightRatio = currentHeight / shrunkSize;
                     // The ratio of needed to current height rounds up only when its fraction
                     // exceeds 0.2. One is then taken off because the cell already covers one row.
                     // 50 pt over 15 pt gives 3.33, which rounds to 4, so 3 extra rows; 46 pt gives
                     // 3.07, which rounds to 3, so 2 extra rows.
-                    int nextLargest = Convert.ToInt32((v - Math.Truncate(v) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(v) : Math.Floor(v)) - 1;
+                    int rowsToAdd = Convert.ToInt32((heightRatio - Math.Truncate(heightRatio) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(heightRatio) : Math.Floor(heightRatio)) - 1;
 
                     // A wrapped item may reach down to the overflow row, maxAllDayRows below the
                     // date cell. Every item but the last stops one row above it, so the "+N more"
@@ -1481,13 +1482,13 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                         lastMergeableRow--;
                     }
 
-                    if ((cell.Row + nextLargest) > lastMergeableRow)
+                    if ((cell.Row + rowsToAdd) > lastMergeableRow)
                     {
-                        nextLargest = lastMergeableRow - cell.Row;
+                        rowsToAdd = lastMergeableRow - cell.Row;
                     }
 
                     // check for interference.
-                    for (int x = cell.Row + 1; x <= cell.Row + nextLargest; x++)
+                    for (int x = cell.Row + 1; x <= cell.Row + rowsToAdd; x++)
                     {
                         if (populatedCells.ContainsKey(x))
                         {
@@ -1495,17 +1496,17 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             {
                                 if (populatedCells[x].Contains(y))
                                 {
-                                    nextLargest = x - cell.Row - 1;
+                                    rowsToAdd = x - cell.Row - 1;
                                     break;
                                 }
                             }
                         }
                     }
 
-                    if (nextLargest > 0)
+                    if (rowsToAdd > 0)
                     {
                         // expand the population to later check for interferance.
-                        for (int x = cell.Row + 1; x <= cell.Row + nextLargest; x++)
+                        for (int x = cell.Row + 1; x <= cell.Row + rowsToAdd; x++)
                         {
                             if (!populatedCells.ContainsKey(x))
                             {
@@ -1518,7 +1519,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.FourDayTemplate
                             }
                         }
 
-                        Excel.Range cell2 = ws.Cells[cell.Row + nextLargest, endCol];
+                        Excel.Range cell2 = ws.Cells[cell.Row + rowsToAdd, endCol];
 
                         cell = ws.Range[cell, cell2];
                         cell.UnMerge();
