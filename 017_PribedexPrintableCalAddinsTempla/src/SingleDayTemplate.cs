@@ -197,10 +197,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 }
 
                 // Create hidden sheet used for measuring text
-                Excel.Worksheet firstSheet = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
-                firstSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
+                Excel.Worksheet testSheet = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
+                testSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
 
-                Excel.Range testCell = firstSheet.Cells[1, 1];
+                Excel.Range testCell = testSheet.Cells[1, 1];
                 if (_wrapAllDayText)
                 {
                     // This reads the template sheet, so it has to run before the template is
@@ -245,7 +245,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     int row = startTimeLabel.Row;
                     int col = startTimeLabel.Column;
                     TimeSpan timeSlot = timeslotData.FirstTimeslot;
-                    bool populatedCalendars = false;
+                    bool are24HourDaysRequired = false;
 
                     // Labels stop before LastTimeslot, so slots of 30 minutes from 7:00 to 18:00
                     // write 22 labels, 7:00 through 17:30.
@@ -254,7 +254,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         Excel.Range cell = sheet.Cells[row, col];
 
                         // See if anything is populated in the cell
-                        populatedCalendars = true;
+                        are24HourDaysRequired = true;
                         if (cell.Value is double)
                         {
                             // Excel stores times as fractional days, so normally the above type and range tests are enough
@@ -263,7 +263,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                             // label from the template.
                             if (hours >= 0 && hours <= 24)
                             {
-                                populatedCalendars = false;
+                                are24HourDaysRequired = false;
                             }
                         }
                         else if (cell.Value != null)
@@ -272,7 +272,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                             TimeSpan dummy = new TimeSpan();
                             if (CalendarUtils.StringToTimeOfDay(cell.Value.ToString(), ref dummy, false))
                             {
-                                populatedCalendars = false;
+                                are24HourDaysRequired = false;
                             }
                         }
 
@@ -296,7 +296,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     }
 
                     // If the time column was not populated, remove leftover time labels below the time slots
-                    if (!populatedCalendars)
+                    if (!are24HourDaysRequired)
                     {
                         int firstRow = -1;
                         int lastRow = -1;
@@ -619,7 +619,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 }
 
                 // Delete the hidden test sheet
-                firstSheet.Delete();
+                testSheet.Delete();
 
                 if (firstDaySheet != null)
                 {
