@@ -148,9 +148,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 
                 var lastVisibleDate = startDate.AddMonths(monthCount).AddDays(-1);
                 var currentVisibleDate = startDate;
-                // Despite the name, this holds the last day of the month. Example: a start of
-                // March 1 gives March 31.
-                var currentStartOfMonth = startDate.AddMonths(1).AddDays(-1);
+                // The last day of the month. Example: a start of March 1 gives March 31.
+                var currentEndOfMonth = startDate.AddMonths(1).AddDays(-1);
                 ScheduleItemComparer.GroupByCalendarDataSource = GetTemplateOption(OPTION_SORT_ORDER).ToString() == OPTION_SORT_BY_CALENDAR_DATA_SOURCE;
                 _timeFormat = (TimeFormat)GetTemplateOption(OPTION_TIME_FORMAT);
                 _onlyUseBackgroundForAllDayItems = System.Convert.ToBoolean(GetTemplateOption(OPTION_ONLY_USE_BACKGROUND_COLOR_FOR_ALL_DAY_ITEMS));
@@ -218,7 +217,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     ExcelUtils.UpdateNormalStyle(workbook, startSheet, _overrideFontSize, calendars);
 
                 currentVisibleDate = startDate;
-                currentStartOfMonth = currentVisibleDate.AddMonths(1).AddDays(-1);
+                currentEndOfMonth = currentVisibleDate.AddMonths(1).AddDays(-1);
 
                 status.EndOperation();
                 var monthNum = 1;
@@ -353,11 +352,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     // Steps back to the Monday on or before the 1st. The first cells may therefore
                     // show dates from the previous month. Example: if the 1st is a Wednesday, the
                     // grid starts two days earlier.
-                    var weekEndingDate = currentVisibleDate;
-                    while (weekEndingDate.DayOfWeek != workStart)
-                        weekEndingDate = weekEndingDate.AddDays(-1);
+                    var weekStartDate = currentVisibleDate;
+                    while (weekStartDate.DayOfWeek != workStart)
+                        weekStartDate = weekStartDate.AddDays(-1);
 
-                    var dayNumber = weekEndingDate;
+                    var dayNumber = weekStartDate;
                     var dateToNameMap = new Dictionary<System.DateTime, Name>();
                     var firstUsedRowsToSkip = new List<int>();
                     // Fills the 27 DayNumber cells in order. After each Friday the date jumps to
@@ -459,18 +458,18 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                         overflowItems.Clear();
                     }
                     else if (_clipItemsInAlternateMonths)
-                        itemsForLegend = calendars.GetItemsInRange(currentVisibleDate, currentStartOfMonth.AddMinutes(1439), true, true, true, false);
+                        itemsForLegend = calendars.GetItemsInRange(currentVisibleDate, currentEndOfMonth.AddMinutes(1439), true, true, true, false);
                     else
                     {
                         // Without clipping, data is loaded per month for the whole visible grid,
                         // including the neighbouring-month dates shown at the edges.
-                        calendars.Initialize(weekEndingDate, finalDate.AddMinutes(1439), status);
-                        itemsForLegend = calendars.GetItemsInRange(weekEndingDate, finalDate.AddMinutes(1439), true, true, true, false);
+                        calendars.Initialize(weekStartDate, finalDate.AddMinutes(1439), status);
+                        itemsForLegend = calendars.GetItemsInRange(weekStartDate, finalDate.AddMinutes(1439), true, true, true, false);
                         status.EndOperation();
                         status.StartOperation("Processing " + currentVisibleDate.ToString("MMMM yyyy") + "...", status.PercentComplete + monthIncrement);
                     }
 
-                    PopulateItems(workbook, newWorksheet, testCell, currentVisibleDate, currentStartOfMonth, dateToNameMap, populatedCells, itemsForLegend, overflowItems);
+                    PopulateItems(workbook, newWorksheet, testCell, currentVisibleDate, currentEndOfMonth, dateToNameMap, populatedCells, itemsForLegend, overflowItems);
 
                     if (_condenseUnusedRows && (_minRowsPerDay < _maxRowsPerDay))
                         CondenseUnusedRows(newWorksheet, dateToNameMap, populatedCells);
@@ -486,7 +485,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     if (overflowItems.Count == 0)
                     {
                         currentVisibleDate = currentVisibleDate.AddMonths(1);
-                        currentStartOfMonth = currentVisibleDate.AddMonths(1).AddDays(-1);
+                        currentEndOfMonth = currentVisibleDate.AddMonths(1).AddDays(-1);
                         monthNum++;
                         currentMonthIteration = 1;
                     }
@@ -542,10 +541,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 
             dayNameCellLocation.Sort();
 
-            int cellCount = ws.UsedRange[ws.UsedRange.Rows.Count, 1].Row;
+            int lastUsedRow = ws.UsedRange[ws.UsedRange.Rows.Count, 1].Row;
             // Starts one row above the last used row and stops at the first date row. Going
             // bottom-up keeps the row numbers still to be checked valid after deletions.
-            for (int currentRow = cellCount - 1; currentRow > dayNameCellLocation[0]; currentRow--)
+            for (int currentRow = lastUsedRow - 1; currentRow > dayNameCellLocation[0]; currentRow--)
             {
                 // A row qualifies only if no item occupies it, it is not a date row, and it is not
                 // the row just above a date row. That last row is left as each block's separator.
@@ -760,8 +759,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     var startCol = -1;
                     var endCol = -1;
 
-                    int knownStartCol = -1;
-                    int knownRow = -1;
+                    int cellRow = -1;
+                    int previousColumn = -1;
                     while (currentDate <= endDate)
                     {
                         // Saturday jumps straight to Monday. Dates with no cell on this sheet are
@@ -777,17 +776,16 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                             continue;
                         }
 
-                        // knownRow holds a column number. When the next date's column is not
-                        // directly to the right of the previous one, a new week row has started,
-                        // so a new segment is begun.
-                        if (cellName.RefersToRange.Column <= knownRow || cellName.RefersToRange.Column > knownRow + 1)
+                        // When the next date's column is not directly to the right of the
+                        // previous one, a new week row has started, so a new segment is begun.
+                        if (cellName.RefersToRange.Column <= previousColumn || cellName.RefersToRange.Column > previousColumn + 1)
                         {
-                            knownRow = cellName.RefersToRange.Column;
-                            knownStartCol = -1;
+                            previousColumn = cellName.RefersToRange.Column;
+                            cellRow = -1;
                         }
 
                         var alreadyMerged = false;
-                        if (knownStartCol == -1)
+                        if (cellRow == -1)
                         {
                             // Before starting a new segment, the previous segment is finalised,
                             // including its wrap height.
@@ -843,9 +841,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                                 }
                             }
 
-                            knownRow = headCell.Column;
-                            startCol = knownRow;
-                            endCol = knownRow;
+                            previousColumn = headCell.Column;
+                            startCol = previousColumn;
+                            endCol = previousColumn;
 
                             if (!populatedCells.ContainsKey(headCell.Row))
                                 populatedCells.Add(headCell.Row, new List<int>());
@@ -856,10 +854,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                             // Extends the current segment one column to the right by merging it
                             // with the next cell. Borders are re-applied because merging resets
                             // the range's borders.
-                            var nextCol = ws.Cells[headCell.Row, knownRow + 1];
-                            knownRow += 1;
-                            populatedCells[headCell.Row].Add(knownRow);
-                            endCol = knownRow;
+                            var nextCol = ws.Cells[headCell.Row, previousColumn + 1];
+                            previousColumn += 1;
+                            populatedCells[headCell.Row].Add(previousColumn);
+                            endCol = previousColumn;
                             headCell = ws.Range[headCell, nextCol];
                             headCell.UnMerge();
                             headCell.Merge(Type.Missing);
@@ -876,7 +874,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                             {
                                 // The head cell is filled only once per segment. The merge branch
                                 // only extends it.
-                                knownStartCol = headCell.Row;
+                                cellRow = headCell.Row;
                                 PopulateCell(calendarCell, headCell);
                             }
 
@@ -1019,12 +1017,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 
                 testCell.EntireRow.AutoFit();
 
-                double prevCellHeight = testCell.Height;
+                double testCellHeight = testCell.Height;
                 double cellHeight = cell.Height;
 
-                if (prevCellHeight > cellHeight)
+                if (testCellHeight > cellHeight)
                 {
-                    double heightRatio = prevCellHeight / cellHeight;
+                    double heightRatio = testCellHeight / cellHeight;
                     // Rounds the height ratio up only when its fraction is above 0.2, then
                     // subtracts the row already used. Example: 2.3 gives 2 extra rows; 2.15 gives
                     // 1.
@@ -1034,7 +1032,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     // for the marker row.
                     var maxCellExtent = resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
 
-                    var currentCellIsLastItemOnDate = false;
+                    var isClipped = false;
                     // When using the marker, only the last item on a date may extend into the
                     // marker row.
                     if (!_overflowToAdditionalPage && !isLastItemOnDate)
@@ -1049,7 +1047,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 							if (cell.Row == (resolvedDataName.RefersToRange.Row + 1))
 							{
 								numCellsToMerge = maxCellExtent - cell.Row;
-								currentCellIsLastItemOnDate = true;
+								isClipped = true;
 							}
 							else
 							{
@@ -1078,7 +1076,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
 						else
 						{
 							numCellsToMerge = maxCellExtent - cell.Row;
-							currentCellIsLastItemOnDate = true;
+							isClipped = true;
 						}
 					}
 
@@ -1093,7 +1091,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                                 if (populatedCells[x].Contains(y))
                                 {
                                     numCellsToMerge = x - cell.Row - 1;
-                                    currentCellIsLastItemOnDate = true;
+                                    isClipped = true;
                                     break;
                                 }
                             }
@@ -1124,7 +1122,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthWeekdaysTemplate
                     }
 
                     // Text in a clipped merge is top-aligned so its beginning stays visible.
-                    if (currentCellIsLastItemOnDate)
+                    if (isClipped)
                         cell.VerticalAlignment = XlVAlign.xlVAlignTop;
                 }
             }
