@@ -123,12 +123,12 @@ namespace MultiweekTemplate
                 ValidationRules.Add(new NamedCellValidation("DayNumber" + i, "This name is used to determine where a day number should be placed."));
             }
 
-            String str = "The multiweek template consists of 1 repeating week row containing 7 days. " +
+            String cellNamesMessage = "The multiweek template consists of 1 repeating week row containing 7 days. " +
                 "The cell names are used to determine which row and column should be used for each date, and must be defined in the correct order. " +
                 "Also, each date needs at least 3 placeholder rows.";
             for (int i = 1; i < 7; i++)
             {
-                ValidationRules.Add(new CellPositionValidation("DayNumber" + i, Pribedex.PrintableCal.Common.Validation.Direction.Right, new[] { "DayNumber" + (i + 1) }, str));
+                ValidationRules.Add(new CellPositionValidation("DayNumber" + i, Pribedex.PrintableCal.Common.Validation.Direction.Right, new[] { "DayNumber" + (i + 1) }, cellNamesMessage));
             }
 
             ValidationRules.Add(new WorksheetCountValidation(1, "The entire template is defined on a single worksheet. " +
@@ -720,8 +720,8 @@ namespace MultiweekTemplate
                 Range resolvedDateRange = null;
                 var startCol = -1;
                 var endCol = -1;
-                var previousResolvedCell = -1;
-                var previousResolvedCelledColumn = -1;
+                var cellRow = -1;
+                var previousColumn = -1;
 
                 if (scheduleItemDate < firstVisibleDate)
                 {
@@ -739,16 +739,16 @@ namespace MultiweekTemplate
                     // A date that is not the column right after the previous one starts a new
                     // segment, for example when a multi-day item wraps from the last column of one
                     // week to the first column of the next.
-                    if (dateRange.Column <= previousResolvedCelledColumn
-                        || dateRange.Column > previousResolvedCelledColumn + 1)
+                    if (dateRange.Column <= previousColumn
+                        || dateRange.Column > previousColumn + 1)
                     {
-                        previousResolvedCelledColumn = dateRange.Column;
-                        previousResolvedCell = -1;
+                        previousColumn = dateRange.Column;
+                        cellRow = -1;
                     }
                     var mergeCells = false;
                     // Start of a segment: the text placed for the previous segment is wrapped
                     // first, then a free row is found for this date.
-                    if (previousResolvedCell == -1)
+                    if (cellRow == -1)
                     {
                         if (cell != null)
                         {
@@ -779,8 +779,8 @@ namespace MultiweekTemplate
                             scheduleItemDate = scheduleItemDate.AddDays(1);
                             continue;
                         }
-                        previousResolvedCelledColumn = cell.Column;
-                        startCol = previousResolvedCelledColumn;
+                        previousColumn = cell.Column;
+                        startCol = previousColumn;
                         endCol = startCol;
                         if (!populatedCells.ContainsKey(cell.Row))
                         {
@@ -793,10 +793,10 @@ namespace MultiweekTemplate
                         // Continuation on the next day: the item's cell is widened by one column
                         // on the same row, and the merged cell keeps the text written at the
                         // start.
-                        Range nextCell = ws.Cells[cell.Row, previousResolvedCelledColumn + 1];
-                        previousResolvedCelledColumn = previousResolvedCelledColumn + 1;
-                        populatedCells[cell.Row].Add(previousResolvedCelledColumn);
-                        endCol = previousResolvedCelledColumn;
+                        Range nextCell = ws.Cells[cell.Row, previousColumn + 1];
+                        previousColumn = previousColumn + 1;
+                        populatedCells[cell.Row].Add(previousColumn);
+                        endCol = previousColumn;
                         cell = ws.Range[cell, nextCell];
                         // Unmerging before merging lets a range that already holds a smaller
                         // merged area be merged again into one block.
@@ -813,7 +813,7 @@ namespace MultiweekTemplate
 
                     if (!mergeCells)
                     {
-                        previousResolvedCell = cell.Row;
+                        cellRow = cell.Row;
                         PopulateCell(calendarCell, cell);
                     }
                     scheduleItemDate = scheduleItemDate.AddDays(1);
@@ -963,10 +963,10 @@ namespace MultiweekTemplate
                 testCell.WrapText = true;
                 testCell.EntireRow.AutoFit();
                 var height = (double)testCell.Height;
-                var areaPerCell = (double)cell.Height;
-                if (height > areaPerCell)
+                var cellHeight = (double)cell.Height;
+                if (height > cellHeight)
                 {
-                    var rowsNeeded = (height / areaPerCell);
+                    var rowsNeeded = (height / cellHeight);
                     // A fractional part above 0.20 rounds up, otherwise down; one is subtracted
                     // because the cell already supplies a row. Example: height 50 over row height
                     // 15 gives 3.33, so 3 rows are needed and 2 are added.
