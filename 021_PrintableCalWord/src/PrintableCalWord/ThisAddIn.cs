@@ -652,15 +652,15 @@ namespace PrintableCalWord
 			// paste calendar to a selection
 			object Nothing = System.Type.Missing;
 			object containerType = true;
-			object placement = WdPasteDataType.wdPasteOLEObject;
-			object xcPos = WdOLEPlacement.wdInLine;
+			object dataType = WdPasteDataType.wdPasteOLEObject;
+			object placement = WdOLEPlacement.wdInLine;
 
 			if (m_programSettings.InsertAsPicture) {
-				placement = WdPasteDataType.wdPasteMetafilePicture;
+				dataType = WdPasteDataType.wdPasteMetafilePicture;
 				containerType = false;
 			}
 
-			paste.PasteSpecial(ref Nothing, ref containerType, ref xcPos, ref Nothing, ref placement, ref Nothing, ref Nothing);
+			paste.PasteSpecial(ref Nothing, ref containerType, ref placement, ref Nothing, ref dataType, ref Nothing, ref Nothing);
 
 			// extend selection to include pasted calendar
 			object unit = WdUnits.wdCharacter;
