@@ -20,7 +20,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
     {
         #region Private members
 
-        private const string A = "YOUR_PASSPHRASE_HERE";
+        private const string PASSPHRASE = "YOUR_PASSPHRASE_HERE";
 
         private const string KEY = "YOUR_ENCRYPTED_KEY_HERE";
 
@@ -141,9 +141,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.GoogleCalendarSource
                 new ClientSecrets
                 {
                     ClientId = Crypto.DecryptStringAES(
-                    ClientCredentials.ClientIdentifierEncrypted, A),
+                    ClientCredentials.ClientIdentifierEncrypted, PASSPHRASE),
                     ClientSecret = Crypto.DecryptStringAES(
-                    ClientCredentials.ClientSecretEncrypted, A)
+                    ClientCredentials.ClientSecretEncrypted, PASSPHRASE)
                 },
                 _scopes, accountName, CancellationToken.None,  new FileDataStore(
                 FileUtils.LocalDataPath, true));
