@@ -160,9 +160,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						}
 					}
 
-					Outlook.MAPIFolder unused = null;
+					Outlook.MAPIFolder fallbackCalendar = null;
 
-					Outlook.MAPIFolder importCalendar = FindCalendar(outlookApplication, ref unused);
+					Outlook.MAPIFolder importCalendar = FindCalendar(outlookApplication, ref fallbackCalendar);
 
 					if (importCalendar != null)
 					{
@@ -258,9 +258,9 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						// The fallback folder is kept unreleased by FindCalendar. It is released
 						// here only when it is a different object from importCalendar, so the same
 						// reference is never released twice.
-						if ((unused != null) && (unused != importCalendar))
+						if ((fallbackCalendar != null) && (fallbackCalendar != importCalendar))
 						{
-							if (Marshal.IsComObject(unused)) Marshal.ReleaseComObject(unused);
+							if (Marshal.IsComObject(fallbackCalendar)) Marshal.ReleaseComObject(fallbackCalendar);
 						}
 
 						if (exporter != null)
@@ -271,7 +271,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.OutlookSource
 						if (Marshal.IsComObject(outlookApplication)) Marshal.ReleaseComObject(outlookApplication);
 
 						importCalendar = null;
-						unused = null;
+						fallbackCalendar = null;
 						exporter = null;
 						outlookApplication = null;
 					}
