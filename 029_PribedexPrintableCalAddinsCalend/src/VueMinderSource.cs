@@ -335,7 +335,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                         // occurrence is printed once as its variance and not again as the
                         // generated original. It is rebuilt for each appointment, and a second
                         // variance with the same original start makes Add throw.
-                        Dictionary<DateTime, Appointment> homeless = new Dictionary<DateTime, Appointment>();
+                        Dictionary<DateTime, Appointment> variancesByOriginalStart = new Dictionary<DateTime, Appointment>();
 
                         if (appointment.Recurrence != null)
                         {
@@ -346,7 +346,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                                     // Removed variances are still recorded, so a deleted
                                     // occurrence suppresses its generated copy instead of
                                     // printing.
-                                    homeless.Add(variance.OriginalStartDateTime, variance);
+                                    variancesByOriginalStart.Add(variance.OriginalStartDateTime, variance);
                                     if (!variance.IsRemoved)
                                     {
                                         IScheduleItem item = new VueMinderScheduleItem(this, variance);
@@ -360,7 +360,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
                         {
                             foreach (Appointment occurrence in appointment.Recurrence.GetAppointmentsInRange(startRange, endRange))
                             {
-                                if (!homeless.ContainsKey(occurrence.OriginalStartDateTime) && !occurrence.IsRemoved)
+                                if (!variancesByOriginalStart.ContainsKey(occurrence.OriginalStartDateTime) && !occurrence.IsRemoved)
                                 {
                                     IScheduleItem item = new VueMinderScheduleItem(this, occurrence);
                                     _items.Add(item);

@@ -435,8 +435,8 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.VueMinderSource
             using (FileStream categoriesFile = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 // A file that fails to deserialize throws here; nothing in this method catches it.
-                var d = ProtoBuf.Serializer.Deserialize<CategoryDataList>(categoriesFile);
-                foreach (var cat in d.Categories)
+                var categoryList = ProtoBuf.Serializer.Deserialize<CategoryDataList>(categoriesFile);
+                foreach (var cat in categoryList.Categories)
                 {
                     Common.Category newCategory = new Common.Category(cat.Name, AppearanceSettingsFromAppearance(cat.Appearance));
                     importedCategories.Add(newCategory);
