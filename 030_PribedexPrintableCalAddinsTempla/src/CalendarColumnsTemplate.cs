@@ -133,19 +133,19 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                 Worksheet template = workbook.Sheets[1];
                 // Names are rescoped to the template sheet before it is copied, so the copy gets
                 // its own sheet-level names. The code then reads those names from
-                // originalCalendarWorksheet.Names.
+                // calendarSheet.Names.
                 ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, template);
                 template.Copy(System.Type.Missing, template);
                 // After Copy with the template as the "after" sheet, the copy is at index 2. It
                 // becomes the output sheet once the template is deleted.
-                Worksheet originalCalendarWorksheet = workbook.Sheets[2];
-                ExcelUtils.SetWorkSheetName(workbook, originalCalendarWorksheet, startDate.ToString(sheetNameDateFormat) + " - " + endDate.ToString(sheetNameDateFormat));
+                Worksheet calendarSheet = workbook.Sheets[2];
+                ExcelUtils.SetWorkSheetName(workbook, calendarSheet, startDate.ToString(sheetNameDateFormat) + " - " + endDate.ToString(sheetNameDateFormat));
 
                 // Add a hidden worksheet whose first cell is used to measure item text.
-                Worksheet calendarWorksheet = workbook.Sheets.Add(System.Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
-                calendarWorksheet.Visible = XlSheetVisibility.xlSheetHidden;
+                Worksheet testSheet = workbook.Sheets.Add(System.Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
+                testSheet.Visible = XlSheetVisibility.xlSheetHidden;
 
-                Range testCell = calendarWorksheet.Cells[1, 1];
+                Range testCell = testSheet.Cells[1, 1];
                 // Change the cell style.
                 if (_wrapText)
                 {
@@ -155,17 +155,17 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                 template.Delete();
 
                 // Print the calendar source-names.
-                Microsoft.Office.Interop.Excel.Names names = originalCalendarWorksheet.Names;
+                Microsoft.Office.Interop.Excel.Names names = calendarSheet.Names;
                 int column = names.Item("StartCalendar").RefersToRange.Column;
                 int row = names.Item("StartCalendar").RefersToRange.Row;
 
                 // Copy the column-format so we can change the count of columns accurately.
                 if (calendars.SelectedCalendars.Count > 1)
                 {
-                    Range sourceLeft = originalCalendarWorksheet.Cells[1, column];
-                    Range sourceMiddle = originalCalendarWorksheet.Cells[1, column + 1];
-                    Range sourceRight = originalCalendarWorksheet.Cells[1, column + calendars.SelectedCalendars.Count - 1];
-                    Range target = originalCalendarWorksheet.Range[sourceMiddle.EntireColumn, sourceRight.EntireColumn];
+                    Range sourceLeft = calendarSheet.Cells[1, column];
+                    Range sourceMiddle = calendarSheet.Cells[1, column + 1];
+                    Range sourceRight = calendarSheet.Cells[1, column + calendars.SelectedCalendars.Count - 1];
+                    Range target = calendarSheet.Range[sourceMiddle.EntireColumn, sourceRight.EntireColumn];
                     sourceLeft.EntireColumn.Copy(target);
                 }
 
@@ -176,7 +176,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                     // Maps each calendar to its column, in selection order starting at the
                     // StartCalendar cell. Later item placement reads this map.
                     calendarColumns.Add(source, c);
-                    Range cell = originalCalendarWorksheet.Cells[row, c];
+                    Range cell = calendarSheet.Cells[row, c];
                     cell.Value = source.CalendarName;
                     FormatCell(cell, source.ItemAppearance, true, false);
                     cell.HorizontalAlignment = XlHAlign.xlHAlignCenter;
@@ -200,34 +200,34 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                 // kept.
                 if (extraRows > 0)
                 {
-                    Range sourceAbove = originalCalendarWorksheet.Cells[r + 1, 1];
-                    Range sourceBelow = originalCalendarWorksheet.Cells[r + extraRows, 1];
-                    Range insertRange = originalCalendarWorksheet.Range[sourceAbove.EntireRow, sourceBelow.EntireRow];
+                    Range sourceAbove = calendarSheet.Cells[r + 1, 1];
+                    Range sourceBelow = calendarSheet.Cells[r + extraRows, 1];
+                    Range insertRange = calendarSheet.Range[sourceAbove.EntireRow, sourceBelow.EntireRow];
                     insertRange.Insert(XlInsertShiftDirection.xlShiftDown, XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
                 }
                 else if (unusedRows > 0)
                 {
-                    Range sourceAbove = originalCalendarWorksheet.Cells[r + 1, 1];
-                    Range sourceBelow = originalCalendarWorksheet.Cells[r + unusedRows, 1];
-                    Range deleteRange = originalCalendarWorksheet.Range[sourceAbove.EntireRow, sourceBelow.EntireRow];
+                    Range sourceAbove = calendarSheet.Cells[r + 1, 1];
+                    Range sourceBelow = calendarSheet.Cells[r + unusedRows, 1];
+                    Range deleteRange = calendarSheet.Range[sourceAbove.EntireRow, sourceBelow.EntireRow];
 
                     deleteRange.Delete(XlDeleteShiftDirection.xlShiftUp);
                 }
 
                 DateTime currentDate = startDate;
-                originalCalendarWorksheet.Cells[r, c].Value = currentDate.ToString("ddd") + Environment.NewLine + currentDate.ToString("M");
+                calendarSheet.Cells[r, c].Value = currentDate.ToString("ddd") + Environment.NewLine + currentDate.ToString("M");
 
                 // Fill out the remaining dates.
                 for (int i = 1; i < numberOfDays; i++)
                 {
-                    Range sourceAbove = originalCalendarWorksheet.Cells[r, 1];
-                    Range sourceLast = originalCalendarWorksheet.Cells[r + _rowsPerDay - 1, 1];
-                    Range copyRange = originalCalendarWorksheet.Range[sourceAbove.EntireRow, sourceLast.EntireRow];
-                    Range appendRange = originalCalendarWorksheet.Cells[r + _rowsPerDay, 1];
+                    Range sourceAbove = calendarSheet.Cells[r, 1];
+                    Range sourceLast = calendarSheet.Cells[r + _rowsPerDay - 1, 1];
+                    Range copyRange = calendarSheet.Range[sourceAbove.EntireRow, sourceLast.EntireRow];
+                    Range appendRange = calendarSheet.Cells[r + _rowsPerDay, 1];
                     copyRange.EntireRow.Copy(appendRange);
                     r += _rowsPerDay;
                     currentDate = currentDate.AddDays(1);
-                    originalCalendarWorksheet.Cells[r, c].Value = currentDate.ToString("ddd") + Environment.NewLine + currentDate.ToString("M");
+                    calendarSheet.Cells[r, c].Value = currentDate.ToString("ddd") + Environment.NewLine + currentDate.ToString("M");
                 }
 
                 // Insert the date-range
@@ -312,7 +312,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                                 if (itemIndex <= maxItemRows)
                                 {
                                     int rowSpan = 1;
-                                    Range itemCell = originalCalendarWorksheet.Cells[r + itemIndex, c];
+                                    Range itemCell = calendarSheet.Cells[r + itemIndex, c];
 
                                     // Show popup tooltip
                                     if (!string.IsNullOrEmpty(scheduleItemCell.Tooltip) && scheduleItemCell.Text != scheduleItemCell.Tooltip)
@@ -390,7 +390,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                                         if (rowTestHeight > rowCellHeight)
                                         {
                                             // Round up when the fractional part exceeds 0.2.
-                                            double resultValue = rowTestHeight / rowCellHeight;
+                                            double heightRatio = rowTestHeight / rowCellHeight;
                                             // Converts a height ratio into extra rows, rounding up
                                             // only when the fractional part exceeds 0.2. Example:
                                             // a test height of 46 against a cell height of 15
@@ -399,17 +399,17 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                                             // up to 4, so it takes 3 extra rows. The trailing
                                             // minus one is there because the item's own first row
                                             // is already counted.
-                                            int result = Convert.ToInt32((resultValue - Math.Truncate(resultValue)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(resultValue) : Math.Floor(resultValue)) - 1;
+                                            int rowsToAdd = Convert.ToInt32((heightRatio - Math.Truncate(heightRatio)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(heightRatio) : Math.Floor(heightRatio)) - 1;
                                             // Clamps the extra rows so the merged block never
                                             // reaches the reserved overflow row. Example: with 10
                                             // rows per day, maxItemRows is 9, and at itemIndex 7
                                             // the item can gain at most 2 extra rows.
-                                            if (result > maxItemRows - itemIndex)
+                                            if (rowsToAdd > maxItemRows - itemIndex)
                                             {
-                                                result = maxItemRows - itemIndex;
+                                                rowsToAdd = maxItemRows - itemIndex;
                                             }
-                                            rowSpan = result + 1;
-                                            itemCell = originalCalendarWorksheet.Range[itemCell, originalCalendarWorksheet.Cells[itemCell.Row + rowSpan - 1, itemCell.Column]];
+                                            rowSpan = rowsToAdd + 1;
+                                            itemCell = calendarSheet.Range[itemCell, calendarSheet.Cells[itemCell.Row + rowSpan - 1, itemCell.Column]];
                                             // Unmerges before merging so that a range overlapping
                                             // an earlier merge can still be merged.
                                             itemCell.UnMerge();
@@ -439,7 +439,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                                     // at least rowsPerDay - 1 above r. This lands on the day's
                                     // last row, or on a row inside a merge that ran up to that
                                     // boundary.
-                                    Range moreCell = originalCalendarWorksheet.Cells[r + itemIndex, c];
+                                    Range moreCell = calendarSheet.Cells[r + itemIndex, c];
                                     moreItemInfo = new MoreItemInfo(moreCell, scheduleItemCell);
                                 }
                                 else
@@ -520,7 +520,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.CalendarColumnsTemplate
                 status.EndOperation();
 
                 // Switch to the main worksheet.
-                originalCalendarWorksheet.Activate();
+                calendarSheet.Activate();
             }
             catch (Exception e)
             {
