@@ -417,7 +417,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekdayColumnTemplate
                         }
                     }
 
-                    // Find the row (all-day area) where planar date cells are
+                    // Find the first row of the all-day area
                     int row1 = ws.Names.Item("AllDayRow1").RefersToRange.Row;
                     // Counts rows from AllDayRow1 down to the row just above StartTime. For
                     // example, AllDayRow1 at row 5 and StartTime at row 12 give 7 rows.
