@@ -35,7 +35,7 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
         public ConnectToExchangeViewModel(ICalendarCollection calendars)
         {
             string mailboxName = "";
-            bool useDefaultCredeentials = true;
+            bool useDefaultCredentials = true;
             string username = "";
             System.Security.SecureString password = null;
             string domain = "";
@@ -44,14 +44,14 @@ namespace Pribedex.PrintableCal.Addins.CalendarSources.ExchangeSource
             foreach (ExchangeSource calendar in calendars.Where(c => c.SourceName == ExchangeSource.SOURCE_NAME))
             {
                 mailboxName = calendar.MailboxName;
-                useDefaultCredeentials = calendar.UseDefaultLogin;
+                useDefaultCredentials = calendar.UseDefaultLogin;
                 username = calendar.Username;
                 password = calendar.Password;
                 domain = calendar.Domain;
             }
 
             this.MailboxName = mailboxName;
-            this.UseDefaultCredentials = useDefaultCredeentials;
+            this.UseDefaultCredentials = useDefaultCredentials;
             this.Username = username;
             this.Password = password.ToInsecureString();
             this.Domain = domain;
