@@ -211,7 +211,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
                 status.EndOperation();
 
                 // Fill in cells, apply fills/borders/icons
-                int taskNum = startCellTaskName.Row;
+                int taskRow = startCellTaskName.Row;
                 int taskID = 1;
                 List<int> sortedColumnList = new List<int>(colToDateMap.Keys);  // from earlier dates to later dates
                 sortedColumnList.Sort();
@@ -225,11 +225,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
                 {
                     status.StartOperation("Processing tasks...", status.PercentComplete + percentIncPerItem);
 
-                    Excel.Range numCell = (startCellTaskNum == null) ? null : worksheet.Cells[taskNum, startCellTaskNum.Column];
-                    Excel.Range titleCell = worksheet.Cells[taskNum, startCellTaskName.Column];
-                    Excel.Range startCell = worksheet.Cells[taskNum, startCellDate.Column];
-                    Excel.Range endCell = (startCellDue == null) ? null : worksheet.Cells[taskNum, startCellDue.Column];
-                    Excel.Range durationCell = worksheet.Cells[taskNum, startCellDuration.Column];
+                    Excel.Range numCell = (startCellTaskNum == null) ? null : worksheet.Cells[taskRow, startCellTaskNum.Column];
+                    Excel.Range titleCell = worksheet.Cells[taskRow, startCellTaskName.Column];
+                    Excel.Range startCell = worksheet.Cells[taskRow, startCellDate.Column];
+                    Excel.Range endCell = (startCellDue == null) ? null : worksheet.Cells[taskRow, startCellDue.Column];
+                    Excel.Range durationCell = worksheet.Cells[taskRow, startCellDuration.Column];
                     // numCell is dereferenced without a check; the validation rules require
                     // StartCellTaskNum to exist.
                     numCell.Value = taskID;  // int for sorting
@@ -308,7 +308,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
                         if (item.StartDateTime == item.EndDateTime && !item.IsAllDay)
                         {
                             // Diamond icon at start column for milestone cell
-                            Excel.Range iconCell = worksheet.Cells[taskNum, startCol];
+                            Excel.Range iconCell = worksheet.Cells[taskRow, startCol];
                             Microsoft.Office.Interop.Excel.Shape s = worksheet.Shapes.AddShape(MsoAutoShapeType.msoShapeDiamond, (float)iconCell.Left, (float)iconCell.Top, (float)iconCell.Width, (float)iconCell.Height);
                             s.Line.Visible = Microsoft.Office.Core.MsoTriState.msoTrue;
                             s.Line.Weight = 1f;
@@ -324,11 +324,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
                             // Add a gantt bar in that cell for covered interval
                             if (startCol == endCol) // covers single column/timeslot
                             {
-                                cell = worksheet.Cells[taskNum, startCol];
+                                cell = worksheet.Cells[taskRow, startCol];
                             }
                             else // covers multiple columns/timeslots
                             {
-                                Excel.Range rngToFmt = worksheet.Range[worksheet.Cells[taskNum, startCol], worksheet.Cells[taskNum, endCol]];
+                                Excel.Range rngToFmt = worksheet.Range[worksheet.Cells[taskRow, startCol], worksheet.Cells[taskRow, endCol]];
                                 // Unmerging first clears any merge left in the template row before
                                 // the bar's cells are merged into one.
                                 rngToFmt.UnMerge();
@@ -357,12 +357,12 @@ namespace Pribedex.PrintableCal.Addins.Templates.GanttChartTemplate
 
                         // Show the task name to the right of the bar
                         if (endCol + 1 <= lastCol)
-                            worksheet.Cells[taskNum, endCol + 1].Formula = "=" + titleCell.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
+                            worksheet.Cells[taskRow, endCol + 1].Formula = "=" + titleCell.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
                     }
 
                     taskID++;
                     // One sheet row per item, in the same order as the task numbers.
-                    taskNum++;
+                    taskRow++;
                     
                     status.EndOperation();
                 }
