@@ -138,7 +138,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.ListTemplate
                 // complete and preparing output is 25% complete)
                 double percentComplete = 30;
 
-                List<IScheduleItem> allEvents = null;
+                List<IScheduleItem> itemsWithoutDates = null;
                 // Overdue tasks are requested only when the option is on; completed items are
                 // still returned here and are filtered per row below.
                 var collectionItems = calendars.GetItemsInRange(startDate, endDate, true, true, true, includeOverdueTasks);
@@ -160,8 +160,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.ListTemplate
                 }
                 else
                 {
-                    // Get all events
-                    allEvents = calendars.ItemsWithoutDates;
+                    // Get the items without dates
+                    itemsWithoutDates = calendars.ItemsWithoutDates;
                 }
 
                 // First do the items that don't have a start or end date (e.g., tasks)
@@ -171,7 +171,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.ListTemplate
                     // advances the bar by its share.
                     status.StartOperation("Processing items without dates...", status.PercentComplete + percentComplete);
 
-                    foreach (var item in allEvents)
+                    foreach (var item in itemsWithoutDates)
                     {
                         // Undated items are filtered by completion just like dated items, so the
                         // rows and the legend list agree.
