@@ -329,7 +329,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                 int iSpecificMonthCount = 1;
                 int iAnyMonthCount = 1;
 
-                List<IScheduleItem> apptsForThisSpecificMonth = new List<IScheduleItem>();
+                List<IScheduleItem> overflowAppts = new List<IScheduleItem>();
                 Dictionary<int, List<IScheduleItem>> monthIndexToApptsMap = new Dictionary<int, List<IScheduleItem>>();
 
                 int totalApptsInAllMonths = 0;
@@ -583,19 +583,19 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
 
                     // Items left over from the previous page replace this month's list, so the
                     // extra page shows only the overflow; progress is not advanced again for them.
-                    if (apptsForThisSpecificMonth.Count > 0) {
+                    if (overflowAppts.Count > 0) {
                         appts = new List<IScheduleItem>();
-                        // use the overflow appointments that were unable to fit in the prior month (in a list called apptsForThisSpecificMonth)
-                        foreach (var appt in apptsForThisSpecificMonth) {
+                        // use the overflow appointments that were unable to fit in the prior month
+                        foreach (var appt in overflowAppts) {
                             appts.Add(appt);
                         }
                         appts.Sort();
-                        apptsForThisSpecificMonth.Clear();
+                        overflowAppts.Clear();
                         percentPerAppt = 0.0;
                     }
 
                     PopulateItems(workbook, ws, testCell, firstDayOfSameSpecificMonth, lastDayOfSameSpecificMonth,
-                                  dayNameCells, populatedCells, appts, apptsForThisSpecificMonth, status, percentPerAppt);
+                                  dayNameCells, populatedCells, appts, overflowAppts, status, percentPerAppt);
 
                     if (_condenseUnusedRows && this._minRowsPerDay < this._maxRowsPerDay) {
                         CondenseUnusedRows(ws, dayNameCells, populatedCells);
@@ -610,7 +610,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
 
                     // The month only advances once nothing overflowed; otherwise the same month is
                     // printed again on a new sheet with a "(n)" suffix.
-                    if (apptsForThisSpecificMonth.Count == 0) {
+                    if (overflowAppts.Count == 0) {
                         firstDayOfSameSpecificMonth = firstDayOfSameSpecificMonth.AddMonths(1);
                         lastDayOfSameSpecificMonth = firstDayOfSameSpecificMonth.AddMonths(1).AddDays(-1);
                         iSpecificMonthCount++;
@@ -792,7 +792,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
         private void PopulateItems(Workbook wb, Worksheet ws, Range testCell,
                                    DateTime firstVisibleDate, DateTime lastVisibleDate,
                                    Dictionary<DateTime, Name> dateToNameMap, Dictionary<int, List<int>> populatedCells,
-                                   List<IScheduleItem> appts, List<IScheduleItem> apptsForThisSpecificMonth,
+                                   List<IScheduleItem> appts, List<IScheduleItem> overflowAppts,
                                    IStatus status, double deltaPercent) {
 
             Dictionary<DateTime, MoreItemInfo> dateToMoreItemMap = new Dictionary<DateTime, MoreItemInfo>();
@@ -858,7 +858,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
 
                             if (curCell != null) {
                                 WrapCellText(wb, ws, testCell, populatedCells, calendarCell, curCell, resolvedDataName, colStart, colEnd,
-                                             isLastApptOnDate, appt, apptsForThisSpecificMonth, dateToKnownOffsetMap);
+                                             isLastApptOnDate, appt, overflowAppts, dateToKnownOffsetMap);
                                 curCell = null;
                             }
                             resolvedDataName = curDataName;
@@ -874,8 +874,8 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                 // A day with no room sends the item to the next page but still
                                 // tries the following days.
                                 if (_overflowToAdditionalPage) {
-                                    if (!apptsForThisSpecificMonth.Contains(appt)) {
-                                        apptsForThisSpecificMonth.Add(appt);
+                                    if (!overflowAppts.Contains(appt)) {
+                                        overflowAppts.Add(appt);
                                     }
                                     day = day.AddDays(1);
                                     continue;
@@ -935,7 +935,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                         day = day.AddDays(1);
                     }
                     curCell = WrapCellText(wb, ws, testCell, populatedCells, calendarCell, curCell, resolvedDataName, colStart, colEnd,
-                                           isLastApptOnDate, appt, apptsForThisSpecificMonth, dateToKnownOffsetMap);
+                                           isLastApptOnDate, appt, overflowAppts, dateToKnownOffsetMap);
                 } catch {
                     // Just suppress any error here.
                 } finally {
@@ -1003,7 +1003,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
 
         private Range WrapCellText(Workbook wb, Worksheet ws, Range testCell, Dictionary<int, List<int>> populatedCells,
                                    ScheduleItemCell calendarCell, Range cell, Name resolvedDataName, int startCol, int endCol,
-                                   Boolean isLastApptOnDate, IScheduleItem appt, List<IScheduleItem> apptsForThisSpecificMonth,
+                                   Boolean isLastApptOnDate, IScheduleItem appt, List<IScheduleItem> overflowAppts,
                                    Dictionary<DateTime, int> dateToKnownOffsetMap) {
 
             // Text is measured on the hidden sheet by matching font and width, then auto-fitting
@@ -1066,7 +1066,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                     }
 
                     if (cell.Row + rowsAdded > lastDataRowAllowed) {
-                        if (_overflowToAdditionalPage && !apptsForThisSpecificMonth.Contains(appt)) {
+                        if (_overflowToAdditionalPage && !overflowAppts.Contains(appt)) {
                             // An item directly under the date row is kept and cut to the allowed
                             // rows, since moving it to another page would not give it more room.
                             if (cell.Row == resolvedDataName.RefersToRange.Row + 1) {
@@ -1077,7 +1077,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                                 // Otherwise the item is removed from this page and queued for the
                                 // next one; its columns are freed and the cached offsets stepped
                                 // back so later items can reuse the row.
-                                apptsForThisSpecificMonth.Add(appt);
+                                overflowAppts.Add(appt);
                                 cell.Value = "";
                                 cell.Interior.Color = System.Drawing.ColorTranslator.ToOle(Color.Transparent);
                                 if (populatedCells.ContainsKey(cell.Row)) {
