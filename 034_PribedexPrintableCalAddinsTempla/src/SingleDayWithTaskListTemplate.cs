@@ -206,11 +206,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 status.StartOperation("Preparing output...", 60);
 
                 const string titleRowDateFormat = "MMM d";
-                Worksheet wss = workbook.Sheets[1];
+                Worksheet templateSheet = workbook.Sheets[1];
 
-                ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, wss);
+                ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, templateSheet);
 
-                Worksheet ws = wss;
+                Worksheet ws = templateSheet;
 
                 Worksheet firstWorksheet = null;
 
@@ -219,7 +219,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 // 1.
                 for (int i = 1; i <= days; i++)
                 {
-                    wss.Copy(After: ws);
+                    templateSheet.Copy(After: ws);
 
                     Worksheet newDayWorkSheet = workbook.Sheets[i + 1];
 
@@ -245,11 +245,11 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 // This must run before the template sheet is deleted, because it reads from that
                 // sheet.
                 if (_wrapAllDayText)
-                    ExcelUtils.UpdateNormalStyle(workbook, wss, _overrideFontSize, calendars);
+                    ExcelUtils.UpdateNormalStyle(workbook, templateSheet, _overrideFontSize, calendars);
 
                 // Once the template is gone, the day sheets shift down to indexes 1..days. The
                 // second loop depends on that.
-                wss.Delete();  // delete original 1-day sheet that was a template for rest of sheets
+                templateSheet.Delete();  // delete original 1-day sheet that was a template for rest of sheets
 
                 status.EndOperation();
 
@@ -284,14 +284,14 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     int col = timeStart.Column;
                     bool finished = false;
 
-                    TimeSpan behavior = timeslotOptionData.FirstTimeslot;
+                    TimeSpan timeslot = timeslotOptionData.FirstTimeslot;
 
                     // This walks the template's time-label column from StartTime and overwrites
                     // one label per configured timeslot, from FirstTimeslot up to but not
                     // including LastTimeslot. `finished` ends up false only when the last cell
                     // read still held a time. That means the template has more label rows than the
                     // configured range needs.
-                    while (behavior < timeslotOptionData.LastTimeslot)
+                    while (timeslot < timeslotOptionData.LastTimeslot)
                     {
                         Range thisCell = ws.Cells[row, col];
                         finished = true;
@@ -300,9 +300,9 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         {
                             // Excel stores a time as a fraction of a day, so multiplying by 24
                             // gives hours. For example, 0.5 becomes 12, which means noon.
-                            double dbl = Convert.ToDouble(thisCell.Value) * 24;
+                            double hours = Convert.ToDouble(thisCell.Value) * 24;
 
-                            if (dbl >= 0 && dbl <= 24)
+                            if (hours >= 0 && hours <= 24)
                                 finished = false;
                         }
                         else
@@ -331,20 +331,20 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                         // Only the time-of-day part matters here. The date component is just a
                         // carrier so the "t" short-time format can be applied.
-                        DateTime formattedDateTimeValue = DateTime.Today + behavior;
+                        DateTime formattedDateTimeValue = DateTime.Today + timeslot;
 
                         thisCell.Value = formattedDateTimeValue.ToString("t");
 
                         // The map is shared across all days, so later days find the keys already
                         // present and leave the first day's rows in place.
-                        if (!timeToRowMap.ContainsKey(behavior))
+                        if (!timeToRowMap.ContainsKey(timeslot))
                         {
-                            timeToRowMap.Add(behavior, row);
+                            timeToRowMap.Add(timeslot, row);
                         }
 
                         row++;
 
-                        behavior = behavior.Add(timeslotOptionData.TimeslotLength);
+                        timeslot = timeslot.Add(timeslotOptionData.TimeslotLength);
                     }
 
                     // The template still has time-label rows past the configured last timeslot.
@@ -367,7 +367,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                             if (thisCell.Value is double)
                             {
-                                double dbl = Convert.ToDouble(thisCell.Value) * 24;
+                                double hours = Convert.ToDouble(thisCell.Value) * 24;
 
                                 if (firstTimeslotRow < 0)
                                 {
@@ -466,21 +466,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     Range wsRangeDate = wsNameDate.RefersToRange;
                     // The width of the AllDayRow1 range is taken as the current number of day
                     // columns.
-                    int maxCol = testAllDayRow1.Columns.Count;
+                    int currentColumns = testAllDayRow1.Columns.Count;
 
-                    if (maxCol < _maxColumnsPerDay)
+                    if (currentColumns < _maxColumnsPerDay)
                     {
                         // Columns are inserted or deleted starting two columns right of the Date
                         // cell. For example, a Date cell in column B, 3 current columns and a
                         // maximum of 6 insert columns D through F.
                         Range firstRangeToInsert = ws.Cells[1, wsRangeDate.Column + 2];
-                        Range lastRangeToInsert = ws.Cells[1, wsRangeDate.Column + _maxColumnsPerDay - maxCol + 1];
+                        Range lastRangeToInsert = ws.Cells[1, wsRangeDate.Column + _maxColumnsPerDay - currentColumns + 1];
                         ws.Range[firstRangeToInsert.EntireColumn, lastRangeToInsert.EntireColumn].Insert(XlInsertShiftDirection.xlShiftToRight, XlInsertFormatOrigin.xlFormatFromRightOrBelow);
                     }
-                    else if (maxCol > _maxColumnsPerDay)
+                    else if (currentColumns > _maxColumnsPerDay)
                     {
                         Range firstRangeToDelete = ws.Cells[1, wsRangeDate.Column + 2];
-                        Range lastRangeToDelete = ws.Cells[1, wsRangeDate.Column + maxCol - _maxColumnsPerDay + 1];
+                        Range lastRangeToDelete = ws.Cells[1, wsRangeDate.Column + currentColumns - _maxColumnsPerDay + 1];
                         ws.Range[firstRangeToDelete.EntireColumn, lastRangeToDelete.EntireColumn].Delete();
                     }
 
@@ -491,21 +491,21 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         row = timeStart.Row;
                         col = timeStart.Column;
 
-                        behavior = timeslotOptionData.FirstTimeslot;
+                        timeslot = timeslotOptionData.FirstTimeslot;
 
-                        while (behavior <= timeslotOptionData.LastTimeslot)
+                        while (timeslot <= timeslotOptionData.LastTimeslot)
                         {
-                            timeToRowMap.Add(behavior, row);
+                            timeToRowMap.Add(timeslot, row);
                             row++;
 
-                            behavior = behavior.Add(timeslotOptionData.TimeslotLength);
+                            timeslot = timeslot.Add(timeslotOptionData.TimeslotLength);
                         }
                     }
 
                     // Populate items
                     List<IScheduleItem> templateOutputItems = new List<IScheduleItem>();
 
-                    behavior = timeslotOptionData.FirstTimeslot;
+                    timeslot = timeslotOptionData.FirstTimeslot;
 
                     DateTime firstDate = tempDate.Date;
                     // The day's last moment is one second before LastTimeslot. For example, a
@@ -645,10 +645,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                     {
                         // From this second query, only items whose start and end fall on different
                         // dates are kept. That adds timed multiday items next to the all-day ones.
-                        List<IScheduleItem> outputAllDayItems2 = calendars.GetItemsInRange(tempDate.Date, tempDate.Date.AddDays(1).AddSeconds(-1),
+                        List<IScheduleItem> timedMultidayItems = calendars.GetItemsInRange(tempDate.Date, tempDate.Date.AddDays(1).AddSeconds(-1),
                             true, false, true, false).Where(scheduleItem => scheduleItem.StartDateTime.Date != scheduleItem.EndDateTime.Date).ToList();
 
-                        outputAllDayItems.AddRange(outputAllDayItems2);
+                        outputAllDayItems.AddRange(timedMultidayItems);
                         // Sorting happens only when the two lists were combined. Otherwise the
                         // order from GetItemsInRange is kept.
                         outputAllDayItems.Sort();
@@ -909,23 +909,23 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                 }
             }
 
-            foreach (MoreItemInfo dic in dateToMoreItemsCellMap.Values)
+            foreach (MoreItemInfo info in dateToMoreItemsCellMap.Values)
             {
-                Range cell = dic.Cell;
-                int cellCount = dic.Items.Count;
+                Range cell = info.Cell;
+                int cellCount = info.Items.Count;
 
                 // With exactly one overflow item, the reserved row shows that item like any other.
                 // There is no "+1 more" summary.
                 if (cellCount == 1)
                 {
-                    PopulateAllDayCell(dic.Items[0], cell);
+                    PopulateAllDayCell(info.Items[0], cell);
                     cell.VerticalAlignment = XlVAlign.xlVAlignTop;
                 }
                 else
                 {
                     string commentText = "";
 
-                    foreach (ScheduleItemCell calendarCell in dic.Items)
+                    foreach (ScheduleItemCell calendarCell in info.Items)
                     {
                         if (!string.IsNullOrEmpty(calendarCell.Text))
                         {
@@ -1009,10 +1009,10 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
             // the cell. It goes on the top-left cell, since a merged range holds one comment.
             if (!string.IsNullOrEmpty(calendarCell.Tooltip) && calendarCell.Tooltip != calendarCell.Text)
             {
-                Range cellWorkSheet = cell.Worksheet.Cells[cell.Row, cell.Column];
+                Range topLeftCell = cell.Worksheet.Cells[cell.Row, cell.Column];
 
-                cellWorkSheet.ClearComments();
-                Comment comment = cellWorkSheet.AddComment(calendarCell.Tooltip);
+                topLeftCell.ClearComments();
+                Comment comment = topLeftCell.AddComment(calendarCell.Tooltip);
                 comment.Shape.TextFrame.AutoSize = true;
 
                 if (comment.Shape.Width > 400)
