@@ -228,19 +228,19 @@ namespace TwelveMonthTemplate {
 
 			// Write each day
 			aligned = dt;
-			var ignoreCase31 = true;
+			var isMonthFirst = true;
 			// Only the formatted text of this sample date matters: if its first number is 31, the
 			// day comes before the month in the current culture. January 31 is used because 31
 			// cannot be a month.
 			var test31 = new DateTime(2020, 1, 31);
 			var date31 = test31.ToString("d");
-			// Formats with no '/' or '.' separator keep ignoreCase31 true, which means month-first
+			// Formats with no '/' or '.' separator keep isMonthFirst true, which means month-first
 			// list dates.
 			if (date31.Contains("/") || date31.Contains(".")) {
 				var dateSplit = date31.Split('/', '.');
 				var dayTest31 = 0;
 				if (dateSplit.Length > 0 && int.TryParse(dateSplit[0], out dayTest31) && dayTest31 == 31) {
-					ignoreCase31 = false;
+					isMonthFirst = false;
 				}
 			}
 			// Walks block by block. Every grid cell takes a date, including days outside this
@@ -312,7 +312,7 @@ namespace TwelveMonthTemplate {
 									// A single-day item shows one date, and a multi-day item shows
 									// a start-end range, ordered by the culture check above.
 									if (item.StartDateTime.Date == item.EndDateTime.Date) {
-										if (ignoreCase31) {
+										if (isMonthFirst) {
 											dateCell.Value = item.StartDateTime.ToString("M/d");
 										}
 										else {
@@ -320,7 +320,7 @@ namespace TwelveMonthTemplate {
 										}
 									}
 									else {
-										if (ignoreCase31) {
+										if (isMonthFirst) {
 											dateCell.Value = string.Format("{0:M/d}-{1:M/d}", item.StartDateTime, item.EndDateTime);
 										}
 										else {

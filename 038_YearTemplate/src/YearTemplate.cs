@@ -339,7 +339,7 @@ namespace YearTemplate
             // Populate dates for each column.
 
             tempDate = firstDate;
-            bool useDefaultDate = true;
+            bool isMonthFirst = true;
 
             // 31 January is used because 31 cannot be a month, so a leading 31 in the short date
             // shows the culture puts the day first.
@@ -349,11 +349,11 @@ namespace YearTemplate
             {
                 var testArray = testString.Split(new[] { '/', '.' });
                 int val = 0;
-                // useDefaultDate stays true for cultures with other separators or year-first
+                // isMonthFirst stays true for cultures with other separators or year-first
                 // order, so the event list then uses month/day.
                 if (testArray.Length > 0 && Int32.TryParse(testArray[0], out val) && val == 31)
                 {
-                    useDefaultDate = false;
+                    isMonthFirst = false;
                 }
             }
 
@@ -479,7 +479,7 @@ namespace YearTemplate
                                     // Format the date in a MM/DD format and put it in the cell.
                                     if (item.StartDateTime.Date == item.EndDateTime.Date)
                                     {
-                                        if (useDefaultDate)
+                                        if (isMonthFirst)
                                         {
                                             dateRange.Value = item.StartDateTime.ToString("M/d");
                                         }
@@ -490,7 +490,7 @@ namespace YearTemplate
                                     }
                                     else
                                     {
-                                        if (useDefaultDate)
+                                        if (isMonthFirst)
                                         {
                                             dateRange.Value = String.Format("{0:M/d}-{1:M/d}", item.StartDateTime, item.EndDateTime);
                                         }

@@ -125,7 +125,7 @@ namespace SixMonthTemplate
             currentDate = startDate;
 
             // Check if the month/day is formated on the calendar as "d/M"
-            var isDayFirst = true;
+            var isMonthFirst = true;
             // The 31st is used because it cannot be read as a month. If the current culture's
             // short date starts with 31, the list below writes "d/M"; otherwise it writes "M/d".
             var testDate = new DateTime(2020, 1, 31);
@@ -136,7 +136,7 @@ namespace SixMonthTemplate
                 int first;
                 if (parts.Length > 0 && int.TryParse(parts[0], out first) && first == 31)
                 {
-                    isDayFirst = false;
+                    isMonthFirst = false;
                 }
             }
 
@@ -216,7 +216,7 @@ namespace SixMonthTemplate
                                         Range itemCell = ws.Cells[listRow, listCol + 1];
                                         if (item.StartDateTime.Date == item.EndDateTime.Date)
                                         {
-                                            if (isDayFirst)
+                                            if (isMonthFirst)
                                             {
                                                 listCell.Value2 = item.StartDateTime.ToString("M/d");
                                             }
@@ -227,7 +227,7 @@ namespace SixMonthTemplate
                                         }
                                         else
                                         {
-                                            if (isDayFirst)
+                                            if (isMonthFirst)
                                                 listCell.Value2 = string.Format("{0:M/d}-{1:M/d}", item.StartDateTime,
                                                                              item.EndDateTime);
                                             else
