@@ -94,7 +94,7 @@ namespace SixMonthTemplate
         {
             // Get to the beginning of the week containing the first day of the month
             DateTime currentDate = date.Date;
-            int daysPlaced = 0;
+            int listEntriesPlaced = 0;
             // This steps back at most six days. The grid then covers 6 weeks x 7 days = 42 cells
             // starting here, which is always enough to hold any month.
             while (currentDate.DayOfWeek != firstDayOfWeek)
@@ -170,7 +170,7 @@ namespace SixMonthTemplate
                                     // Don't change the border for black since it uses a conditional format (like Auto)
                                     if (calendarItem.Appearance.BorderColor.A != 0)
                                     {
-                                        int olePixels = ColorTranslator.ToOle(calendarItem.Appearance.BorderColor);
+                                        int oleBorderColor = ColorTranslator.ToOle(calendarItem.Appearance.BorderColor);
                                         // Border reads and writes that throw are ignored. The date
                                         // keeps its font and fill colours either way.
                                         try
@@ -179,14 +179,14 @@ namespace SixMonthTemplate
                                             // border differs from the calendar colour or is not
                                             // continuous, so cells already styled that way are not
                                             // reformatted.
-                                            if (cell.Borders.Color != olePixels ||
+                                            if (cell.Borders.Color != oleBorderColor ||
                                                 cell.Borders.LineStyle.ToString() !=
                                                     XlLineStyle.xlContinuous.ToString())
                                             {
                                                 // Remove the conditional format for calendar-colored dates
                                                 cell.FormatConditions.Delete();
                                                 cell.Borders.LineStyle = XlLineStyle.xlContinuous;
-                                                cell.Borders.Color = olePixels;
+                                                cell.Borders.Color = oleBorderColor;
                                             }
                                         }
                                         catch
@@ -209,7 +209,7 @@ namespace SixMonthTemplate
                                 if (listRow > 0)
                                 {
                                     // Handle list wrap
-                                    if ((!lastListRow.HasValue && daysPlaced < 9) ||
+                                    if ((!lastListRow.HasValue && listEntriesPlaced < 9) ||
                                         (lastListRow.HasValue && listRow <= lastListRow.Value))
                                     {
                                         Range listCell = ws.Cells[listRow, listCol];
@@ -236,7 +236,7 @@ namespace SixMonthTemplate
                                         }
                                         itemCell.Value2 = calendarItem.Text;
                                         listRow++;
-                                        daysPlaced++;
+                                        listEntriesPlaced++;
                                     }
                                 }
                             }
