@@ -217,29 +217,29 @@ namespace TwoMonthTemplate
                        ? tmpFontSize
                        : (int?) null;
         var firstDayOfWeek = DayOfWeek.Sunday;
-        var femodetDayOfWeek = GetTemplateOption(OPTION_FIRST_DAY_OF_WEEK).ToString();
+        var firstDayOfWeekName = GetTemplateOption(OPTION_FIRST_DAY_OF_WEEK).ToString();
 
-        if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Monday))
+        if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Monday))
         {
           firstDayOfWeek = DayOfWeek.Monday;
         }
-        else if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Tuesday))
+        else if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Tuesday))
         {
           firstDayOfWeek = DayOfWeek.Tuesday;
         }
-        else if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Wednesday))
+        else if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Wednesday))
         {
           firstDayOfWeek = DayOfWeek.Wednesday;
         }
-        else if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Thursday))
+        else if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Thursday))
         {
           firstDayOfWeek = DayOfWeek.Thursday;
         }
-        else if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Friday))
+        else if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Friday))
         {
           firstDayOfWeek = DayOfWeek.Friday;
         }
-        else if (femodetDayOfWeek == dtfi.GetDayName(DayOfWeek.Saturday))
+        else if (firstDayOfWeekName == dtfi.GetDayName(DayOfWeek.Saturday))
         {
           firstDayOfWeek = DayOfWeek.Saturday;
         }
@@ -293,10 +293,10 @@ namespace TwoMonthTemplate
 
         // A hidden scratch sheet supplies the measuring cell for text wrapping so measuring never
         // disturbs calendar cells; it is deleted when all months are done.
-        var monthCalendarSheet = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
-        monthCalendarSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
+        var testSheet = workbook.Sheets.Add(Type.Missing, workbook.Sheets[workbook.Sheets.Count]);
+        testSheet.Visible = Excel.XlSheetVisibility.xlSheetHidden;
 
-        var testCell = monthCalendarSheet.Cells[1, 1] as Excel.Range;
+        var testCell = testSheet.Cells[1, 1] as Excel.Range;
         if (_wrapText)
         {
           ExcelUtils.UpdateNormalStyle(workbook, monthSheet, _overrideFontSize, calendars);
@@ -313,7 +313,7 @@ namespace TwoMonthTemplate
         status.EndOperation();
 
         var populatedCells = new Dictionary<int, List<int>>();
-        var itemsP1 = new List<IScheduleItem>();
+        var sheetItems = new List<IScheduleItem>();
 
         for (var curMonthCnt = 1; curMonthCnt <= monthCount; curMonthCnt++)
         {
@@ -335,7 +335,7 @@ namespace TwoMonthTemplate
           {
             // just a left page of the month
             populatedCells = new Dictionary<int, List<int>>();
-            itemsP1.Clear();
+            sheetItems.Clear();
           }
 
           var curCalNumStr = curCalNum.ToString();
@@ -392,7 +392,7 @@ namespace TwoMonthTemplate
           var firstDayOfCal = firstWeekday;
 
           var dateToNameMap = new Dictionary<DateTime, Excel.Name>();
-          var namesToExamineForCondense = new List<int>();
+          var rowsWithDates = new List<int>();
           // The grid cells are filled with consecutive dates; the row of each date cell is
           // recorded once for resizing and condensing.
           for (var i = 1; i <= 37; i++)
@@ -408,9 +408,9 @@ namespace TwoMonthTemplate
                 dateToNameMap.Add(firstWeekday, resolvedDataName);
               }
 
-              if (!namesToExamineForCondense.Contains(dateCell.Row))
+              if (!rowsWithDates.Contains(dateCell.Row))
               {
-                namesToExamineForCondense.Add(dateCell.Row);
+                rowsWithDates.Add(dateCell.Row);
               }
             }
 
@@ -425,46 +425,46 @@ namespace TwoMonthTemplate
             var rowsPerDay = new Dictionary<int, int>();
             Excel.Range last = ws.UsedRange[ws.UsedRange.Rows.Count, 1];
             var shtMax = last.Row;
-            for (var i = 0; i < namesToExamineForCondense.Count; i++)
+            for (var i = 0; i < rowsWithDates.Count; i++)
             {
-              var cur = namesToExamineForCondense[i] + 1;
-              var thisRowToPartChk = 1;
+              var cur = rowsWithDates[i] + 1;
+              var rowsAvail = 1;
               while (cur <= shtMax)
               {
-                if (namesToExamineForCondense.Contains(cur))
+                if (rowsWithDates.Contains(cur))
                 {
                   break;
                 }
 
-                thisRowToPartChk++;
+                rowsAvail++;
                 cur++;
               }
 
               // The count includes the date row itself and one extra step, so two are subtracted
               // to get the placeholder rows under the date. Example: date rows 10 and 15 give
               // 15-10 = 5 steps, minus 2 = 3 rows.
-              rowsPerDay.Add(namesToExamineForCondense[i], thisRowToPartChk - 2);
+              rowsPerDay.Add(rowsWithDates[i], rowsAvail - 2);
             }
 
-            namesToExamineForCondense.Sort();
+            rowsWithDates.Sort();
             // Rows are processed from the last week upward; inserting or deleting rows below a
             // week row leaves the row numbers of earlier weeks unchanged, so the remaining keys in
             // rowsPerDay stay valid.
-            for (var i = namesToExamineForCondense.Count - 1; i >= 0; i += -1)
+            for (var i = rowsWithDates.Count - 1; i >= 0; i += -1)
             {
               // A positive difference grows the week by that many rows below the date row plus
               // one; a negative one removes rows directly under the date row.
-              var calRowDif = _maxRowsPerDay - rowsPerDay[namesToExamineForCondense[i]];
+              var calRowDif = _maxRowsPerDay - rowsPerDay[rowsWithDates[i]];
               if (calRowDif > 0)
               {
-                Excel.Range insertRangeT = ws.Cells[namesToExamineForCondense[i] + 2, 1];
-                Excel.Range insertRangeB = ws.Cells[namesToExamineForCondense[i] + calRowDif + 1, 1];
+                Excel.Range insertRangeT = ws.Cells[rowsWithDates[i] + 2, 1];
+                Excel.Range insertRangeB = ws.Cells[rowsWithDates[i] + calRowDif + 1, 1];
                 ws.get_Range(insertRangeT.EntireRow, insertRangeB.EntireRow).Insert(Excel.XlInsertShiftDirection.xlShiftDown, Excel.XlInsertFormatOrigin.xlFormatFromLeftOrAbove);
               }
               else if (calRowDif < 0)
               {
-                Excel.Range deleteRangeT = ws.Cells[namesToExamineForCondense[i] + 1, 1];
-                Excel.Range deleteRangeB = ws.Cells[namesToExamineForCondense[i] - calRowDif, 1];
+                Excel.Range deleteRangeT = ws.Cells[rowsWithDates[i] + 1, 1];
+                Excel.Range deleteRangeB = ws.Cells[rowsWithDates[i] - calRowDif, 1];
                 ws.get_Range(deleteRangeT.EntireRow, deleteRangeB.EntireRow).Delete(Excel.XlDeleteShiftDirection.xlShiftUp);
               }
             }
@@ -494,7 +494,7 @@ namespace TwoMonthTemplate
             status.StartOperation("Processing " + monthStart.ToString("MMMM yyyy") + "...", status.PercentComplete + progressIncrement);
           }
 
-          itemsP1.AddRange(items);
+          sheetItems.AddRange(items);
 
           // Condense unused rows
           if (_condenseUnusedRows && curMonthCnt % 2 == 0 && _minRowsPerDay < _maxRowsPerDay)
@@ -511,7 +511,7 @@ namespace TwoMonthTemplate
           if (curCalNum == 2)
           {
             // Add mini month and legend to the calendar
-            ExcelUtils.InsertLegend(names, workbook, itemsP1);
+            ExcelUtils.InsertLegend(names, workbook, sheetItems);
             ExcelUtils.InsertMiniMonthCalendar(names, workbook, firstVisibleDate);
           }
 
@@ -521,7 +521,7 @@ namespace TwoMonthTemplate
           status.EndOperation();
         }
 
-        monthCalendarSheet.Delete();
+        testSheet.Delete();
 
         if (firstMonthSheet != null)
         {
@@ -771,20 +771,20 @@ namespace TwoMonthTemplate
           var startCol = -1;
           var endCol = -1;
           var lastTestRow = -1;
-          var rowDestroyThreshold = -1;
+          var col = -1;
 
           while (itemDate <= endDate)
           {
             if (dateToNameMap.TryGetValue(itemDate, out resolvedDataName))
             {
               // A new week row or a non-adjacent column starts a new cell
-              if (resolvedDataName.RefersToRange.Column <= rowDestroyThreshold || resolvedDataName.RefersToRange.Column > rowDestroyThreshold + 1)
+              if (resolvedDataName.RefersToRange.Column <= col || resolvedDataName.RefersToRange.Column > col + 1)
               {
-                rowDestroyThreshold = resolvedDataName.RefersToRange.Column;
+                col = resolvedDataName.RefersToRange.Column;
                 lastTestRow = -1;
               }
 
-              var shouldMerge = false;
+              var alreadyMerged = false;
 
               if (lastTestRow == -1)
               {
@@ -830,9 +830,9 @@ namespace TwoMonthTemplate
                 }
 
                 // Initialize the column range
-                rowDestroyThreshold = cell.Column;
-                startCol = rowDestroyThreshold;
-                endCol = rowDestroyThreshold;
+                col = cell.Column;
+                startCol = col;
+                endCol = col;
 
                 // Mark this cell as populated
                 if (!populatedCells.ContainsKey(cell.Row))
@@ -849,17 +849,17 @@ namespace TwoMonthTemplate
                 {
                   // A multi-day item continuing on the next column of the same week is merged
                   // across that column instead of getting a new cell.
-                  Excel.Range test = ws.Cells[cell.Row, rowDestroyThreshold + 1] as Excel.Range;
+                  Excel.Range newCell = ws.Cells[cell.Row, col + 1] as Excel.Range;
 
                   // Mark this cell as populated
-                  rowDestroyThreshold = rowDestroyThreshold + 1;
-                  populatedCells[cell.Row].Add(rowDestroyThreshold);
-                  endCol = rowDestroyThreshold;
+                  col = col + 1;
+                  populatedCells[cell.Row].Add(col);
+                  endCol = col;
 
-                  cell = ws.get_Range(cell, test);
+                  cell = ws.get_Range(cell, newCell);
                   cell.UnMerge();
                   cell.Merge(Type.Missing);
-                  shouldMerge = true;
+                  alreadyMerged = true;
                   UpdateBorder(calendarCell, cell);
                 }
               }
@@ -870,7 +870,7 @@ namespace TwoMonthTemplate
                 break;
               }
 
-              if (!shouldMerge)
+              if (!alreadyMerged)
               {
                 // Update starting row for last print
                 lastTestRow = cell.Row;
@@ -1024,33 +1024,33 @@ namespace TwoMonthTemplate
 
         // Use an int ratio division and compare against original remainder to calculate a more mathematically expected # of rows it should take
         double wrapHeight = testCell.Height;
-        double testHeight = cell.Height;
+        double cellHeight = cell.Height;
 
-        if (wrapHeight > testHeight)
+        if (wrapHeight > cellHeight)
         {
           // Calculate the number of extra rows necessary to fit the data
-          double rowRatio = ((double) wrapHeight / (double) testHeight);
+          double rowRatio = ((double) wrapHeight / (double) cellHeight);
           // Partial rows above 0.2 round up. Example: a ratio of 2.3 becomes 3 rows, so 2 extra
           // rows; a ratio of 2.1 becomes 2 rows, so 1 extra.
-          int maxRowCountTest = Convert.ToInt32(((rowRatio - Math.Truncate(rowRatio)) > 0.2) ? Math.Ceiling(rowRatio) : Math.Floor(rowRatio)) - 1;
+          int rowsAdded = Convert.ToInt32(((rowRatio - Math.Truncate(rowRatio)) > 0.2) ? Math.Ceiling(rowRatio) : Math.Floor(rowRatio)) - 1;
 
-          int maxRowContext = (int)resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
+          int lastDataRowAllowed = (int)resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
           // This flag determinds whether to tell Excel to adjust the vertical alignment to top (because of a blank row that didn't get overridden due to a size limitation)
           var triggerAlignTop = false;
           // An item that is not last on its date stops one row earlier so the overflow row stays
           // free.
           if (!isLastItemOnDate) {
-              maxRowContext = maxRowContext - 1;
+              lastDataRowAllowed = lastDataRowAllowed - 1;
           }
-          if (cell.Row + maxRowCountTest > maxRowContext)
+          if (cell.Row + rowsAdded > lastDataRowAllowed)
           {
             // This runs off the end of the calendar...
-            maxRowCountTest = maxRowContext - cell.Row;
+            rowsAdded = lastDataRowAllowed - cell.Row;
             triggerAlignTop = true;
           }
 
           // Check for population and adjust as last resort (actually, checking populated rows supercedes the before checks when using the less greedy method)
-          for (int i = cell.Row+1; i <= cell.Row + maxRowCountTest ; i++)
+          for (int i = cell.Row+1; i <= cell.Row + rowsAdded ; i++)
           {
               if (populatedCells.ContainsKey(i))
               {
@@ -1058,7 +1058,7 @@ namespace TwoMonthTemplate
                   {
                       if (populatedCells[i].Contains(n))
                       {
-                          maxRowCountTest = i - cell.Row - 1;
+                          rowsAdded = i - cell.Row - 1;
                           triggerAlignTop = true;
                           break;
                       }
@@ -1066,14 +1066,14 @@ namespace TwoMonthTemplate
               }
           }
 
-          if (maxRowCountTest > 0)
+          if (rowsAdded > 0)
           {
             // We're using a non-greedy column expansion method, so we must disable resizing columns at the end of the month to ensure we don't accidentally destroy the previous work.
             _resizeColumns = false;
 
             // Mark the rows as populated
             int cnt;
-            for (cnt = cell.Row + 1; cnt <= cell.Row + maxRowCountTest; cnt++)
+            for (cnt = cell.Row + 1; cnt <= cell.Row + rowsAdded; cnt++)
             {
               if (!populatedCells.ContainsKey(cnt))
               {
@@ -1086,7 +1086,7 @@ namespace TwoMonthTemplate
               }
             }
 
-            Excel.Range growCell = ws.Cells[cell.Row + maxRowCountTest, endCol] as Excel.Range;
+            Excel.Range growCell = ws.Cells[cell.Row + rowsAdded, endCol] as Excel.Range;
             cell = ws.get_Range(cell, growCell);
             cell.UnMerge();
             cell.Merge(Type.Missing);
