@@ -45,10 +45,10 @@ namespace Pribedex.PrintableCal.Common
 
             int origRows = rows;
 
-            int x = 0;
-            int y = 1;
+            int itemIndex = 0;
+            int row = 1;
             int currentCol = 1;
-            float width = 0.0f;
+            float columnLeft = 0.0f;
             foreach (ICategory category in categories)
             {
                 using (Font font = CreateFont(category.Appearance))
@@ -61,7 +61,7 @@ namespace Pribedex.PrintableCal.Common
  
                     // Row width is a 10 left margin, a 16 swatch, a 12 gap, the text, and a 10
                     // right margin. Example: text 50 wide in the first column gives 98.
-                    float newWidth = width  // the current width
+                    float newWidth = columnLeft  // the current column's left edge
                         + 10 + 16 + 12 + stringSize.Width + 10;
 
                     if (bounds.Width < newWidth)
@@ -71,15 +71,15 @@ namespace Pribedex.PrintableCal.Common
 
                     // Only the first column adds height, because it always has the most rows;
                     // later columns reuse the same vertical space.
-                    if ((y <= rows) && (currentCol == 1))
+                    if ((row <= rows) && (currentCol == 1))
                     {
                         bounds.Height += Convert.ToInt32(height);
                     }
 
-                    x++;
-                    y++;
+                    itemIndex++;
+                    row++;
 
-                    if (y > rows)
+                    if (row > rows)
                     {
                         if (columns > currentCol)
                         {
@@ -87,12 +87,12 @@ namespace Pribedex.PrintableCal.Common
                             // categories left and the columns left, so later columns can hold
                             // fewer items. Example: 7 categories in 3 columns gives 3 rows first,
                             // then ceil(4/2) = 2 rows for each remaining column.
-                            rows = Convert.ToInt32(Math.Ceiling((categories.Count - x) / Convert.ToDouble(columns - currentCol)));
+                            rows = Convert.ToInt32(Math.Ceiling((categories.Count - itemIndex) / Convert.ToDouble(columns - currentCol)));
                         }
 
-                        y = 1;
+                        row = 1;
                         currentCol++;
-                        width = bounds.Width;
+                        columnLeft = bounds.Width;
                     }
                 }
             }
@@ -113,41 +113,41 @@ namespace Pribedex.PrintableCal.Common
             // The drawing pass must replay exactly the same column breaks as the measuring pass,
             // so every counter is reset to its starting value here.
             rows = origRows;
-            y = 1;
+            row = 1;
             currentCol = 1;
  
-            width = 0.0f;
+            columnLeft = 0.0f;
 
-            x = 0;
+            itemIndex = 0;
 
-            using (Graphics img = Graphics.FromImage(_legend))
+            using (Graphics legendGraphics = Graphics.FromImage(_legend))
             {
-                img.SmoothingMode = SmoothingMode.HighQuality;
-                img.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
+                legendGraphics.SmoothingMode = SmoothingMode.HighQuality;
+                legendGraphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
                 // ClearType needs an opaque background, so grayscale antialiasing is used on a
                 // transparent image.
                 if (backgroundColor.A == 0)
                 {
-                    img.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-                    img.FillRectangle(Brushes.Transparent, bounds);
+                    legendGraphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
+                    legendGraphics.FillRectangle(Brushes.Transparent, bounds);
                 }
                 else
                 {
                     using (SolidBrush brush = new SolidBrush(backgroundColor))
                     {
-                        img.FillRectangle(brush, bounds);
+                        legendGraphics.FillRectangle(brush, bounds);
                     }
                 }
 
                 if (borderColor.A > 0)
                 {
                     using (Pen pen = new Pen(borderColor, 1))
-                        img.DrawRectangle(pen, new Rectangle(0, 0, bounds.Width - 1, bounds.Height - 1));
+                        legendGraphics.DrawRectangle(pen, new Rectangle(0, 0, bounds.Width - 1, bounds.Height - 1));
                 }
 
 
-                float y1 = border;
+                float top = border;
 
                 float maxWidth = 0.0f;
      
@@ -156,7 +156,7 @@ namespace Pribedex.PrintableCal.Common
                     using (Font font = CreateFont(category.Appearance))
                     {
 
-                        SizeF stringSize = Infragistics.Win.DrawUtility.MeasureString(img, category.Name, font);
+                        SizeF stringSize = Infragistics.Win.DrawUtility.MeasureString(legendGraphics, category.Name, font);
 
                         float height = 3 + MathUtils.MaxValue(16, stringSize.Height) + 3;
 
@@ -164,57 +164,57 @@ namespace Pribedex.PrintableCal.Common
 
 
 
-                        if (maxWidth < width + colWidth)
+                        if (maxWidth < columnLeft + colWidth)
                         {
-                            maxWidth = width + colWidth;
+                            maxWidth = columnLeft + colWidth;
                         }
 
                      
 
                         // Centers the 16 swatch vertically within the row height.
-                        float rectY = y1 + (height / 2.0f) - 8;
-                        float textY = y1 + (height / 2.0f) - (stringSize.Height / 2.0f); 
+                        float rectY = top + (height / 2.0f) - 8;
+                        float textY = top + (height / 2.0f) - (stringSize.Height / 2.0f); 
 
                         // A swatch border that is transparent or white would not show against the
                         // legend, so silver is used in its place.
-                        Color borderCOlor = (category.Appearance.BorderColor.A > 0 && category.Appearance.BorderColor.ToArgb() != Color.White.ToArgb()) ?
+                        Color swatchBorderColor = (category.Appearance.BorderColor.A > 0 && category.Appearance.BorderColor.ToArgb() != Color.White.ToArgb()) ?
                             category.Appearance.BorderColor: Color.Silver;
 
                         using (Brush textBrush = new SolidBrush(textColor))
                         {
                             using (Brush rectBrush = new SolidBrush(category.Appearance.BackgroundColor))
                             {
-                                using (Pen pen = new Pen(borderCOlor, 1))
+                                using (Pen pen = new Pen(swatchBorderColor, 1))
                                 {
-                                    img.FillRectangle(rectBrush, new Rectangle(Convert.ToInt32(width + 10.0f), Convert.ToInt32(rectY), 16, 16));
-                                    img.DrawRectangle(pen, new Rectangle(Convert.ToInt32(width + 10.0f), Convert.ToInt32(rectY), 16, 16));
+                                    legendGraphics.FillRectangle(rectBrush, new Rectangle(Convert.ToInt32(columnLeft + 10.0f), Convert.ToInt32(rectY), 16, 16));
+                                    legendGraphics.DrawRectangle(pen, new Rectangle(Convert.ToInt32(columnLeft + 10.0f), Convert.ToInt32(rectY), 16, 16));
 
-                                    img.DrawString(category.Name, font, textBrush, new PointF((Convert.ToInt32(width + 10.0f + 16.0f + 12.0f)), textY));
+                                    legendGraphics.DrawString(category.Name, font, textBrush, new PointF((Convert.ToInt32(columnLeft + 10.0f + 16.0f + 12.0f)), textY));
                                 }
                             }
                         }
 
 
-                        y1 += height;
+                        top += height;
 
-                        x++;
-                        y++;
+                        itemIndex++;
+                        row++;
 
-                        if (y > rows)
+                        if (row > rows)
                         {
                             if (columns > currentCol)
                             {
-                                rows = Convert.ToInt32(Math.Ceiling((categories.Count - x) / Convert.ToDouble(columns - currentCol)));
+                                rows = Convert.ToInt32(Math.Ceiling((categories.Count - itemIndex) / Convert.ToDouble(columns - currentCol)));
                             }
 
                             currentCol++;
-                            y = 1;
+                            row = 1;
                             // The next column starts at the widest row of this column, not at the
                             // bitmap width used while measuring. The two only match while the
                             // measured text widths agree.
-                            width = maxWidth;
+                            columnLeft = maxWidth;
                             // Each new column starts again at the top margin.
-                            y1 = border;
+                            top = border;
                             maxWidth = 0.0f;
                         }
                     }
