@@ -38,7 +38,7 @@ namespace Pribedex.PrintableCal.Common
 
             // Calculate the size of the legend
             int calendarIndex = 0;
-            int remainingRows = 1;
+            int row = 1;
             int currentColumn = 1;
             float currentStart = 0;
             foreach (ICalendarSource calSource in selectedCalendars)
@@ -55,19 +55,19 @@ namespace Pribedex.PrintableCal.Common
                         bounds.Width = Convert.ToInt32(width);
                     // Only the first column adds to the height. The first column always has the
                     // most rows, and the bitmap is sized before any entry is drawn.
-                    if (remainingRows <= calendarRowCnt && currentColumn == 1)
+                    if (row <= calendarRowCnt && currentColumn == 1)
                     {
                         bounds.Height += Convert.ToInt32(maxHeight);
                     }
 
                     calendarIndex++;  // Overall index
-                    remainingRows++;  // Remaining rows in colulmn
+                    row++;  // Row within the column
 
                     // Once a column is full, the rows for each later column are recomputed from
                     // what is left, so the remaining columns stay balanced. Example: 7 calendars
                     // over 3 columns gives 3 rows first, then ceil(4 / 2) = 2 for each of the
                     // other two columns.
-                    if (remainingRows > calendarRowCnt)
+                    if (row > calendarRowCnt)
                     {
                         // Recalculate remaining rows in case some calendars are not selected
                         if (columnCnt > currentColumn)
@@ -78,7 +78,7 @@ namespace Pribedex.PrintableCal.Common
                                 (selectedCalendars.Count - calendarIndex) / Convert.ToDouble(columnCnt - currentColumn)
                                 ));
                         }
-                        remainingRows = 1;
+                        row = 1;
                         currentColumn++;
                         // The next column starts at the widest right edge seen so far, not at the
                         // right edge of the column just finished.
@@ -103,7 +103,7 @@ namespace Pribedex.PrintableCal.Common
             // These counters are reset to their first-column values because the drawing pass has
             // to walk the same column breaks as the measuring pass.
             calendarRowCnt = initialRowCnt;
-            remainingRows = 1;
+            row = 1;
             currentColumn = 1;
             currentStart = 0;
             calendarIndex = 0;
@@ -184,9 +184,9 @@ namespace Pribedex.PrintableCal.Common
                             currentTop += maxHeight;
 
                             calendarIndex++;  // Overall index
-                            remainingRows++;  // Remaining rows in colulmn
+                            row++;  // Row within the column
 
-                            if (remainingRows > calendarRowCnt)
+                            if (row > calendarRowCnt)
                             {
                                 // Recalculate remaining rows in case some calendars are not selected
                                 if (columnCnt > currentColumn)
@@ -195,7 +195,7 @@ namespace Pribedex.PrintableCal.Common
                                         (selectedCalendars.Count - calendarIndex) / Convert.ToDouble(columnCnt - currentColumn)
                                         ));
                                 }
-                                remainingRows = 1;
+                                row = 1;
                                 currentColumn++;
                                 // The next column starts at the right edge of the widest entry in
                                 // this column, matching the start used by the measuring pass.
@@ -245,7 +245,7 @@ namespace Pribedex.PrintableCal.Common
                 string path = System.IO.Path.GetTempFileName();
                 bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
 
-                Microsoft.Office.Interop.Excel.Shapes axSheet = cell.Worksheet.Shapes;
+                Microsoft.Office.Interop.Excel.Shapes shapes = cell.Worksheet.Shapes;
                 if (shrinkToFit)
                 {
                     float left = Convert.ToSingle(cell.Left);
@@ -306,7 +306,7 @@ namespace Pribedex.PrintableCal.Common
                         catch { }
                     }
 
-                    axSheet.AddPicture(path, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, left, top, imgWidth, imgHeight);
+                    shapes.AddPicture(path, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, left, top, imgWidth, imgHeight);
                 }
                 else
                 {
@@ -325,11 +325,11 @@ namespace Pribedex.PrintableCal.Common
                         top += (height - imgHeight) / 2.0f;
                     }
 
-                    axSheet.AddPicture(path, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, left, top, imgWidth, imgHeight);
+                    shapes.AddPicture(path, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, left, top, imgWidth, imgHeight);
                 }
 
                 System.IO.File.Delete(path);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(axSheet);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(shapes);
             }
         }
 
