@@ -214,12 +214,12 @@ namespace Pribedex.PrintableCal.Common
                 while (currentTime < endTime)
                 {
                     bool found = false;
-                    List<IScheduleItem> allDayItems = new List<IScheduleItem>();
+                    List<IScheduleItem> itemsToRemove = new List<IScheduleItem>();
                     foreach (IScheduleItem item in remainingItems)
                     {
                         if (item.IsAllDay || _excludeItemTypes.Contains(item.ItemType))
                         {
-                            allDayItems.Add(item);
+                            itemsToRemove.Add(item);
                             continue;
                         }
                         TimeSpan firstTimeslot = new TimeSpan();
@@ -237,7 +237,7 @@ namespace Pribedex.PrintableCal.Common
                             _timeslotItems.Add(workItem);
                             found = true;
                             bool exceedingWidth = false;
-                            allDayItems.Add(item);
+                            itemsToRemove.Add(item);
                             DateTime itemEndDateTime = item.EndDateTime;
                             // A zero-length item gets one second added so it still takes one row.
                             if (item.StartDateTime == item.EndDateTime)
@@ -296,16 +296,16 @@ namespace Pribedex.PrintableCal.Common
                                 {
                                     _timeslotItems.Remove(workItem);
                                     workList.Remove(workItem);
-                                    allDayItems.Add(item);
+                                    itemsToRemove.Add(item);
                                     break;
                                 }
                                 currentTime += interval;
                             }
                         }
                     }
-                    foreach (IScheduleItem allDayItem in allDayItems)
+                    foreach (IScheduleItem itemToRemove in itemsToRemove)
                     {
-                        remainingItems.Remove(allDayItem);
+                        remainingItems.Remove(itemToRemove);
                     }
                     if (!found)
                     {
