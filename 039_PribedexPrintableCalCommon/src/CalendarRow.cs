@@ -152,9 +152,9 @@ namespace Pribedex.PrintableCal.Common
                             bool maxRowReached = false;
                             // A zero-length item gets one extra second so the loop below still
                             // gives it at least one column.
-                            DateTime notHighestTime = item.EndDateTime;
+                            DateTime itemEndTime = item.EndDateTime;
                             if (item.StartDateTime == item.EndDateTime) // if 0 length add 1 second.
-                                notHighestTime = notHighestTime.AddSeconds(1);
+                                itemEndTime = itemEndTime.AddSeconds(1);
 
                             // Rows and heights before this item, so they can be put back if it
                             // cannot be placed.
@@ -162,7 +162,7 @@ namespace Pribedex.PrintableCal.Common
 
                             // This advances the shared currentTime, so the outer scan resumes
                             // after the item's last slot rather than rescanning it.
-                            while (currentTime < notHighestTime && currentTime < endTime)
+                            while (currentTime < itemEndTime && currentTime < endTime)
                             {
                                 //increment the width -- this is used to calculate how many columns the calendar item will take up in the grid
                                 timeslot.Width++;
