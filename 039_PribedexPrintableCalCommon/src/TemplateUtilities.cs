@@ -66,16 +66,16 @@ namespace Pribedex.PrintableCal.Common {
                         sbMoreItems.AppendLine(due + " " + item.Title);
                         ++moreItemsCount;
                     } else {
-                        Range rngTitle = ws.Cells[iTaskListRow, iTaskListDueCol];
-                        Range rngFunctionBox = ws.Cells[iTaskListRow, iTaskListTitleCol];
+                        Range rngDue = ws.Cells[iTaskListRow, iTaskListDueCol];
+                        Range rngTitle = ws.Cells[iTaskListRow, iTaskListTitleCol];
                         if (item.IsCompleted) {
-                            rngTitle.Value = "Completed";
+                            rngDue.Value = "Completed";
                         } else if (item.EndDateTime != DateTime.MinValue) {
-                            rngTitle.Value = item.EndDateTime;
+                            rngDue.Value = item.EndDateTime;
                         } else {
-                            rngTitle.Value = "";
+                            rngDue.Value = "";
                         }
-                        rngFunctionBox.Value = item.Title;
+                        rngTitle.Value = item.Title;
                         ++iTaskListRow;
                         // Switches to overflow only when more than one task remains, so a single
                         // remaining task still gets its own row. Counting uses all tasks, so
