@@ -178,10 +178,10 @@ namespace Pribedex.PrintableCal.Common
 					// example, an area 600 pt wide and 400 pt high (1.5) on a page 720 by 540 pt
 					// (1.333) gives extraWidthToUse of about 0.889, so columns shrink until the
 					// area's shape matches the page.
-					var defaultWidthPts = fitAreaWidthPts/fitAreaHeightPts;
-					var defaultHeightPts = pageWidthPts/pageHeightPts;
+					var fitAreaAspect = fitAreaWidthPts/fitAreaHeightPts;
+					var pageAspect = pageWidthPts/pageHeightPts;
 
-					var extraWidthToUse = defaultHeightPts/defaultWidthPts;
+					var extraWidthToUse = pageAspect/fitAreaAspect;
 
 					// the fixed columns keep their width
 					// first we need to determine how wide the column would be so we can adjust the extraWidthToUse value
@@ -206,10 +206,10 @@ namespace Pribedex.PrintableCal.Common
 					}
 
 					// calculate new aspect ratio assuming fixed columns
-					defaultWidthPts = fitAreaWidthPts/fitAreaHeightPts;
-					defaultHeightPts = pageWidthPts/pageHeightPts;
+					fitAreaAspect = fitAreaWidthPts/fitAreaHeightPts;
+					pageAspect = pageWidthPts/pageHeightPts;
 
-					extraWidthToUse = defaultHeightPts/defaultWidthPts;
+					extraWidthToUse = pageAspect/fitAreaAspect;
 
 					// now adjust the columns not in the fixed columns
 					var widthsToSet = new Dictionary<int, double>();
@@ -337,16 +337,16 @@ namespace Pribedex.PrintableCal.Common
 		/// </summary>
 		public static Range GetNamedRange(Names names, string rangeName)
 		{
-			Range legendRange = null;
+			Range namedRange = null;
 			try
 			{
-				legendRange = names.Item(rangeName, Type.Missing, Type.Missing).RefersToRange;
+				namedRange = names.Item(rangeName, Type.Missing, Type.Missing).RefersToRange;
 			}
 			catch
 			{
 			}
 
-			return legendRange;
+			return namedRange;
 		}
 
 		public static void InsertLegend(Names names, Workbook workbook, IList<IScheduleItem> items)
@@ -424,16 +424,16 @@ namespace Pribedex.PrintableCal.Common
 			var miniCalRanges = new List<Range>();
 
 			// insert a mini month calendar
-			var key = GetNamedRange(names, "MiniCalendar");
-			var key1 = GetNamedRange(names, "MiniCalendar1");
-			var key2 = GetNamedRange(names, "MiniCalendar2");
+			var miniCalendar = GetNamedRange(names, "MiniCalendar");
+			var miniCalendar1 = GetNamedRange(names, "MiniCalendar1");
+			var miniCalendar2 = GetNamedRange(names, "MiniCalendar2");
 
-			if ( key != null )
-				miniCalRanges.Add(key);
-			if ( key1 != null )
-				miniCalRanges.Add(key1);
-			if ( key2 != null )
-				miniCalRanges.Add(key2);
+			if ( miniCalendar != null )
+				miniCalRanges.Add(miniCalendar);
+			if ( miniCalendar1 != null )
+				miniCalRanges.Add(miniCalendar1);
+			if ( miniCalendar2 != null )
+				miniCalRanges.Add(miniCalendar2);
 
 			foreach ( var cr in miniCalRanges )
 			{
