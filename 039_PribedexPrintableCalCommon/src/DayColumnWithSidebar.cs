@@ -91,7 +91,7 @@ namespace Pribedex.PrintableCal.Common
 
 				// Columns left for this row's new items; they split it evenly, e.g. 10 free
 				// columns and 3 items gives 3 each.
-				int sideBarCol = maxColumns - currentSidebarCol;
+				int freeColumns = maxColumns - currentSidebarCol;
 				for (int i = 0; i < foundItems.Count; i++)
 				{
 					TimeSlotItemWithSidebar tsItem = new TimeSlotItemWithSidebar(foundItems[i]);
@@ -101,7 +101,7 @@ namespace Pribedex.PrintableCal.Common
 					int readbleColumns = currentSidebarCol + 1;
 					if (foundItems.Count > 1)
 					{
-						readbleColumns = currentSidebarCol + (sideBarCol) / foundItems.Count;
+						readbleColumns = currentSidebarCol + (freeColumns) / foundItems.Count;
 						tsItem.TextWidth = readbleColumns - currentSidebarCol - 1;
 					}
 					// The last new item in a row takes text width up to the right edge, less its
