@@ -236,29 +236,29 @@ namespace Pribedex.PrintableCal.UI.Steps
         private void UpdateDependentControls(Control control)
         {
             ITemplateOption option = null;
-            foreach (var pair in m_optionToControlMap.Keys)
+            foreach (var mappedOption in m_optionToControlMap.Keys)
             {
-                if (m_optionToControlMap[pair] == control)
+                if (m_optionToControlMap[mappedOption] == control)
                 {
-                    option = pair;
+                    option = mappedOption;
                     break;
                 }
             }
 
             // Only direct dependents of the edited option are re-evaluated here. The dependents of
             // an option that has just been hidden keep their current visibility.
-            foreach (var option2 in m_optionToControlMap.Keys)
+            foreach (var dependentOption in m_optionToControlMap.Keys)
             {
-                if (option2.DependencyLabel == option.Label)
+                if (dependentOption.DependencyLabel == option.Label)
                 {
                     Control dependentControl = null;
                     Infragistics.Win.Misc.UltraLabel label = null;
                     foreach (var key in m_optionToControlMap.Keys)
                     {
-                        if (key.Label == option2.DependencyLabel)
+                        if (key.Label == dependentOption.DependencyLabel)
                         {
-                            dependentControl = m_optionToControlMap[option2];
-                            label = m_optionToLabelMap[option2];
+                            dependentControl = m_optionToControlMap[dependentOption];
+                            label = m_optionToLabelMap[dependentOption];
                             break;
                         }
                     }
@@ -274,40 +274,40 @@ namespace Pribedex.PrintableCal.UI.Steps
                         // is also the first of its month: month 3 compares as the 1st of March at
                         // 00:00.
                         var date = new DateTime(monthYear.Year, monthYear.Month, 1);
-                        var depValue = (DateTime)option2.DependencyValue;
+                        var depValue = (DateTime)dependentOption.DependencyValue;
                         visible = (date == depValue);
                     }
                     else if (control is ControlDateEditor)
                     {
                         var date = ((ControlDateEditor)control).Value;
-                        var depValue = (DateTime)option2.DependencyValue;
+                        var depValue = (DateTime)dependentOption.DependencyValue;
                         visible = (date == depValue);
                     }
                     else if (control is ControlDateRangeEditor)
                     {
                         var dateRange = (ControlDateRangeEditor)control;
                         var newOp = new DateRangeOptionData(dateRange.StartDate, dateRange.EndDate);
-                        var depOp = option2.DependencyValue as DateRangeOptionData;
+                        var depOp = dependentOption.DependencyValue as DateRangeOptionData;
                         visible = (newOp == depOp);
                     }
                     else if (control is ControlTimeslotEditor)
                     {
                         var editor = (ControlTimeslotEditor)control;
                         var newOp = new TimeslotOptionData(editor.Start, editor.End, editor.Increment);
-                        var depOp = option2.DependencyValue as TimeslotOptionData;
+                        var depOp = dependentOption.DependencyValue as TimeslotOptionData;
                         visible = (newOp == depOp);
                     }
 
                     else if (control is ControlTimeFormatEditor)
                     {
                         var timeFormat = ((ControlTimeFormatEditor)control).TimeFormat;
-                        var depValue = (TimeFormat)option2.DependencyValue;
+                        var depValue = (TimeFormat)dependentOption.DependencyValue;
                         visible = (timeFormat == depValue);
                     }
                     else if (control is UltraComboEditor)
                     {
                         var text = control.Text;
-                        var depValue = option2.DependencyValue as string;
+                        var depValue = dependentOption.DependencyValue as string;
                         visible = (text == depValue);
                     }
                     else if (control is UltraCheckEditor)
@@ -315,7 +315,7 @@ namespace Pribedex.PrintableCal.UI.Steps
                         var check = ((UltraCheckEditor)control).Checked;
                         // Convert.ToBoolean accepts a bool or a "True"/"False" string. A null
                         // dependency value counts as false.
-                        var depValue = Convert.ToBoolean(option2.DependencyValue);
+                        var depValue = Convert.ToBoolean(dependentOption.DependencyValue);
                         visible = check == depValue;
                     }
                     // Hiding an option changes only its visibility. SaveOptions still copies and
@@ -390,11 +390,11 @@ namespace Pribedex.PrintableCal.UI.Steps
             // The first stored entry with a matching Style is reused. A new one is created and
             // added when none exists.
             TemplateSettings settings = null;
-            foreach (var pair in m_settings.TemplateSettings)
+            foreach (var storedSettings in m_settings.TemplateSettings)
             {
-                if (pair.Style == m_template.Style)
+                if (storedSettings.Style == m_template.Style)
                 {
-                    settings = pair;
+                    settings = storedSettings;
                     break;
                 }
             }
