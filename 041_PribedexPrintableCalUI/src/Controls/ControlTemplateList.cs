@@ -298,9 +298,9 @@ namespace Pribedex.PrintableCal.UI.Controls
         {
           UltraExplorerBarGroup group = this.ultraExplorerBar.Groups[i];
 
-          for (int i2 = group.Items.Count - 1; i2 >= 0; i2--)
+          for (int itemIndex = group.Items.Count - 1; itemIndex >= 0; itemIndex--)
           {
-            UltraExplorerBarItem item = group.Items[i2];
+            UltraExplorerBarItem item = group.Items[itemIndex];
 
             if (item.Text == name)
             {
@@ -880,10 +880,10 @@ namespace Pribedex.PrintableCal.UI.Controls
           if (item.Key != KEY_CUSTOM_ITEM)
           {
 
-            TemplateFile pc = item.Tag as TemplateFile;
-            if (pc != null)
+            TemplateFile templateFile = item.Tag as TemplateFile;
+            if (templateFile != null)
             {
-              this.m_tooltipText = StringUtils.WordWrap(pc.Description, 60);
+              this.m_tooltipText = StringUtils.WordWrap(templateFile.Description, 60);
               this.m_tooltipTitle = item.Text;
             }
             else
