@@ -79,10 +79,10 @@ namespace Pribedex.PrintableCal.UI.Forms
 				if (options == null || options.Count == 0)
 					continue;
 
-				var t = ultraTabControl.Tabs.Add(type.Metadata.SourceName, type.Metadata.SourceName);
-				t.Appearance.Image = source.CalendarIcon;
+				var tab = ultraTabControl.Tabs.Add(type.Metadata.SourceName, type.Metadata.SourceName);
+				tab.Appearance.Image = source.CalendarIcon;
 				// The OK handler uses this Tag to know which source a tab belongs to.
-				t.Tag = source;
+				tab.Tag = source;
 
 				this.SuspendLayout();
 
@@ -92,7 +92,7 @@ namespace Pribedex.PrintableCal.UI.Forms
 				spacer.Width = 8;
 				spacer.Dock = System.Windows.Forms.DockStyle.Left;
 				spacer.BackColor = System.Drawing.Color.Transparent;
-				t.TabPage.Controls.Add(spacer);
+				tab.TabPage.Controls.Add(spacer);
 
 				TableLayoutPanel panel = new TableLayoutPanel();
 				panel.BackColor = System.Drawing.Color.Transparent;
@@ -101,11 +101,11 @@ namespace Pribedex.PrintableCal.UI.Forms
 				panel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				panel.AutoScroll = true;
 				panel.Location = new Point(12, 12);
-				panel.Width = t.TabPage.Width - spacer.Width - 4;
+				panel.Width = tab.TabPage.Width - spacer.Width - 4;
 				panel.ColumnCount = 2;
 				panel.GrowStyle = TableLayoutPanelGrowStyle.AddRows;
 				panel.MouseDown += new MouseEventHandler(this.ControlCalendarOptions_MouseDown);
-				t.TabPage.Controls.Add(panel);
+				tab.TabPage.Controls.Add(panel);
 				panel.BringToFront();
 
 				// Each option takes one row. An option of any other type still advances row, which
