@@ -255,7 +255,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                 // Loading and preparation already reach 60 percent, and the remaining 40 is split
                 // evenly across days. For example, 4 days advance the status by 10 each.
-                double worksheetsPercentDone = 40.0 / (double)days;   // Account for data load from calendar sources
+                double worksheetsPercentDone = 40.0 / days;   // Account for data load from calendar sources
                 tempDate = startDate;
 
                 for (int i = 1; i <= days; i++)

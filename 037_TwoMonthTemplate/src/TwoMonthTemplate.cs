@@ -1029,12 +1029,12 @@ namespace TwoMonthTemplate
         if (wrapHeight > cellHeight)
         {
           // Calculate the number of extra rows necessary to fit the data
-          double rowRatio = ((double) wrapHeight / (double) cellHeight);
+          double rowRatio = (wrapHeight / cellHeight);
           // Partial rows above 0.2 round up. Example: a ratio of 2.3 becomes 3 rows, so 2 extra
           // rows; a ratio of 2.1 becomes 2 rows, so 1 extra.
           int rowsAdded = Convert.ToInt32(((rowRatio - Math.Truncate(rowRatio)) > 0.2) ? Math.Ceiling(rowRatio) : Math.Floor(rowRatio)) - 1;
 
-          int lastDataRowAllowed = (int)resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
+          int lastDataRowAllowed = resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
           // This flag determinds whether to tell Excel to adjust the vertical alignment to top (because of a blank row that didn't get overridden due to a size limitation)
           var triggerAlignTop = false;
           // An item that is not last on its date stops one row earlier so the overflow row stays

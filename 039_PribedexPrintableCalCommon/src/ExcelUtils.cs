@@ -149,7 +149,7 @@ namespace Pribedex.PrintableCal.Common
 
 					// When the paper size has no entry in GetPageSize, leave the column widths
 					// unchanged.
-					if ( !Convert.ToBoolean(GetPageSize(ws, out pageWidthPts, out pageHeightPts)) )
+					if ( !GetPageSize(ws, out pageWidthPts, out pageHeightPts) )
 					{
 						return;
 					}
@@ -560,7 +560,7 @@ namespace Pribedex.PrintableCal.Common
 
 						if ( bmHeightPt > legendHeightPt )
 						{
-							var heightAspectRatio = (float) bmWidthPt/ (float)bmHeightPt;
+							var heightAspectRatio = bmWidthPt/bmHeightPt;
 							bmHeightPt = legendHeightPt;
 							bmWidthPt = heightAspectRatio*bmHeightPt;
 						}

@@ -794,7 +794,7 @@ namespace MonthTemplate
 
                 // Wrapping starts only when the text needs at least 25% more height than one row.
                 // For example, a 15-point row and 45-point text give (45-15)/15+1 = 3 extra rows.
-                if ((double)testPointHeight >= ((double)pointHeight * 1.25))
+                if (testPointHeight >= (pointHeight * 1.25))
                 {
                     // determine how many rows we need to wrap this text; one extra is added for luck
                     int rowsToSpan = (testPointHeight - pointHeight) / pointHeight + 1;

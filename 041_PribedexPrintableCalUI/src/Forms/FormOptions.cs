@@ -134,7 +134,7 @@ namespace Pribedex.PrintableCal.UI.Forms
 						Controls.ControlComboEditor comboBox = new Controls.ControlComboEditor();
 						// Numeric combos get a fixed width of 80, while text combos stretch with
 						// the column.
-						if (((CalendarSourceOptionComboBox)option).IsNumeric)
+						if (comboBoxOption.IsNumeric)
 						{
 							comboBox.Size = new Size(80, 21);
 						}
