@@ -367,8 +367,6 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                             if (thisCell.Value is double)
                             {
-                                double hours = Convert.ToDouble(thisCell.Value) * 24;
-
                                 if (firstTimeslotRow < 0)
                                 {
                                     firstTimeslotRow = row;

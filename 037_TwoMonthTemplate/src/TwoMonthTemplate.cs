@@ -792,7 +792,7 @@ namespace TwoMonthTemplate
                 if (cell != null)
                 {
                   // Short circuit previous assumptions about row height due to text wrapping
-                  cell = WrapCellText(wb, ws, testCell, populatedCells, calendarCell, cell, lastResolvedDataName, startCol, endCol, isLastItemOnDate);
+                  WrapCellText(wb, ws, testCell, populatedCells, calendarCell, cell, lastResolvedDataName, startCol, endCol, isLastItemOnDate);
                   cell = null;
                 }
 

@@ -299,10 +299,9 @@ namespace SixMonthTemplate
                 // Month/Year/List names and ws.Names can resolve them after the original sheet is
                 // deleted.
                 ExcelUtils.RescopeWorkbookNamesToWorksheet(workbook, wsOriginal);
-                Worksheet wsTemp = wsOriginal;
                 // The copy is placed after the original, so it becomes sheet 2. Once the original
                 // is deleted, the copy is the only sheet.
-                wsOriginal.Copy(Type.Missing, wsTemp);
+                wsOriginal.Copy(Type.Missing, wsOriginal);
                 Worksheet ws = workbook.Sheets[2];
                 wsOriginal.Delete();
                 DateTimeFormatInfo formatInfo = DateTimeFormatInfo.CurrentInfo;
