@@ -1114,7 +1114,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                         // A fractional part above 0.2 rounds up, and anything else rounds down.
                         // For example, 2.3 rows becomes 3 and 2.1 becomes 2. One is then
                         // subtracted because the item already fills its first row.
-                        int addRows = Convert.ToInt32(((numRows - Math.Truncate(numRows)) > 0.2) ? Math.Ceiling(numRows) : Math.Floor(numRows));
+                        int addRows = Convert.ToInt32(((numRows - Math.Truncate(numRows)) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(numRows) : Math.Floor(numRows));
 
                         addRows--;
 

@@ -1032,7 +1032,7 @@ namespace TwoMonthTemplate
           double rowRatio = (wrapHeight / cellHeight);
           // Partial rows above 0.2 round up. Example: a ratio of 2.3 becomes 3 rows, so 2 extra
           // rows; a ratio of 2.1 becomes 2 rows, so 1 extra.
-          int rowsAdded = Convert.ToInt32(((rowRatio - Math.Truncate(rowRatio)) > 0.2) ? Math.Ceiling(rowRatio) : Math.Floor(rowRatio)) - 1;
+          int rowsAdded = Convert.ToInt32(((rowRatio - Math.Truncate(rowRatio)) > ExcelUtils.WRAP_FUDGE_FACTOR) ? Math.Ceiling(rowRatio) : Math.Floor(rowRatio)) - 1;
 
           int lastDataRowAllowed = resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
           // This flag determinds whether to tell Excel to adjust the vertical alignment to top (because of a blank row that didn't get overridden due to a size limitation)

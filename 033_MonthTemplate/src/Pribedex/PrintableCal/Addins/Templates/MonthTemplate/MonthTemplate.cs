@@ -1053,7 +1053,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.MonthTemplate {
                     // A fraction above 0.2 of a row rounds up, otherwise down, then one is taken
                     // off for the row already used. Example: ratio 2.3 gives 2 added rows, ratio
                     // 2.1 gives 1.
-                    int rowsAdded = Convert.ToInt32((rowFactor - Math.Truncate(rowFactor)) > .2 ? Math.Ceiling(rowFactor) : Math.Floor(rowFactor)) - 1;
+                    int rowsAdded = Convert.ToInt32((rowFactor - Math.Truncate(rowFactor)) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(rowFactor) : Math.Floor(rowFactor)) - 1;
 
                     // Determine the last row that we can place an appointment.
                     int lastDataRowAllowed = resolvedDataName.RefersToRange.Row + _maxRowsPerDay + 1;
