@@ -387,7 +387,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.WeekGridTemplate
                     var rows = tempHeight / curCellHeight;
                     // see of the rows can be composed of 'half rows'
                     // if so, we will allow up it to 'lead' up to .2 rows - this is determined by trial and error
-                    var rowFits = (int) (rows - Math.Truncate(rows) > .2 ? Math.Ceiling(rows) : Math.Floor(rows)) - 1;
+                    var rowFits = (int) (rows - Math.Truncate(rows) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(rows) : Math.Floor(rows)) - 1;
                     var maxRow = startRow + mergedRows - 1;
 
                     var subsequentMerges = false;

@@ -1131,7 +1131,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         // fraction exceeds 0.2, minus the row already used. Example: 45pt measured
                         // over 15pt rows gives 3.0, so 2 extra rows; 48pt gives 3.2, still 2;
                         // 49.5pt gives 3.3, so 3 extra rows.
-                        int rowsNeededOffset = (Convert.ToInt32(heightInRows - Math.Truncate(heightInRows) > 0.2 ? Math.Ceiling(heightInRows) : Math.Floor(heightInRows)) - 1);
+                        int rowsNeededOffset = (Convert.ToInt32(heightInRows - Math.Truncate(heightInRows) > ExcelUtils.WRAP_FUDGE_FACTOR ? Math.Ceiling(heightInRows) : Math.Floor(heightInRows)) - 1);
 
                         // The all-day area ends _maxAllDayRows - 1 rows below AllDayRow1; for any item
                         // but the last, one row less is allowed so the row reserved for "+N more"
