@@ -239,7 +239,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
 
                     TimeSpan addToStartTime = timeslotData.FirstTimeslot;
 
-                    bool isTemplatePageShort = false;
+                    bool are24HourDaysRequired = false;
                     int startColDate = names.Item(dateKey).RefersToRange.Column;
 
                     while (addToStartTime < timeslotData.LastTimeslot)
@@ -248,7 +248,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         // The page counts as short unless the existing cell at this row already
                         // holds a time; if any slot row lacks one, the leftover-row cleanup below
                         // is skipped.
-                        isTemplatePageShort = true;
+                        are24HourDaysRequired = true;
 
                         if (timeCell.Value is double)
                         {
@@ -257,7 +257,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                             double hours = Convert.ToDouble(timeCell.Value) * 24;
                             if (hours >= 0 && hours <= 24)
                             {
-                                isTemplatePageShort = false;
+                                are24HourDaysRequired = false;
                             }
                         }
                         else if (timeCell.Value != null)
@@ -265,7 +265,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                             TimeSpan st = default(TimeSpan);
                             if (CalendarUtils.StringToTimeOfDay(timeCell.Value.ToString(), ref st, false))
                             {
-                                isTemplatePageShort = false;
+                                are24HourDaysRequired = false;
                             }
                         }
 
@@ -291,7 +291,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplateNoOverlay
                         addToStartTime += timeslotData.TimeslotLength;
                     }
 
-                    if (!isTemplatePageShort)
+                    if (!are24HourDaysRequired)
                     {
                         int firstRemainingTimeslotRow = -1;
                         int lastRemainingTimeslotRow = -1;

@@ -282,19 +282,19 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                     int row = timeStart.Row;
                     int col = timeStart.Column;
-                    bool finished = false;
+                    bool are24HourDaysRequired = false;
 
                     TimeSpan timeslot = timeslotOptionData.FirstTimeslot;
 
                     // This walks the template's time-label column from StartTime and overwrites
                     // one label per configured timeslot, from FirstTimeslot up to but not
-                    // including LastTimeslot. `finished` ends up false only when the last cell
-                    // read still held a time. That means the template has more label rows than the
-                    // configured range needs.
+                    // including LastTimeslot. `are24HourDaysRequired` ends up false only when the
+                    // last cell read still held a time. That means the template has more label rows
+                    // than the configured range needs.
                     while (timeslot < timeslotOptionData.LastTimeslot)
                     {
                         Range thisCell = ws.Cells[row, col];
-                        finished = true;
+                        are24HourDaysRequired = true;
 
                         if (thisCell.Value is double)
                         {
@@ -303,7 +303,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                             double hours = Convert.ToDouble(thisCell.Value) * 24;
 
                             if (hours >= 0 && hours <= 24)
-                                finished = false;
+                                are24HourDaysRequired = false;
                         }
                         else
                         {
@@ -316,7 +316,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
                                                         ref timespanValue,
                                                         false))
                                 {
-                                    finished = false;
+                                    are24HourDaysRequired = false;
                                 }
                             }
                         }
@@ -349,7 +349,7 @@ namespace Pribedex.PrintableCal.Addins.Templates.SingleDayTemplate
 
                     // The template still has time-label rows past the configured last timeslot.
                     // This block finds them so they can be removed.
-                    if (!finished)
+                    if (!are24HourDaysRequired)
                     {
                         int firstTimeslotRow = -1;
                         int lastTimeslotRow = -1;
