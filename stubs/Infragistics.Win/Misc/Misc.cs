@@ -109,7 +109,7 @@ namespace Infragistics.Win.Misc
             // A draw filter returning true on BeforeDrawImage stops the default image drawing.
             bool drawn = DrawFilter != null && (DrawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.BeforeDrawImage) != 0
                 && DrawFilter.DrawElement(DrawPhase.BeforeDrawImage, ref drawParams);
-            if (!drawn && Appearance.GetImage() != null) pe.Graphics.DrawImage(Appearance.GetImage(), image.Rect);
+            if (!drawn && image.Image != null) pe.Graphics.DrawImage(image.Image, image.Rect);
         }
     }
 
