@@ -64,6 +64,11 @@ namespace PrintableCal.Tests
                     Assert.Equal(Word.WdOrientation.wdOrientLandscape, doc.PageSetup.Orientation);
                     Assert.Equal(36f, doc.PageSetup.TopMargin, 2);
                     Assert.True(doc.Content.InlineShapes[1].Width <= doc.PageSetup.PageWidth - doc.PageSetup.LeftMargin - doc.PageSetup.RightMargin + 0.01);
+
+                    // Closing the new document while the first one is active takes the new document's pane only.
+                    host.Word.Documents.First().Activate();
+                    doc.Close();
+                    Assert.False(host.MainControl.IsDisposed);
                 }
                 // Shutdown saves the settings and calendars.
                 Assert.Equal(MonthTitle, Load<ProgramSettings>(FileUtils.SettingsDataFile).RecentTemplateTitles.Single());

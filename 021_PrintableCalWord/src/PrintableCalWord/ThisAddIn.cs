@@ -705,16 +705,17 @@ namespace PrintableCalWord
 		{
 			try
 			{
-				if (m_activeTaskPane != null)
+				Microsoft.Office.Tools.CustomTaskPane closingPane = CustomTaskPanes.FirstOrDefault(taskPane => taskPane.Window == doc.ActiveWindow);
+				if (closingPane != null)
 				{
-					var control = (ControlMain)m_activeTaskPane.Control;
+					var control = (ControlMain)closingPane.Control;
 					control.GenerateCalendarCommanded -= mainControl_GenerateCalendarCommanded;
 					control.DateSelected -= mainControl_DateSelected;
 					control.InsertLegendCommanded -= mainControl_InsertLegendCommanded;
 					control.Dispose();
 
-					CustomTaskPanes.Remove(m_activeTaskPane);
-					m_activeTaskPane = null;
+					CustomTaskPanes.Remove(closingPane);
+					if (closingPane == m_activeTaskPane) m_activeTaskPane = null;
 				}
 			}
 			catch (Exception ex)
