@@ -571,8 +571,6 @@ namespace MonthTemplate
                         }
                         else
                         {
-                            previousResolvedDataName = resolvedDataName;
-
                             // another little hack: reset the available line space if we are now dealing with a new row
                             if ((resolvedDataName.RefersToRange.Column <= previousResolvedColumn) || (resolvedDataName.RefersToRange.Column > (previousResolvedColumn + 1)))
                             {
@@ -596,6 +594,7 @@ namespace MonthTemplate
                                 }
                                 cell = null;
                             }
+                            previousResolvedDataName = resolvedDataName;
 
                             // only populate cells on days within this month; only allow previous and next months' days as overflow
                             if (m_overflowToAdditionalPage)
